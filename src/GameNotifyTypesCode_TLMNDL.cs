@@ -1,0 +1,13 @@
+/// <summary>
+/// TLMNDL notification codes: the TLMN set plus DUT_3_BICH at 55 and THOI_3_BICH at 56.
+/// </summary>
+public enum GameNotifyTypesCode_TLMNDL
+{
+    END_MATCH = 10,
+    SUBMIT_TURN = 11,
+    PASS_TURN = 12,
+    SET_TURN = 13,
+    WHITE_WIN = 22,
+    DUT_3_BICH = 55,
+    THOI_3_BICH = 56,
+}

@@ -1,0 +1,2586 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+public class TemplateWarpClient : MonoBehaviour
+{
+    public float recieveDelay = 1f;
+
+    public float recieveTimeOut = 10f;
+
+    public static TemplateWarpClient _wc;
+
+    [HideInInspector]
+    public string currentGame;
+
+    [HideInInspector]
+    public bool getKickedOut;
+
+    [HideInInspector]
+    public float timeToRecovery;
+
+    [HideInInspector]
+    public float timeToConnecting;
+
+    [HideInInspector]
+    public bool isInGame;
+
+    [HideInInspector]
+    public string apiToken;
+
+    [HideInInspector]
+    public bool getApiFailed;
+
+    [HideInInspector]
+    public int countPendingKeepAlives;
+
+    private int countPendingRecovery;
+
+    private bool isRecovery;
+
+    private JSONObject dataJSON;
+
+    private float tcpLastSendTime;
+
+    private float recieveLastTime;
+
+    private string apiKey;
+
+    private string secretKey;
+
+    private int status;
+
+    private TimeOutHelper timeOutHelper;
+
+    public event ReconnectedDelegate OnReconnected;
+
+    public event ChatDelegate OnChat;
+
+    public event WorldChatDelegate OnWorldChat;
+
+    public event HeadlineDelegate OnHeadline;
+
+    public event KickUserDelegate OnKickUser;
+
+    public event JoinRoomDelegate OnJoinRoom;
+
+    public event LeaveRoomDelegate OnLeaveRoom;
+
+    public event GetRoomInfoDelegate OnGetRoomInfo;
+
+    public event StartMatchDelegate OnStartMatch;
+
+    public event EndMatchDelegate OnEndMatch;
+
+    public event SetTurnDelegate OnSetTurn;
+
+    public event PassTurnDelegate OnPassTurn;
+
+    public event SubmitTurnDelegate OnSubmitTurn;
+
+    public event WhiteWinDelegate OnWhiteWin;
+
+    public event SetReadyDelegate OnReady;
+
+    public event SetUnreadyDelegate OnUnready;
+
+    public event PassOwnerDelegate OnPassOwner;
+
+    public event ChipChangedDelegate OnChipChanged;
+
+    public event Dut3BichDelegate OnDut3Bich;
+
+    public event Thoi3BichDelegate OnThoi3Bich;
+
+    public event SubmitTurnFailedDelegate OnSubmitFailed;
+
+    public event RequestTurnDelegate OnRequestTurn;
+
+    public event CancelTurnDelegate OnCancelTurn;
+
+    public event RedAlertDelegate OnRedAlert;
+
+    public event NotifyUserSetBetDelegate OnSetBet;
+
+    public event NotifyUserClearBetDelegate OnClearBet;
+
+    public event RoomStateChangedDelegate OnRoomStateChanged;
+
+    public event GetPlayerDelegate OnGetPlayers;
+
+    public event SlotStartMatchDelegate OnSlotStart;
+
+    public event SlotHuHistoryDelegate OnSlotHuHistory;
+
+    public event SlotHuHistoryDelegate OnSlotUserHistory;
+
+    public event SlotStartFailed OnSlotStartFailed;
+
+    public event UserSubmitSuiteDelegate OnUserSubmitSuite;
+
+    public event UserCancelSubmitSuiteDelegate OnUserCancelSubmitSuite;
+
+    public event CompareChiDelegate OnCompareChi;
+
+    public event UserGetCardDelegate OnUserGetCard;
+
+    public event UserTakeCardDelegate OnUserTakeCard;
+
+    public event AttachCardToSuiteDelegate OnAttachCardToSuite;
+
+    public event PHOM_UserSubmitSuiteDelegate OnPHOMUserSubmitSuite;
+
+    public event CardsChangedDelegate OnCardsChanged;
+
+    public event SetSubmitSuiteDelegate OnSetSubmitSuite;
+
+    public event SetKeyTurnDelegate OnSetKeyTurn;
+
+    public event CancelKeyTurnDelegate OnCancelKeyTurn;
+
+    public event UKDelegate OnUK;
+
+    public event ShowHandDelegate OnShowHand;
+
+    public event NotifySetBetDelegate OnNotifySetBet;
+
+    public event NotifyOnChickenBetDelegate OnNotifyChickenBet;
+
+    public event UserRaiseDelegate OnUserRaise;
+
+    public event UserCallDelegate OnUserCall;
+
+    public event UserFoldDelegate OnUserFold;
+
+    public event CalculatePotDelegate OnCalculatePot;
+
+    public event MinigameResponseDelegate OnMinigameResponse;
+
+    public event MiniRoomChangedDelegate OnMiniRoomChanged;
+
+    public System.Action<int> onReconnectDone;
+
+    public System.Action<int> onForgotPasswordDone;
+
+    public System.Action<int, JSONObject> onRegisterDone;
+
+    public System.Action<int, JSONObject> onGetVersionConfigureDone;
+
+    public System.Action<int, JSONObject> onGetDealerConfigureDone;
+
+    public System.Action<int, JSONObject> onCheckLocation;
+
+    public System.Action<int, RootUserData> onLoginDone;
+
+    public System.Action<int> onSignOutDone;
+
+    public System.Action<int, RootUserInfo> onGetUserInfoDone;
+
+    public System.Action<int> onUpdateAvatarDone;
+
+    public System.Action<int> onClaimRewardDone;
+
+    public System.Action<int, RootConfig> onGetConfigDone;
+
+    public System.Action<int> onJoinLobbyDone;
+
+    public System.Action<int, RootRoom> onSubscribeLobbyDone;
+
+    public System.Action<int> onUnsubscribeLobbyDone;
+
+    public System.Action<int> onLeaveLobbyDone;
+
+    public System.Action<int, RootLobby> onListLobbiesDone;
+
+    public System.Action<int, Room> onJoinRoomDone;
+
+    public System.Action<int, RootRoomSlot> onGetRoomsDone;
+
+    public System.Action<int, RootAchievement> onGetUserAchievementDone;
+
+    public System.Action<int> onAddFriendsDone;
+
+    public System.Action<int, RootFriend> onGetFriendsDone;
+
+    public System.Action<int> onSentMessageDone;
+
+    public System.Action<int, RootMessage> onGetMessagesDone;
+
+    public System.Action<int> onChangePasswordDone;
+
+    public System.Action<int> onUpdateUserInfoDone;
+
+    public System.Action<int> onChangeOwnerDone;
+
+    public System.Action<int, RootMessage> onReadMessageDone;
+
+    public System.Action<int> onDeleteMessagesDone;
+
+    public System.Action<int, RootSystemMessage> onGetSystemMessageDone;
+
+    public System.Action<int, JSONObject> onGetSMSConfig;
+
+    public System.Action<int> onCardTopupDone;
+
+    public System.Action<int, RootTopup> onGetKoinExchangeDone;
+
+    public System.Action<int, RootStat> onGetUserStatDone;
+
+    public System.Action<int, RootAchievement> onGetDailyMissionDone;
+
+    public System.Action<int, Reward> onGetDailyBonusDone;
+
+    public System.Action<int, Reward> onGetAchievementBonusDone;
+
+    public System.Action<int, UserMessageCount> onUserMessageCountDone;
+
+    public System.Action<int, JSONObject> onGetCurrentDailyLoginDone;
+
+    public System.Action<int, PromotionConfig> onGetPromotionConfigureDone;
+
+    public System.Action<int> onFeedbackDone;
+
+    public System.Action<int> onIAPTopupDone;
+
+    public System.Action<int> onDeleteFriendDone;
+
+    public System.Action<int, UserData> onConvertGoldToCoinDone;
+
+    public System.Action<int, CashoutData> onCashOutDone;
+
+    public System.Action<int, RootTopUser> onTopUserDone;
+
+    public System.Action<int, RootCashoutHistory> onCashoutHistoryDone;
+
+    public System.Action<int, RootCashout> onRewardListDone;
+
+    public System.Action<int, RootGame> onListGameDone;
+
+    public System.Action<int> onSubGameDone;
+
+    public System.Action<int> onUnsubGameDone;
+
+    public System.Action<int, TaiXiuData, byte[]> onTaiXiuRequestDone;
+
+    public System.Action<int, UserData> onTransferGoldDone;
+
+    public System.Action<int> onGiftCodeDone;
+
+    public System.Action<int, RootCardProvider> onCardProviderConfigDone;
+
+    public System.Action<SlotJacpot> onActionsInLobbyDone;
+
+    public System.Action<TaiXiuData> onTaiXiuNotifyDone;
+
+    public System.Action<SystemMessage> onNewHeadLine;
+
+    public int connectionState = 2;
+
+    private byte[] currentData;
+
+    private int readedCount;
+
+    private BinaryReader reader;
+
+    public void onLostConnection(int status)
+    {
+        UIHelper.Loading(false);
+        string messageError = "Mất kết nối với máy chủ, Vui lòng kiểm tra lại đường truyền";
+        if (status == 3)
+        {
+            messageError = "Phiên làm việc hết hạn, Vui lòng đăng nhập lại";
+        }
+        else if (status == 2)
+        {
+            messageError = "Quá thời gian kết nối, Vui lòng đăng nhập lại";
+        }
+        else if (status == 4)
+        {
+            messageError = "Có lỗi xảy ra. Vui lòng đăng nhập lại";
+        }
+        UIHelper.Log(status + " Lost Connection", true);
+        WarpChannel.Channel.socket_disconnect();
+        connectionState = (int)2;
+        WarpConfig.session_id = 0;
+        Global._G.goChosser = false;
+        if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != Global._G.login)
+        {
+            UnityEngine.SceneManagement.SceneManager.LoadScene(Global._G.login);
+        }
+        UIHelper.ShowPopup("Thông báo", messageError, string.Empty, null, string.Empty, null, string.Empty, null);
+    }
+
+    public void sendTimeOutError(bool status)
+    {
+        if (status)
+        {
+            onLostConnection((int)2);
+        }
+    }
+
+    public void onSessionExpired()
+    {
+        onLostConnection((int)3);
+    }
+
+    public void serverCloseSocket()
+    {
+        Debug.Log(" **************** SERVER CLOSED SOCKET *****************");
+        connectionState = (int)2;
+        countPendingKeepAlives = 0;
+        timeToRecovery = Time.time;
+        isRecovery = true;
+        WarpChannel.Channel.isConnected = false;
+        getKickedOut = true;
+        onLostConnection((int)0);
+        WarpChannel.Channel.socket_close();
+    }
+
+    public void onUpdatedMoneyDone(UpdatedMoneyData data)
+    {
+        string chipTypeName = string.Empty;
+        string messageNoti = string.Empty;
+        string moneyValue = Ultility.CoinToStringNoMark(data.change);
+        if (data.chipType == 0)
+        {
+            chipTypeName = Global._G.chipName;
+            Global._G.user.koin = data.total;
+        }
+        else
+        {
+            chipTypeName = Global._G.goldName;
+            Global._G.user.gold = data.total;
+        }
+        if (list_game.instance != null)
+        {
+            list_game.instance.gold.text = Ultility.FormatNumber(Global._G.user.gold);
+            list_game.instance.koin.text = Ultility.FormatNumber(Global._G.user.koin);
+        }
+        if (data.change > 0)
+        {
+            if (data.type == (byte)6)
+            {
+                messageNoti = "Xem video thành công, nhận thưởng " + moneyValue + " " + chipTypeName;
+            }
+            else if (data.type == (byte)7)
+            {
+                messageNoti = "Mời bạn thành công, nhận thưởng " + moneyValue + chipTypeName;
+            }
+            else if (data.type == (byte)1)
+            {
+                messageNoti = "Tài khoản vừa nạp thành công " + moneyValue + " " + chipTypeName + " từ giao dịch tin nhắn SMS.";
+            }
+            else if (data.type == (byte)2)
+            {
+                messageNoti = "Tài khoản vừa nạp thành công " + moneyValue + " " + chipTypeName + " từ giao dịch thẻ cào.";
+            }
+            else if (data.type == (byte)3)
+            {
+                messageNoti = "Tài khoản vừa nạp thành công " + moneyValue + " " + chipTypeName + " từ giao dịch IAP.";
+            }
+            else if (data.type == (byte)4)
+            {
+                messageNoti = "Tài khoản vừa nạp thành công " + moneyValue + " " + chipTypeName + " từ hệ thống.";
+            }
+            else if (data.type == (byte)8)
+            {
+                messageNoti = "Tài khoản vừa được nhận " + moneyValue + " " + chipTypeName + " từ giao dịch chuyển Win.";
+            }
+            else if (data.type == (byte)11)
+            {
+                messageNoti = "Tài khoản vừa được nạp thành công " + moneyValue + " " + chipTypeName + " từ cổng thanh toán" + Global._G.gameName + ".";
+            }
+            else if (data.type == (byte)12)
+            {
+                messageNoti = "Nhận thưởng thành công " + moneyValue + " " + chipTypeName + " từ Giftcode!";
+            }
+            else
+            {
+                messageNoti = "Tài khoản vừa nạp thành công " + moneyValue + " " + chipTypeName;
+            }
+        }
+        else
+        {
+            messageNoti = "Tài khoản vừa bị trừ " + moneyValue + " " + chipTypeName + ". Liên hệ hotline để biết thêm chi tiết.";
+        }
+        UIHelper.ShowPopup("Thông báo", messageNoti, string.Empty, null, string.Empty, null, string.Empty, null);
+    }
+
+    public void onGeneralMessageNotificationDone(GeneralMessage dataObject)
+    {
+        string messageNoti = dataObject.message;
+        UIHelper.ShowPopup("Thông báo", messageNoti, string.Empty, null, string.Empty, null, string.Empty, null);
+    }
+
+    private void Awake()
+    {
+        if (_wc != null)
+        {
+            UnityEngine.Object.Destroy(_wc.gameObject);
+        }
+        _wc = this;
+        UnityEngine.Object.DontDestroyOnLoad(base.gameObject);
+        timeOutHelper = new TimeOutHelper();
+        recieveLastTime = Time.time;
+    }
+
+    private void Start()
+    {
+    }
+
+    private void Update()
+    {
+        if (!WarpChannel.Channel.isConnected && connectionState == (int)1)
+        {
+            timeToConnecting += Time.deltaTime;
+            WarpChannel.Channel.socket_connect();
+            if (timeToConnecting >= 2f)
+            {
+                UIHelper.Toast("Không thể kết nối với máy chủ", -130);
+                timeToConnecting = 0f;
+            }
+        }
+        if (WarpChannel.Channel.isConnected && Time.time - recieveLastTime > recieveDelay)
+        {
+            WarpChannel.Channel.socket_recv();
+            recieveLastTime = Time.time;
+        }
+        float t = Time.time - tcpLastSendTime;
+        if ((connectionState == (int)0 && t > 4f) || (connectionState == (int)4 && t > 2f))
+        {
+            if (connectionState == (int)4)
+            {
+                WarpChannel.Channel.socket_recovering(countPendingRecovery % 3 == 1);
+                UIHelper.Toast("Mất kết nối tới máy chủ, đang thử lại ..", -130);
+            }
+            TemplateWarpRequestBuilder.sendKeepAlive();
+            tcpLastSendTime = Time.time;
+            incrementKeepAlives();
+        }
+    }
+
+    private void incrementKeepAlives()
+    {
+        if (connectionState == (int)4)
+        {
+            UIHelper.Log("recovering++" + countPendingRecovery, true);
+            countPendingRecovery++;
+            if (countPendingRecovery > WarpConfig.recoveryInterval)
+            {
+                countPendingRecovery = 0;
+                sendTimeOut();
+            }
+        }
+        else
+        {
+            countPendingKeepAlives++;
+            if (countPendingKeepAlives > WarpConfig.pendingKeepAliveIntervalsLimit)
+            {
+                UIHelper.Log("reach limit keepalive", true);
+                countPendingKeepAlives = 0;
+                countPendingRecovery = 0;
+                UIHelper.Log("set status to RECOVERING", true);
+                WarpChannel.Channel.socket_close();
+                WarpChannel.Channel.isConnected = false;
+                connectionState = (int)4;
+            }
+        }
+    }
+
+    private void sendTimeOut()
+    {
+        Debug.Log("**************** SEND TIME OUT, RESET THE GAME ************");
+        connectionState = (int)2;
+        countPendingKeepAlives = 0;
+        countPendingRecovery = 0;
+        timeToRecovery = Time.time;
+        isRecovery = true;
+        WarpChannel.Channel.isConnected = false;
+        getKickedOut = true;
+        sendTimeOutError(true);
+        try
+        {
+            WarpChannel.Channel.socket_close();
+        }
+        catch (Exception e)
+        {
+            UIHelper.Log(GetType().Name + " -- sendTimeOut: " + e.Message, true);
+        }
+    }
+
+    private void OnApplicationQuit()
+    {
+        WarpChannel.Channel.socket_close();
+        UIHelper.Log("Application ending after " + Time.time + " seconds", true);
+        TemplateWarpRequestBuilder.signOut();
+    }
+
+    public void initialize(string _api, string _secret, string _host)
+    {
+        apiKey = _api;
+        secretKey = _secret;
+    }
+
+    public IEnumerator getAPIToken(Action<int> _callbackfunction)
+    {
+        string url = HttpURL.API_INITIALIZE;
+        WWWForm form = new WWWForm();
+        form.AddField("api_key", apiKey);
+        form.AddField("api_secret", secretKey);
+        using (WWW www = new WWW(url, form))
+        {
+            yield return www;
+            if (!string.IsNullOrEmpty(www.error))
+            {
+                Debug.Log("Error " + www.error);
+            }
+            else
+            {
+                dataJSON = new JSONObject(www.text);
+                status = 0;
+                string res = dataJSON["data"].ToString();
+                apiToken = res.Trim('\"');
+            }
+        }
+        _callbackfunction(status);
+    }
+
+    public IEnumerator forgotPassword(Hashtable _params)
+    {
+        string url = HttpURL.FORGOT_PASSWORD;
+        WWWForm form = new WWWForm();
+        string _username = _params["username"].ToString();
+        form.AddField("username", _username);
+        string _mobile = _params["mobile"].ToString().TrimStart(new char[1] { '0' });
+        form.AddField("mobile", _mobile);
+        Dictionary<string, string> headers = form.headers;
+        headers["Content-Type"] = "application/x-www-form-urlencoded";
+        headers["token"] = apiToken;
+        using (WWW www = new WWW(url, form.data, headers))
+        {
+            yield return www;
+            if (!string.IsNullOrEmpty(www.error))
+            {
+                status = 100;
+            }
+            else
+            {
+                dataJSON = new JSONObject(www.text);
+                string statusStr = dataJSON["status"].ToString();
+                status = int.Parse(statusStr);
+            }
+        }
+        if (onForgotPasswordDone != null)
+        {
+            onForgotPasswordDone(status);
+        }
+    }
+
+    public IEnumerator getVersionConfigure(Hashtable _params)
+    {
+        string _osType = _params["osType"].ToString();
+        string _version = _params["version"].ToString();
+        string _providerCode = _params["providerCode"].ToString();
+        string url = HttpURL.VERSION_CONFIGURE;
+        WWWForm form = new WWWForm();
+        form.AddField("os_type", _osType.ToString());
+        form.AddField("version", _version);
+        form.AddField("providerCode", _providerCode);
+        using (WWW www = new WWW(url, form))
+        {
+            yield return www;
+            if (!string.IsNullOrEmpty(www.error))
+            {
+                Debug.Log(www.error);
+                status = 100;
+                dataJSON = null;
+            }
+            else
+            {
+                dataJSON = new JSONObject(www.text);
+                status = 0;
+            }
+        }
+        if (onGetVersionConfigureDone != null)
+        {
+            JSONObject dataObject = new JSONObject();
+            if (dataJSON != null && dataJSON["data"] != null)
+            {
+                dataObject = new JSONObject(dataJSON["data"].ToString());
+            }
+            onGetVersionConfigureDone(status, dataObject);
+        }
+    }
+
+    public IEnumerator register(Hashtable _params)
+    {
+        string _username = _params["username"].ToString();
+        string _password = _params["password"].ToString();
+        string _mobile = string.Empty;
+        if (_params["mobile"] != null)
+        {
+            _mobile = _params["mobile"].ToString();
+        }
+        string url = HttpURL.REGISTER;
+        WWWForm form = new WWWForm();
+        form.AddField("username", _username);
+        form.AddField("password", _password);
+        if (_mobile != string.Empty)
+        {
+            form.AddField("mobile", _mobile);
+        }
+        else
+        {
+            form.AddField("mobile", string.Empty);
+        }
+        form.AddField("provider_code", Global._G.providerCode);
+        form.AddField("client_version", Global._G.clientVersion);
+        form.AddField("platform", Global._G.platform);
+        form.AddField("model", Global._G.model);
+        form.AddField("device_uuid", Global._G.deviceId);
+        form.AddField("refCode", Global._G.refCode);
+        Dictionary<string, string> headers = form.headers;
+        headers["Content-Type"] = "application/x-www-form-urlencoded";
+        headers["token"] = apiToken;
+        using (WWW www = new WWW(url, form.data, headers))
+        {
+            yield return www;
+            if (!string.IsNullOrEmpty(www.error))
+            {
+                Debug.Log(www.error);
+                status = 100;
+                dataJSON = null;
+            }
+            else
+            {
+                Debug.Log("REGISTER: " + www.text);
+                dataJSON = new JSONObject(www.text);
+                string statusStr = dataJSON["status"].ToString();
+                status = int.Parse(statusStr);
+            }
+        }
+        if (onRegisterDone != null)
+        {
+            onRegisterDone(status, dataJSON);
+        }
+    }
+
+    public IEnumerator getDealerConfigure()
+    {
+        string url = HttpURL.DEALER_CONFIG;
+        Dictionary<string, string> header = new Dictionary<string, string>();
+        header.Add("token", apiToken);
+        using (WWW www = new WWW(url, null, header))
+        {
+            yield return www;
+            if (!string.IsNullOrEmpty(www.error))
+            {
+                Debug.Log(www.error);
+                status = 100;
+                dataJSON = null;
+            }
+            else
+            {
+                Debug.Log("REGISTER: " + www.text);
+                dataJSON = new JSONObject(www.text);
+                string statusStr = dataJSON["status"].ToString();
+                status = int.Parse(statusStr);
+            }
+        }
+        if (onGetDealerConfigureDone != null)
+        {
+            onGetDealerConfigureDone(status, dataJSON);
+        }
+    }
+
+    public IEnumerator checkLocation()
+    {
+        string url = "http://ipinfo.io/geo";
+        using (WWW www = new WWW(url))
+        {
+            yield return www;
+            if (string.IsNullOrEmpty(www.error))
+            {
+                dataJSON = new JSONObject(www.text);
+                status = 0;
+                Global._G.location = dataJSON["country"].ToString().Trim('\"');
+            }
+            else
+            {
+                Debug.Log(www.error);
+                status = 100;
+                dataJSON = null;
+            }
+        }
+        if (onCheckLocation != null)
+        {
+            onCheckLocation(status, dataJSON);
+        }
+        Hashtable _params = new Hashtable();
+        _params.Add("osType", Global._G.osType.ToString());
+        _params.Add("version", Global._G.clientVersion);
+        _params.Add("providerCode", Global._G.providerCode);
+        StartCoroutine(_wc.getVersionConfigure(_params));
+    }
+
+    public void ResponseData(byte[] data)
+    {
+        if (data != null && data.Length > 0)
+        {
+            if (currentData == null)
+            {
+                currentData = data;
+            }
+            else
+            {
+                currentData = currentData.Concat(data).ToArray();
+            }
+        }
+        if (currentData == null || currentData.Length <= 0)
+        {
+            return;
+        }
+        if (reader == null)
+        {
+            try
+            {
+                byte[] source = new byte[currentData.Length];
+                Array.Copy(currentData, source, currentData.Length);
+                reader = new BinaryReader(new MemoryStream(source));
+                StartCoroutine(ResponseData(reader));
+            }
+            catch (Exception ex)
+            {
+                UIHelper.Log("ResponseData(byte[] data) throw: " + ex.Message, true);
+            }
+            finally
+            {
+                if (reader != null)
+                {
+                    reader.Close();
+                }
+                reader = null;
+            }
+        }
+    }
+
+    private IEnumerator ResponseData(BinaryReader reader)
+    {
+        byte calltype = reader.ReadByte();
+        if (calltype == (byte)1)
+        {
+            byte requestType = reader.ReadByte();
+            byte resultCode = reader.ReadByte();
+            byte reserved = reader.ReadByte();
+            byte payloadType = reader.ReadByte();
+            byte[] intBytes2 = reader.ReadBytes(4).Reverse().ToArray();
+            int payLoadLength = BitConverter.ToInt32(intBytes2, 0);
+            int length = (int)reader.BaseStream.Length;
+            if (payLoadLength + 9 <= length)
+            {
+                byte[] payLoadBytes2 = reader.ReadBytes(payLoadLength);
+                OnResponse(requestType, resultCode, payLoadBytes2);
+                readedCount += payLoadLength + 9;
+                if (length - readedCount > 9)
+                {
+                    ResponseData(reader);
+                }
+            }
+        }
+        else if (calltype == (byte)2)
+        {
+            byte notifyType = reader.ReadByte();
+            byte payloadType = reader.ReadByte();
+            byte reserved = reader.ReadByte();
+            byte[] intBytes = reader.ReadBytes(4).Reverse().ToArray();
+            int payLoadLength2 = BitConverter.ToInt32(intBytes, 0);
+            int length2 = (int)reader.BaseStream.Length;
+            if (payLoadLength2 + 8 <= length2)
+            {
+                byte[] payLoadBytes = reader.ReadBytes(payLoadLength2);
+                OnNotify(notifyType, payLoadBytes);
+                readedCount += payLoadLength2 + 8;
+                if (length2 - readedCount > 8)
+                {
+                    ResponseData(reader);
+                }
+            }
+        }
+        else
+        {
+            currentData = null;
+            readedCount = 0;
+        }
+        if (readedCount > 0)
+        {
+            if (currentData != null && currentData.Length > 0)
+            {
+                currentData = currentData.Skip(readedCount).ToArray();
+                readedCount = 0;
+            }
+        }
+        yield return 0;
+    }
+
+    private void OnNotify(int notifyType, byte[] payLoadBytes)
+    {
+        try
+        {
+            tcpLastSendTime = Time.time;
+            if (notifyType == 8)
+            {
+                UpdatedMoneyData respData = ZenMessagePack.DeserializeObject<UpdatedMoneyData>(payLoadBytes, 3);
+                onUpdatedMoneyDone(respData);
+            }
+            else if (notifyType == 14 && onActionsInLobbyDone != null)
+            {
+                SlotJacpot respData2 = ZenMessagePack.DeserializeObject<SlotJacpot>(payLoadBytes, 3);
+                onActionsInLobbyDone(respData2);
+            }
+            if (notifyType == 25)
+            {
+                GeneralMessage respData3 = ZenMessagePack.DeserializeObject<GeneralMessage>(payLoadBytes, 3);
+                onGeneralMessageNotificationDone(respData3);
+            }
+            if (notifyType == 59 && onTaiXiuNotifyDone != null)
+            {
+                TaiXiuData respData4 = ZenMessagePack.DeserializeObject<TaiXiuData>(payLoadBytes, 3);
+                onTaiXiuNotifyDone(respData4);
+            }
+            if (notifyType == 60)
+            {
+                if (onNewHeadLine != null)
+                {
+                    SystemMessage respData5 = ZenMessagePack.DeserializeObject<SystemMessage>(payLoadBytes, 3);
+                    onNewHeadLine(respData5);
+                }
+            }
+            else if (notifyType == 1)
+            {
+                UIHelper.Log("------------JOIN_ROOM---------------");
+                if (OnJoinRoom != null)
+                {
+                    Room respData6 = ZenMessagePack.DeserializeObject<Room>(payLoadBytes, 3);
+                    OnJoinRoom(respData6);
+                }
+            }
+            else if (notifyType == 2)
+            {
+                UIHelper.Log("------------LEAVE_ROOM---------------");
+                if (OnLeaveRoom != null)
+                {
+                    TurnData respData7 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnLeaveRoom(respData7.userId, 0);
+                }
+            }
+            else if (notifyType == 21)
+            {
+                TurnData respData8 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                inviteMessage.data = ZenMessagePack.DeserializeObject(payLoadBytes);
+                if (list_game.blockInviteToPlay == false && int.Parse(inviteMessage.data["room"]["chipType"].ToString()) == 1)
+                {
+                    list_game.instance.instanceMessage();
+                }
+            }
+            else if (notifyType == 19)
+            {
+                UIHelper.Log("------------USER_UNSUBSCRIBE_ROOM---------------");
+                if (OnLeaveRoom != null)
+                {
+                    TurnData respData9 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnLeaveRoom(respData9.userId, 0);
+                }
+            }
+            else if (notifyType == 5)
+            {
+                UIHelper.Log("----------------KICK_USER----------------------");
+                if (OnKickUser != null)
+                {
+                    TurnData respData10 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnKickUser(respData10.userId);
+                }
+            }
+            else if (notifyType == 7)
+            {
+                StopTimeOut(WarpNotifyTypeCode.SET_READY);
+                UIHelper.Log("------------SET_READY---------------");
+                if (OnReady != null)
+                {
+                    TurnData respData11 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnReady(respData11);
+                }
+            }
+            else if (notifyType == 15)
+            {
+                StopTimeOut(WarpNotifyTypeCode.SET_UNREADY);
+                UIHelper.Log("------------SET_UNREADY---------------");
+                if (OnUnready != null)
+                {
+                    TurnData respData12 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnUnready(respData12);
+                }
+            }
+            else if (notifyType == 17)
+            {
+                UIHelper.Log("------------PASS_OWNER---------------");
+                if (OnPassOwner != null)
+                {
+                    TurnData respData13 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnPassOwner(respData13);
+                }
+            }
+            else if (notifyType == 6)
+            {
+                StopTimeOut(WarpNotifyTypeCode.START_MATCH);
+                UIHelper.Log("------------START_MATCH---------------");
+                if (OnStartMatch != null)
+                {
+                    OnStartMatch(payLoadBytes);
+                }
+            }
+            else if (notifyType == 16)
+            {
+                UIHelper.Log("------------CHIP_CHANGE---------------");
+                if (OnChipChanged != null)
+                {
+                    Room respData14 = ZenMessagePack.DeserializeObject<Room>(payLoadBytes, 3);
+                    if (respData14.users != null && respData14.users.Any())
+                    {
+                        OnChipChanged(respData14.users);
+                    }
+                    else
+                    {
+                        UIHelper.Log("CHIP_CHANGE: users is null or empty", true);
+                    }
+                }
+            }
+            else if (notifyType == 10)
+            {
+                StopTimeOut(GameNotifyTypesCode_TLMNDL.END_MATCH);
+                UIHelper.Log("------------END_MATCH---------------");
+                if (OnEndMatch != null)
+                {
+                    OnEndMatch(payLoadBytes);
+                }
+            }
+            else if (notifyType == 13)
+            {
+                StopTimeOut(GameNotifyTypesCode_TLMNDL.SET_TURN);
+                UIHelper.Log("------------SET_TURN---------------");
+                if (OnSetTurn != null)
+                {
+                    TurnData respData15 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnSetTurn(respData15);
+                }
+            }
+            else if (notifyType == 12)
+            {
+                StopTimeOut(GameNotifyTypesCode_TLMNDL.PASS_TURN);
+                UIHelper.Log("------------PASS_TURN---------------");
+                if (OnPassTurn != null)
+                {
+                    TurnData respData16 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnPassTurn(respData16);
+                }
+            }
+            else if (notifyType == 11)
+            {
+                StopTimeOut(GameNotifyTypesCode_TLMNDL.SUBMIT_TURN);
+                UIHelper.Log("------------SUBMIT_TURN---------------");
+                if (OnSubmitTurn != null)
+                {
+                    TurnData respData17 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnSubmitTurn(respData17);
+                }
+            }
+            else if (notifyType == 22)
+            {
+                UIHelper.Log("------------WHITE_WIN---------------");
+                if (OnWhiteWin != null)
+                {
+                    TurnData respData18 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnWhiteWin(respData18);
+                }
+            }
+            else if (notifyType == 20)
+            {
+                if (OnChat != null)
+                {
+                    RootChatData respData19 = ZenMessagePack.DeserializeObject<RootChatData>(payLoadBytes, 3);
+                    OnChat(respData19);
+                }
+            }
+            else if (notifyType == 53)
+            {
+                if (OnWorldChat != null)
+                {
+                    RootWorldChat respData20 = ZenMessagePack.DeserializeObject<RootWorldChat>(payLoadBytes, 3);
+                    OnWorldChat(respData20);
+                }
+            }
+            else if (notifyType == 55)
+            {
+                UIHelper.Log("------------DUT_3_BICH---------------");
+                if (OnDut3Bich != null)
+                {
+                    TurnData respData22 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnDut3Bich(respData22.userId);
+                }
+            }
+            else if (notifyType == 56)
+            {
+                UIHelper.Log("------------THOI_3_BICH---------------");
+                if (OnThoi3Bich != null)
+                {
+                    TurnData respData23 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnThoi3Bich(respData23.loserId, respData23.winnerId);
+                }
+            }
+            else if (notifyType == 26)
+            {
+                StopTimeOut(GameNotifyTypesCode_SAM.REQUEST_TURN);
+                UIHelper.Log("------------REQUEST_TURN---------------");
+                if (OnRequestTurn != null)
+                {
+                    TurnData respData24 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnRequestTurn(respData24);
+                }
+            }
+            else if (notifyType == 27)
+            {
+                StopTimeOut(GameNotifyTypesCode_SAM.CANCEL_TURN);
+                UIHelper.Log("------------CANCEL_TURN---------------");
+                if (OnCancelTurn != null)
+                {
+                    TurnData respData25 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnCancelTurn(respData25);
+                }
+            }
+            else if (notifyType == 28)
+            {
+                UIHelper.Log("------------RED_ALERT---------------");
+                if (OnRedAlert != null)
+                {
+                    TurnData respData26 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnRedAlert(respData26);
+                }
+            }
+            if (notifyType == 32)
+            {
+                if (Global._G.lobbyName.Contains("MAUBINH"))
+                {
+                    StopTimeOut(GameRequestTypesCode_MAUBINH.SUBMIT_SUITE);
+                    UIHelper.Log("----------------USER_SUBMIT_SUITE----------------------");
+                    TurnData respData27 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    if (OnUserSubmitSuite != null)
+                    {
+                        OnUserSubmitSuite(respData27);
+                    }
+                }
+                else if (Global._G.lobbyName.Contains("PHOM"))
+                {
+                    UIHelper.Log("------------PHOM_USER_SUBMIT_SUITE---------------");
+                    StopTimeOut(GameRequestTypesCode_PHOM.SUBMIT_SUITE);
+                    if (OnPHOMUserSubmitSuite != null)
+                    {
+                        JSONObject data = ZenMessagePack.DeserializeObject(payLoadBytes);
+                        if (data != null)
+                        {
+                            try
+                            {
+                                PHOM_TurnData turnData = new PHOM_TurnData();
+                                turnData.userId = (int)data["userId"].n;
+                                turnData.suites = data["suites"].list.Select((JSONObject x) => {
+                                    List<CardData> cards = new List<CardData>();
+                                    for (int i = 0; i < x.list.Count; i++)
+                                    {
+                                        cards.Add(JsonUtility.FromJson<CardData>(x[i].Print()));
+                                    }
+                                    return cards;
+                                }).ToList();
+                                OnPHOMUserSubmitSuite(turnData);
+                            }
+                            catch (Exception ex)
+                            {
+                                UIHelper.Log("PHOM_USER_SUBMIT_SUITE data in parsing: " + ex.Message, true);
+                            }
+                        }
+                        else
+                        {
+                            UIHelper.Log("PHOM_USER_SUBMIT_SUITE data is null", true);
+                        }
+                    }
+                }
+            }
+            else if (notifyType == 44)
+            {
+                StopTimeOut(GameRequestTypesCode_MAUBINH.CANCEL_SUBMIT_SUITE);
+                UIHelper.Log("----------------NOTIFY_CANCEL_SUBMIT_SUITE----------------------");
+                TurnData respData28 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                if (OnUserCancelSubmitSuite != null)
+                {
+                    OnUserCancelSubmitSuite(respData28);
+                }
+            }
+            else if (notifyType == 45)
+            {
+                UIHelper.Log("----------------NOTIFY_COMPARE_CHI----------------------");
+                MAUBINH_Chi respData29 = ZenMessagePack.DeserializeObject<MAUBINH_Chi>(payLoadBytes, 3);
+                if (OnCompareChi != null)
+                {
+                    OnCompareChi(respData29);
+                }
+            }
+            else if (notifyType == 29)
+            {
+                UIHelper.Log("------------USER_GET_CARD---------------");
+                StopTimeOut(GameRequestTypesCode_PHOM.GET_CARD);
+                if (OnUserGetCard != null)
+                {
+                    PHOM_TurnData respData30 = ZenMessagePack.DeserializeObject<PHOM_TurnData>(payLoadBytes, 3);
+                    OnUserGetCard(respData30);
+                }
+            }
+            else if (notifyType == 30)
+            {
+                UIHelper.Log("------------USER_TAKE_CARD---------------");
+                StopTimeOut(GameRequestTypesCode_PHOM.TAKE_CARD);
+                if (OnUserTakeCard != null)
+                {
+                    PHOM_TurnData respData31 = ZenMessagePack.DeserializeObject<PHOM_TurnData>(payLoadBytes, 3);
+                    OnUserTakeCard(respData31);
+                }
+            }
+            else if (notifyType == 31)
+            {
+                UIHelper.Log("------------ATTACH_CARD_TO_SUITE---------------");
+                StopTimeOut(GameRequestTypesCode_PHOM.ATTACH_CARD_TO_SUITE);
+                if (OnAttachCardToSuite != null)
+                {
+                    PHOM_TurnData respData32 = ZenMessagePack.DeserializeObject<PHOM_TurnData>(payLoadBytes, 3);
+                    OnAttachCardToSuite(respData32);
+                }
+            }
+            else if (notifyType == 33)
+            {
+                UIHelper.Log("------------CARDS_CHANGE---------------");
+                if (OnCardsChanged != null)
+                {
+                    TurnData respData33 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnCardsChanged(respData33);
+                }
+            }
+            else if (notifyType == 36)
+            {
+                UIHelper.Log("------------SET_SUBMIT_SUITE---------------");
+                if (OnSetSubmitSuite != null)
+                {
+                    TurnData respData34 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnSetSubmitSuite(respData34);
+                }
+            }
+            else if (notifyType == 37)
+            {
+                UIHelper.Log("------------SET_KEY_TURN---------------");
+                if (OnSetKeyTurn != null)
+                {
+                    TurnData respData35 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnSetKeyTurn(respData35);
+                }
+            }
+            else if (notifyType == 34)
+            {
+                UIHelper.Log("------------CANCEL_KEY_TURN---------------");
+                if (OnCancelKeyTurn != null)
+                {
+                    TurnData respData36 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnCancelKeyTurn(respData36);
+                }
+            }
+            else if (notifyType == 48)
+            {
+                UIHelper.Log("------------U_K---------------");
+                if (OnUK != null)
+                {
+                    TurnData respData37 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnUK(respData37);
+                }
+            }
+            else if (notifyType == 35)
+            {
+                UIHelper.Log("------------SHOW_HAND---------------");
+                if (OnShowHand != null)
+                {
+                    TurnData respData38 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnShowHand(respData38);
+                }
+            }
+            else if (notifyType == 38)
+            {
+                UIHelper.Log("------------NOTIFY_USER_SET_BET---------------");
+                if (OnSetBet != null)
+                {
+                    StopTimeOut(GameNotifyTypesCode_XOCDIA.NOTIFY_USER_SET_BET);
+                    CasinoTurnData respData39 = ZenMessagePack.DeserializeObject<CasinoTurnData>(payLoadBytes, 3);
+                    OnSetBet(respData39);
+                }
+                else if (OnNotifySetBet != null)
+                {
+                    CasinoTurnData respData40 = ZenMessagePack.DeserializeObject<CasinoTurnData>(payLoadBytes, 3);
+                    StopTimeOut(GameRequestTypesCode_BACAY.USER_SET_BET);
+                    OnNotifySetBet(respData40);
+                }
+            }
+            else if (notifyType == 58)
+            {
+                StopTimeOut(GameNotifyTypesCode_XOCDIA.NOTIFY_USER_CLEAR_BET);
+                UIHelper.Log("------------NOTIFY_USER_CLEAR_BET---------------");
+                if (OnClearBet != null)
+                {
+                    CasinoTurnData respData41 = ZenMessagePack.DeserializeObject<CasinoTurnData>(payLoadBytes, 3);
+                    OnClearBet(respData41);
+                }
+            }
+            else if (notifyType == 14)
+            {
+                UIHelper.Log("------------ROOM_STATE_CHANGED---------------");
+                if (OnRoomStateChanged != null)
+                {
+                    OnRoomStateChanged(payLoadBytes, 3);
+                }
+            }
+            else if (notifyType == 62)
+            {
+                UIHelper.Log("------------NOTIFY_MINI_ROOM_CHANGED---------------");
+                if (OnMiniRoomChanged != null)
+                {
+                    Mini_RootData respData43 = ZenMessagePack.DeserializeObject<Mini_RootData>(payLoadBytes, 3);
+                    OnMiniRoomChanged(respData43);
+                }
+            }
+            else if (notifyType == 39)
+            {
+                UIHelper.Log("----------------NOTIFY_ON_CHICKEN_BET----------------------");
+                CasinoTurnData respData44 = ZenMessagePack.DeserializeObject<CasinoTurnData>(payLoadBytes, 3);
+                if (OnNotifyChickenBet != null)
+                {
+                    OnNotifyChickenBet(respData44);
+                }
+            }
+            else if (notifyType == 40)
+            {
+                UIHelper.Log("----------------USER_RAISE----------------------");
+                StopTimeOut(GameRequestTypesCode_LIENG.USER_RAISE);
+                TurnData respData45 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                if (OnUserRaise != null)
+                {
+                    OnUserRaise(respData45);
+                }
+            }
+            else if (notifyType == 41)
+            {
+                UIHelper.Log("----------------USER_CALL----------------------");
+                StopTimeOut(GameRequestTypesCode_LIENG.USER_CALL);
+                TurnData respData46 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                if (OnUserCall != null)
+                {
+                    OnUserCall(respData46);
+                }
+            }
+            else if (notifyType == 42)
+            {
+                UIHelper.Log("----------------USER_FOLD----------------------");
+                StopTimeOut(GameRequestTypesCode_LIENG.USER_FOLD);
+                TurnData respData47 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                if (OnUserFold != null)
+                {
+                    OnUserFold(respData47);
+                }
+            }
+            else if (notifyType == 43)
+            {
+                UIHelper.Log("----------------CALCULATE_POT----------------------");
+                TurnData respData48 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                if (OnCalculatePot != null)
+                {
+                    OnCalculatePot(respData48);
+                }
+            }
+        }
+        catch (Exception ex)
+        {
+            UIHelper.Log("notifyType: " + notifyType + "---throw Exception: " + ex.Message, true);
+        }
+    }
+
+    private void OnResponse(int requestType, int resultCode, byte[] payLoad)
+    {
+        tcpLastSendTime = Time.time;
+        if (resultCode == (int)2)
+        {
+            Debug.Log("Session Expired: INVALID_SESSION from sendKeepAlive");
+            onSessionExpired();
+        }
+
+        if (requestType == 1)
+        {
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            status = resultCode;
+            RootUserData response2;
+            if (status == 0)
+            {
+                response2 = ZenMessagePack.DeserializeObject<RootUserData>(payLoad, 3);
+                WarpConfig.session_id = response2.sessionid;
+                if (isRecovery)
+                {
+                    isRecovery = false;
+                }
+            }
+            else
+            {
+                WarpChannel.Channel.isConnected = false;
+                connectionState = (int)2;
+                response2 = null;
+            }
+            if (onLoginDone != null)
+            {
+                onLoginDone(status, response2);
+            }
+        }
+        else if (requestType == 4)
+        {
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            if (onSignOutDone != null)
+            {
+                status = resultCode;
+                if (resultCode == 0)
+                {
+                    Debug.Log("SIGNOUT DONE");
+                }
+                onSignOutDone(resultCode);
+            }
+        }
+        else if (requestType == 5)
+        {
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            if (onGetUserInfoDone != null)
+            {
+                status = resultCode;
+                RootUserInfo response4;
+                if (status == 0)
+                {
+                    response4 = ZenMessagePack.DeserializeObject<RootUserInfo>(payLoad, 3);
+                }
+                else
+                {
+                    response4 = null;
+                }
+                onGetUserInfoDone(status, response4);
+            }
+        }
+        else if (requestType == 6)
+        {
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            if (onUpdateAvatarDone != null)
+            {
+                status = resultCode;
+                onUpdateAvatarDone(status);
+            }
+        }
+        else if (requestType == 7)
+        {
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            if (onClaimRewardDone != null)
+            {
+                status = resultCode;
+                onClaimRewardDone(status);
+            }
+        }
+        else if (requestType == 8)
+        {
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            if (onGetConfigDone != null && resultCode == 0)
+            {
+                status = resultCode;
+                RootConfig response7;
+                if (status == 0)
+                {
+                    response7 = ZenMessagePack.DeserializeObject<RootConfig>(payLoad, 3);
+                }
+                else
+                {
+                    response7 = null;
+                }
+                onGetConfigDone(status, response7);
+            }
+        }
+        else if (requestType == 10)
+        {
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            if (onJoinLobbyDone != null)
+            {
+                status = resultCode;
+                onJoinLobbyDone(status);
+            }
+        }
+        else if (requestType == 11)
+        {
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            if (onSubscribeLobbyDone != null)
+            {
+                status = resultCode;
+                RootRoom response9;
+                if (status == 0)
+                {
+                    response9 = ZenMessagePack.DeserializeObject<RootRoom>(payLoad, 3);
+                }
+                else
+                {
+                    response9 = null;
+                }
+                onSubscribeLobbyDone(status, response9);
+            }
+        }
+        else if (requestType == 12)
+        {
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            if (onUnsubscribeLobbyDone != null)
+            {
+                status = resultCode;
+                onUnsubscribeLobbyDone(status);
+            }
+        }
+        else if (requestType == 13)
+        {
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            if (onLeaveLobbyDone != null)
+            {
+                status = resultCode;
+                onLeaveLobbyDone(status);
+            }
+        }
+        else if (requestType == 14)
+        {
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            if (onListLobbiesDone != null)
+            {
+                status = resultCode;
+                RootLobby response12;
+                if (status == 0)
+                {
+                    response12 = ZenMessagePack.DeserializeObject<RootLobby>(payLoad, 3);
+                }
+                else
+                {
+                    response12 = null;
+                }
+                onListLobbiesDone(status, response12);
+            }
+        }
+        else if (requestType == 17)
+        {
+            status = resultCode; listRooms response3;
+            if (status == 0)
+            {
+                response3 = ZenMessagePack.DeserializeObject<listRooms>(payLoad, 3);
+                list_game.instance.InitRoomNew(response3);
+            }
+            else
+            {
+                response3 = null;
+            }
+        }
+        else if (requestType == 16)
+        {
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            InviteFriend.data = ZenMessagePack.DeserializeObject(payLoad);
+            InviteFriend.ins.show();
+        }
+        else if (requestType == 22)
+        {
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            if (onJoinRoomDone != null)
+            {
+                status = resultCode;
+                Room response14;
+                if (status == 0)
+                {
+                    response14 = ZenMessagePack.DeserializeObject<Room>(payLoad, 3);
+                }
+                else
+                {
+                    response14 = null;
+                }
+                onJoinRoomDone(status, response14);
+            }
+        }
+        else if (requestType == 27)
+        {
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            if (onGetRoomsDone != null)
+            {
+                status = resultCode;
+                RootRoomSlot response15;
+                if (status == 0)
+                {
+                    response15 = ZenMessagePack.DeserializeObject<RootRoomSlot>(payLoad, 3);
+                }
+                else
+                {
+                    response15 = null;
+                }
+                onGetRoomsDone(status, response15);
+            }
+        }
+        else if (requestType == 30)
+        {
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            countPendingKeepAlives = 0;
+            countPendingRecovery = 0;
+            if (connectionState == (int)4)
+            {
+                reader.Close();
+                reader = null;
+                currentData = null;
+                UIHelper.Log("RECOVERING: Done!", true);
+                connectionState = (int)0;
+                TemplateWarpRequestBuilder.onLogin(true);
+                if (OnReconnected != null)
+                {
+                    OnReconnected(resultCode);
+                }
+            }
+        }
+        else if (requestType == 40)
+        {
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            if (onGetUserAchievementDone != null)
+            {
+                status = resultCode;
+                RootAchievement response16;
+                if (status == 0)
+                {
+                    response16 = ZenMessagePack.DeserializeObject<RootAchievement>(payLoad, 3);
+                }
+                else
+                {
+                    response16 = null;
+                }
+                onGetUserAchievementDone(status, response16);
+            }
+        }
+        else if (requestType == 41)
+        {
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            if (onAddFriendsDone != null)
+            {
+                status = resultCode;
+                onAddFriendsDone(status);
+            }
+        }
+        else if (requestType == 42)
+        {
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            if (onGetFriendsDone != null)
+            {
+                status = resultCode;
+                RootFriend response18;
+                if (status == 0)
+                {
+                    response18 = ZenMessagePack.DeserializeObject<RootFriend>(payLoad, 3);
+                }
+                else
+                {
+                    response18 = null;
+                }
+                onGetFriendsDone(status, response18);
+            }
+        }
+        else if (requestType == 43)
+        {
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            if (onSentMessageDone != null)
+            {
+                status = resultCode;
+                onSentMessageDone(status);
+            }
+        }
+        else if (requestType == 44)
+        {
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            if (onGetMessagesDone != null)
+            {
+                status = resultCode;
+                RootMessage response19;
+                if (status == 0)
+                {
+                    response19 = ZenMessagePack.DeserializeObject<RootMessage>(payLoad, 3);
+                }
+                else
+                {
+                    response19 = null;
+                }
+                onGetMessagesDone(status, response19);
+            }
+        }
+        else if (requestType == 46)
+        {
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            if (onChangePasswordDone != null)
+            {
+                status = resultCode;
+                onChangePasswordDone(status);
+            }
+        }
+        else if (requestType == 47)
+        {
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            if (onUpdateUserInfoDone != null)
+            {
+                status = resultCode;
+                onUpdateUserInfoDone(status);
+            }
+        }
+        else if (requestType == 48)
+        {
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            if (onChangeOwnerDone != null)
+            {
+                status = resultCode;
+                onChangeOwnerDone(status);
+            }
+        }
+        else if (requestType == 49)
+        {
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            if (onReadMessageDone != null)
+            {
+                status = resultCode;
+                RootMessage response20;
+                if (status == 0)
+                {
+                    response20 = ZenMessagePack.DeserializeObject<RootMessage>(payLoad, 3);
+                }
+                else
+                {
+                    response20 = null;
+                }
+                onReadMessageDone(status, response20);
+            }
+        }
+        else if (requestType == 50)
+        {
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            if (onDeleteMessagesDone != null)
+            {
+                status = resultCode;
+                onDeleteMessagesDone(status);
+            }
+        }
+        else if (requestType == 53)
+        {
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            if (onGetSystemMessageDone != null)
+            {
+                status = resultCode;
+                RootSystemMessage response21;
+                if (status == 0)
+                {
+                    response21 = ZenMessagePack.DeserializeObject<RootSystemMessage>(payLoad, 3);
+                }
+                else
+                {
+                    response21 = null;
+                }
+                onGetSystemMessageDone(status, response21);
+            }
+        }
+        else if (requestType == 54)
+        {
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            if (onGetSMSConfig != null)
+            {
+                status = resultCode;
+                JSONObject response22;
+                if (status == 0)
+                {
+                    response22 = ZenMessagePack.DeserializeObject(payLoad);
+                }
+                else
+                {
+                    response22 = null;
+                }
+                onGetSMSConfig(status, response22);
+            }
+        }
+        else if (requestType == 55)
+        {
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            if (onCardTopupDone != null)
+            {
+                status = resultCode;
+                onCardTopupDone(status);
+            }
+        }
+        else if (requestType == 56)
+        {
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            if (onGetKoinExchangeDone != null)
+            {
+                status = resultCode;
+                RootTopup response23;
+                if (status == 0)
+                {
+                    response23 = ZenMessagePack.DeserializeObject<RootTopup>(payLoad, 3);
+                }
+                else
+                {
+                    response23 = null;
+                }
+                onGetKoinExchangeDone(status, response23);
+            }
+        }
+        else if (requestType == 62)
+        {
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            if (onTopUserDone != null)
+            {
+                status = resultCode;
+                RootTopUser response24;
+                if (status == 0)
+                {
+                    response24 = ZenMessagePack.DeserializeObject<RootTopUser>(payLoad, 3);
+                }
+                else
+                {
+                    response24 = null;
+                }
+                onTopUserDone(status, response24);
+            }
+        }
+        else if (requestType == 91)
+        {
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            if (onCashoutHistoryDone != null)
+            {
+                status = resultCode;
+                RootCashoutHistory response25;
+                if (status == 0)
+                {
+                    response25 = ZenMessagePack.DeserializeObject<RootCashoutHistory>(payLoad, 3);
+                }
+                else
+                {
+                    response25 = null;
+                }
+                onCashoutHistoryDone(status, response25);
+            }
+        }
+        else if (requestType == 65)
+        {
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            if (onGetUserStatDone != null)
+            {
+                status = resultCode;
+                RootStat response26;
+                if (status == 0)
+                {
+                    response26 = ZenMessagePack.DeserializeObject<RootStat>(payLoad, 3);
+                }
+                else
+                {
+                    response26 = new RootStat();
+                }
+                onGetUserStatDone(status, response26);
+            }
+        }
+        else if (requestType == 66)
+        {
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            if (onGetDailyMissionDone != null)
+            {
+                status = resultCode;
+                RootAchievement response27;
+                if (status == 0)
+                {
+                    response27 = ZenMessagePack.DeserializeObject<RootAchievement>(payLoad, 3);
+                }
+                else
+                {
+                    response27 = null;
+                }
+                onGetDailyMissionDone(status, response27);
+            }
+        }
+        else if (requestType == 67)
+        {
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            if (onGetDailyBonusDone != null)
+            {
+                status = resultCode;
+                Reward response28;
+                if (status == 0)
+                {
+                    response28 = ZenMessagePack.DeserializeObject<Reward>(payLoad, 3);
+                }
+                else
+                {
+                    response28 = null;
+                }
+                onGetDailyBonusDone(status, response28);
+            }
+        }
+        else if (requestType == 68)
+        {
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            if (onGetAchievementBonusDone != null)
+            {
+                status = resultCode;
+                Reward response29;
+                if (status == 0)
+                {
+                    response29 = ZenMessagePack.DeserializeObject<Reward>(payLoad, 3);
+                }
+                else
+                {
+                    response29 = null;
+                }
+                onGetAchievementBonusDone(status, response29);
+            }
+        }
+        else if (requestType == 69)
+        {
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            if (onUserMessageCountDone != null)
+            {
+                status = resultCode;
+                UserMessageCount response30;
+                if (status == 0)
+                {
+                    response30 = ZenMessagePack.DeserializeObject<UserMessageCount>(payLoad, 3);
+                }
+                else
+                {
+                    response30 = null;
+                }
+                onUserMessageCountDone(status, response30);
+            }
+        }
+        else if (requestType == 70)
+        {
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            if (onGetCurrentDailyLoginDone != null)
+            {
+                status = resultCode;
+                JSONObject response31;
+                if (status == 0)
+                {
+                    response31 = ZenMessagePack.DeserializeObject(payLoad);
+                    Debug.Log("DATA: " + response31);
+                }
+                else
+                {
+                    response31 = null;
+                }
+                onGetCurrentDailyLoginDone(status, response31);
+            }
+        }
+        else if (requestType == 71)
+        {
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            if (onGetPromotionConfigureDone != null)
+            {
+                status = resultCode;
+                PromotionConfig response32;
+                if (status == 0)
+                {
+                    response32 = ZenMessagePack.DeserializeObject<PromotionConfig>(payLoad, 3);
+                }
+                else
+                {
+                    response32 = null;
+                }
+                onGetPromotionConfigureDone(status, response32);
+            }
+        }
+        else if (requestType == 72)
+        {
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            if (onFeedbackDone != null)
+            {
+                Debug.Log("FEEDBACK DONE");
+                status = resultCode;
+                onFeedbackDone(status);
+            }
+        }
+        else if (requestType == 80)
+        {
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            if (onIAPTopupDone != null)
+            {
+                status = resultCode;
+                onIAPTopupDone(status);
+            }
+        }
+        else if (requestType == 83)
+        {
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            if (onDeleteFriendDone != null)
+            {
+                status = resultCode;
+                onDeleteFriendDone(status);
+            }
+        }
+        else if (requestType == 84)
+        {
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            if (onTopUserDone != null)
+            {
+                status = resultCode;
+                RootTopUser response33;
+                if (status == 0)
+                {
+                    response33 = ZenMessagePack.DeserializeObject<RootTopUser>(payLoad, 3);
+                }
+                else
+                {
+                    response33 = null;
+                }
+                onTopUserDone(status, response33);
+            }
+        }
+        else if (requestType == 86)
+        {
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            if (onConvertGoldToCoinDone != null)
+            {
+                status = resultCode;
+                UserData response34;
+                if (status == 0)
+                {
+                    response34 = ZenMessagePack.DeserializeObject<UserData>(payLoad, 3);
+                }
+                else
+                {
+                    response34 = null;
+                }
+                onConvertGoldToCoinDone(status, response34);
+            }
+        }
+        else if (requestType == 87)
+        {
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            if (onCashOutDone != null)
+            {
+                status = resultCode;
+                CashoutData response35;
+                if (status == 0)
+                {
+                    response35 = ZenMessagePack.DeserializeObject<CashoutData>(payLoad, 3);
+                }
+                else
+                {
+                    response35 = null;
+                }
+                onCashOutDone(status, response35);
+            }
+        }
+        else if (requestType == 89)
+        {
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            if (onTopUserDone != null)
+            {
+                status = resultCode;
+                RootTopUser response36;
+                if (status == 0)
+                {
+                    response36 = ZenMessagePack.DeserializeObject<RootTopUser>(payLoad, 3);
+                }
+                else
+                {
+                    response36 = null;
+                }
+                onTopUserDone(status, response36);
+            }
+        }
+        else if (requestType == 92)
+        {
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            if (onRewardListDone != null)
+            {
+                status = resultCode;
+                RootCashout response37;
+                if (status == 0)
+                {
+                    response37 = ZenMessagePack.DeserializeObject<RootCashout>(payLoad, 3);
+                }
+                else
+                {
+                    response37 = null;
+                }
+                onRewardListDone(status, response37);
+            }
+        }
+        else if (requestType == 93)
+        {
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            if (onListGameDone != null)
+            {
+                status = resultCode;
+                RootGame response38;
+                if (status == 0)
+                {
+                    response38 = ZenMessagePack.DeserializeObject<RootGame>(payLoad, 3);
+                }
+                else
+                {
+                    response38 = null;
+                }
+                onListGameDone(status, response38);
+            }
+        }
+        else if (requestType == 94)
+        {
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            if (onSubGameDone != null)
+            {
+                status = resultCode;
+                onSubGameDone(status);
+            }
+        }
+        else if (requestType == 95)
+        {
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            if (onUnsubGameDone != null)
+            {
+                status = resultCode;
+                onUnsubGameDone(status);
+            }
+        }
+        else if (requestType == 96)
+        {
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            if (onTaiXiuRequestDone != null)
+            {
+                status = resultCode;
+                TaiXiuData data2 = ZenMessagePack.DeserializeObject<TaiXiuData>(payLoad, 3);
+                onTaiXiuRequestDone(status, data2, payLoad);
+            }
+        }
+        else if (requestType == 101)
+        {
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            if (onTransferGoldDone != null)
+            {
+                status = resultCode;
+                UserData response40;
+                if (status == 0)
+                {
+                    response40 = ZenMessagePack.DeserializeObject<UserData>(payLoad, 3);
+                }
+                else
+                {
+                    response40 = null;
+                }
+                onTransferGoldDone(status, response40);
+            }
+        }
+        else if (requestType == 103)
+        {
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            if (onGiftCodeDone != null)
+            {
+                status = resultCode;
+                onGiftCodeDone(status);
+            }
+        }
+        else if (requestType == 104)
+        {
+            Debug.Log("GET_CARD_PROVIDER_CONFIG");
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            if (onCardProviderConfigDone != null)
+            {
+                status = resultCode;
+                RootCardProvider response41;
+                if (status == 0)
+                {
+                    response41 = ZenMessagePack.DeserializeObject<RootCardProvider>(payLoad, 3);
+                }
+                else
+                {
+                    response41 = null;
+                }
+                onCardProviderConfigDone(status, response41);
+            }
+        }
+        else if (requestType == 29)
+        {
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            UIHelper.Log("------------GET_ROOM_INFO---------------");
+            if (OnGetRoomInfo != null)
+            {
+                OnGetRoomInfo(requestType, resultCode, payLoad);
+            }
+        }
+        else if (requestType == 25)
+        {
+            StopTimeOut((WarpRequestTypeCode)requestType);
+            UIHelper.Log("------------LEAVE_ROOM_request---------------");
+            if (OnLeaveRoom != null)
+            {
+                OnLeaveRoom(Global._G.user.id, resultCode);
+            }
+        }
+        if (requestType == 28)
+        {
+            if (resultCode == 0)
+            {
+                if (Global._G.lobbyName == "SLOT")
+                {
+                    JSONObject data3 = ZenMessagePack.DeserializeObject(payLoad);
+                    if (data3 == null)
+                    {
+                        UIHelper.Log("OnResponse: slot data is null", true);
+                    }
+                    else if ((int)data3["type"].n == 202)
+                    {
+                        StopTimeOut(GameRequestTypesCode_SLOT.START_MATCH);
+                        UIHelper.Log("------------GameRequestTypesCode_SLOT.START_MATCH---------------");
+                        if (OnSlotStart != null)
+                        {
+                            OnSlotStart(data3);
+                        }
+                    }
+                    else if ((int)data3["type"].n == 221)
+                    {
+                        StopTimeOut(GameRequestTypesCode_SLOT.GET_JACKPOT_HISTORY);
+                        UIHelper.Log("------------GameRequestTypesCode_SLOT.GET_JACKPOT_HISTORY---------------");
+                        SLOT_ResultData respData61 = ZenMessagePack.DeserializeObject<SLOT_ResultData>(payLoad, 3);
+                        if (OnSlotHuHistory != null)
+                        {
+                            OnSlotHuHistory(respData61);
+                        }
+                    }
+                    else if ((int)data3["type"].n == 222)
+                    {
+                        StopTimeOut(GameRequestTypesCode_SLOT.GET_USER_HISTORY);
+                        UIHelper.Log("------------GameRequestTypesCode_SLOT.GET_USER_HISTORY---------------");
+                        SLOT_ResultData respData62 = ZenMessagePack.DeserializeObject<SLOT_ResultData>(payLoad, 3);
+                        if (OnSlotUserHistory != null)
+                        {
+                            OnSlotUserHistory(respData62);
+                        }
+                    }
+                }
+                else
+                {
+                    UpdatePeerData response42 = ZenMessagePack.DeserializeObject<UpdatePeerData>(payLoad, 3);
+                    if (response42.type == 220)
+                    {
+                        StopTimeOut(WarpRequestTypeCode.GET_PLAYERS_IN_ROOM);
+                        UIHelper.Log("------------GET_PLAYERS_IN_ROOM---------------");
+                        if (OnGetPlayers != null)
+                        {
+                            OnGetPlayers(response42.users);
+                        }
+                    }
+                }
+            }
+            else if (resultCode == 32)
+            {
+                StopTimeOut(GameNotifyTypesCode_XOCDIA.NOTIFY_USER_SET_BET);
+                BadData respData63 = ZenMessagePack.DeserializeObject<BadData>(payLoad, 3);
+                if (respData63.type == 214)
+                {
+                    UIHelper.Toast("Bạn không thể đặt quá 3 cửa", -130);
+                }
+            }
+            else if (resultCode == 4)
+            {
+                UIHelper.Log("------------BAD_REQUEST---------------");
+                BadData respData64 = ZenMessagePack.DeserializeObject<BadData>(payLoad, 3);
+                if (respData64.type == 205)
+                {
+                    StopTimeOut(WarpRequestTypeCode.SET_UNREADY);
+                    UIHelper.Toast("Đang trong ván chơi, không thể bỏ sẵn sàng", -130);
+                }
+                else if (respData64.type == 204)
+                {
+                    StopTimeOut(GameNotifyTypesCode_TLMNDL.SUBMIT_TURN);
+                    UIHelper.Toast("Đánh bài không hợp lệ", -130);
+                    if (OnSubmitFailed != null)
+                    {
+                        OnSubmitFailed();
+                    }
+                }
+                else if (respData64.type == 203)
+                {
+                    StopTimeOut(GameNotifyTypesCode_TLMNDL.PASS_TURN);
+                    UIHelper.Toast("Không thể bỏ lượt", -130);
+                }
+                else if (respData64.type == 202)
+                {
+                    StopTimeOut(WarpNotifyTypeCode.START_MATCH);
+                    if (respData64.desc.Contains("enough"))
+                    {
+                        UIHelper.Toast("Chưa đủ người chơi", -130);
+                    }
+                    else
+                    {
+                        UIHelper.Toast("Người chơi chưa sẵn sàng", -130);
+                    }
+                }
+                else if (respData64.type == 209 || respData64.type == 20)
+                {
+                    StopTimeOut(GameRequestTypesCode_PHOM.TAKE_CARD);
+                    UIHelper.Toast("Không thể ăn được", -130);
+                }
+                else if (respData64.type == 208)
+                {
+                    StopTimeOut(GameRequestTypesCode_PHOM.GET_CARD);
+                    UIHelper.Toast("Không thể bốc được", -130);
+                }
+                else if (respData64.type == 210)
+                {
+                    StopTimeOut(GameRequestTypesCode_PHOM.ATTACH_CARD_TO_SUITE);
+                    UIHelper.Toast("Không thể gửi được", -130);
+                }
+                else if (respData64.type == 211)
+                {
+                    StopTimeOut(GameRequestTypesCode_PHOM.SUBMIT_SUITE);
+                    UIHelper.Toast("Phỏm ko hợp lệ", -130);
+                }
+                else
+                {
+                    UIHelper.Log("BAD_REQUEST: (" + respData64.type + ")" + respData64.desc, true);
+                    UIHelper.Toast("Có lỗi xảy ra, vui lòng thử lại (" + respData64.type + ")", -130);
+                }
+            }
+            else if (resultCode == 12)
+            {
+                StopTimeOut(GameNotifyTypesCode_XOCDIA.NOTIFY_USER_SET_BET);
+                UIHelper.Log("------------ROOM_STARTED---------------");
+                BadData respData65 = ZenMessagePack.DeserializeObject<BadData>(payLoad, 3);
+                if (respData65.type == 214)
+                {
+                    StopTimeOut(GameNotifyTypesCode_XOCDIA.NOTIFY_USER_SET_BET);
+                    UIHelper.Toast("Hiện tại chưa thể đặt cửa", -130);
+                }
+            }
+            else if (resultCode == 22)
+            {
+                StopTimeOut(GameNotifyTypesCode_XOCDIA.NOTIFY_USER_SET_BET);
+                UIHelper.Log("------------INVALID_CHIP_MAX_BET---------------");
+                BadData respData66 = ZenMessagePack.DeserializeObject<BadData>(payLoad, 3);
+                if (respData66.type == 214)
+                {
+                    StopTimeOut(GameNotifyTypesCode_XOCDIA.NOTIFY_USER_SET_BET);
+                    UIHelper.Toast("Không đủ tiền", -130);
+                }
+            }
+            else if (resultCode == 24 || resultCode == 15)
+            {
+                StopTimeOut(GameNotifyTypesCode_XOCDIA.NOTIFY_USER_SET_BET);
+                UIHelper.Log("------------INVALID_CHIP_MIN_BET | INVALID_CHIP---------------");
+                BadData respData67 = ZenMessagePack.DeserializeObject<BadData>(payLoad, 3);
+                if (respData67.type == 214)
+                {
+                    StopTimeOut(GameNotifyTypesCode_XOCDIA.NOTIFY_USER_SET_BET);
+                    UIHelper.Toast("Không đủ tiền", -130);
+                }
+                if (respData67.type == 202)
+                {
+                    StopTimeOut(GameRequestTypesCode_SLOT.START_MATCH);
+                    UIHelper.Toast("Không đủ tiền", -130);
+                    if (OnSlotStartFailed != null)
+                    {
+                        OnSlotStartFailed();
+                    }
+                }
+            }
+        }
+        else if (requestType == 98 || requestType == 97 || requestType == 96)
+        {
+            if (resultCode == 0)
+            {
+                Mini_RootData respData68 = ZenMessagePack.DeserializeObject<Mini_RootData>(payLoad, 3);
+                StopTimeOut((MINIGAME)respData68.type);
+                if (OnMinigameResponse != null)
+                {
+                    OnMinigameResponse(respData68);
+                }
+            }
+            else if (resultCode == 24)
+            {
+                BadData respData69 = ZenMessagePack.DeserializeObject<BadData>(payLoad, 3);
+                UIHelper.Toast("Không đủ tiền", -130).gameObject.transform.SetParent(UIHelper.instance.currentCanvas.transform);
+                StopTimeOut((MINIGAME)respData69.type);
+            }
+            else if (resultCode == 4)
+            {
+                Mini_RootData data4 = new Mini_RootData();
+                data4.type = 24;
+                if (OnMinigameResponse != null)
+                {
+                    OnMinigameResponse(data4);
+                }
+                UIHelper.Toast("Có lỗi xảy ra. Vui lòng thử lại...", -130).gameObject.transform.SetParent(UIHelper.instance.currentCanvas.transform);
+            }
+            else
+            {
+                UIHelper.Log(string.Concat(new object[]
+                {
+                    "MINIGAME requestType: ",
+                    (MINIGAME_ID)requestType,
+                    "    resultCode: ",
+                    resultCode
+                }), true);
+            }
+        }
+    }
+
+    private void SendRequest(int calltype, int requestType, int requestId, long sessionId, int reserved, int payloadType, MemoryStream stream)
+    {
+        try
+        {
+            if (WarpChannel.Channel.client_socket != null && WarpChannel.Channel.client_socket.isConnected)
+            {
+                BinaryWriter writerStream = new BinaryWriter(new MemoryStream());
+                byte[] payload = stream.ToArray();
+                writerStream.Write((byte)calltype);
+                writerStream.Write((byte)requestType);
+                writerStream.Write(BitConverter.GetBytes((int)sessionId).Reverse().ToArray());
+                writerStream.Write(BitConverter.GetBytes(requestId).Reverse().ToArray());
+                writerStream.Write((byte)reserved);
+                writerStream.Write((byte)payloadType);
+                writerStream.Write(BitConverter.GetBytes(payload.Length).Reverse().ToArray());
+                writerStream.Write(payload);
+                byte[] dataSend = (writerStream.BaseStream as MemoryStream).ToArray();
+                WarpChannel.Channel.socket_send(dataSend);
+            }
+            else
+            {
+                Debug.Log("Socket write failed with error:  " + WarpChannel.Channel.client_socket.isConnected);
+            }
+        }
+        catch (Exception e)
+        {
+            UIHelper.Log("Socket write failed with Exception:  " + e.Message, true);
+        }
+    }
+
+    private void SendRequest(int requestTypeCode, MemoryStream stream)
+    {
+        int requestId = 0;
+        int reserved = 0;
+        if (stream != null)
+        {
+            SendRequest(0, requestTypeCode, requestId, WarpConfig.session_id, reserved, 3, stream);
+        }
+        else
+        {
+            ZenDictionary extData = new ZenDictionary();
+            extData.Add("z", string.Empty);
+            SendRequest(0, requestTypeCode, requestId, WarpConfig.session_id, reserved, 3, extData.ToStream());
+        }
+    }
+
+    private IEnumerator CreateTimeOut(float timeOutDuration, Action onTimeOut)
+    {
+        yield return new WaitForSeconds(timeOutDuration);
+        onTimeOut();
+    }
+
+    private void StopTimeOut(object requestType)
+    {
+        UIHelper.Loading(false);
+        Coroutine coroutine;
+        if (timeOutHelper.TryGetValue(requestType + string.Empty, out coroutine))
+        {
+            StopCoroutine(coroutine);
+            timeOutHelper.Remove(requestType + string.Empty);
+        }
+    }
+
+    private void PrintDebug(int type, int resultCode, byte[] payLoadBytes)
+    {
+        try
+        {
+            string message = string.Empty;
+            if (resultCode >= 0)
+            {
+                message = string.Format("OnRequest resultCode:{0} type:{1}", resultCode, type);
+            }
+            else
+            {
+                message = string.Format("OnNotify type:{0}", type);
+            }
+            UIHelper.Log("---------------" + message);
+        }
+        catch (Exception e)
+        {
+            UIHelper.Log("---------------PrintDebug: " + e.Message, true);
+        }
+    }
+
+    public void Send(object requestTypeCode, MemoryStream data, Action onTimeOutAction, float timeOutDuration = -1f)
+    {
+        if (timeOutHelper.IsWorking(requestTypeCode.ToString()))
+        {
+            UIHelper.Log(requestTypeCode.ToString() + " is requesting...", true);
+            return;
+        }
+        if (onTimeOutAction != null)
+        {
+            object currentObject = requestTypeCode;
+            IEnumerator iEnumerator = CreateTimeOut((timeOutDuration == -1f) ? recieveTimeOut : timeOutDuration, delegate
+            {
+                StopTimeOut(currentObject);
+                onTimeOutAction();
+            });
+            timeOutHelper.Start(requestTypeCode.ToString(), StartCoroutine(iEnumerator));
+        }
+        SendRequest((int)requestTypeCode, data);
+    }
+
+    public void Send(object requestTypeCode, MemoryStream data)
+    {
+        if (timeOutHelper.IsWorking(requestTypeCode.ToString()))
+        {
+            UIHelper.Log(requestTypeCode.ToString() + " is requesting...", true);
+            return;
+        }
+        SendRequest((int)requestTypeCode, data);
+    }
+
+    public void Send(object requestTypeCode, object notifyTypeCode, MemoryStream data, Action onTimeOutAction, float timeOutDuration = -1f)
+    {
+        if (timeOutHelper.IsWorking(notifyTypeCode.ToString()))
+        {
+            UIHelper.Log(notifyTypeCode.ToString() + " is requesting..", true);
+            return;
+        }
+        if (onTimeOutAction != null)
+        {
+            object currentObject = notifyTypeCode;
+            IEnumerator iEnumerator = CreateTimeOut((timeOutDuration == -1f) ? recieveTimeOut : timeOutDuration, delegate
+            {
+                StopTimeOut(currentObject);
+                onTimeOutAction();
+            });
+            timeOutHelper.Start(notifyTypeCode.ToString(), StartCoroutine(iEnumerator));
+        }
+        SendRequest((int)requestTypeCode, data);
+    }
+
+    public delegate void AttachCardToSuiteDelegate(PHOM_TurnData turn);
+
+    public delegate void CalculatePotDelegate(TurnData turn);
+
+    public delegate void CancelKeyTurnDelegate(TurnData turn);
+
+    public delegate void CancelTurnDelegate(TurnData turn);
+
+    public delegate void CardsChangedDelegate(TurnData turn);
+
+    public delegate void ChatDelegate(RootChatData data);
+
+    public delegate void ChipChangedDelegate(List<UserData> data);
+
+    public delegate void CompareChiDelegate(MAUBINH_Chi data);
+
+    public delegate void Dut3BichDelegate(int userId);
+
+    public delegate void EndMatchDelegate(byte[] payLoadBytes);
+
+    public delegate void GetPlayerDelegate(List<UserData> users);
+
+    public delegate void GetRoomInfoDelegate(int requestType, int resultCode, byte[] payLoad);
+
+    public delegate void HeadlineDelegate(RootChatData data);
+
+    public delegate void JoinRoomDelegate(Room data);
+
+    public delegate void KickUserDelegate(int userId);
+
+    public delegate void LeaveRoomDelegate(int userId, int resultCode);
+
+    public delegate void LoginDelegate(byte[] data);
+
+    public delegate void MiniRoomChangedDelegate(Mini_RootData data);
+
+    public delegate void MinigameResponseDelegate(Mini_RootData data);
+
+    public delegate void NotifyOnChickenBetDelegate(CasinoTurnData turn);
+
+    public delegate void NotifySetBetDelegate(CasinoTurnData turn);
+
+    public delegate void NotifyUserClearBetDelegate(CasinoTurnData casinoTurn);
+
+    public delegate void NotifyUserSetBetDelegate(CasinoTurnData casinoTurn);
+
+    public delegate void PHOM_UserSubmitSuiteDelegate(PHOM_TurnData turn);
+
+    public delegate void PassOwnerDelegate(TurnData data);
+
+    public delegate void PassTurnDelegate(TurnData data);
+
+    public delegate void ReconnectedDelegate(int resultCode);
+
+    public delegate void RedAlertDelegate(TurnData turn);
+
+    public delegate void RequestTurnDelegate(TurnData turn);
+
+    public delegate void RoomStateChangedDelegate(byte[] payloads, int payloadType);
+
+    public delegate void SetKeyTurnDelegate(TurnData turn);
+
+    public delegate void SetReadyDelegate(TurnData data);
+
+    public delegate void SetSubmitSuiteDelegate(TurnData turn);
+
+    public delegate void SetTurnDelegate(TurnData data);
+
+    public delegate void SetUnreadyDelegate(TurnData data);
+
+    public delegate void ShowHandDelegate(TurnData turn);
+
+    public delegate void SlotHuHistoryDelegate(SLOT_ResultData data);
+
+    public delegate void SlotStartFailed();
+
+    public delegate void SlotStartMatchDelegate(JSONObject data);
+
+    public delegate void SlotUserHistoryDelegate(SLOT_ResultData data);
+
+    public delegate void StartMatchDelegate(byte[] payLoadBytes);
+
+    public delegate void SubmitTurnDelegate(TurnData data);
+
+    public delegate void SubmitTurnFailedDelegate();
+
+    public delegate void Thoi3BichDelegate(int loserId, int winnerId);
+
+    public delegate void UKDelegate(TurnData turn);
+
+    public delegate void UserCallDelegate(TurnData turn);
+
+    public delegate void UserCancelSubmitSuiteDelegate(TurnData data);
+
+    public delegate void UserFoldDelegate(TurnData turn);
+
+    public delegate void UserGetCardDelegate(PHOM_TurnData turn);
+
+    public delegate void UserRaiseDelegate(TurnData turn);
+
+    public delegate void UserSubmitSuiteDelegate(TurnData data);
+
+    public delegate void UserTakeCardDelegate(PHOM_TurnData turn);
+
+    public delegate void WhiteWinDelegate(TurnData data);
+
+    public delegate void WorldChatDelegate(RootWorldChat data);
+}
