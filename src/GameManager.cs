@@ -5,8 +5,6 @@
  */
 using System;
 using System.Linq;
-using Steer2D.NetworkClient.Models.Response;
-using Steer2D.NetworkClient.Models.Target;
 using UnityEngine;
 
 public abstract class GameManager : MonoBehaviour

@@ -8,8 +8,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Linq;
-using Steer2D.NetworkClient.Models.Target;
-using Steer2D.NetworkClient.Models.Response;
 public class Gamer_Script : MonoBehaviour
 {
 	public Text remainCardTxt;

@@ -11,9 +11,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using SimpleWebSocket.Assets.Script.JsonBuilder;
-using SimpleWebSocket.Scripts;
-using ZwNetwork;
 
 public class SlotUIController : MonoBehaviour
 {

@@ -2,7 +2,6 @@
  * Holds a popup reference and an empty handler for showing history.
  */
 using DG.Tweening;
-using LightJson;
 using UnityEngine;
 
 public class TopMenuBehaviourScript : MonoBehaviour

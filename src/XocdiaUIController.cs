@@ -16,9 +16,6 @@ using MsgPack.Serialization;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using GarbetecCore;
-using LobbyScripts;
-using MiniGames;
 
 
 public class XocdiaUIController : MonoBehaviour

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using com.tiramisu.template;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using System.Collections.Generic;
