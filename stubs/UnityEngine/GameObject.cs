@@ -1,0 +1,248 @@
+// Stand-in for UnityEngine.GameObject (not Unity's code): a named node holding components, with its
+// transform (always a RectTransform), active state and tag; component look-ups as the game calls them.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public sealed class GameObject : Object
+    {
+        internal readonly List<Component> components = new List<Component>();
+        internal bool activeSelfField = true;
+        internal bool dontDestroyOnLoad;
+        internal bool isAsset; // a prefab made by Engine.NewPrefab: outside every scene, never active
+        internal long creationOrder;
+        readonly RectTransform rectTransform;
+
+        public string tag { get; set; } = "Untagged";
+        public int layer { get; set; }
+        public bool isStatic { get; set; }
+
+        public GameObject() : this("New Game Object") { }
+
+        public GameObject(string name) : this(name, true) { }
+
+        public GameObject(string name, params Type[] components) : this(name, true)
+        {
+            foreach (var t in components) AddComponent(t);
+        }
+
+        internal GameObject(string name, bool activate)
+        {
+            this.name = name;
+            rectTransform = new RectTransform();
+            rectTransform.gameObject = this;
+            components.Add(rectTransform);
+            Engine.Register(this);
+            if (activate) Engine.Activate(this);
+        }
+
+        public Transform transform => rectTransform;
+
+        public GameObject gameObject => this;
+
+        public bool activeSelf => activeSelfField;
+
+        public bool activeInHierarchy
+        {
+            get
+            {
+                if (destroyed) return false;
+                var t = rectTransform;
+                for (; ; t = (RectTransform)t.parent)
+                {
+                    if (!t.gameObject.activeSelfField) return false;
+                    if (t.parent == null) return !t.gameObject.isAsset;
+                }
+            }
+        }
+
+        public void SetActive(bool value)
+        {
+            if (destroyed || activeSelfField == value) return;
+            bool before = activeInHierarchy;
+            activeSelfField = value;
+            bool after = activeInHierarchy;
+            if (before == after) return;
+            if (after) Engine.Activate(this);
+            else Engine.Deactivate(this);
+        }
+
+        [Obsolete] public bool active { get => activeSelf; set => SetActive(value); }
+
+        public bool CompareTag(string t) => tag == t;
+
+        // ---- components ----
+        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+
+        public Component AddComponent(Type type)
+        {
+            var c = AddComponentNoActivate(type);
+            if (c is Transform) return c;
+            if (activeInHierarchy) Engine.ActivateComponent(c);
+            return c;
+        }
+
+        internal Component AddComponentNoActivate(Type type)
+        {
+            if (typeof(Transform).IsAssignableFrom(type)) return rectTransform;
+            var c = (Component)Activator.CreateInstance(type, true);
+            c.gameObject = this;
+            components.Add(c);
+            Engine.Register(c);
+            return c;
+        }
+
+        public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
+
+        public Component GetComponent(Type type)
+        {
+            foreach (var c in components)
+                if (!c.destroyed && type.IsInstanceOfType(c)) return c;
+            return null;
+        }
+
+        public Component GetComponent(string type)
+        {
+            foreach (var c in components)
+                if (!c.destroyed && c.GetType().Name == type) return c;
+            return null;
+        }
+
+        public bool TryGetComponent<T>(out T component)
+        {
+            component = GetComponent<T>();
+            return component != null;
+        }
+
+        public T[] GetComponents<T>()
+        {
+            var list = new List<T>();
+            foreach (var c in components)
+                if (!c.destroyed && c is T t) list.Add(t);
+            return list.ToArray();
+        }
+
+        public Component[] GetComponents(Type type)
+        {
+            var list = new List<Component>();
+            foreach (var c in components)
+                if (!c.destroyed && type.IsInstanceOfType(c)) list.Add(c);
+            return list.ToArray();
+        }
+
+        public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
+
+        public T GetComponentInChildren<T>(bool includeInactive) =>
+            (T)(object)GetComponentInChildren(typeof(T), includeInactive);
+
+        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
+
+        public Component GetComponentInChildren(Type type, bool includeInactive)
+        {
+            if (!includeInactive && !activeInHierarchy) return null;
+            var c = GetComponent(type);
+            if (c != null) return c;
+            foreach (var child in rectTransform.children)
+            {
+                if (!includeInactive && !child.gameObject.activeSelfField) continue;
+                c = child.gameObject.GetComponentInChildren(type, includeInactive);
+                if (c != null) return c;
+            }
+            return null;
+        }
+
+        public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive)
+        {
+            var list = new List<T>();
+            CollectInChildren(list, includeInactive);
+            return list.ToArray();
+        }
+
+        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
+        {
+            var list = new List<Component>();
+            CollectInChildren(list, includeInactive);
+            return list.FindAll(type.IsInstanceOfType).ToArray();
+        }
+
+        void CollectInChildren<T>(List<T> list, bool includeInactive)
+        {
+            if (!includeInactive && !activeInHierarchy) return;
+            foreach (var c in components)
+                if (!c.destroyed && c is T t) list.Add(t);
+            foreach (var child in rectTransform.children)
+                if (includeInactive || child.gameObject.activeSelfField)
+                    child.gameObject.CollectInChildren(list, includeInactive);
+        }
+
+        public T GetComponentInParent<T>() => (T)(object)GetComponentInParent(typeof(T));
+
+        public Component GetComponentInParent(Type type)
+        {
+            for (Transform t = rectTransform; t != null; t = t.parent)
+            {
+                var c = t.gameObject.GetComponent(type);
+                if (c != null) return c;
+            }
+            return null;
+        }
+
+        public T[] GetComponentsInParent<T>(bool includeInactive = false)
+        {
+            var list = new List<T>();
+            for (Transform t = rectTransform; t != null; t = t.parent)
+                if (includeInactive || t.gameObject.activeInHierarchy)
+                    list.AddRange(t.gameObject.GetComponents<T>());
+            return list.ToArray();
+        }
+
+        // ---- finding ----
+        public static GameObject Find(string name)
+        {
+            foreach (var go in Engine.AllObjectsSnapshot())
+            {
+                if (!go.activeInHierarchy) continue;
+                if (name.Contains('/'))
+                {
+                    if (go.transform.parent != null) continue;
+                    var p = name.TrimStart('/');
+                    int i = p.IndexOf('/');
+                    if (go.name != p.Substring(0, i)) continue;
+                    var t = go.transform.Find(p.Substring(i + 1));
+                    if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+                }
+                else if (go.name == name) return go;
+            }
+            return null;
+        }
+
+        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
+
+        public static GameObject FindGameObjectWithTag(string tag)
+        {
+            foreach (var go in Engine.AllObjectsSnapshot())
+                if (go.activeInHierarchy && go.tag == tag) return go;
+            return null;
+        }
+
+        public static GameObject[] FindGameObjectsWithTag(string tag)
+        {
+            var list = new List<GameObject>();
+            foreach (var go in Engine.AllObjectsSnapshot())
+                if (go.activeInHierarchy && go.tag == tag) list.Add(go);
+            return list.ToArray();
+        }
+
+        public void SendMessage(string methodName, object value = null) => Engine.SendMessage(this, methodName, value);
+
+        public void BroadcastMessage(string methodName, object value = null)
+        {
+            Engine.SendMessage(this, methodName, value);
+            foreach (var child in rectTransform.children.ToArray())
+                child.gameObject.BroadcastMessage(methodName, value);
+        }
+    }
+}
