@@ -15,7 +15,7 @@ using System.Linq;
 using UnityEngine.UI;
 
 public class AchievementDialog : MonoBehaviour {
-    public PopUpBehaviourController pm;
+    public PopUpBehaviourScript pm;
     public GameObject tabAchi;
     public GameObject tabTask;
 	public GameObject contentAchi;

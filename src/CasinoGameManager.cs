@@ -101,7 +101,7 @@ public class CasinoGameManager : GameManager
         if (resultCode == (int)ResultCode.NOT_CONNECTED)
         {
             UIHelper.Log($"CardGameManager  Instance_OnReconnected  resultCode:{resultCode}", true);
-            TemplateWarpClient._wc.onLostConnection(ResultCode.NOT_CONNECTED);
+            TemplateWarpClient._wc.onLostConnection((int)ResultCode.NOT_CONNECTED);
         }
         else
         {
@@ -142,7 +142,7 @@ public class CasinoGameManager : GameManager
             if (resultCode == (int)ResultCode.NOT_CONNECTED)
             {
                 UIHelper.Log($"Casino  _wc_OnLeaveRoom  resultCode:{resultCode}", true);
-                TemplateWarpClient._wc.onLostConnection(ResultCode.NOT_CONNECTED);
+                TemplateWarpClient._wc.onLostConnection((int)ResultCode.NOT_CONNECTED);
             }
         }
     }
@@ -159,7 +159,7 @@ public class CasinoGameManager : GameManager
         {
             // Room, users and history are applied independently, so a missing part does not block
             // the others. An empty or null history leaves the history already shown unchanged.
-            CasinoTurnData casinoTurnData = ZenMessagePack.DeserializeObject<CasinoTurnData>(payLoad);
+            CasinoTurnData casinoTurnData = ZenMessagePack.DeserializeObject<CasinoTurnData>(payLoad, 3);
             if (casinoTurnData == null)
             {
                 UIHelper.Log("Instance_OnGetRoomInfo: data is null!", true);
@@ -201,7 +201,7 @@ public class CasinoGameManager : GameManager
 
     public void _wc_OnRoomStateChanged(byte[] payloads, int payloadType)
     {
-        CasinoTurnData casinoTurn = ZenMessagePack.DeserializeObject<CasinoTurnData>(payloads);
+        CasinoTurnData casinoTurn = ZenMessagePack.DeserializeObject<CasinoTurnData>(payloads, 3);
         if (casinoTurn == null)
         {
             UIHelper.Log($"{GetType().Name} casinoTurn: room is null", true);

@@ -31,8 +31,7 @@ public class XocdiaUIController : MonoBehaviour
     public static XocdiaUIController Instance;
 
     /// <summary>
-    /// Bet areas. Callers pass 1-based pot numbers (pot 1 maps to doors[0]), except SetLucky, which
-    /// indexes this array directly with its pot argument.
+    /// Bet areas. Callers pass 1-based pot numbers (pot 1 maps to doors[0]).
     /// </summary>
     public Door[] doors;
     /// <summary>
@@ -193,12 +192,12 @@ public class XocdiaUIController : MonoBehaviour
 
                 DOVirtual.DelayedCall(3.5f, () =>
                 {
-                    Instance.doors[pot].SetLucky(true, rate, delay: 0f);
+                    Instance.doors[pot - 1].SetLucky(true, rate, delay: 0f);
                 });
             }
             else
             {
-                Instance.doors[pot].SetLucky(true, rate, delay: 0f);
+                Instance.doors[pot - 1].SetLucky(true, rate, delay: 0f);
             }
         }
         else
@@ -563,6 +562,7 @@ public class XocdiaUIController : MonoBehaviour
                 {
                     v = new Vector3(UnityEngine.Random.Range(-1f, 1f), UnityEngine.Random.Range(-0.4f, 0.4f), 0);
                     chip.SetPosition(door.chipsTransform[4].position + v, isAnimate, 0, false, 0);
+                    j = 4;
                 }
                 else
                 {
@@ -791,7 +791,7 @@ public class XocdiaUIController : MonoBehaviour
         {
             ChipSprite chip = item.GetComponent<ChipSprite>();
             chip.isOwner = false;
-            int j = Mathf.Clamp(chip.chipIndex, 0, chipPrefabs.Length);
+            int j = Mathf.Clamp(chip.chipIndex, 0, chipPrefabs.Length - 1);
             GameObject obj = chipPrefabs[j].Spawn();
             ChipSprite chip01 = obj.GetComponent<ChipSprite>();
             obj.transform.SetParent(chipsPanelTransform, false);

@@ -37,7 +37,7 @@ public class popup_giftcode : MonoBehaviour
 
 	public void OnClose ()
 	{
-		pm.Hide ();
+		pm.Hide (null, false);
 	}
 
 	public void OnShow ()

@@ -98,7 +98,9 @@ namespace DG.Tweening
 
         internal bool Matches(object idOrTarget)
         {
-            return Equals(id, idOrTarget) || (target != null && ReferenceEquals(target, idOrTarget));
+            if (idOrTarget == null)
+                return false;
+            return Equals(id, idOrTarget) || ReferenceEquals(target, idOrTarget);
         }
 
         private static void Safe(Action a)

@@ -70,8 +70,12 @@ public class Room
             S.Reply(c, Req.GameAction, RC.OK, new Dictionary<string, object> { ["type"] = 220, ["users"] = UsersView() });
             return;
         }
-        S.Reply(c, Req.GameAction, RC.BAD_REQUEST, new { type, desc = "not supported at this table" });
+        Error(c, type, RC.BAD_REQUEST, "not supported at this table");
     }
+
+    /// <summary>An error answer to a game action: request type 28 with BadData {type, desc} (rc 4 bad request,
+    /// 24 / 15 not enough money, 32 too many doors...).</summary>
+    public void Error(Client c, int gameType, int rc, string desc) => S.Reply(c, Req.GameAction, rc, new { type = gameType, desc = desc ?? "" });
 
     /// <summary>Request 29 (room snapshot for a client that (re)opens the table scene).</summary>
     public virtual void OnGetRoomInfo(Client c, JsonElement req) => S.Reply(c, Req.GetRoomInfo, RC.OK, Snapshot());
@@ -147,7 +151,7 @@ public partial class Server
         return new Dictionary<string, object> { ["id"] = l.id, ["name"] = l.name, ["gameId"] = l.gameId, ["order"] = l.order, ["level"] = LevelOf(s.exp), ["win"] = s.win };
     }
 
-    [Setup]
+    [Setup(0)]
     void SetupLobby()
     {
         Handlers[Req.ListGame] = (c, r) => Reply(c, Req.ListGame, RC.OK, new { games = Data.games.Select(g => new { g.id, g.name }).ToList() });
@@ -232,7 +236,7 @@ public partial class Server
         JoinRoom(c, room);
     }
 
-    [Setup]
+    [Setup(0)]
     void SetupRooms()
     {
         Handlers[Req.LeaveRoom] = (c, r) =>
@@ -281,6 +285,9 @@ public partial class Server
             Trace($"user {u.Id} invited {to.Id} to room {u.Room.Id}");
         };
     }
+
+    /// <summary>Online players in a lobby and not at a table (e.g. for notify 14 SlotJacpot to the slot lobby).</summary>
+    public List<User> LobbyUsers(int lobbyId) => Users.Values.Where(u => u.Online && u.Room == null && u.LobbyId == lobbyId).ToList();
 
     /// <summary>Jackpot of a slot room as the lobby shows it (the slot room may keep it in Info()["funds"]).</summary>
     static long SlotFunds(Room room, SlotRoomDef def) =>

@@ -33,7 +33,7 @@ public partial class Server
         return total;
     }
 
-    [Setup]
+    [Setup(0)]
     void SetupMoney()
     {
         Handlers[Req.GetConfig] = (c, r) =>

@@ -22,9 +22,14 @@ using MsgPack;
 
 namespace GameServer;
 
-/// <summary>Marks a Server method (no parameters) that registers handlers or room kinds at start.</summary>
+/// <summary>Marks a Server method (no parameters) that registers handlers or room kinds at start. Lower orders run
+/// first: the base handlers use 0, game files keep the default 10 and so may replace a base handler.</summary>
 [AttributeUsage(AttributeTargets.Method)]
-public sealed class SetupAttribute : Attribute { }
+public sealed class SetupAttribute : Attribute
+{
+    public int Order { get; }
+    public SetupAttribute(int order = 10) { Order = order; }
+}
 
 /// <summary>Result codes the client knows (WarpResponseResultCode and the codes its screens test).</summary>
 public static class RC
@@ -98,7 +103,7 @@ public partial class Server
         SeedUsers();
         foreach (var m in typeof(Server).GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
                      .Where(m => m.GetCustomAttribute<SetupAttribute>() != null && m.GetParameters().Length == 0)
-                     .OrderBy(m => m.Name))
+                     .OrderBy(m => m.GetCustomAttribute<SetupAttribute>().Order).ThenBy(m => m.Name))
             m.Invoke(this, null);
     }
 

@@ -12,7 +12,7 @@ public partial class Server
     /// <summary>Feedback the players sent (a real server would store it for the staff).</summary>
     public readonly List<(int userId, int type, string content)> Feedbacks = new();
 
-    [Setup]
+    [Setup(0)]
     void SetupSocial()
     {
         Handlers[Req.GetFriends] = (c, r) => Reply(c, Req.GetFriends, RC.OK, new

@@ -184,7 +184,7 @@ public partial class Server
     };
 
     // ---------------------------------------------------------------- handlers
-    [Setup]
+    [Setup(0)]
     void SetupUsers()
     {
         Handlers[Req.Login] = OnLogin;
@@ -345,7 +345,7 @@ public partial class Server
         Reply(c, type, RC.OK, new Dictionary<string, object>
         {
             ["topUsers"] = ordered.Take(limit).Select((u, i) => Item(u, i + 1)).ToList(),
-            ["myPosition"] = Item(c.User, mine < 0 ? 0 : mine + 1),
+            ["myPosition"] = Item(c.User, mine < 0 ? ordered.Count + 1 : mine + 1),
         });
     }
 

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class Arch
+{
+    public int type;
+    public int actual;
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class BadData
+{
+    public int type;
+    public string desc;
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class LoginValue
+{
+    public int gold;
+    public int koin;
+}

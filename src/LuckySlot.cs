@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class LuckySlot
+{
+    public int pot;
+    public int rate;
+}

@@ -1,0 +1,9 @@
+using System;
+
+[Serializable]
+public class RoomSlot
+{
+    public int id;
+    public int bet;
+    public long funds;
+}

@@ -1,0 +1,8 @@
+using System;
+using System.Collections.Generic;
+
+[Serializable]
+public class RootAchievement
+{
+    public List<Achievement> data;
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class RootConfig
+{
+    public int type;
+    public DataConfig data;
+}

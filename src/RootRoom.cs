@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class RootRoom
+{
+    public ListBet listBet;
+    public ListBet listBetAvailable;
+}

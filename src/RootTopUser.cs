@@ -1,0 +1,9 @@
+using System;
+using System.Collections.Generic;
+
+[Serializable]
+public class RootTopUser
+{
+    public List<TopUserItem> topUsers;
+    public TopUserItem myPosition;
+}

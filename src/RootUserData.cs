@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class RootUserData
+{
+    public int sessionid;
+    public UserData desc;
+}

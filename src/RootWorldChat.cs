@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class RootWorldChat
+{
+    public UserData user;
+    public string message;
+}

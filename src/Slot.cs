@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class Slot
+{
+    public int pot;
+    public int bet;
+}

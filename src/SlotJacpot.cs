@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class SlotJacpot
+{
+    public int roomId;
+    public int jackpot;
+}

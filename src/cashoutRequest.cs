@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class cashoutRequest
+{
+    public int id;
+    public int quantity;
+}

@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class configRequest
+{
+    public int type;
+}

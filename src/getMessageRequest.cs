@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class getMessageRequest
+{
+    public int status;
+    public int page;
+}

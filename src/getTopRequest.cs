@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class getTopRequest
+{
+    public int zone_id;
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class joinRoomRequest
+{
+    public int bet;
+    public int type;
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class listRoom
+{
+    public int lobbyId;
+    public int type;
+}

@@ -1,0 +1,9 @@
+using System;
+
+[Serializable]
+public class sendMessageRequest
+{
+    public int userId;
+    public string title;
+    public string message;
+}
