@@ -35,7 +35,7 @@ public class SlotMachine : MonoBehaviour
             for (int r = 0; r < sprites.Length; r++)
             {
                 string key = string.Format("slot_{0}_{1}", roomId, colFaces[r]);
-                sprites[r] = ImageSheet.instance.slotDics.ContainsKey(key) ? ImageSheet.instance.slotDics[key] : column.resultImages[r].sprite;
+                sprites[r] = ImageSheet.instance != null && ImageSheet.instance.slotDics.ContainsKey(key) ? ImageSheet.instance.slotDics[key] : column.resultImages[r].sprite;
             }
 
             // The reel blurs while it turns and settles on its faces when it stops.

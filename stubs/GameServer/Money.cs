@@ -144,6 +144,26 @@ public partial class Server
         });
     }
 
+    /// <summary>The SMS gateway's call when a player's top-up SMS arrives (there is no gateway here: tests or an
+    /// operator call it). Credits the gold of the matching SMS offer to the user named in the text (notify 8, SMS).</summary>
+    public bool SmsReceived(string shortCode, string text)
+    {
+        lock (Gate)
+        {
+            foreach (var level in Data.Section("sms").Obj("value").EnumerateArray())
+                foreach (var offer in level.EnumerateArray())
+                {
+                    string pattern = "^" + System.Text.RegularExpressions.Regex.Escape(offer.Str("message") ?? "").Replace("\\{id}", "(\\d+)") + "$";
+                    var m = System.Text.RegularExpressions.Regex.Match((text ?? "").Trim(), pattern, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                    if (offer.Str("shortCode") != shortCode || !m.Success || !Users.TryGetValue(int.Parse(m.Groups[1].Value), out var u)) continue;
+                    ChangeBalance(u, 1, offer.Long("gold"), 1);
+                    Trace($"SMS {shortCode} '{text}': {offer.Long("gold")} gold to {u.Id}");
+                    return true;
+                }
+            return false;
+        }
+    }
+
     void OnTransfer(Client c, JsonElement r)
     {
         var u = c.User;

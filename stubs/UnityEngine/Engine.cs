@@ -74,7 +74,6 @@ namespace UnityEngine
 
         static void RunFrame()
         {
-
             var snap = behaviours.ToArray();
             foreach (var b in snap)
                 if (!b.started && b.awoken && b.isActiveAndEnabled)

@@ -57,6 +57,17 @@ namespace UnityEngine
             }
         }
 
+        // Active as far as child look-ups go: a prefab's tree counts as active, as in Unity.
+        bool ActiveForLookup
+        {
+            get
+            {
+                for (Transform t = rectTransform; t != null; t = t.parent)
+                    if (!t.gameObject.activeSelfField) return false;
+                return !destroyed;
+            }
+        }
+
         public void SetActive(bool value)
         {
             if (destroyed || activeSelfField == value) return;
@@ -140,7 +151,7 @@ namespace UnityEngine
 
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
-            if (!includeInactive && !activeInHierarchy) return null;
+            if (!includeInactive && !ActiveForLookup) return null;
             var c = GetComponent(type);
             if (c != null) return c;
             foreach (var child in rectTransform.children)
@@ -170,7 +181,7 @@ namespace UnityEngine
 
         void CollectInChildren<T>(List<T> list, bool includeInactive)
         {
-            if (!includeInactive && !activeInHierarchy) return;
+            if (!includeInactive && !ActiveForLookup) return;
             foreach (var c in components)
                 if (!c.destroyed && c is T t) list.Add(t);
             foreach (var child in rectTransform.children)
@@ -194,7 +205,7 @@ namespace UnityEngine
         {
             var list = new List<T>();
             for (Transform t = rectTransform; t != null; t = t.parent)
-                if (includeInactive || t.gameObject.activeInHierarchy)
+                if (includeInactive || t.gameObject.ActiveForLookup)
                     list.AddRange(t.gameObject.GetComponents<T>());
             return list.ToArray();
         }

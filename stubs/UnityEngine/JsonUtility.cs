@@ -33,14 +33,20 @@ namespace UnityEngine
             if (doc.RootElement.ValueKind == JsonValueKind.Object) Fill(doc.RootElement, objectToOverwrite);
         }
 
+        static readonly JsonDocumentOptions Options =
+            new JsonDocumentOptions { AllowTrailingCommas = true, CommentHandling = JsonCommentHandling.Skip };
+
         static JsonDocument Parse(string json)
         {
-            try
+            try { return JsonDocument.Parse(json, Options); }
+            catch (JsonException e)
             {
-                return JsonDocument.Parse(json, new JsonDocumentOptions
-                { AllowTrailingCommas = true, CommentHandling = JsonCommentHandling.Skip });
+                // MsgPack's ToString writes short escapes such as "\u1" for binary; pad them and retry.
+                var fixedJson = System.Text.RegularExpressions.Regex.Replace(json, @"\\u([0-9a-fA-F]{1,3})(?![0-9a-fA-F])",
+                    m => "\\u" + m.Groups[1].Value.PadLeft(4, '0'));
+                try { return JsonDocument.Parse(fixedJson, Options); }
+                catch (JsonException) { throw new ArgumentException("JSON parse error: " + e.Message, e); }
             }
-            catch (JsonException e) { throw new ArgumentException("JSON parse error: " + e.Message, e); }
         }
 
         static IEnumerable<FieldInfo> SerializedFields(Type t)
