@@ -60,6 +60,11 @@ namespace Host
         public static bool Quitting { get; private set; }
         static DateTime nextFrame = DateTime.UtcNow;
 
+        // Exceptions and errors the game logged (Debug.LogException / LogError), newest last; with
+        // HOST_TRACE=1 they are also printed to standard error with their stack.
+        public static readonly List<string> Errors = new List<string>();
+        static bool logHooked;
+
         // ---- start ----
 
         // Applies the settings: the game's server address and HTTP base, the WWW host map, the data and
@@ -78,6 +83,17 @@ namespace Host
             Engine.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Resources");
             Engine.BuildScene = Scenes.Build;
             Quitting = false;
+            if (!logHooked)
+            {
+                logHooked = true;
+                bool trace = Environment.GetEnvironmentVariable("HOST_TRACE") == "1";
+                Application.logMessageReceived += (text, stack, type) =>
+                {
+                    if (type != LogType.Exception && type != LogType.Error) return;
+                    lock (Errors) Errors.Add(type + ": " + text);
+                    if (trace) Console.Error.WriteLine(type + ": " + text + "\n" + stack);
+                };
+            }
         }
 
         // Configures and builds the first scene.
