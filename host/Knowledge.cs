@@ -312,7 +312,6 @@ namespace Host
             Then(lg, "headline", go => Kids(go, "text:Text"));
             Then(lg, "betCell", go => Kids(go, "text:Text"));
             Then(lg, "slotCell", go => Kids(go, "funds:Text"));
-            Then(lg, "lobbyCell", go => Kids(go, "name:Text"));
             After<list_game>(g =>
             {
                 On(g.btnGiftCode.GetComponent<Button>(), g, "ShowGiftCodePopup");

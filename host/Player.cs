@@ -456,8 +456,8 @@ namespace Host
         // ---- show ----
 
         // The active objects of the screen, two spaces of indent per level, with what a player can read or
-        // use: texts in quotes, [button], [input "value"], [toggle on|off], [slider value]. Objects with
-        // nothing to read or use below them are left out.
+        // use: texts in quotes, <sprite> of an image showing one, [button], [input "value"],
+        // [toggle on|off], [slider value]. Objects with nothing to read or use below them are left out.
         public static string Show()
         {
             var sb = new StringBuilder();
@@ -503,6 +503,10 @@ namespace Host
                         break;
                     case Slider s:
                         line.Append(" [slider ").Append(s.value.ToString(CultureInfo.InvariantCulture)).Append(']');
+                        content = true;
+                        break;
+                    case Image img when img.enabled && img.sprite != null && !string.IsNullOrEmpty(img.sprite.name):
+                        line.Append(" <").Append(img.sprite.name).Append('>');
                         content = true;
                         break;
                     case Button b:

@@ -258,7 +258,20 @@ public class CardGameManager : GameManager
         Gamer_Script gamer = GameUIController.GetPlayer(user.id);
         if (gamer != null)
         {
+            SetSeatMoney(gamer, user);
             gamer.SetCoin(GameUIController.CoinOf(user));
+        }
+    }
+
+    /// <summary>
+    /// Keeps the seat's user data (read by the info popup) in step with the money shown.
+    /// </summary>
+    private static void SetSeatMoney(Gamer_Script gamer, UserData user)
+    {
+        if (gamer.playerUI.Data != null && gamer.playerUI.Data.id == user.id)
+        {
+            gamer.playerUI.Data.koin = user.koin;
+            gamer.playerUI.Data.gold = user.gold;
         }
     }
 
@@ -384,6 +397,7 @@ public class CardGameManager : GameManager
                 gamer.SetRemainCard(0);
                 GameUIController.Instance.ShowCards(gamer, hand.cards);
             }
+            SetSeatMoney(gamer, hand.user);
             gamer.SetChipChange(hand.chip, hand.user, chipType);
             gamer.SetEffect(hand.chip > 0 ? "Thắng" : hand.chip < 0 ? "Thua" : "Hòa", true, hand.chip > 0);
         }

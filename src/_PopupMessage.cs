@@ -97,8 +97,6 @@ public class _PopupMessage : MonoBehaviour
         }
     }
 
-    public void Hide() { Hide(null, false); }
-
     public void Hide(Action action, bool destroy = true)
     {
         curDetail = string.Empty;

@@ -8,6 +8,12 @@
 //   - Handlers[requestType] = (client, json) => ...   (request 28 goes to Room.OnAction, 29 to Room.OnGetRoomInfo);
 //   - RoomKinds["XOCDIA"] = lobby => new MyRoom(this, lobby)  (subclass Room, see Lobby.cs);
 //   - Reply / Notify / Broadcast / ChangeBalance / RecordGame / After / Setting.
+//
+// Start: `dotnet GameServer.dll` (env GAME_PORT 8888, HTTP_PORT 8081, GAME_DATA data.json beside the program,
+// GS_VERBOSE=1 logs every frame). In a test: var s = Server.Start(0, 0, dataFile, settings) (0 = a free port;
+// s.TcpPort / s.HttpPort tell which), s.Stop() at the end; read s.Users, s.Rooms, s.Sessions... under lock (s.Gate).
+// Settings (the dictionary given to Start, else environment): SESSION_GRACE_SECONDS (45), CARD_SECONDS (2),
+// TICK_MS (20), TOP_LIMIT (20), MESSAGES_PAGE (20), and the round lengths the game rooms read.
 using System;
 using System.Collections.Generic;
 using System.IO;
