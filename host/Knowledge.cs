@@ -497,7 +497,6 @@ namespace Host
             With(ui, "cellAchieve", typeof(melderia_achievement));
             Under(ui, "popupUserinfo", "avatar", "iconGold", "displayName", "asserts", "asserts1", "gender",
                 "btnChangeOwner", "btnAddFriend", "btnDeleteFriend", "btnUpdate", "btnChangePass");
-            Hidden(ui, "updateGroup", "changepassGroup");
             Size(ui, "popupTab.tabs", 4);
             After<popup_userInfo>(p =>
             {
@@ -520,6 +519,7 @@ namespace Host
                 "btnDeleteFriend", "btnSendMess");
             Size(fr, "pm.tabs", 1);
             After<popup_friend>(p => Pages(p.pm, p.listFriendGroup));
+            Same(typeof(melderia_friend), "thisButton");
 
             Type ml = typeof(popup_message);
             Same(ml, "pm");

@@ -68,7 +68,7 @@ public class changepass : MonoBehaviour
 
 	private void removeListener()
 	{
-		TemplateWarpClient._wc.onUpdateUserInfoDone = null;
+		TemplateWarpClient._wc.onChangePasswordDone = null;
 	}
 
 

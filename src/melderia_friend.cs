@@ -28,7 +28,7 @@ public class melderia_friend : MonoBehaviour
 
 	public void SetStatus(string _status)
 	{
-		if (_status == "true")
+		if (_status == "True")
 		{
 			tagOff.SetActive(false);
 		}

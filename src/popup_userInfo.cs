@@ -43,7 +43,7 @@ public class popup_userInfo : MonoBehaviour
 		btnUpdate.onClick.AddListener(()=>{OnUpdate();});
 		btnChangePass.onClick.AddListener(()=>{OnChangePass();});
 		avatar.isPopup = true;
-		if(Application.loadedLevelName == "List_game_portable"){
+		if(Application.loadedLevelName == "List_game_Portable"){
 			userInRoom = false;
 		}else{
 			userInRoom = true;

@@ -261,7 +261,7 @@ public class usercp : MonoBehaviour
     private IEnumerator OnGoBack()
     {
         yield return new WaitForSeconds(0.5f);
-        SceneManager.LoadScene("list_game");
+        SceneManager.LoadScene(Global._G.list_game);
     }
 
     private void TabHandle(string _tabname)
