@@ -152,8 +152,8 @@ namespace Host
             });
             With(typeof(_PlayerScript), "chipChangeTxt", typeof(Gradient));
             With(typeof(_PlayerScript), "statusChangeTxt", typeof(Gradient));
-            Size(typeof(_PlayerScript), "rankImgs", 6);
-            Size(typeof(_PlayerScript), "starImgs", 6);
+            Size(typeof(_PlayerScript), "rankImgs", 5);
+            Size(typeof(_PlayerScript), "starImgs", 11);
 
             // Chat panel (lobby and casino tables).
             Prefab(typeof(_ChatView_Helper), "chatView");
@@ -243,6 +243,8 @@ namespace Host
                 PersistentCall.Wire(lever, anim, "onSpin");
                 PersistentCall.Wire(lever, anim, "onFinishSpinAnimation");
                 Btn(p.gameObject, "CloseBtn_Click", p, "CloseBtn_Click");
+                // The last hand sits beside the reel: the reel hides itself when it stops.
+                Move(p.gameObject, p.loopingList.resultPanel);
             });
             With(typeof(MiniPoker), "loopingList", typeof(GridLayoutGroup));
             Prefab(typeof(ZenLoopingList), "itemPrefab");
@@ -272,8 +274,7 @@ namespace Host
                 "popup_dailylogin", "popupAchievement", "popup_annouce", "popup_giftcode", "gameCell", "lobbyCell",
                 "betCell", "topCell", "slotCell", "parrentIns", "tableCell", "inviteMessage");
             Hidden(lg, "roomGroup", "settingGroup", "listRoomGroup", "messDialog", "createTablePopup",
-                "iconExchangeFake", "achiCount", "dailyCount", "consCount", "messageCount", "slotGroup",
-                "casinoGame");
+                "iconExchangeFake", "achiCount", "dailyCount", "consCount", "messageCount", "slotGroup");
             Under(lg, "hudGroup", "avatarGroup", "displayName", "userId", "gold", "koin", "btnGold", "btnChip",
                 "btnUsercp", "btnBack");
             Under(lg, "botGroup", "btnCashout", "btnAchievement", "btnDailyQuest", "btnDailyLogin", "btnRanking",
@@ -309,7 +310,8 @@ namespace Host
             // Win/chip switches: the second image of each is the dimming mark.
             Then(lg, "btnGoldBet", go => Kids(go, "dim:Image"));
             Then(lg, "btnChipBet", go => Kids(go, "dim:Image"));
-            Then(lg, "headline", go => Kids(go, "text:Text"));
+            // The ticker's line: the template text the headlines are copied from.
+            Then(typeof(melderia_headline), "headline", go => Kids(go, "text:Text"));
             Then(lg, "betCell", go => Kids(go, "text:Text"));
             Then(lg, "slotCell", go => Kids(go, "funds:Text"));
             After<list_game>(g =>
@@ -355,6 +357,8 @@ namespace Host
             Size(ct, "btnSelectType", 2);
             Hidden(ct, "valueGroup", "typeRoomGroup");
             Under(ct, "typeRoomGroup", "btnSelectType");
+            // The seat-count check marks.
+            Then(ct, "imgCheckBox", go => go.AddComponent<Text>().text = "✓");
             After<CreateTableControl>(c =>
             {
                 var valueGroup = GetField<GameObject>(c, "valueGroup");
@@ -519,6 +523,12 @@ namespace Host
                 "btnDeleteFriend", "btnSendMess");
             Size(fr, "pm.tabs", 1);
             After<popup_friend>(p => Pages(p.pm, p.listFriendGroup));
+            // A friend row's online and offline marks (images in the scene).
+            After<melderia_friend>(f =>
+            {
+                f.tagOn.AddComponent<Image>().sprite = BlankSprite("online");
+                f.tagOff.AddComponent<Image>().sprite = BlankSprite("offline");
+            });
             Same(typeof(melderia_friend), "thisButton");
 
             Type ml = typeof(popup_message);
@@ -537,7 +547,11 @@ namespace Host
             With(dl, "cellAchieve", typeof(melderia_achievement));
             // A day: its day and amount, then the three marks of a day logged in.
             Size(dl, "pm.tabs", 3);
-            Then(dl, "cellDaily", go => Kids(go, "day:Text", "amount:Text", "mark1", "mark2", "mark3"));
+            Then(dl, "cellDaily", go =>
+            {
+                Kids(go, "day:Text", "amount:Text", "mark1:Text", "mark2", "mark3");
+                go.transform.Find("mark1").GetComponent<Text>().text = "✓";
+            });
             With(dl, "progressBar", typeof(Image));
             After<popup_dailylogin>(p =>
             {
@@ -573,7 +587,8 @@ namespace Host
             Size(an, "pm.tabs", 3);
             After<popup_annouce>(p =>
             {
-                Pages(p.pm, p.contentAnnouce);
+                // One list serves the three tabs (the script refills it), so no tab hides it.
+                p.pm.contents = new GameObject[0];
                 TabHandlers(p.pm, p, "tabHandle");
             });
 
@@ -598,11 +613,12 @@ namespace Host
         static void TopAndProfile()
         {
             Type tu = typeof(topUser);
-            Prefab(tu, "cellTopUser", "title", "popupUserInfo");
+            Prefab(tu, "cellTopUser", "title");
             With(tu, "cellTopUser", typeof(melderia_topuser));
             With(tu, "title", typeof(melderia_title));
             With(tu, "myPosition", typeof(melderia_topuser));
-            Hidden(tu, "popup");
+            // The player info popup sits in the scene, closed until a row is tapped.
+            Hidden(tu, "popup", "popupUserInfo");
 
             Type uc = typeof(usercp);
             Prefab(uc, "cellStat", "Rect", "avaCell");
@@ -697,12 +713,20 @@ namespace Host
             With(g, "popupUserPrefab", typeof(popup_userInfo));
             Hidden(typeof(Gamer_Script), "CardUI");
             Size(typeof(Gamer_Script), "PHOM_suitesTransform", 3);
+            Under(typeof(Gamer_Script), "CardUI", "remainCardTxt");
+            // The bet and the chicken pot each sit on a panel that the scripts show and hide.
+            After<Gamer_Script>(s =>
+            {
+                Move(Child(s.gameObject, "betPanel"), s.BACAY_BetTxt);
+                s.playerUI.ownerImg.sprite = BlankSprite("owner");
+            });
             After<GameUIController>(c => Btn(c.gameObject, "BackClick", c, "BackClick"));
             After<BacayUIController>(b =>
             {
                 b.sliderBet.minValue = 1;
                 b.sliderBet.maxValue = 10;
                 b.sliderBet.wholeNumbers = true;
+                Move(Child(b.gameObject, "potPanel"), b.gaMoneyTxt);
                 PersistentCall.Wire(b.sliderBet.gameObject, b, "BACAY_slider_value_changed");
                 // Buttons found by name (SetButtonActive) and the Lieng moves.
                 var submit = Btn(b.gameObject, "BACAY_submit_btn", b, "BACAY_submit_btn_click");
@@ -726,6 +750,7 @@ namespace Host
             With(s, "popupTopup", typeof(popup_topup));
             Hidden(s, "popup");
             Size(s, "popup.tabs", 3);
+            Size(s, "popup.roomImages", 7);
             Size(typeof(SlotMachine), "columns", 5);
             Size(typeof(LoopingListResult), "resultImages", 3);
             Size(typeof(_SlotBehaviourScript), "lines", 20);

@@ -362,6 +362,8 @@ namespace Host
         // "PATH VALUE" where the path may contain spaces: the longest prefix that names an object wins.
         static (GameObject, string) SplitPathAndValue(string rest)
         {
+            var whole = Find(rest, false);
+            if (whole != null) return (whole, ""); // no value: e.g. `type PATH` clears a field
             int idx = rest.Length;
             while (idx > 0)
             {

@@ -51,7 +51,7 @@ public class Global
 
     public static bool DEVELOPMENT_MODE = true;
 
-    public bool isDisplayOnce = true; // hien thi mot lan cho top event dang chay
+    public bool isDisplayOnce = false; // hien thi mot lan cho top event dang chay
 
     public RootGame rootGame;
     public RootRoom rootRoom;

@@ -51,6 +51,7 @@ public class ImageSheet : MonoBehaviour
         efx = Resources.LoadAll<Sprite>("efx");
         card = Resources.LoadAll<Sprite>("cards");
         minigame = Resources.LoadAll<Sprite>("Minigame");
+        button = Resources.LoadAll<Sprite>("Button");
 
         avaDics = new Dictionary<string, Sprite>();
         extraDics = new Dictionary<string, Sprite>();
@@ -61,6 +62,7 @@ public class ImageSheet : MonoBehaviour
         cardDics = new Dictionary<string, Sprite>();
         miniDics = new Dictionary<string, Sprite>();
         webSpriteDics = new Dictionary<string, Sprite>();
+        buttonDics = new Dictionary<string, Sprite>();
 
         foreach (var avaElm in avatar)
         {
@@ -105,6 +107,11 @@ public class ImageSheet : MonoBehaviour
         foreach (var extraDics in minigame)
         {
             this.miniDics.Add(extraDics.name, extraDics);
+        }
+
+        foreach (var buttonElm in button)
+        {
+            buttonDics.Add(buttonElm.name, buttonElm);
         }
     }
 

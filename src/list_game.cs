@@ -754,13 +754,13 @@ public class list_game : MonoBehaviour
     #region User Message Count API Functions
     void onUserMessageCountDone(int resultCode, UserMessageCount data) {
             achiCount.SetActive(data.countAchi > 0 ? true : false);
-            achiCount.GetComponentInChildren<Text>().text = data.countAchi.ToString();
+            achiCount.GetComponentInChildren<Text>(true).text = data.countAchi.ToString();
 
             dailyCount.SetActive(data.countTask > 0 ? true : false);
-            dailyCount.GetComponentInChildren<Text>().text = data.countTask.ToString();
+            dailyCount.GetComponentInChildren<Text>(true).text = data.countTask.ToString();
 
             consCount.SetActive(data.countCons > 0 ? true : false);
-            consCount.GetComponentInChildren<Text>().text = data.countCons.ToString();
+            consCount.GetComponentInChildren<Text>(true).text = data.countCons.ToString();
 
 			messageCount.SetActive(data.countMsg > 0 ? true : false);
     }

@@ -184,7 +184,7 @@ public class login : MonoBehaviour
                         {
                             Global._G.underReview = false;
                         }
-                        textRegMobile.gameObject.SetActive(false);
+                        textRegMobile.gameObject.SetActive(!checkInReview);
                     }
 
                     if (supported_versions && under_review_versions)
@@ -515,8 +515,8 @@ public class login : MonoBehaviour
             UIHelper.ShowPopup("Đăng ký", alert, "Đồng ý", delegate ()
             {
                 loginRequest loginRequest = new loginRequest();
-                loginRequest.username = Global._G.user.userName;
-                loginRequest.password = Global._G.user.password;
+                loginRequest.username = textLoginUsername.text = Global._G.user.userName;
+                loginRequest.password = textLoginPassword.text = Global._G.user.password;
 
                 TemplateWarpRequestBuilder.login(loginRequest, 1);
                 loginType = 1;

@@ -1,17 +1,216 @@
+// The login scene (Main_2, login.cs): each job run from the start as a player runs it, against the server
+// stand-in in this process.
+using System;
+using System.Linq;
+using Host;
+using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 [Collection("game")]
 public class LoginTests
 {
+    const string Popup = "UIHelper/currentCanvas/PopupMessage(Clone)/";
+
+    static void LogIn(TestGame g, string user, string password)
+    {
+        g.WaitFor("Hotline: ");
+        g.Type("Canvas/loginGroup/textLoginUsername", user);
+        g.Type("Canvas/loginGroup/textLoginPassword", password);
+        g.Click("Canvas/loginGroup/btn_login");
+    }
+
+    [Fact]
+    public void StartShowsLoginPanelHotlineAndVersion()
+    {
+        using var g = new TestGame().Start();
+        var screen = g.WaitFor("Hotline: 1900 6969");
+        Assert.Contains("btn_login [button]", screen);
+        Assert.Contains("version \"" + Global._G.gameName + "1.0\"", screen);
+    }
+
+    [Fact]
+    public void StartWithServerDownOffersRetry()
+    {
+        using var g = new TestGame();
+        g.Server.Stop();
+        g.Start();
+        g.WaitFor("Kết nối internet của bạn gặp sự cố");
+        Assert.DoesNotContain("Hotline", g.Show());
+        var again = GameServer.Server.Start(g.Server.TcpPort, g.Server.HttpPort, g.Server.DataFile);
+        try
+        {
+            g.Click(Popup + "Btn_1");
+            Assert.Contains("btn_login [button]", g.WaitFor("Hotline: 1900 6969"));
+        }
+        finally { again.Stop(); }
+    }
+
+    [Fact]
+    public void StartWithTooOldVersionAsksToUpdate()
+    {
+        Application.version = "0.9";
+        try
+        {
+            using var g = new TestGame().Start();
+            g.WaitFor("CẬP NHẬT");
+            var opened = g.Run("click " + Popup + "Btn_2");
+            Assert.Contains("OpenURL https://download.game.example/", opened);
+        }
+        finally { Application.version = "1.0"; }
+    }
+
+    [Fact]
+    public void RegisterLogsTheNewAccountIn()
+    {
+        using var g = new TestGame().Start();
+        g.WaitFor("Hotline: ");
+        g.Click("Canvas/loginGroup/btn_register");
+        g.Type("Canvas/registerGroup/textRegUsername", "newbie77");
+        g.Type("Canvas/registerGroup/textRegPassword", "pass77");
+        g.Type("Canvas/registerGroup/textRegRepassword", "pass77");
+        g.Type("Canvas/registerGroup/textRegMobile", "0933445566");
+        g.Click("Canvas/registerGroup/btn_registerM");
+        g.WaitFor("Bạn đã đăng ký thành công tài khoản newbie77");
+        lock (g.Server.Gate) Assert.Equal("0933445566", g.Server.FindUser("newbie77").Mobile);
+        g.Click(Popup + "Btn_1");
+        var lobby = g.WaitFor("displayName \"newbie77\"");
+        Assert.Equal("List_game_Portable", SceneManager.GetActiveScene().name);
+        Assert.Contains("userId \"ID: ", lobby);
+    }
+
+    [Fact]
+    public void RegisterRefusesShortNameAndDifferentPasswords()
+    {
+        using var g = new TestGame().Start();
+        g.WaitFor("Hotline: ");
+        g.Click("Canvas/loginGroup/btn_register");
+        g.Type("Canvas/registerGroup/textRegUsername", "ab");
+        g.Type("Canvas/registerGroup/textRegPassword", "pass77");
+        g.Type("Canvas/registerGroup/textRegRepassword", "pass77");
+        g.Click("Canvas/registerGroup/btn_registerM");
+        g.WaitFor("Tên đăng nhập chỉ bao gồm 4 đến 25 kí tự");
+        g.Type("Canvas/registerGroup/textRegUsername", "newbie88");
+        g.Type("Canvas/registerGroup/textRegRepassword", "pass78");
+        g.Click("Canvas/registerGroup/btn_registerM");
+        g.WaitFor("Mật khẩu và nhập lại mật khẩu phải giống nhau");
+        lock (g.Server.Gate) Assert.Null(g.Server.FindUser("newbie88"));
+    }
+
     [Fact]
     public void LogInWithPasswordOpensTheLobby()
     {
         using var g = new TestGame().Start();
+        LogIn(g, "lan123", "lan123");
+        var screen = g.WaitFor("displayName \"Lan Xinh\"");
+        Assert.Contains("userId \"ID: 100002\"", screen);
+        Assert.Contains("gold \"250.000\"", screen);
+        Assert.Contains("koin \"1.5", screen);
+    }
+
+    [Fact]
+    public void LogInRefusesWrongPasswordAndEmptyFields()
+    {
+        using var g = new TestGame().Start();
         g.WaitFor("Hotline: ");
-        g.Type("Canvas/loginGroup/textLoginUsername", "lan123");
-        g.Type("Canvas/loginGroup/textLoginPassword", "lan123");
         g.Click("Canvas/loginGroup/btn_login");
-        var screen = g.WaitFor("Lan Xinh");
-        Assert.Contains("100002", screen);
+        g.Run("wait 1");
+        Assert.Equal("Main_2", SceneManager.GetActiveScene().name);
+        LogIn(g, "lan123", "wrong1");
+        g.WaitFor("Đăng nhập thất bại, kiểm tra lại thông tin và thử lại (1)");
+        Assert.Equal("Main_2", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void SavedLoginLogsInOnNextStart()
+    {
+        using var g = new TestGame().Start();
+        LogIn(g, "hung88", "hung88");
+        g.WaitFor("displayName \"Hùng Cao Thủ\"");
+        Player.Quit();
+        g.Start();
+        g.WaitFor("Đang tự động đăng nhập");
+        g.WaitFor("displayName \"Hùng Cao Thủ\"");
+    }
+
+    [Fact]
+    public void QuickPlayLogsInAsTheDevice()
+    {
+        using var g = new TestGame().Start();
+        g.WaitFor("Hotline: ");
+        g.Click("Canvas/loginGroup/btn_quickplay");
+        var lobby = g.WaitFor("displayName \"Khách ");
+        GameServer.User u;
+        lock (g.Server.Gate) u = g.Server.Users.Values.Single(x => x.DeviceId == SystemInfo.deviceUniqueIdentifier);
+        Assert.Contains("userId \"ID: " + u.Id + "\"", lobby);
+    }
+
+    [Fact]
+    public void FacebookLoginOpensTheLobby()
+    {
+        Environment.SetEnvironmentVariable("FB_USER_ID", "fb7001234");
+        Environment.SetEnvironmentVariable("FB_TOKEN", "token-7001");
+        try
+        {
+            using var g = new TestGame().Start();
+            g.WaitFor("Hotline: ");
+            g.Click("Canvas/loginGroup/btn_facebook");
+            g.WaitFor("displayName \"FB 1234\"");
+            lock (g.Server.Gate) Assert.Contains(g.Server.Users.Values, u => u.FacebookId == "fb7001234");
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("FB_USER_ID", null);
+            Environment.SetEnvironmentVariable("FB_TOKEN", null);
+        }
+    }
+
+    [Fact]
+    public void FacebookLoginWithoutIdentityToasts()
+    {
+        using var g = new TestGame().Start();
+        g.WaitFor("Hotline: ");
+        g.Click("Canvas/loginGroup/btn_facebook");
+        g.WaitFor("Không thể đăng nhập vào facebook");
+        Assert.Equal("Main_2", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void ForgotPasswordSendsItBySms()
+    {
+        using var g = new TestGame().Start();
+        g.WaitFor("Hotline: ");
+        g.Click("Canvas/loginGroup/btn_forgotPassword");
+        g.Type("Canvas/forgotPassword/textAccount", "lan123");
+        g.Type("Canvas/forgotPassword/textMobile", "0912");
+        g.Click("Canvas/forgotPassword/btnSend");
+        g.WaitFor("Số điện thoại không hợp lệ");
+        g.Type("Canvas/forgotPassword/textMobile", "0912345678");
+        g.Click("Canvas/forgotPassword/btnSend");
+        g.WaitFor("Gửi yêu cầu thành công");
+        lock (g.Server.SentSms) Assert.Contains(g.Server.SentSms, m => m.mobile == "0912345678" && m.text.Contains("lan123"));
+    }
+
+    [Fact]
+    public void LosingTheServerReturnsToLogin()
+    {
+        int keepAlives = WarpConfig.pendingKeepAliveIntervalsLimit, recovery = WarpConfig.recoveryInterval;
+        WarpConfig.pendingKeepAliveIntervalsLimit = 0;
+        WarpConfig.recoveryInterval = 1;
+        try
+        {
+            using var g = new TestGame().Start();
+            LogIn(g, "lan123", "lan123");
+            g.WaitFor("displayName \"Lan Xinh\"");
+            g.Server.Stop();
+            g.WaitFor("Mất kết nối tới máy chủ, đang thử lại", 10);
+            g.WaitFor("Kết nối internet của bạn gặp sự cố", 15);
+            Assert.Equal("Main_2", SceneManager.GetActiveScene().name);
+        }
+        finally
+        {
+            WarpConfig.pendingKeepAliveIntervalsLimit = keepAlives;
+            WarpConfig.recoveryInterval = recovery;
+        }
     }
 }

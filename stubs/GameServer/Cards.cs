@@ -105,6 +105,13 @@ public class CardRoom : Room
     {
         base.OnGetRoomInfo(c, req);
         var u = c.User;
+        // Ba Cay stakes: the newcomer learns everyone's (its own starts at the table bet), the others learn its.
+        if (IsBaCay)
+            foreach (var p in Real)
+            {
+                var bet = new Dictionary<string, object> { ["user"] = UserView(p), ["bet"] = BetOf(p) };
+                if (p == u) S.Broadcast(this, 38, bet); else S.Notify(c, 38, bet);
+            }
         if (!Started || !Hands.TryGetValue(u, out var hand)) return;
         S.Notify(c, 6, new Dictionary<string, object> { ["cards"] = CardsOf(hand), ["room"] = Info() });
         if (IsLieng && Turn != null)

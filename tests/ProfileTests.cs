@@ -1,0 +1,305 @@
+// Profile and social jobs: my info popup, edit profile, change password, the usercp scene, another player's
+// info, friends, messages and announcements, each driven through the host's scenes and commands.
+using System;
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
+using System.Text;
+using GameServer;
+using Host;
+using Xunit;
+
+[Collection("game")]
+public class ProfileTests
+{
+    const string Info = "Canvas/popup_info(Clone)";
+    const int Lan = 100002, Minh = 100001, Hung = 100003;
+
+    static TestGame LogIn(string user = "lan123", string pass = "lan123")
+    {
+        var g = new TestGame().Start();
+        Enter(g, user, pass);
+        return g;
+    }
+
+    static void Enter(TestGame g, string user, string pass)
+    {
+        g.WaitFor("Hotline: ");
+        g.Type("Canvas/loginGroup/textLoginUsername", user);
+        g.Type("Canvas/loginGroup/textLoginPassword", pass);
+        g.Click("Canvas/loginGroup/btn_login");
+        g.WaitFor("userId \"ID: ");
+    }
+
+    static User U(TestGame g, int id) { lock (g.Server.Gate) return g.Server.Users[id]; }
+
+    // The text of one object (and what is under it) as `show` prints it.
+    static string Part(string screen, string name)
+    {
+        var lines = screen.Split('\n');
+        int i = Array.FindIndex(lines, l => l.TrimStart().StartsWith(name));
+        if (i < 0) return "";
+        int indent = lines[i].Length - lines[i].TrimStart().Length;
+        var sb = new StringBuilder(lines[i]).Append('\n');
+        for (int j = i + 1; j < lines.Length && lines[j].Length - lines[j].TrimStart().Length > indent; j++) sb.Append(lines[j]).Append('\n');
+        return sb.ToString();
+    }
+
+    // Another player logged in from elsewhere: a bare connection that logs in (request frame, gaps/A.md §1).
+    static TcpClient OtherPlayer(TestGame g, string user, string pass)
+    {
+        var tc = new TcpClient("127.0.0.1", g.Server.TcpPort);
+        var json = Encoding.UTF8.GetBytes("{\"username\":\"" + user + "\",\"password\":\"" + pass + "\",\"loginType\":1}");
+        var payload = new byte[] { 0xd9, (byte)json.Length }.Concat(json).ToArray();
+        var len = BitConverter.GetBytes(payload.Length).Reverse();
+        var frame = new byte[] { 0, 1, 0, 0, 0, 0, 0, 0, 0, 0, 0, 3 }.Concat(len).Concat(payload).ToArray();
+        tc.GetStream().Write(frame, 0, frame.Length);
+        tc.GetStream().Read(new byte[9], 0, 9);
+        Assert.True(U(g, Minh).Online);
+        return tc;
+    }
+
+    [Fact]
+    public void MyInfoPopupShowsNameBalanceAndStats()
+    {
+        using var g = LogIn();
+        g.Click("Canvas/hudGroup/btnUsercp");
+        var info = Part(g.WaitFor("asserts1 \"1.501.500\""), "popup_info(Clone)");
+        Assert.Contains("displayName \"Lan Xinh\"", info);
+        Assert.Contains("asserts \"250.000\"", info);
+        g.Run("toggle " + Info + "/tabGroup/tabs_1 on");
+        var stats = Part(g.WaitFor("gameName \"Ba Cây\""), "contentStat");
+        Assert.Contains("gameName \"Tiến Lên\"", stats);
+        Assert.Contains("winCount \"30\"", stats);
+        Assert.Contains("loseCount \"25\"", stats);
+        Assert.True(stats.IndexOf("Tiến Lên") < stats.IndexOf("Ba Cây"), "sorted by level");
+    }
+
+    [Fact]
+    public void EditProfileSavesAndRefreshesTheName()
+    {
+        using var g = LogIn();
+        g.Click("Canvas/hudGroup/btnUsercp");
+        g.WaitFor("btnUpdate");
+        g.Click(Info + "/popupUserinfo/btnUpdate");
+        g.WaitFor("textMobile [input \"0912345678\"]");
+        g.Type(Info + "/updateGroup/textAccount", "Lan Moi");
+        g.Type(Info + "/updateGroup/textPassport", "123456789");
+        g.Run("toggle " + Info + "/updateGroup/gender/male on");
+        g.Click(Info + "/updateGroup/btnUpdate");
+        g.WaitFor("Thay đổi thông tin cá nhân thành công");
+        Assert.Contains("displayName \"Lan Moi\"", Part(g.WaitFor("displayName \"Lan Moi\""), "popupUserinfo"));
+        var u = U(g, Lan);
+        Assert.Equal(("Lan Moi", "123456789", 1), (u.DisplayName, u.Passport, u.Gender));
+    }
+
+    [Fact]
+    public void ChangePasswordThenLogInWithTheNewOne()
+    {
+        using var g = LogIn();
+        g.Click("Canvas/hudGroup/btnUsercp");
+        g.WaitFor("btnChangePass");
+        g.Click(Info + "/popupUserinfo/btnChangePass");
+        var p = Info + "/changepassGroup/";
+        g.WaitFor("textOldPass");
+        g.Type(p + "textOldPass", "lan123");
+        g.Type(p + "textNewPass", "lan999");
+        g.Type(p + "textRePass", "lan999");
+        g.Click(p + "btnUpdate");
+        g.WaitFor("Đổi mật khẩu thành công");
+        // The game opened again on a phone that saved nothing: the new password logs in.
+        Player.Quit();
+        TestGame.ResetStatics();
+        var s = g.Settings;
+        s.DataDir = g.DataDir + "-2";
+        Player.Start(s);
+        Enter(g, "lan123", "lan999");
+        Assert.Contains("ID: 100002", g.Show());
+    }
+
+    [Fact]
+    public void UserCpSceneShowsStatsAndChangesAvatar()
+    {
+        using var g = LogIn();
+        g.Run("load usercp");
+        var screen = g.WaitFor("gameName \"Ba Cây\"");
+        Assert.Contains("userId \"ID:100002\"", screen);
+        Assert.Contains("chip \"1.501.500\"", screen);
+        Assert.Contains("avatarImg <f2>", Part(screen, "avaGroup"));
+        g.Click("Canvas/titleAva");
+        g.WaitFor("avatar <m4>");
+        g.Click("Canvas/tabAva/avaContent/avaCell(Clone)[6]");
+        Assert.True(Player.WaitFor(() => U(g, Lan).Avatar == "m1", 10));
+        g.Click("Canvas/titleInfo");
+        Assert.Contains("avatarImg <m1>", Part(g.WaitFor("avatarImg <m1>"), "avaGroup"));
+        g.Click("Canvas/btnBack");
+        g.WaitFor("btnUsercp");
+    }
+
+    [Fact]
+    public void TopUserInfoAddsThenDeletesFriend()
+    {
+        using var g = LogIn();
+        g.Click("Canvas/botGroup/btnRanking");
+        g.WaitFor("displayName \"Đại lý Minh\"");
+        g.Click("Canvas/contentTopUser/cellTopUser(Clone)");
+        g.WaitFor("btnAddFriend");
+        g.Click("Canvas/popupUserInfo/popupUserinfo/btnAddFriend");
+        g.WaitFor("Kết bạn thành công");
+        Assert.Contains(Minh, U(g, Lan).Friends);
+        // Back to the lobby and to the ranking again: now a friend, the popup offers to delete.
+        g.Click("Canvas/btnBack");
+        g.WaitFor("btnRanking");
+        g.Click("Canvas/botGroup/btnRanking");
+        g.WaitFor("displayName \"Đại lý Minh\"");
+        g.Click("Canvas/contentTopUser/cellTopUser(Clone)");
+        g.WaitFor("btnDeleteFriend");
+        g.Click("Canvas/popupUserInfo/popupUserinfo/btnDeleteFriend");
+        g.WaitFor("Xóa bạn thành công");
+        Assert.DoesNotContain(Minh, U(g, Lan).Friends);
+    }
+
+    [Fact]
+    public void FriendsListDetailsMessageAndDelete()
+    {
+        using var g = new TestGame();
+        lock (g.Server.Gate) { U(g, Lan).Friends.Add(Minh); U(g, Minh).Friends.Add(Lan); }
+        using var minh = OtherPlayer(g, "daily_minh", "minh1234");
+        g.Start();
+        Enter(g, "lan123", "lan123");
+        g.Click("Canvas/botGroup/btnFriend");
+        var list = Part(g.WaitFor("friendCell(Clone)[1]"), "scrollViewFriend");
+        // Sorted by name, each with its online mark.
+        Assert.Matches("friendCell\\(Clone\\) \\[button\\]\\n *tagOn <online>\\n.*\\n *displayName \"Đại lý Minh\"", list);
+        Assert.Matches("tagOff <offline>\\n.*\\n *displayName \"Hùng Cao Thủ\"", list);
+        var f = "Canvas/popup_friend(Clone)/";
+        g.Click(f + "listFriendGroup/scrollViewFriend/friendCell(Clone)[1]");
+        var details = Part(g.WaitFor("status \"Rời mạng\""), "infoGroup");
+        Assert.Contains("displayName \"Hùng Cao Thủ\"", details);
+        Assert.Contains("assertGold \"1.200.000\"", details);
+        g.Click(f + "infoGroup/btnSendMess");
+        g.WaitFor("GỬI TIN NHẮN");
+        g.Type(f + "popupSendMess/title", "Hello");
+        g.Type(f + "popupSendMess/content", "Choi khong?");
+        g.Click(f + "popupSendMess/btnSend");
+        g.WaitFor("Gửi tin nhắn thành công");
+        Assert.Contains(U(g, Hung).Messages, m => m.SenderId == Lan && m.Title == "Hello" && m.Content == "Choi khong?");
+        g.Click(f + "infoGroup/btnDeleteFriend");
+        g.WaitFor("Xác nhận muốn xóa Hùng Cao Thủ");
+        g.Click("UIHelper/currentCanvas/PopupMessage(Clone)/Btn_2");
+        g.WaitFor("Đã xóa bạn thành công");
+        Assert.True(Player.WaitFor(() => !g.Show().Contains("friendCell(Clone)[1]"), 10));
+        Assert.DoesNotContain(Hung, U(g, Lan).Friends);
+    }
+
+    [Fact]
+    public void MessagesReadReplyClaimAllAndDelete()
+    {
+        using var g = new TestGame();
+        lock (g.Server.Gate)
+        {
+            var lan = U(g, Lan);
+            g.Server.AddMessage(lan, new Msg { Type = Msg.REWARD, Title = "Quà tân thủ", Content = "Chip", Value = 20000 });
+            g.Server.AddMessage(lan, new Msg { Type = Msg.REWARD, Title = "Quà sự kiện", Content = "Chip", Value = 5000 });
+            g.Server.AddMessage(lan, new Msg { Type = Msg.USER, SenderId = Hung, SenderName = "Hùng Cao Thủ", Title = "Chào", Content = "Làm ván không?" });
+        }
+        g.Start();
+        Enter(g, "lan123", "lan123");
+        var badge = "Canvas/botGroup/btnMessage/messageCount";
+        Assert.True(Player.WaitFor(() => Player.Find(badge, false)?.activeInHierarchy == true, 10), "new-message badge");
+        g.Click("Canvas/botGroup/btnMessage");
+        g.WaitFor("Người gửi : Hùng Cao Thủ - (Chào)");
+        var d = "Canvas/messDialog/";
+        g.Click(d + "content/cellMess(Clone)/readMess");
+        var detail = Part(g.WaitFor("Tiêu đề: Chào"), "detailMessDialog");
+        Assert.Contains("Nội dung: Làm ván không?", detail);
+        Assert.True(Player.WaitFor(() => Player.Find(badge, false)?.activeInHierarchy != true, 10), "badge drops");
+        // Reply to the sender.
+        g.Click(d + "detailMessDialog/btnReply");
+        g.WaitFor("GỬI TIN NHẮN");
+        g.Type(d + "popupSendMess/title", "Re: Chào");
+        g.Type(d + "popupSendMess/content", "Ok");
+        g.Click(d + "popupSendMess/btnSend");
+        g.WaitFor("Gửi tin nhắn thành công");
+        Assert.Contains(U(g, Hung).Messages, m => m.SenderId == Lan && m.Title == "Re: Chào");
+        // Claim all the rewards: a popup, and the balance goes up.
+        g.Click(d + "btnReceiveAll");
+        g.WaitFor("Nhận toàn bộ phần thưởng thành công.");
+        g.WaitFor("koin \"1.526.500\"");
+        Assert.Equal(1526500, U(g, Lan).Koin);
+        g.Click("UIHelper/currentCanvas/PopupMessage(Clone)/Btn_1");
+        // Delete one (the message read), then all.
+        g.Click(d + "content/cellMess(Clone)/readMess");
+        g.WaitFor("Tiêu đề: Chào");
+        g.Click(d + "detailMessDialog/btnDelete");
+        g.WaitFor("Bạn có đồng ý xóa tin nhắn");
+        g.Click("UIHelper/currentCanvas/PopupMessage(Clone)/Btn_2");
+        g.WaitFor("Đã xóa tin nhắn thành công");
+        Assert.Equal(2, U(g, Lan).Messages.Count);
+        Player.Wait(1);
+        g.Click(d + "btnDeleteAll");
+        g.WaitFor("Bạn có đồng ý xóa tin nhắn");
+        g.Click("UIHelper/currentCanvas/PopupMessage(Clone)/Btn_2");
+        g.WaitFor("Chưa có tin nhắn nào!");
+        Assert.Empty(U(g, Lan).Messages);
+    }
+
+    [Fact]
+    public void AnnouncementsTabsTextAndLink()
+    {
+        using var g = new TestGame();
+        g.Server.Data.system_messages.Add(new SystemMessageDef { id = 99, type = 1, title = "Sự kiện Tết", content = "", contentDisplayType = 1, contentData = "https://event.example/tet", createdDate = "2024-02-01" });
+        g.Start();
+        Enter(g, "lan123", "lan123");
+        g.Click("Canvas/botGroup/btnAnnouce");
+        var a = "Canvas/popup_annouce(Clone)/";
+        g.WaitFor("title \"Khuyến mãi nạp thẻ\"");
+        g.Run("toggle " + a + "tabGroup/tabs_2 on");
+        g.WaitFor("title \"Luật chơi Xóc Đĩa\"");
+        g.Click(a + "contentAnnouce/cellButton(Clone)/open");
+        g.WaitFor("Nhà cái xóc 4 quân vị và mở bát.");
+        g.Click("UIHelper/currentCanvas/PopupMessage(Clone)/Btn_1");
+        g.Run("toggle " + a + "tabGroup/tabs_1 on");
+        var list = Part(g.WaitFor("title \"Sự kiện Tết\""), "contentAnnouce");
+        Assert.Contains("title \"Chào mừng đến King 69\"", list);
+        Assert.Contains("OpenURL https://event.example/tet", g.Run("click " + a + "contentAnnouce/cellButton(Clone)/open"));
+    }
+
+    [Fact]
+    public void ProfileErrorsShowTheirToasts()
+    {
+        using var g = LogIn();
+        g.Click("Canvas/hudGroup/btnUsercp");
+        g.WaitFor("btnUpdate");
+        g.Click(Info + "/popupUserinfo/btnUpdate");
+        g.WaitFor("textAccount");
+        g.Type(Info + "/updateGroup/textAccount", "Lan");
+        g.Type(Info + "/updateGroup/textPassport", "1");
+        g.Click(Info + "/updateGroup/btnUpdate");
+        g.WaitFor("Tên hiển thị phải từ 4 đến 25 ký tự");
+        g.Click(Info + "/updateGroup/btnClose");
+        var p = Info + "/changepassGroup/";
+        g.Click(Info + "/popupUserinfo/btnChangePass");
+        g.WaitFor("textOldPass");
+        g.Type(p + "textOldPass", "lan123");
+        g.Type(p + "textNewPass", "lan999");
+        g.Type(p + "textRePass", "lan998");
+        g.Click(p + "btnUpdate");
+        g.WaitFor("Mật khẩu mới và mật khẩu nhập lại khác nhau");
+        g.Type(p + "textOldPass", "wrong1");
+        g.Type(p + "textRePass", "lan999");
+        g.Click(p + "btnUpdate");
+        g.WaitFor("Mật khẩu cũ không đúng");
+        Assert.Equal("lan123", U(g, Lan).Password);
+        // A message without a title.
+        g.Click(Info + "/btnClose");
+        g.Click("Canvas/botGroup/btnFriend");
+        g.WaitFor("btnSendMess");
+        var f = "Canvas/popup_friend(Clone)/";
+        g.Click(f + "infoGroup/btnSendMess");
+        g.Type(f + "popupSendMess/content", "Hi");
+        g.Click(f + "popupSendMess/btnSend");
+        g.WaitFor("Tiêu đề và nội dung không được trống");
+        Assert.Empty(U(g, Hung).Messages);
+    }
+}
