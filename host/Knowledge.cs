@@ -571,6 +571,8 @@ namespace Host
             Same(ad, "pm");
             Prefab(ad, "cellAchieve");
             With(ad, "cellAchieve", typeof(melderia_achievement));
+            // The row's button reads "ĐI ĐẾN" unless the list sets "NHẬN".
+            Then(ad, "cellAchieve", go => go.GetComponent<melderia_achievement>().btnText.text = "ĐI ĐẾN");
             Hidden(ad, "loadingIcon");
             Under(ad, "tabAchi", "contentAchi");
             Under(ad, "tabTask", "contentQuest");
@@ -710,6 +712,7 @@ namespace Host
             Size(g, "gamers", 5);
             Prefab(g, "coinBusrtEfxPrefab", "cardPrefab", "popupUserPrefab");
             With(g, "cardPrefab", typeof(Card));
+            Then(g, "coinBusrtEfxPrefab", go => go.AddComponent<Image>().sprite = BlankSprite("chipBurst"));
             With(g, "popupUserPrefab", typeof(popup_userInfo));
             Hidden(typeof(Gamer_Script), "CardUI");
             Size(typeof(Gamer_Script), "PHOM_suitesTransform", 3);
@@ -755,6 +758,8 @@ namespace Host
             Size(typeof(LoopingListResult), "resultImages", 3);
             Size(typeof(_SlotBehaviourScript), "lines", 20);
             Hidden(typeof(_SlotBehaviourScript), "lines");
+            // Each pay line is a drawing over the reels.
+            Then(typeof(_SlotBehaviourScript), "lines", go => go.AddComponent<Image>().sprite = BlankSprite(go.name));
             After<SlotUIController>(c =>
             {
                 Btn(c.gameObject, "BackClick", c, "BackClick");

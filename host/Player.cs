@@ -73,10 +73,14 @@ namespace Host
         {
             WarpConfig.warp_host = s.GameHost;
             WarpConfig.warp_port = s.GamePort;
+            string oldBase = WarpConfig.httpRequest;
             WarpConfig.httpRequest = s.HttpUrl;
-            // HttpURL's fields are computed from httpRequest when the class is first used; computing them
-            // again here keeps them in step when a test process configures more than once.
-            typeof(HttpURL).TypeInitializer?.Invoke(null, null);
+            // HttpURL's fields are computed from httpRequest when the class is first used; moving them to the
+            // new base keeps them in step when a test process configures more than once (invoking the type
+            // initializer again does not change them).
+            foreach (var f in typeof(HttpURL).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static))
+                if (f.GetValue(null) is string url && url.StartsWith(oldBase, StringComparison.Ordinal))
+                    f.SetValue(null, s.HttpUrl + url.Substring(oldBase.Length));
             Engine.HostMap = s.ParseHostMap();
             Engine.DataFolder = Path.GetFullPath(s.DataDir);
             Directory.CreateDirectory(Engine.DataFolder);

@@ -337,6 +337,7 @@ public class AchievementDialog : MonoBehaviour {
                 Global._G.gameId = lb.gameId;
                 Global._G.lobbyName = lb.name;
             }
+            list_game.instance.currentLobby = Global._G.listLobby.lobbies.Find(l => l.id == Global._G.lobbyId);
             gameRequest gr = new gameRequest();
             gr.gameId = Global._G.gameId;
             TemplateWarpRequestBuilder.getSubGame(gr);
@@ -495,6 +496,7 @@ public class AchievementDialog : MonoBehaviour {
                 Global._G.gameId = lb.gameId;
                 Global._G.lobbyName = lb.name;
             }
+            list_game.instance.currentLobby = Global._G.listLobby.lobbies.Find(l => l.id == Global._G.lobbyId);
             gameRequest gr = new gameRequest();
             gr.gameId = Global._G.gameId;
             TemplateWarpRequestBuilder.getSubGame(gr);

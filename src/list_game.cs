@@ -167,7 +167,7 @@ public class list_game : MonoBehaviour
 	private AchievementDialog achievementDialog;
 	#endregion
 	private double groupDisplay;
-    private Lobby currentLobby;
+    public Lobby currentLobby;
 	public static list_game instance;
     public int is_typeOfTable;
 

@@ -244,7 +244,7 @@ public class popup_cashout : MonoBehaviour {
 				int index = i;
 				listHistory[i] = UnityEngine.Object.Instantiate(cellHistory);
 				listHistory[i].transform.SetParent(contentHistory.transform, worldPositionStays: false);
-				Text[] componentsInChildren = listHistory[i].GetComponentsInChildren<Text>();
+				Text[] componentsInChildren = listHistory[i].GetComponentsInChildren<Text>(true);
 				componentsInChildren[0].text = (index + 1).ToString();
 				componentsInChildren[1].text = list[index].code;
 				componentsInChildren[2].text = list[index].item;

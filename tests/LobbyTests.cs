@@ -47,6 +47,8 @@ public class LobbyTests
         return null;
     }
 
+    static string Parent(string path) => path.Substring(0, path.LastIndexOf('/'));
+
     // Opens a card-game lobby (by its icon) and waits for its table list.
     static string OpenLobby(TestGame g, int lobbyId, string title)
     {
@@ -94,8 +96,8 @@ public class LobbyTests
         Table(g, 100003, 11, 500, max: 4);
         Table(g, 100005, 11, 2000, max: 2, started: true);
         Table(g, 100004, 11, 1000, chipType: 0);
-        var screen = OpenLobby(g, 11, "BA CÂY");
-        Assert.Contains("txtBet \"500\"", screen);
+        OpenLobby(g, 11, "BA CÂY");
+        var screen = g.WaitFor("txtBet \"500\"");
         Assert.Contains("txtBetMin \"20.000\"", screen);
         Assert.Contains("txtStatus \"Đang chơi\"", screen);
         Assert.Contains("txtStatus \"Đang chờ\"", screen);
@@ -120,11 +122,12 @@ public class LobbyTests
         OpenLobby(g, 11, "BA CÂY");
         g.Click(Rooms + "createTable");
         g.WaitFor("createListValueTable");
+        g.Run("wait 0.2");
         g.Click(Create + "createListValueTable");
         g.WaitFor("Vui lòng chọn mệnh giá bàn chơi!");
         g.Click(Create + "seats2");
         g.Click(Create + "btnChooseValue");
-        g.Click(PathOf(g.Show(), "txt \"1.000 Win\""));
+        g.Click(Parent(PathOf(g.Show(), "txt \"1.000 Win\"")));
         g.Click(Create + "createListValueTable");
         var screen = g.WaitFor("betValueTxt \"1.000\"");
         Assert.Contains("nameTxt \"Lan Xinh\"", screen);

@@ -54,7 +54,7 @@ public class LoginTests
         {
             using var g = new TestGame().Start();
             g.WaitFor("CẬP NHẬT");
-            var opened = g.Run("click " + Popup + "Btn_2");
+            var opened = g.Run("click " + Popup + "Btn_2") + g.Run("wait 1");
             Assert.Contains("OpenURL https://download.game.example/", opened);
         }
         finally { Application.version = "1.0"; }
@@ -66,6 +66,7 @@ public class LoginTests
         using var g = new TestGame().Start();
         g.WaitFor("Hotline: ");
         g.Click("Canvas/loginGroup/btn_register");
+        g.WaitFor("textRegMobile");
         g.Type("Canvas/registerGroup/textRegUsername", "newbie77");
         g.Type("Canvas/registerGroup/textRegPassword", "pass77");
         g.Type("Canvas/registerGroup/textRegRepassword", "pass77");
@@ -85,6 +86,7 @@ public class LoginTests
         using var g = new TestGame().Start();
         g.WaitFor("Hotline: ");
         g.Click("Canvas/loginGroup/btn_register");
+        g.WaitFor("textRegUsername");
         g.Type("Canvas/registerGroup/textRegUsername", "ab");
         g.Type("Canvas/registerGroup/textRegPassword", "pass77");
         g.Type("Canvas/registerGroup/textRegRepassword", "pass77");
@@ -181,6 +183,7 @@ public class LoginTests
         using var g = new TestGame().Start();
         g.WaitFor("Hotline: ");
         g.Click("Canvas/loginGroup/btn_forgotPassword");
+        g.WaitFor("textAccount");
         g.Type("Canvas/forgotPassword/textAccount", "lan123");
         g.Type("Canvas/forgotPassword/textMobile", "0912");
         g.Click("Canvas/forgotPassword/btnSend");
@@ -195,13 +198,14 @@ public class LoginTests
     public void LosingTheServerReturnsToLogin()
     {
         int keepAlives = WarpConfig.pendingKeepAliveIntervalsLimit, recovery = WarpConfig.recoveryInterval;
-        WarpConfig.pendingKeepAliveIntervalsLimit = 0;
-        WarpConfig.recoveryInterval = 1;
         try
         {
             using var g = new TestGame().Start();
             LogIn(g, "lan123", "lan123");
             g.WaitFor("displayName \"Lan Xinh\"");
+            // the client's limits, shortened: one unanswered keep-alive, then two recovery tries
+            WarpConfig.pendingKeepAliveIntervalsLimit = 0;
+            WarpConfig.recoveryInterval = 1;
             g.Server.Stop();
             g.WaitFor("Mất kết nối tới máy chủ, đang thử lại", 10);
             g.WaitFor("Kết nối internet của bạn gặp sự cố", 15);

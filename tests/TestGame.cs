@@ -39,7 +39,7 @@ public sealed class TestGame : IDisposable
 
     public static void ResetStatics()
     {
-        foreach (var (type, field) in new[] { (typeof(Global), "_global"), (typeof(WarpChannel), "_channel") })
+        foreach (var (type, field) in new[] { (typeof(Global), "_global"), (typeof(WarpChannel), "_channel"), (typeof(_PopupMessage), "curDetail") })
             type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).SetValue(null, null);
     }
 

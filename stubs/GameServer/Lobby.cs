@@ -114,7 +114,7 @@ public partial class Server
     public void JoinRoom(Client c, Room r)
     {
         var u = c.User;
-        if (u.Room == r) { Reply(c, Req.JoinRoom, RC.OK, r.Snapshot()); return; }
+        if (u.Room == r) { Reply(c, Req.JoinRoom, RC.OK, Own(r.Snapshot(), u)); return; }
         int rc = r.CanJoin(u);
         if (rc != RC.OK) { Reply(c, Req.JoinRoom, rc, null); DropIfEmpty(r); return; }
         if (u.Room != null) LeaveRoom(u);
@@ -123,8 +123,16 @@ public partial class Server
         u.LobbyId = r.Lobby.id;
         r.Owner ??= r.Persistent ? null : u;
         Trace($"user {u.Id} joined room {r.Id}");
-        Reply(c, Req.JoinRoom, RC.OK, r.Snapshot());
+        Reply(c, Req.JoinRoom, RC.OK, Own(r.Snapshot(), u));
         r.OnJoined(u);
+    }
+
+    /// <summary>The joiner's own entry also carries its private fields: the client keeps that entry as its user.</summary>
+    static object Own(object snapshot, User u)
+    {
+        if (snapshot is Dictionary<string, object> d && d.GetValueOrDefault("users") is List<Dictionary<string, object>> users)
+            foreach (var x in users.Where(x => Equals(x["id"], u.Id))) { x["mobile"] = u.Mobile; x["passport"] = u.Passport; }
+        return snapshot;
     }
 
     public void LeaveRoom(User u)

@@ -12,7 +12,7 @@
 //   Tai xiu: a round is TAIXIU_BET_SECONDS (50) of betting, then three dice (11+ tài) shown for
 //   TAIXIU_RESULT_SECONDS (15); winners get twice their stake less TAIXIU_FEE (0.02) of the win.
 // Other settings: LUCKYSPIN_JACKPOT (100000, the jackpot it starts from and returns to), LUCKYSPIN_JACKPOT_RATE
-// (0.05 of each price), LUCKYSPIN_JACKPOT_WEIGHT (0.05, wheel weight of the jackpot face, the others add up to
+// (0.05 of each price), LUCKYSPIN_JACKPOT_WEIGHT (0.01, wheel weight of the jackpot face, the others add up to
 // 129), MINIPOKER_JACKPOT_TIMES (5000 bets), MINIPOKER_JACKPOT_RATE (0.02).
 using System;
 using System.Collections.Generic;
@@ -161,7 +161,7 @@ public partial class Server
         LuckyJackpot += (long)Math.Floor(price * Setting("LUCKYSPIN_JACKPOT_RATE", 0.05));
 
         var lw = (double[])LargeWeight.Clone();
-        lw[0] = Setting("LUCKYSPIN_JACKPOT_WEIGHT", 0.05);
+        lw[0] = Setting("LUCKYSPIN_JACKPOT_WEIGHT", 0.01);
         int large = DrawIndex(lw), small = DrawIndex(SmallWeight);
         bool isJackpot = large == 0;
         long winKoin = LargeKoin[large], winGold = SmallGold[small], jackpotWon = 0;
@@ -298,7 +298,6 @@ public partial class Server
         bool tai = TxFaces.Sum() >= 11;
         double secs = Setting("TAIXIU_RESULT_SECONDS", 15), fee = Setting("TAIXIU_FEE", 0.02);
         TxEnds = Now + secs;
-        Trace($"tai xiu #{TxMatch}: {string.Join("-", TxFaces)} {(tai ? "tai" : "xiu")}");
         TaiXiuNotify(3);
         foreach (var b in TxBets.Values)
         {
