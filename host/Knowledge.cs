@@ -219,12 +219,12 @@ namespace Host
                 Btn(move, "playLuckySpin", mb, "playGame", "1");
                 Btn(move, "playTaiXiu", mb, "playGame", "2");
                 Btn(m.gameObject, "ShowMenu", m, "ShowMenu");
-                // History popup: tab 0 the rules, 1 the jackpot list, 2 my history.
-                Pages(m.popup, null, m.jackpotHistory.gameObject, m.userHistory.gameObject);
-                OnTab(m.popup.tabs[1], m, "GetHuHistory");
-                OnTab(m.popup.tabs[2], m, "GetUserHistory");
-                Btn(m.luckySpin.gameObject, "btnHistory", m.popup, "Show", "1");
-                Btn(m.miniPoker.gameObject, "btnHistory", m.popup, "Show", "1");
+                // History popup: tab 0 the jackpot list, 1 my history (both games show these two), 2 the rules.
+                Pages(m.popup, m.jackpotHistory.gameObject, m.userHistory.gameObject);
+                OnTab(m.popup.tabs[0], m, "GetHuHistory");
+                OnTab(m.popup.tabs[1], m, "GetUserHistory");
+                Btn(m.luckySpin.gameObject, "btnHistory", m.popup, "Show", "0");
+                Btn(m.miniPoker.gameObject, "btnHistory", m.popup, "Show", "0");
             });
             Size(typeof(Minigame), "popup.tabs", 5);
             After<LuckySpin>(l =>
@@ -344,6 +344,13 @@ namespace Host
             Size(typeof(tableCell), "imgNumPlayer", 4);
             Size(typeof(tableCell), "imgMaxPlayer9", 9);
             Size(typeof(tableCell), "imgNumPlayer9", 9);
+            // Seat icons: a free seat, and a taken one drawn over it; one layout for up to 4 seats, one for 9.
+            Under(typeof(tableCell), "imgPlayer", "imgMaxPlayer", "imgNumPlayer");
+            Under(typeof(tableCell), "imgPlayer9", "imgMaxPlayer9", "imgNumPlayer9");
+            foreach (var seat in new[] { "imgMaxPlayer", "imgMaxPlayer9" })
+                Then(typeof(tableCell), seat, go => go.AddComponent<Image>().sprite = BlankSprite("seat"));
+            foreach (var seat in new[] { "imgNumPlayer", "imgNumPlayer9" })
+                Then(typeof(tableCell), seat, go => go.AddComponent<Image>().sprite = BlankSprite("player"));
             After<tableCell>(t =>
             {
                 t.gameObject.AddComponent<Button>();

@@ -78,7 +78,10 @@ public class _PopupMessage : MonoBehaviour
                 Btn_2.gameObject.SetActive(false);
             }
             else
+            {
+                Btn_2.gameObject.SetActive(true);
                 Btn_2_Content.text = button_2.ToUpper();
+            }
 
             Btn_2.onClick.AddListener(() =>
             {

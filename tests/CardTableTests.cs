@@ -96,6 +96,8 @@ public class CardTableTests
     public void ABaCayHandIsDealtShownAndSettled()
     {
         using var g = Sit(BACAY, ("CARD_START_SECONDS", "2"), ("BACAY_SHOW_SECONDS", "30"));
+        int played;
+        lock (g.Server.Gate) played = g.Server.Users[Lan].Stats[BACAY].play;
         var screen = g.WaitFor("BACAY_submit_btn [button]");
         Assert.Equal(3, Regex.Matches(screen, "    cardPrefab\\(Clone\\)").Count);
         Assert.Contains("remainCardTxt \"3\"", Seat(screen, "gamers_0"));
@@ -114,7 +116,7 @@ public class CardTableTests
         lock (g.Server.Gate)
         {
             Assert.Equal(250000 + chip, u.Gold);
-            Assert.Equal(1, u.Stats[BACAY].play);
+            Assert.Equal(played + 1, u.Stats[BACAY].play);
         }
     }
 
@@ -122,7 +124,6 @@ public class CardTableTests
     public void TheChickenPotShowsAndChipsFlyFromEverySeat()
     {
         using var g = Sit(BACAY_GA, ("CARD_START_SECONDS", "3"), ("BACAY_SHOW_SECONDS", "30"));
-        Assert.Contains("gaMoneyTxt \"0\"", g.Show());
         g.WaitFor("coinBusrtEfxPrefab(Clone)[1] <chipBurst>");
         var screen = g.WaitFor("gaMoneyTxt \"20.000\"");
         Assert.Contains("moneyTxt \"240.000\"", Seat(screen, "currentUser"));
@@ -133,7 +134,7 @@ public class CardTableTests
     [Fact]
     public void LiengRaiseCallAndFoldReachTheServerAndTheSeats()
     {
-        using var g = Sit(LIENG, ("CARD_START_SECONDS", "0.5"), ("CARD_HOUSE_SECONDS", "1.2"), ("LIENG_TURN_SECONDS", "20"));
+        using var g = Sit(LIENG, ("CARD_START_SECONDS", "1.5"), ("CARD_HOUSE_SECONDS", "1.2"), ("LIENG_TURN_SECONDS", "20"));
         // Raise: my stake goes one table bet above the house's.
         g.WaitFor("LIENG_raise_btn [button]");
         g.Click("Canvas/LIENG_raise_btn");

@@ -59,14 +59,24 @@ public class CasinoTests
     static void WaitState(TestGame g, CasinoRoom room, int state) =>
         Assert.True(Player.WaitFor(() => State(g, room) == state, 30), "state " + state);
 
+    static void Has(string screen, string text) => Assert.True(screen.Contains(text), "'" + text + "' is not on the screen:\n" + screen);
+
     static bool Shown(string path) => Player.Find(path, false)?.activeInHierarchy == true;
 
-    static int Chips() => Player.Find("Canvas/chipsPanelTransform").GetComponentsInChildren<ChipSprite>().Length;
+    static int Chips(bool mine = false) =>
+        Player.Find("Canvas/chipsPanelTransform").GetComponentsInChildren<ChipSprite>().Count(c => c.isOwner || !mine);
 
+    // Picks a chip and taps doors, each once the last bet is on the table (a tap waits for the answer to the last).
     static void Bet(TestGame g, int chip, params int[] doors)
     {
         g.Run("toggle Canvas/chipsPanelTransform/chipButtons_" + chip + "/toggle on");
-        foreach (int d in doors) g.Click(Doors + d);
+        foreach (int d in doors)
+        {
+            var mine = Player.Find(Doors + d + "/txtOwnerBet").GetComponent<UnityEngine.UI.Text>();
+            string before = mine.text;
+            g.Click(Doors + d);
+            Assert.True(Player.WaitFor(() => mine.text != before, 5), "no bet on door " + d);
+        }
     }
 
     [Fact]
@@ -75,17 +85,13 @@ public class CasinoTests
         using var g = Game();
         var room = Table(g, XOCDIA);
         var hung = Seat(g, room, "hung88");
-        lock (g.Server.Gate)
-        {
-            room.Stakes[hung] = new long[] { 0, 5000, 0, 0, 0, 0, 0 };
-            room.Stakes[g.Server.FindUser("lan123")] = new long[] { 0, 0, 2000, 0, 0, 0, 0 };
-        }
+        lock (g.Server.Gate) room.Stakes[hung] = new long[] { 0, 5000, 0, 2000, 0, 0, 0 };
         Enter(g, XOCDIA);
         g.WaitFor("txtAllBet \"5.000\"");
         var screen = g.Show();
-        Assert.Contains("doors_0 [button]\n    txtAllBet \"5.000\"\n    txtOwnerBet \"0\"", screen);
-        Assert.Contains("doors_1 [button]\n    txtAllBet \"2.000\"\n    txtOwnerBet \"2.000\"", screen);
-        Assert.Contains("nameTxt \"Lan Xinh\"\n    moneyTxt \"250.000\"", screen);
+        Has(screen, "doors_0 [button]\n    txtAllBet \"5.000\"\n    txtOwnerBet \"0\"");
+        Has(screen, "doors_2 [button]\n    txtAllBet \"2.000\"\n    txtOwnerBet \"0\"\n  doors_3 [button]\n    txtAllBet \"0\"");
+        Has(screen, "nameTxt \"Lan Xinh\"\n    moneyTxt \"250.000\"");
         Assert.True(Chips() > 0);
         Assert.True(Player.WaitFor(() => Shown("Canvas/batdia/timeTxt"), 5));
         Assert.Equal(State(g, room) == CasinoRoom.BET, Shown("Canvas/huycuocBtn"));
@@ -107,7 +113,7 @@ public class CasinoTests
         var screen = g.WaitFor("visImages_3 <visSprites_");
         List<int> faces;
         lock (g.Server.Gate) faces = ((List<int>)room.History.Last()["faces"]).ToList();
-        for (int i = 0; i < 4; i++) Assert.Contains("visImages_" + i + " <visSprites_" + faces[i] + ">", screen);
+        for (int i = 0; i < 4; i++) Has(screen, "visImages_" + i + " <visSprites_" + faces[i] + ">");
         g.WaitFor("Xin vui lòng chờ ván mới");
         Assert.DoesNotContain("visImages_", g.Show());
         Assert.True(Player.WaitFor(() => dish.isShaking, 6));
@@ -124,7 +130,7 @@ public class CasinoTests
         Bet(g, 1, 0);
         g.WaitFor("txtOwnerBet \"2.000\"");
         var screen = g.WaitFor("moneyTxt \"248.000\"");
-        Assert.Contains("doors_0 [button]\n    txtAllBet \"2.000\"\n    txtOwnerBet \"2.000\"", screen);
+        Has(screen, "doors_0 [button]\n    txtAllBet \"2.000\"\n    txtOwnerBet \"2.000\"");
         Assert.True(Chips() > before);
         lock (g.Server.Gate)
         {
@@ -142,7 +148,6 @@ public class CasinoTests
         var room = Table(g, XOCDIA);
         WaitState(g, room, CasinoRoom.BET);
         Bet(g, 0, 0, 1, 2);
-        g.WaitFor("txtOwnerBet \"500\"\n  doors_3");
         g.Click(Doors + 3);
         g.WaitFor("Bạn không thể đặt quá 3 cửa");
         lock (g.Server.Gate) g.Server.FindUser("lan123").Gold = 100;
@@ -163,12 +168,12 @@ public class CasinoTests
         WaitState(g, room, CasinoRoom.BET);
         Bet(g, 2, 4);
         g.WaitFor("moneyTxt \"240.000\"");
-        Assert.True(Player.WaitFor(() => Chips() > 0, 5));
+        Assert.True(Player.WaitFor(() => Chips(mine: true) > 0, 5));
         g.Click("Canvas/huycuocBtn");
         g.WaitFor("Hủy cược thành công");
         var screen = g.WaitFor("moneyTxt \"250.000\"");
-        Assert.Contains("doors_4 [button]\n    txtAllBet \"0\"\n    txtOwnerBet \"0\"", screen);
-        Assert.True(Player.WaitFor(() => Chips() == 0, 5));
+        Has(screen, "doors_4 [button]\n    txtAllBet \"0\"\n    txtOwnerBet \"0\"");
+        Assert.Equal(0, Chips(mine: true));
         lock (g.Server.Gate) Assert.False(room.Stakes.ContainsKey(g.Server.FindUser("lan123")));
     }
 
@@ -190,10 +195,10 @@ public class CasinoTests
             even = (int)room.History.Last()["mainPot"] == 1;
         }
         // Door 1 (even) pays 1:1; odd (door 2) wins when it loses.
-        Assert.Equal(even ? 250000 : 248000, gold);
+        Assert.Equal(even ? 252000 : 248000, gold);
         var screen = g.WaitFor("chipChangeTxt");
-        Assert.Contains("moneyTxt \"" + (even ? "250.000" : "248.000") + "\"", screen);
-        Assert.Contains("chipChangeTxt \"" + (even ? "+" : "-") + "2.000\"", screen);
+        Has(screen, "moneyTxt \"" + (even ? "252.000" : "248.000") + "\"");
+        Has(screen, "chipChangeTxt \"" + (even ? "+" : "-") + "2.000\"");
         Assert.Equal(even, Shown(Doors + "0/winEfx"));
         Assert.Equal(!even, Shown(Doors + "1/winEfx"));
         g.Click("Canvas/HistoryClick");
@@ -217,9 +222,9 @@ public class CasinoTests
         Enter(g, XOCDIA);
         g.Click("Canvas/HistoryClick");
         var screen = g.WaitFor("historyPopup");
-        Assert.Contains("potsCountTxt_0 \"2\"\n    potsCountTxt_1 \"1\"", screen);
-        Assert.Contains("itemPrefab(Clone)[2]\n        image <spriteImages_0>", screen);
-        Assert.Contains("itemPrefab(Clone)[1]\n        image <spriteImages_1>", screen);
+        Has(screen, "potsCountTxt_0 \"2\"\n    potsCountTxt_1 \"1\"");
+        Has(screen, "itemPrefab(Clone)[2]\n        image <spriteImages_0>");
+        Has(screen, "itemPrefab(Clone)[1]\n        image <spriteImages_1>");
         g.Click("Canvas/historyPopup/QuitClick");
         g.Click("Canvas/BackClick");
         Enter(g, BAUCUA, login: false);
@@ -228,8 +233,8 @@ public class CasinoTests
         // Rounds played since are counted too.
         lock (g.Server.Gate)
             for (int face = 1; face <= 6; face++)
-                Assert.Contains("potsCountTxt_" + (face - 1) + " \"" + bau.History.Sum(v => ((List<int>)v["faces"]).Count(x => x == face)) + "\"", screen);
-        Assert.Contains("itemPrefab(Clone)[1]\n        images_0 <spriteImages_1>\n        images_1 <spriteImages_5>\n        images_2 <spriteImages_2>", screen);
+                Has(screen, "potsCountTxt_" + (face - 1) + " \"" + bau.History.Sum(v => ((List<int>)v["faces"]).Count(x => x == face)) + "\"");
+        Has(screen, "itemPrefab(Clone)[1]\n        images_0 <spriteImages_1>\n        images_1 <spriteImages_5>\n        images_2 <spriteImages_2>");
         g.Click("Canvas/historyPopup/QuitClick");
 
         // In WAIT the lucky pot ends on its door as "xN" (after doors picked at random light up in turn).
@@ -258,14 +263,14 @@ public class CasinoTests
         var screen = g.WaitFor("playerDetail(Clone)[2]");
         var names = screen.Split('\n').Where(l => l.Contains("NameTxt")).Select(l => l.Trim()).ToList();
         Assert.Equal(new[] { "NameTxt \"Hùng Cao Thủ\"", "NameTxt \"Lan Xinh\"", "NameTxt \"Khoa\"" }, names);
-        Assert.Contains("MoneyTxt \"1.200.000\"", screen);
+        Has(screen, "MoneyTxt \"1.200.000\"");
 
         g.Click("Canvas/chatViewHelper/Show");
         g.Type("Canvas/chatViewHelper/chatListView/inputField", "chào cả nhà");
         g.Click("Canvas/chatViewHelper/chatListView/sendchatButton");
         screen = g.WaitFor("ChatTxt \"chào cả nhà\"");
-        Assert.Contains("chatView(Clone)\n          NameTxt \"Lan Xinh\"", screen);
-        Assert.Contains("userToast\n      txtContent \"chào cả nhà\"", screen);
+        Has(screen, "chatView(Clone)\n          NameTxt \"Lan Xinh\"");
+        Has(screen, "userToast\n      txtContent \"chào cả nhà\"");
     }
 
     [Fact]
@@ -276,7 +281,7 @@ public class CasinoTests
         lock (Player.Errors) Player.Errors.Clear();
         g.Click("Canvas/currentUser");
         var screen = g.WaitFor("popupUserPrefab(Clone)");
-        Assert.Contains("displayName \"Lan Xinh\"\n        asserts \"250.000\"", screen);
+        Has(screen, "displayName \"Lan Xinh\"\n        asserts \"250.000\"");
         Assert.Empty(Player.Errors);
         g.Click("UIHelper/currentCanvas/popupUserPrefab(Clone)/btnClose");
         g.Click("Canvas/BuyCoinClick");

@@ -71,6 +71,36 @@ public class LobbyTests
         }
     }
 
+    // Another player on a bare connection: logs in, then sends requests (frames as gaps/A.md section 1).
+    sealed class Bot : IDisposable
+    {
+        readonly TcpClient tcp = new TcpClient();
+        int session;
+
+        public Bot(TestGame g, int id, string user, string password)
+        {
+            tcp.Connect("127.0.0.1", g.Server.TcpPort);
+            var stream = tcp.GetStream();
+            new Thread(() => { try { var b = new byte[4096]; while (stream.Read(b, 0, b.Length) > 0) { } } catch { } }) { IsBackground = true }.Start();
+            Send(1, "{\"username\":\"" + user + "\",\"password\":\"" + password + "\",\"loginType\":1}");
+            for (int i = 0; i < 100 && session == 0; i++, Thread.Sleep(50))
+                lock (g.Server.Gate) session = g.Server.Users[id].Online ? g.Server.Users[id].Session.Id : 0;
+            Assert.NotEqual(0, session);
+        }
+
+        public void Send(int type, string json)
+        {
+            var text = Encoding.UTF8.GetBytes(json);
+            var payload = new byte[] { 0xda, (byte)(text.Length >> 8), (byte)text.Length }.Concat(text).ToArray();
+            var header = new byte[] { 0, (byte)type }.Concat(BitConverter.GetBytes(session).Reverse())
+                .Concat(new byte[] { 0, 0, 0, 0, 0, 3 }).Concat(BitConverter.GetBytes(payload.Length).Reverse());
+            var frame = header.Concat(payload).ToArray();
+            tcp.GetStream().Write(frame, 0, frame.Length);
+        }
+
+        public void Dispose() => tcp.Close();
+    }
+
     [Fact]
     public void EnterLobbyShowsUserGamesBadgesAndSystemMessages()
     {
@@ -93,7 +123,8 @@ public class LobbyTests
     public void PickLobbyListsTablesTabsAndSorting()
     {
         using var g = LogIn();
-        Table(g, 100003, 11, 500, max: 4);
+        var four = Table(g, 100003, 11, 500, max: 4);
+        lock (g.Server.Gate) { four.Players.Add(g.Server.Users[100001]); g.Server.Users[100001].Room = four; }
         Table(g, 100005, 11, 2000, max: 2, started: true);
         Table(g, 100004, 11, 1000, chipType: 0);
         OpenLobby(g, 11, "BA CÂY");
@@ -111,7 +142,25 @@ public class LobbyTests
         Assert.True(Order(g.Show(), "txtBet \"2.000\"", "txtBet \"500\""));
         g.Click(Rooms + "arrangementValue");
         Assert.True(Order(g.Show(), "txtBet \"500\"", "txtBet \"2.000\""));
+        g.Click(Rooms + "arrangementStatus");
+        Assert.True(Order(g.Show(), "txtBet \"2.000\"", "txtBet \"500\""));
+        g.Click(Rooms + "arrangementStatus");
+        Assert.True(Order(g.Show(), "txtBet \"500\"", "txtBet \"2.000\""));
+        g.Click(Rooms + "arrangementNumPlayer");
+        Assert.True(Order(g.Show(), "txtBet \"500\"", "txtBet \"2.000\""));
+        g.Click(Rooms + "arrangementNumPlayer");
+        Assert.True(Order(g.Show(), "txtBet \"2.000\"", "txtBet \"500\""));
+        var row = Row(g.Show(), "500");
+        Assert.Equal((4, 2), (Count(row, "<seat>"), Count(row, "<player>")));
     }
+
+    static string Row(string screen, string bet)
+    {
+        int i = screen.IndexOf("txtBet \"" + bet + "\""), j = screen.IndexOf("tableCell(Clone)", i);
+        return j < 0 ? screen.Substring(i) : screen.Substring(i, j - i);
+    }
+
+    static int Count(string text, string part) => (text.Length - text.Replace(part, "").Length) / part.Length;
 
     static bool Order(string screen, string first, string second) => screen.IndexOf(first) >= 0 && screen.IndexOf(first) < screen.IndexOf(second);
 
@@ -136,5 +185,123 @@ public class LobbyTests
             var room = g.Server.Users[100002].Room;
             Assert.Equal((1000, 1, 2, 11), (room.Bet, room.ChipType, room.MaxPlayer, room.Lobby.id));
         }
+    }
+
+    [Fact]
+    public void JoinTableFromListAndQuickJoin()
+    {
+        using var g = LogIn();
+        Table(g, 100003, 11, 1000);
+        OpenLobby(g, 11, "BA CÂY");
+        g.Click(Parent(PathOf(g.WaitFor("txtBet \"1.000\""), "txtBet \"1.000\"")));
+        g.WaitFor("nameTxt \"Hùng Cao Thủ\"");
+        g.WaitFor("betValueTxt \"1.000\"");
+        g.Click("Canvas/BackClick");
+        g.WaitFor("txtBet \"1.000\"");
+        g.Click(Rooms + "quickPlay");
+        g.WaitFor("nameTxt \"Hùng Cao Thủ\"");
+        lock (g.Server.Gate) Assert.Equal(g.Server.Users[100003].Room, g.Server.Users[100002].Room);
+    }
+
+    [Fact]
+    public void TooLittleMoneyToJoinShowsCode15Toast()
+    {
+        using var g = LogIn();
+        Table(g, 100003, 11, 1000);
+        lock (g.Server.Gate) g.Server.Users[100002].Gold = 5000;
+        OpenLobby(g, 11, "BA CÂY");
+        g.Click(Parent(PathOf(g.WaitFor("txtBet \"1.000\""), "txtBet \"1.000\"")));
+        g.WaitFor("Tiền của bạn không đủ để tham gia bàn chơi này !!!");
+        lock (g.Server.Gate) Assert.Null(g.Server.Users[100002].Room);
+    }
+
+    [Fact]
+    public void BackLeavesTheLobbyThenSignsOut()
+    {
+        using var g = LogIn();
+        OpenLobby(g, 11, "BA CÂY");
+        g.Click("Canvas/hudGroup/btnBack");
+        g.WaitFor("<icon_lobby_7>");
+        g.Run("wait 2.5");
+        lock (g.Server.Gate) Assert.Equal((0, false), (g.Server.Users[100002].LobbyId, g.Server.Users[100002].Subscribed));
+        g.Click("Canvas/hudGroup/btnBack");
+        g.WaitFor("Bạn muốn đăng xuất?");
+        g.Click("UIHelper/currentCanvas/PopupMessage(Clone)/Btn_2");
+        g.WaitFor("btn_login");
+        Assert.Equal("Main_2", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Thread.Sleep(1000);
+        lock (g.Server.Gate) Assert.False(g.Server.Users[100002].Online);
+    }
+
+    [Fact]
+    public void LobbyChatLineComesBackAsARow()
+    {
+        using var g = LogIn();
+        g.Click("Canvas/chatViewHelper/Show");
+        g.Type("Canvas/chatViewHelper/chatListView/inputField", "Chào cả nhà");
+        g.Click("Canvas/chatViewHelper/chatListView/sendchatButton");
+        var screen = g.WaitFor("ChatTxt \"Chào cả nhà\"");
+        Assert.Contains("NameTxt \"Lan Xinh\"", screen);
+        Assert.Contains("inputField [input \"\"]", screen);
+    }
+
+    [Fact]
+    public void InvitePlayerFromTable()
+    {
+        using var g = LogIn();
+        using var hung = new Bot(g, 100003, "hung88", "hung88");
+        hung.Send(10, "{\"lobbyId\":19}");
+        g.Click(PathOf(g.Show(), "<icon_lobby_19>"));
+        g.WaitFor("btnInvite");
+        g.Click("Canvas/btnInvite");
+        var row = Parent(PathOf(g.WaitFor("\"Hùng Cao Thủ\""), "\"Hùng Cao Thủ\""));
+        g.Click(row);
+        g.WaitFor("Mời chơi thành công");
+        Thread.Sleep(500);
+        lock (g.Server.Log) Assert.Contains(g.Server.Log, l => l.StartsWith("user 100002 invited 100003 to room"));
+    }
+
+    const string Invite = "inviteMessage(Clone)/";
+
+    static void InviteLan(Bot bot, TestGame g, int bet)
+    {
+        Table(g, 100003, 11, bet);
+        bot.Send(21, "{\"friendId\":100002}");
+    }
+
+    [Fact]
+    public void InvitationPopupAcceptJoinsTheTable()
+    {
+        using var g = LogIn();
+        using var hung = new Bot(g, 100003, "hung88", "hung88");
+        InviteLan(hung, g, 1000);
+        var screen = g.WaitFor("Mời bạn chơi bàn : 1000 Win");
+        Assert.Contains("\"Hùng Cao Thủ\"", screen);
+        g.Click(Invite + "invite");
+        g.WaitFor("betValueTxt \"1.000\"");
+        lock (g.Server.Gate) Assert.Equal(g.Server.Users[100003].Room, g.Server.Users[100002].Room);
+    }
+
+    [Fact]
+    public void InvitationWithTooLittleMoneyOffersTopUpAndBlockStopsInvitations()
+    {
+        using var g = LogIn();
+        lock (g.Server.Gate) g.Server.Users[100002].Gold = 5000;
+        using var hung = new Bot(g, 100003, "hung88", "hung88");
+        InviteLan(hung, g, 1000);
+        g.WaitFor("Mời bạn chơi bàn : 1000 Win");
+        g.Click(Invite + "invite");
+        g.WaitFor("Bạn không đủ tiền để tham gia bàn chơi này");
+        g.Click(PathOf(g.Show(), "btnOKPopupNotMoney"));
+        g.WaitFor("popup_topup(Clone)");
+        hung.Send(21, "{\"friendId\":100002}");
+        g.WaitFor("Mời bạn chơi bàn : 1000 Win");
+        g.Click(Invite + "blockInvite");
+        g.Click(Invite + "cancel");
+        g.Run("wait 1.5");
+        hung.Send(21, "{\"friendId\":100002}");
+        g.Run("wait 2.5");
+        Assert.DoesNotContain("Mời bạn chơi bàn", g.Show());
+        lock (g.Server.Log) Assert.Equal(3, g.Server.Log.Count(l => l.StartsWith("user 100003 invited 100002")));
     }
 }

@@ -78,6 +78,7 @@ public class LoginTests
         var lobby = g.WaitFor("displayName \"newbie77\"");
         Assert.Equal("List_game_Portable", SceneManager.GetActiveScene().name);
         Assert.Contains("userId \"ID: ", lobby);
+        Assert.Equal("newbie77", PlayerPrefs.GetString("username")); // the next start logs it in
     }
 
     [Fact]

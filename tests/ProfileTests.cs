@@ -29,6 +29,7 @@ public class ProfileTests
         g.Type("Canvas/loginGroup/textLoginPassword", pass);
         g.Click("Canvas/loginGroup/btn_login");
         g.WaitFor("userId \"ID: ");
+        g.WaitFor("lobbyCell(Clone)");
     }
 
     static User U(TestGame g, int id) { lock (g.Server.Gate) return g.Server.Users[id]; }
@@ -149,7 +150,7 @@ public class ProfileTests
         Assert.Contains(Minh, U(g, Lan).Friends);
         // Back to the lobby and to the ranking again: now a friend, the popup offers to delete.
         g.Click("Canvas/btnBack");
-        g.WaitFor("btnRanking");
+        g.WaitFor("lobbyCell(Clone)");
         g.Click("Canvas/botGroup/btnRanking");
         g.WaitFor("displayName \"Đại lý Minh\"");
         g.Click("Canvas/contentTopUser/cellTopUser(Clone)");
@@ -210,6 +211,13 @@ public class ProfileTests
         g.Click("Canvas/botGroup/btnMessage");
         g.WaitFor("Người gửi : Hùng Cao Thủ - (Chào)");
         var d = "Canvas/messDialog/";
+        // Claim all the rewards: a popup, and the balance goes up.
+        g.Click(d + "btnReceiveAll");
+        g.WaitFor("Nhận toàn bộ phần thưởng thành công.");
+        g.WaitFor("koin \"1.526.500\"");
+        Assert.Equal(1526500, U(g, Lan).Koin);
+        g.Click("UIHelper/currentCanvas/PopupMessage(Clone)/Btn_1");
+        // Read the player's message: its text shows and the badge goes.
         g.Click(d + "content/cellMess(Clone)/readMess");
         var detail = Part(g.WaitFor("Tiêu đề: Chào"), "detailMessDialog");
         Assert.Contains("Nội dung: Làm ván không?", detail);
@@ -222,12 +230,6 @@ public class ProfileTests
         g.Click(d + "popupSendMess/btnSend");
         g.WaitFor("Gửi tin nhắn thành công");
         Assert.Contains(U(g, Hung).Messages, m => m.SenderId == Lan && m.Title == "Re: Chào");
-        // Claim all the rewards: a popup, and the balance goes up.
-        g.Click(d + "btnReceiveAll");
-        g.WaitFor("Nhận toàn bộ phần thưởng thành công.");
-        g.WaitFor("koin \"1.526.500\"");
-        Assert.Equal(1526500, U(g, Lan).Koin);
-        g.Click("UIHelper/currentCanvas/PopupMessage(Clone)/Btn_1");
         // Delete one (the message read), then all.
         g.Click(d + "content/cellMess(Clone)/readMess");
         g.WaitFor("Tiêu đề: Chào");
@@ -294,7 +296,7 @@ public class ProfileTests
         // A message without a title.
         g.Click(Info + "/btnClose");
         g.Click("Canvas/botGroup/btnFriend");
-        g.WaitFor("btnSendMess");
+        g.WaitFor("friendCell(Clone)");
         var f = "Canvas/popup_friend(Clone)/";
         g.Click(f + "infoGroup/btnSendMess");
         g.Type(f + "popupSendMess/content", "Hi");

@@ -38,6 +38,7 @@ public class SlotTests
     static TestGame InLobby(Dictionary<string, string> settings = null)
     {
         var g = new TestGame(settings).Start();
+        TemplateWarpClient._wc.recieveDelay = 0.1f; // the inspector's value (1 s), short for the test
         g.WaitFor("Hotline: ");
         g.Type("Canvas/loginGroup/textLoginUsername", "lan123");
         g.Type("Canvas/loginGroup/textLoginPassword", "lan123");
@@ -110,8 +111,8 @@ public class SlotTests
         Assert.Contains("userCoinText \"249.965\"", screen);
         Assert.Contains("freeTxt \"5\"", screen);
         Assert.DoesNotContain("<lines_1>", screen);
-        screen = g.WaitFor("<lines_1>");
-        Assert.DoesNotContain("<lines_0>", screen);
+        // Then line 2, after line 1 has gone.
+        Assert.True(Player.WaitFor(() => { var s = g.Show(); return s.Contains("<lines_1>") && !s.Contains("<lines_0>"); }, 5));
         var first = Spins(g).Single();
         Assert.Equal((100L, 65L), (first.Bet, first.Win));
 
@@ -193,12 +194,11 @@ public class SlotTests
         Assert.Contains("userCoinText \"749.902\"", screen);
         g.Click("Canvas/btnHistory");
         var hu = g.WaitFor("Label_DisplayName \"Lan Xinh\"");
-        System.IO.File.WriteAllText("/tmp/slot13/hu.txt", hu + "\n-----\n" + string.Join("\n", Player.Errors));
-        Assert.Contains("Label_Time \"Vừa xong\"\n              Label_Bet \"100\"\n              Label_Win \"500K\"", hu);
+        Assert.Contains("Label_Time \"Vừa xong\"\n            Label_Bet \"100\"\n            Label_Win \"500.002\"", hu);
         g.Run("toggle Canvas/popup/tabGroup/tabs_2 on");
         var mine = g.WaitFor("Label_Des \"Đập hũ\"");
         Assert.Contains("Label_Id \"1\"", mine);
-        Assert.Contains("Label_Win \"500K\"", mine);
+        Assert.Contains("Label_Win \"500.002\"", mine);
     }
 
     [Fact]
@@ -209,6 +209,7 @@ public class SlotTests
         g.Click("Canvas/BackClick");
         var screen = g.WaitFor("Bạn sẽ rời phòng sau khi kết thúc quay");
         Assert.Contains("betTxt", screen);
+        lock (g.Server.Gate) Assert.Equal(793, g.Server.Users[Lan].Room.Id);
         WaitSpins(g, 1);
         g.WaitFor("<icon_slot_793>");
         lock (g.Server.Gate) Assert.Null(g.Server.Users[Lan].Room);
@@ -216,8 +217,8 @@ public class SlotTests
         g.Click(Cells + "slotCell(Clone)");
         g.WaitFor("betTxt \"100\"");
         g.Click("Canvas/BackClick");
-        screen = g.WaitFor("<icon_slot_793>");
-        Assert.DoesNotContain("Bạn sẽ rời phòng", screen);
+        g.WaitFor("<icon_slot_793>", 3);
+        Assert.Single(Spins(g));
         lock (g.Server.Gate) Assert.Null(g.Server.Users[Lan].Room);
     }
 }

@@ -41,6 +41,8 @@ public sealed class TestGame : IDisposable
     {
         foreach (var (type, field) in new[] { (typeof(Global), "_global"), (typeof(WarpChannel), "_channel"), (typeof(_PopupMessage), "curDetail") })
             type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).SetValue(null, null);
+        // and no tween of the last game still to run (a spin's delayed calls would spin again)
+        DG.Tweening.DOTween.KillAll();
     }
 
     public string Run(string command) => Player.Run(command);
