@@ -184,7 +184,7 @@ public class login : MonoBehaviour
                         {
                             Global._G.underReview = false;
                         }
-                        textRegMobile.gameObject.SetActive(!checkInReview);
+                        textRegMobile.gameObject.SetActive(false);
                     }
 
                     if (supported_versions && under_review_versions)

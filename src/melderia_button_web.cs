@@ -9,7 +9,7 @@ public class melderia_button_web : MonoBehaviour, IPointerDownHandler {
 		OpenInNewTab ();
 	}
 
-	void Start () {
+	void Awake () {
 		url = Global._G.fanpage;
 	}
 

@@ -22,6 +22,7 @@ public class CasinoTests
     // Logs in as lan123 and taps the lobby's cell of the game: the client joins the shared table.
     static void Enter(TestGame g, int lobbyId, bool login = true)
     {
+        var sw = System.Diagnostics.Stopwatch.StartNew();
         if (login)
         {
             g.WaitFor("Hotline: ");
@@ -29,10 +30,14 @@ public class CasinoTests
             g.Type("Canvas/loginGroup/textLoginPassword", "lan123");
             g.Click("Canvas/loginGroup/btn_login");
         }
+        System.IO.File.AppendAllText("/tmp/casino/timing.txt", "login " + sw.ElapsedMilliseconds + "\n");
         var line = g.WaitFor("<icon_lobby_" + lobbyId + ">").Split('\n').First(l => l.Contains("<icon_lobby_" + lobbyId + ">"));
         g.Click("Canvas/lobbyGroup/lobbyContent/" + line.Trim().Split(" [button]")[0]);
+        System.IO.File.AppendAllText("/tmp/casino/timing.txt", "lobby " + sw.ElapsedMilliseconds + "\n");
         g.WaitFor("txtAllBet");
+        System.IO.File.AppendAllText("/tmp/casino/timing.txt", "table " + sw.ElapsedMilliseconds + "\n");
         g.WaitFor("moneyTxt");
+        System.IO.File.AppendAllText("/tmp/casino/timing.txt", "money " + sw.ElapsedMilliseconds + "\n");
     }
 
     // The shared gold table of 1000 of the lobby, made before the player comes when asked.

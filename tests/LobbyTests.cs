@@ -278,6 +278,7 @@ public class LobbyTests
         var screen = g.WaitFor("Mời bạn chơi bàn : 1000 Win");
         Assert.Contains("\"Hùng Cao Thủ\"", screen);
         g.Click(Invite + "invite");
+        g.Run("wait 3"); lock (g.Server.Log) Console.WriteLine("LOG " + string.Join("\nLOG ", g.Server.Log));
         g.WaitFor("betValueTxt \"1.000\"");
         lock (g.Server.Gate) Assert.Equal(g.Server.Users[100003].Room, g.Server.Users[100002].Room);
     }

@@ -66,14 +66,13 @@ public class LoginTests
         using var g = new TestGame().Start();
         g.WaitFor("Hotline: ");
         g.Click("Canvas/loginGroup/btn_register");
-        g.WaitFor("textRegMobile");
+        g.WaitFor("textRegUsername");
         g.Type("Canvas/registerGroup/textRegUsername", "newbie77");
         g.Type("Canvas/registerGroup/textRegPassword", "pass77");
         g.Type("Canvas/registerGroup/textRegRepassword", "pass77");
-        g.Type("Canvas/registerGroup/textRegMobile", "0933445566");
         g.Click("Canvas/registerGroup/btn_registerM");
         g.WaitFor("Bạn đã đăng ký thành công tài khoản newbie77");
-        lock (g.Server.Gate) Assert.Equal("0933445566", g.Server.FindUser("newbie77").Mobile);
+        lock (g.Server.Gate) Assert.NotNull(g.Server.FindUser("newbie77"));
         g.Click(Popup + "Btn_1");
         var lobby = g.WaitFor("displayName \"newbie77\"");
         Assert.Equal("List_game_Portable", SceneManager.GetActiveScene().name);

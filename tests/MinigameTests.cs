@@ -33,7 +33,6 @@ public class MinigameTests
     // Logs lan123 in and opens a minigame from the floating button (0 mini poker, 1 lucky spin, 2 tai xiu).
     static TestGame Open(string game, Dictionary<string, string> settings = null)
     {
-        lock (Player.Errors) Player.Errors.Clear();
         var g = new TestGame(settings).Start();
         g.WaitFor("Hotline: ");
         g.Type("Canvas/loginGroup/textLoginUsername", "lan123");
@@ -41,6 +40,7 @@ public class MinigameTests
         g.Click("Canvas/loginGroup/btn_login");
         g.WaitFor("displayName \"Lan Xinh\"");
         g.Run("wait 0.2");
+        Minigame.Instance.miniPoker.spinTime = 0.5f; // the inspector's reel time, short for the test
         g.Click(Mini + "moveButtonUI");
         g.Click(Mini + "moveButtonUI/" + game);
         return g;
@@ -84,7 +84,6 @@ public class MinigameTests
         Assert.False(SpinPanel.GetComponent<Animator>().GetBool("isShow"));
         Assert.Equal(1, Rounds(g, 97));
         Assert.Equal(249900, Gold(g));
-        Dump("LuckySpinStopsOnServerFacesPaysAndLeavesAfterTheWheel");
     }
 
     [Fact]
@@ -100,7 +99,7 @@ public class MinigameTests
         var list = PokerPanel.loopingList;
         Assert.True(Player.WaitFor(() => PokerPanel.isSpin, 5));
         float y = list.rect.localPosition.y;
-        Assert.True(Player.WaitFor(() => list.rect.localPosition.y < y - 100, 3), "the reel scrolls");
+        Assert.True(Player.WaitFor(() => list.rect.localPosition.y < y - 100, 1), "the reel scrolls");
         Assert.DoesNotContain("resultPanel", g.Show());
 
         var screen = g.WaitFor("+150" + Global._G.goldName);
@@ -111,7 +110,6 @@ public class MinigameTests
         Assert.Contains("gold \"250.050\"", screen);
         Assert.Contains("jackpotTxt \"500.002\"", screen);
         Assert.Equal(250050, Gold(g));
-        Dump("MiniPokerReelSettlesOnServerCards");
     }
 
     [Fact]
@@ -125,7 +123,6 @@ public class MinigameTests
         Assert.False(PokerPanel.isSpin);
         Assert.Equal(0, Rounds(g, 98));
         Assert.Equal(50, Gold(g));
-        Dump("MiniPokerWithTooLittleMoneyToasts");
     }
 
     [Fact]
@@ -166,7 +163,6 @@ public class MinigameTests
         g.Run("toggle " + Mini + "popup/tabGroup/tabs_1 on");
         screen = g.WaitFor("Label_Id \"" + won.Id + "\"");
         Assert.Contains("Label_Win \"" + LongConverter.ToK(won.Total) + "\"", screen);
-        Dump("HistoryTabsListJackpotsAndMyRoundsOfBothGames");
     }
 
     [Fact]
@@ -187,7 +183,6 @@ public class MinigameTests
         screen = g.WaitFor("txtMatchId \"#" + (match + 1) + "\"", 5);
         Assert.DoesNotContain("txtResult", screen);
         Assert.Matches("txtTime \"[123]\"", screen);
-        Dump("TaiXiuShowsTheServersRoundAsItMovesOn");
     }
 
     [Fact]
@@ -209,10 +204,7 @@ public class MinigameTests
         Assert.True(seen.Count > 2, "the counter steps up: " + string.Join(" ", seen));
         lock (g.Server.Gate) Assert.Equal(103000, g.Server.LuckyJackpot);
         Assert.Equal(3, Rounds(g, 97));
-        Dump("JackpotCounterFollowsOtherPlayersSpins");
     }
-
-    static void Dump(string n) { lock (Player.Errors) System.IO.File.WriteAllText("/tmp/mini14/err-" + n, string.Join("\n", Player.Errors)); }
 
     static void Send(TcpClient tc, int type, int sid, string json)
     {

@@ -165,8 +165,9 @@ public class SlotTests
     [Fact]
     public void JackpotCounterClimbsToServerValue()
     {
-        // Each paid spin adds 10 × its bet to the jackpot; no jackpot symbol is drawn.
-        using var g = InLobby(new Dictionary<string, string> { ["SLOT_JACKPOT_RATE"] = "10", ["SLOT_JACKPOT_WEIGHT"] = "0" });
+        // Each paid spin adds 10 × its bet to the jackpot; no jackpot or free-spin symbol is drawn.
+        using var g = InLobby(new Dictionary<string, string>
+            { ["SLOT_JACKPOT_RATE"] = "10", ["SLOT_JACKPOT_WEIGHT"] = "0", ["SLOT_SCATTER_WEIGHT"] = "0" });
         using var tc = new TcpClient("127.0.0.1", g.Server.TcpPort);
         Send(tc, 1, 0, "{\"username\":\"hung88\",\"password\":\"hung88\",\"loginType\":1}");
         Assert.True(Player.WaitFor(() => { lock (g.Server.Gate) return g.Server.Users[100003].Online; }, 5));
