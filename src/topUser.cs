@@ -255,7 +255,7 @@ public class topUser : MonoBehaviour
                     for (int j = 0; j < 3; j++)
                     {
                         typeAchievement = 1;
-                        for (int k = 1; k < listData.Length; k++)
+                        for (int k = 1; k < listData[j].Length; k++)
                         {
                             if (achievementList.Count >= j + 1 && achievementList[j] != null && achievementList[j].actual >= listData[j][k])
                             {
@@ -362,7 +362,7 @@ public class topUser : MonoBehaviour
                 for (int j = 0; j < 3; j++)
                 {
                     typeAchievement = 1;
-                    for (int k = 1; k < listData.Length; k++)
+                    for (int k = 1; k < listData[j].Length; k++)
                     {
                         if (achievementList.Count >= j + 1 && achievementList[j] != null && achievementList[j].actual >= listData[j][k])
                         {

@@ -16,12 +16,10 @@ namespace Facebook.Unity
         string Error { get; }
         bool Cancelled { get; }
         string RawResult { get; }
-        IDictionary<string, object> ResultDictionary { get; }
     }
 
     public interface ILoginResult : IResult
     {
-        AccessToken AccessToken { get; }
     }
 
     public class AccessToken
@@ -112,11 +110,6 @@ namespace Facebook.Unity
             {
                 callback(result);
             }
-        }
-
-        public static void LogOut()
-        {
-            AccessToken.CurrentAccessToken = null;
         }
     }
 }

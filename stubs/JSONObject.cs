@@ -14,7 +14,6 @@ public class JSONObject : IEnumerable<JSONObject>
     public enum Type { NULL, STRING, NUMBER, OBJECT, ARRAY, BOOL, BAKED }
 
     public delegate void FieldNotFound(string name);
-    public delegate void GetFieldResponse(JSONObject obj);
 
     public Type type = Type.NULL;
     public List<JSONObject> list;
@@ -78,24 +77,6 @@ public class JSONObject : IEnumerable<JSONObject>
         useInt = true;
     }
 
-    public JSONObject(Dictionary<string, string> dic)
-    {
-        type = Type.OBJECT;
-        list = new List<JSONObject>();
-        keys = new List<string>();
-        foreach (KeyValuePair<string, string> kvp in dic)
-        {
-            keys.Add(kvp.Key);
-            list.Add(StringObject(kvp.Value));
-        }
-    }
-
-    public JSONObject(JSONObject[] objs)
-    {
-        type = Type.ARRAY;
-        list = new List<JSONObject>(objs);
-    }
-
     // Parses text. maxDepth, storeExcessLevels and strict are accepted for the callers' sake; depth is not limited.
     public JSONObject(string text, int maxDepth = -2, bool storeExcessLevels = false, bool strict = false)
     {
@@ -129,22 +110,6 @@ public class JSONObject : IEnumerable<JSONObject>
 
     // ---- factories ----
 
-    public static JSONObject nullJO { get { return new JSONObject(Type.NULL); } }
-    public static JSONObject obj { get { return new JSONObject(Type.OBJECT); } }
-    public static JSONObject arr { get { return new JSONObject(Type.ARRAY); } }
-
-    public static JSONObject Create() { return new JSONObject(); }
-    public static JSONObject Create(Type t) { return new JSONObject(t); }
-    public static JSONObject Create(bool val) { return new JSONObject(val); }
-    public static JSONObject Create(float val) { return new JSONObject(val); }
-    public static JSONObject Create(double val) { return new JSONObject(val); }
-    public static JSONObject Create(int val) { return new JSONObject(val); }
-    public static JSONObject Create(long val) { return new JSONObject(val); }
-    public static JSONObject Create(string text, int maxDepth = -2, bool storeExcessLevels = false, bool strict = false)
-    {
-        return new JSONObject(text, maxDepth, storeExcessLevels, strict);
-    }
-
     public static JSONObject StringObject(string val)
     {
         JSONObject o = new JSONObject();
@@ -153,29 +118,9 @@ public class JSONObject : IEnumerable<JSONObject>
         return o;
     }
 
-    public static JSONObject CreateStringObject(string val) { return StringObject(val); }
-
-    public static JSONObject CreateBakedObject(string val)
-    {
-        JSONObject o = new JSONObject();
-        o.type = Type.BAKED;
-        o.str = val;
-        return o;
-    }
-
     // ---- type tests ----
 
-    public bool IsNull { get { return type == Type.NULL; } }
-    public bool IsNumber { get { return type == Type.NUMBER; } }
-    public bool IsString { get { return type == Type.STRING; } }
-    public bool IsBool { get { return type == Type.BOOL; } }
-    public bool IsArray { get { return type == Type.ARRAY; } }
-    public bool IsObject { get { return type == Type.OBJECT; } }
-    public bool isContainer { get { return type == Type.ARRAY || type == Type.OBJECT; } }
-
     public int Count { get { return list == null ? 0 : list.Count; } }
-
-    public float f { get { return n; } }
 
     // ---- indexers ----
 
@@ -206,12 +151,7 @@ public class JSONObject : IEnumerable<JSONObject>
 
     // ---- arrays ----
 
-    public void Add(bool val) { Add(new JSONObject(val)); }
-    public void Add(float val) { Add(new JSONObject(val)); }
-    public void Add(double val) { Add(new JSONObject(val)); }
     public void Add(int val) { Add(new JSONObject(val)); }
-    public void Add(long val) { Add(new JSONObject(val)); }
-    public void Add(string val) { Add(StringObject(val)); }
 
     public void Add(JSONObject obj)
     {
@@ -243,7 +183,6 @@ public class JSONObject : IEnumerable<JSONObject>
 
     public void AddField(string name, bool val) { AddField(name, new JSONObject(val)); }
     public void AddField(string name, float val) { AddField(name, new JSONObject(val)); }
-    public void AddField(string name, double val) { AddField(name, new JSONObject(val)); }
     public void AddField(string name, int val) { AddField(name, new JSONObject(val)); }
     public void AddField(string name, long val) { AddField(name, new JSONObject(val)); }
     public void AddField(string name, string val) { AddField(name, StringObject(val)); }
@@ -282,13 +221,6 @@ public class JSONObject : IEnumerable<JSONObject>
         list.Add(obj);
     }
 
-    public void SetField(string name, bool val) { SetField(name, new JSONObject(val)); }
-    public void SetField(string name, float val) { SetField(name, new JSONObject(val)); }
-    public void SetField(string name, double val) { SetField(name, new JSONObject(val)); }
-    public void SetField(string name, int val) { SetField(name, new JSONObject(val)); }
-    public void SetField(string name, long val) { SetField(name, new JSONObject(val)); }
-    public void SetField(string name, string val) { SetField(name, StringObject(val)); }
-
     public void SetField(string name, JSONObject obj)
     {
         if (type == Type.OBJECT && keys != null)
@@ -303,36 +235,6 @@ public class JSONObject : IEnumerable<JSONObject>
         AddField(name, obj);
     }
 
-    public void RemoveField(string name)
-    {
-        if (type == Type.OBJECT && keys != null)
-        {
-            int at = keys.IndexOf(name);
-            if (at >= 0)
-            {
-                keys.RemoveAt(at);
-                list.RemoveAt(at);
-            }
-        }
-    }
-
-    public bool HasField(string name)
-    {
-        return type == Type.OBJECT && keys != null && keys.Contains(name);
-    }
-
-    public bool HasFields(string[] names)
-    {
-        foreach (string name in names)
-        {
-            if (!HasField(name))
-            {
-                return false;
-            }
-        }
-        return true;
-    }
-
     public JSONObject GetField(string name)
     {
         if (type == Type.OBJECT && keys != null)
@@ -344,42 +246,6 @@ public class JSONObject : IEnumerable<JSONObject>
             }
         }
         return null;
-    }
-
-    public bool GetField(ref string field, string name, FieldNotFound fail = null)
-    {
-        JSONObject o = GetField(name);
-        if (o != null && o.type == Type.STRING)
-        {
-            field = o.str;
-            return true;
-        }
-        if (fail != null) fail(name);
-        return false;
-    }
-
-    public bool GetField(ref float field, string name, FieldNotFound fail = null)
-    {
-        JSONObject o = GetField(name);
-        if (o != null && o.type == Type.NUMBER)
-        {
-            field = o.n;
-            return true;
-        }
-        if (fail != null) fail(name);
-        return false;
-    }
-
-    public bool GetField(ref double field, string name, FieldNotFound fail = null)
-    {
-        JSONObject o = GetField(name);
-        if (o != null && o.type == Type.NUMBER)
-        {
-            field = o.useInt ? o.i : o.d;
-            return true;
-        }
-        if (fail != null) fail(name);
-        return false;
     }
 
     public bool GetField(ref int field, string name, FieldNotFound fail = null)
@@ -418,59 +284,6 @@ public class JSONObject : IEnumerable<JSONObject>
         return false;
     }
 
-    public void GetField(string name, GetFieldResponse response, FieldNotFound fail = null)
-    {
-        JSONObject o = GetField(name);
-        if (o != null)
-        {
-            if (response != null) response(o);
-        }
-        else if (fail != null)
-        {
-            fail(name);
-        }
-    }
-
-    public void Clear()
-    {
-        type = Type.NULL;
-        list = null;
-        keys = null;
-        str = null;
-        b = false;
-        d = 0;
-        i = 0;
-        useInt = false;
-    }
-
-    public JSONObject Copy()
-    {
-        return new JSONObject(Print());
-    }
-
-    // Values of an object whose members are plain values, as strings (strings without quotes).
-    public Dictionary<string, string> ToDictionary()
-    {
-        if (type != Type.OBJECT || keys == null)
-        {
-            return null;
-        }
-        Dictionary<string, string> result = new Dictionary<string, string>();
-        for (int k = 0; k < list.Count; k++)
-        {
-            JSONObject v = list[k];
-            switch (v.type)
-            {
-                case Type.STRING: result[keys[k]] = v.str; break;
-                case Type.NUMBER: result[keys[k]] = v.Print(); break;
-                case Type.BOOL: result[keys[k]] = v.b ? "true" : "false"; break;
-                case Type.NULL: result[keys[k]] = null; break;
-                default: result[keys[k]] = v.Print(); break;
-            }
-        }
-        return result;
-    }
-
     public IEnumerator<JSONObject> GetEnumerator()
     {
         if (list != null)
@@ -501,11 +314,6 @@ public class JSONObject : IEnumerable<JSONObject>
     public override string ToString()
     {
         return Print();
-    }
-
-    public string ToString(bool pretty)
-    {
-        return Print(pretty);
     }
 
     void PrintTo(StringBuilder sb, bool pretty, int depth)

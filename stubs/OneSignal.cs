@@ -4,7 +4,6 @@
 public class OneSignal
 {
     public delegate void NotificationOpened(OSNotificationOpenedResult result);
-    public delegate void NotificationReceived(OSNotification notification);
 
     public static string AppId { get; private set; }
     public static bool Initialized { get; private set; }
@@ -13,17 +12,10 @@ public class OneSignal
     {
         public string appID;
         public NotificationOpened notificationOpenedDelegate;
-        public NotificationReceived notificationReceivedDelegate;
 
         public UnityBuilder HandleNotificationOpened(NotificationOpened inNotificationOpenedDelegate)
         {
             notificationOpenedDelegate = inNotificationOpenedDelegate;
-            return this;
-        }
-
-        public UnityBuilder HandleNotificationReceived(NotificationReceived inNotificationReceivedDelegate)
-        {
-            notificationReceivedDelegate = inNotificationReceivedDelegate;
             return this;
         }
 
@@ -42,28 +34,6 @@ public class OneSignal
     }
 }
 
-public class OSNotificationPayload
-{
-    public string notificationID;
-    public string title;
-    public string body;
-    public System.Collections.Generic.Dictionary<string, object> additionalData;
-}
-
-public class OSNotification
-{
-    public bool isAppInFocus;
-    public bool shown;
-    public OSNotificationPayload payload;
-}
-
-public class OSNotificationAction
-{
-    public string actionID;
-}
-
 public class OSNotificationOpenedResult
 {
-    public OSNotificationAction action;
-    public OSNotification notification;
 }

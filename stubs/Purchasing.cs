@@ -20,22 +20,15 @@ namespace UnityEngine.Purchasing.Extension
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable, NonConsumable, Subscription }
+    public enum ProductType { Consumable, Subscription }
 
-    public enum PurchaseProcessingResult { Complete, Pending }
+    public enum PurchaseProcessingResult { Complete }
 
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+    public enum InitializationFailureReason { }
 
     public enum PurchaseFailureReason
     {
-        PurchasingUnavailable,
-        ExistingPurchasePending,
-        ProductUnavailable,
-        SignatureInvalid,
-        UserCancelled,
-        PaymentDeclined,
-        DuplicateTransaction,
-        Unknown
+        PaymentDeclined
     }
 
     public interface IStoreListener
@@ -50,7 +43,6 @@ namespace UnityEngine.Purchasing
     {
         ProductCollection products { get; }
         void InitiatePurchase(Product product);
-        void InitiatePurchase(string productId);
     }
 
     public interface IExtensionProvider
@@ -117,7 +109,6 @@ namespace UnityEngine.Purchasing
         public string localizedTitle { get; private set; }
         public string localizedDescription { get; private set; }
         public string isoCurrencyCode { get; private set; }
-        public decimal localizedPrice { get; private set; }
 
         public ProductMetadata(string title)
         {
@@ -135,7 +126,6 @@ namespace UnityEngine.Purchasing
         public bool availableToPurchase { get; private set; }
         public string receipt { get; private set; }
         public string transactionID { get; private set; }
-        public bool hasReceipt { get { return !string.IsNullOrEmpty(receipt); } }
 
         public Product(ProductDefinition definition)
         {
@@ -148,8 +138,6 @@ namespace UnityEngine.Purchasing
     public class ProductCollection
     {
         readonly List<Product> products = new List<Product>();
-
-        public Product[] all { get { return products.ToArray(); } }
 
         internal void Add(Product p)
         {
@@ -167,28 +155,11 @@ namespace UnityEngine.Purchasing
             }
             return null;
         }
-
-        public Product WithStoreSpecificID(string id)
-        {
-            foreach (Product p in products)
-            {
-                if (p.definition.storeSpecificId == id)
-                {
-                    return p;
-                }
-            }
-            return null;
-        }
     }
 
     public class PurchaseEventArgs
     {
         public Product purchasedProduct { get; private set; }
-
-        public PurchaseEventArgs(Product purchasedProduct)
-        {
-            this.purchasedProduct = purchasedProduct;
-        }
     }
 
     public class ConfigurationBuilder
@@ -247,17 +218,6 @@ namespace UnityEngine.Purchasing
         {
             Debug.Log("Purchasing stand-in: purchase of " + (product == null ? "null" : product.definition.id) + " declined");
             listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
-        }
-
-        public void InitiatePurchase(string productId)
-        {
-            Product p = collection.WithID(productId);
-            if (p == null)
-            {
-                listener.OnPurchaseFailed(null, PurchaseFailureReason.ProductUnavailable);
-                return;
-            }
-            InitiatePurchase(p);
         }
     }
 

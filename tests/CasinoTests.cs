@@ -10,7 +10,7 @@ using Xunit;
 public class CasinoTests
 {
     const int XOCDIA = 19, BAUCUA = 20;
-    const string Doors = "Canvas/doors_", Me = "Canvas/currentUser/";
+    const string Doors = "Canvas/doors_";
 
     static TestGame Game(params (string, string)[] settings)
     {
@@ -22,7 +22,6 @@ public class CasinoTests
     // Logs in as lan123 and taps the lobby's cell of the game: the client joins the shared table.
     static void Enter(TestGame g, int lobbyId, bool login = true)
     {
-        var sw = System.Diagnostics.Stopwatch.StartNew();
         if (login)
         {
             g.WaitFor("Hotline: ");
@@ -30,14 +29,10 @@ public class CasinoTests
             g.Type("Canvas/loginGroup/textLoginPassword", "lan123");
             g.Click("Canvas/loginGroup/btn_login");
         }
-        System.IO.File.AppendAllText("/tmp/casino/timing.txt", "login " + sw.ElapsedMilliseconds + "\n");
         var line = g.WaitFor("<icon_lobby_" + lobbyId + ">").Split('\n').First(l => l.Contains("<icon_lobby_" + lobbyId + ">"));
         g.Click("Canvas/lobbyGroup/lobbyContent/" + line.Trim().Split(" [button]")[0]);
-        System.IO.File.AppendAllText("/tmp/casino/timing.txt", "lobby " + sw.ElapsedMilliseconds + "\n");
         g.WaitFor("txtAllBet");
-        System.IO.File.AppendAllText("/tmp/casino/timing.txt", "table " + sw.ElapsedMilliseconds + "\n");
         g.WaitFor("moneyTxt");
-        System.IO.File.AppendAllText("/tmp/casino/timing.txt", "money " + sw.ElapsedMilliseconds + "\n");
     }
 
     // The shared gold table of 1000 of the lobby, made before the player comes when asked.
@@ -199,7 +194,7 @@ public class CasinoTests
             gold = g.Server.FindUser("lan123").Gold;
             even = (int)room.History.Last()["mainPot"] == 1;
         }
-        // Door 1 (even) pays 1:1; odd (door 2) wins when it loses.
+        // The stake is on door 1 (even) only: it pays 1:1 or is lost.
         Assert.Equal(even ? 252000 : 248000, gold);
         var screen = g.WaitFor("chipChangeTxt");
         Has(screen, "moneyTxt \"" + (even ? "252.000" : "248.000") + "\"");

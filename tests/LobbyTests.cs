@@ -17,9 +17,13 @@ public class LobbyTests
     const string Create = "Canvas/createTablePopup/";
 
     // Logs in from Main_2 and waits for the lobby list.
-    static TestGame LogIn(string user = "lan123", string password = "lan123", Dictionary<string, string> settings = null)
+    // returning: a phone that has played before (PlayerPrefs timeLogin 2: top-up and cash-out open).
+    static TestGame LogIn(string user = "lan123", string password = "lan123", bool returning = false)
     {
-        var g = new TestGame(settings).Start();
+        var dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        System.IO.Directory.CreateDirectory(dir);
+        if (returning) System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "playerprefs.json"), "{\"int\":{\"timeLogin\":2}}");
+        var g = new TestGame(null, dir).Start();
         g.WaitFor("Hotline: ");
         g.Type("Canvas/loginGroup/textLoginUsername", user);
         g.Type("Canvas/loginGroup/textLoginPassword", password);
@@ -263,8 +267,10 @@ public class LobbyTests
 
     const string Invite = "inviteMessage(Clone)/";
 
+    // Hùng, at a Ba Cay table, invites Lan, who waits in the Ba Cay lobby.
     static void InviteLan(Bot bot, TestGame g, int bet)
     {
+        OpenLobby(g, 11, "BA CÂY");
         Table(g, 100003, 11, bet);
         bot.Send(21, "{\"friendId\":100002}");
     }
@@ -278,7 +284,6 @@ public class LobbyTests
         var screen = g.WaitFor("Mời bạn chơi bàn : 1000 Win");
         Assert.Contains("\"Hùng Cao Thủ\"", screen);
         g.Click(Invite + "invite");
-        g.Run("wait 3"); lock (g.Server.Log) Console.WriteLine("LOG " + string.Join("\nLOG ", g.Server.Log));
         g.WaitFor("betValueTxt \"1.000\"");
         lock (g.Server.Gate) Assert.Equal(g.Server.Users[100003].Room, g.Server.Users[100002].Room);
     }
@@ -286,17 +291,16 @@ public class LobbyTests
     [Fact]
     public void InvitationWithTooLittleMoneyOffersTopUpAndBlockStopsInvitations()
     {
-        using var g = LogIn();
-        lock (g.Server.Gate) g.Server.Users[100002].Gold = 5000;
+        using var g = LogIn(returning: true);
         using var hung = new Bot(g, 100003, "hung88", "hung88");
-        InviteLan(hung, g, 1000);
-        g.WaitFor("Mời bạn chơi bàn : 1000 Win");
+        InviteLan(hung, g, 50000);
+        g.WaitFor("Mời bạn chơi bàn : 50000 Win");
         g.Click(Invite + "invite");
         g.WaitFor("Bạn không đủ tiền để tham gia bàn chơi này");
         g.Click(PathOf(g.Show(), "btnOKPopupNotMoney"));
         g.WaitFor("popup_topup(Clone)");
         hung.Send(21, "{\"friendId\":100002}");
-        g.WaitFor("Mời bạn chơi bàn : 1000 Win");
+        g.WaitFor("Mời bạn chơi bàn : 50000 Win");
         g.Click(Invite + "blockInvite");
         g.Click(Invite + "cancel");
         g.Run("wait 1.5");
@@ -304,5 +308,21 @@ public class LobbyTests
         g.Run("wait 2.5");
         Assert.DoesNotContain("Mời bạn chơi bàn", g.Show());
         lock (g.Server.Log) Assert.Equal(3, g.Server.Log.Count(l => l.StartsWith("user 100003 invited 100002")));
+    }
+
+    [Fact]
+    public void TopUsersTabsRowsAndBack()
+    {
+        using var g = LogIn();
+        lock (g.Server.Gate) g.Server.Users[100002].Stats[7].win = 600;
+        g.Click("Canvas/botGroup/btnRanking");
+        var screen = g.WaitFor("position <stt_3>");
+        Assert.Contains("displayName \"Đại lý Minh\"", screen);
+        Assert.Matches("myPosition \\[button\\]\\s+displayName \"Lan Xinh\"\\s+gold \"250.000 Win\"\\s+tPosition \"4\"", screen);
+        g.Click("Canvas/contentTitle/title(Clone)[1]");
+        g.WaitFor("Level ");
+        g.Click("Canvas/contentTitle/title(Clone)[2]");
+        g.Run("wait 2");
+        Console.WriteLine("SCREEN " + g.Show());
     }
 }

@@ -128,41 +128,39 @@ public class MinigameTests
     [Fact]
     public void HistoryTabsListJackpotsAndMyRoundsOfBothGames()
     {
-        // Every lucky spin hits the jackpot face; every mini poker hand wins its jackpot.
-        using var g = Open("playLuckySpin", new() { ["LUCKYSPIN_JACKPOT_WEIGHT"] = "1e12", ["MINIPOKER_JACKPOT_HAND"] = "0" });
-        g.WaitFor("jackpotTxt \"100.000\"");
-        g.Click(Spin + "SpinBtn_Click");
-        Assert.True(Player.WaitFor(() => Rounds(g, 97) == 1 && SpinPanel.isSpin, 5));
-        Assert.True(Player.WaitFor(() => !SpinPanel.isSpin, 5));
-        GameServer.MiniRecord won;
-        lock (g.Server.Gate) won = g.Server.MiniJackpotWins[97].Single();
-        g.Click(Spin + "btnHistory");
-        var screen = g.WaitFor("Label_DisplayName \"Lan Xinh\"");
-        Assert.Contains("Label_Bet \"200\"", screen);
-        Assert.Contains("Label_Win \"" + LongConverter.ToK(won.Win) + "\"", screen);
-        g.Run("toggle " + Mini + "popup/tabGroup/tabs_1 on");
-        screen = g.WaitFor("Label_Des \"Thắng\"");
-        Assert.Contains("Label_Id \"" + won.Id + "\"", screen);
-        Assert.Contains("Label_Win \"" + LongConverter.ToK(won.Gold) + "\"", screen);
-        g.Click(Mini + "popup/btnClose");
-        g.Click(Spin + "CloseBtn_Click");
-        Assert.True(Player.WaitFor(() => !SpinPanel.isShow, 5));
-
-        g.Click(Mini + "moveButtonUI");
-        g.Click(Mini + "moveButtonUI/playMiniPoker");
+        // Every mini poker hand wins its jackpot; every lucky spin hits the jackpot face.
+        using var g = Open("playMiniPoker", new() { ["LUCKYSPIN_JACKPOT_WEIGHT"] = "1e12", ["MINIPOKER_JACKPOT_HAND"] = "0" });
         g.WaitFor("jackpotTxt \"500.000\"");
         g.Click(Poker + "lever");
         Assert.True(Player.WaitFor(() => Rounds(g, 98) == 1 && PokerPanel.isSpin, 5));
         Assert.True(Player.WaitFor(() => !PokerPanel.isSpin, 5));
+        GameServer.MiniRecord won;
         lock (g.Server.Gate) won = g.Server.MiniJackpotWins[98].Single();
         Assert.Equal(500002, won.Win);
         g.Click(Poker + "btnHistory");
-        g.Run("toggle " + Mini + "popup/tabGroup/tabs_0 on");
-        screen = g.WaitFor("Label_Win \"500.002\"");
+        var screen = g.WaitFor("Label_Win \"500.002\"");
+        Assert.Contains("Label_DisplayName \"Lan Xinh\"", screen);
         Assert.Contains("Label_Bet \"100\"", screen);
         g.Run("toggle " + Mini + "popup/tabGroup/tabs_1 on");
         screen = g.WaitFor("Label_Id \"" + won.Id + "\"");
         Assert.Contains("Label_Win \"" + LongConverter.ToK(won.Total) + "\"", screen);
+        g.Click(Mini + "popup/btnClose");
+        g.Click(Poker + "CloseBtn_Click");
+        Assert.True(Player.WaitFor(() => !PokerPanel.isShow, 5));
+
+        g.Click(Mini + "moveButtonUI");
+        g.Click(Mini + "moveButtonUI/playLuckySpin");
+        g.WaitFor("jackpotTxt \"100.000\"");
+        g.Click(Spin + "SpinBtn_Click");
+        Assert.True(Player.WaitFor(() => Rounds(g, 97) == 1 && SpinPanel.isSpin, 5));
+        lock (g.Server.Gate) won = g.Server.MiniJackpotWins[97].Single();
+        g.Click(Spin + "btnHistory");
+        screen = g.WaitFor("Label_Win \"" + LongConverter.ToK(won.Win) + "\"");
+        Assert.Contains("Label_Bet \"200\"", screen);
+        g.Run("toggle " + Mini + "popup/tabGroup/tabs_1 on");
+        screen = g.WaitFor("Label_Id \"" + won.Id + "\"");
+        Assert.Contains("Label_Win \"" + LongConverter.ToK(won.Gold) + "\"", screen);
+        Assert.Contains("Label_Des \"Thắng\"", screen);
     }
 
     [Fact]

@@ -15,10 +15,7 @@ namespace DG.Tweening
 
     public enum Ease
     {
-        Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic,
-        InOutCubic, InQuart, OutQuart, InOutQuart, InQuint, OutQuint, InOutQuint, InExpo, OutExpo,
-        InOutExpo, InCirc, OutCirc, InOutCirc, InElastic, OutElastic, InOutElastic, InBack, OutBack,
-        InOutBack, InBounce, OutBounce, InOutBounce, Flash, InFlash, OutFlash, InOutFlash
+        Linear, InOutSine, OutQuad, OutCubic, InOutCubic, OutQuart
     }
 
     public enum RotateMode
@@ -264,19 +261,6 @@ namespace DG.Tweening
         {
             t.onComplete = action;
             return t;
-        }
-    }
-
-    public static class TweenExtensions
-    {
-        public static void Kill(this Tween t, bool complete = false)
-        {
-            TweenManager.Kill(x => ReferenceEquals(x, t), complete);
-        }
-
-        public static bool IsActive(this Tween t)
-        {
-            return t != null && t.active;
         }
     }
 }

@@ -19,18 +19,6 @@ namespace UnityEngine.Events
                 listeners.Add(call);
         }
 
-        // Removes every registration of the same method on the same target, as Unity does.
-        protected void Remove(Delegate call)
-        {
-            if (call != null)
-                listeners.RemoveAll(d => d.Method == call.Method && Equals(d.Target, call.Target));
-        }
-
-        public void RemoveAllListeners()
-        {
-            listeners.Clear();
-        }
-
         // Listeners added or removed while the event runs take effect from the next Invoke.
         protected Delegate[] Snapshot()
         {
@@ -47,7 +35,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { Add(call); }
-        public void RemoveListener(UnityAction call) { Remove(call); }
 
         public void Invoke()
         {
@@ -60,7 +47,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { Remove(call); }
 
         public void Invoke(T0 arg0)
         {

@@ -31,12 +31,6 @@ namespace UnityEngine.UI
             set => m_Text = value ?? "";
         }
 
-        public int fontSize
-        {
-            get => m_FontSize;
-            set => m_FontSize = value;
-        }
-
         // No font is loaded: the size of the laid-out text is estimated with every glyph half an em
         // wide and every line one em high.
         public float preferredWidth

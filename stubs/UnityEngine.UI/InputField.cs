@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.UI InputField: holds the text, raises onValueChanged when the
-// text changes, and has focus between Select/ActivateInputField and losing selection. The host's
+// text changes, and has focus between Select and losing selection. The host's
 // typing focuses the field and sets text. Nothing is drawn.
 using System;
 using UnityEngine.Events;
@@ -36,16 +36,6 @@ namespace UnityEngine.UI
         }
 
         public bool isFocused => ReferenceEquals(selected, this) && isActiveAndEnabled;
-
-        public void ActivateInputField()
-        {
-            Select();
-        }
-
-        public void DeactivateInputField()
-        {
-            Deselect();
-        }
 
         private void OnDisable()
         {

@@ -20,12 +20,6 @@ namespace UnityEngine.UI
             set => m_Interactable = value;
         }
 
-        public Graphic targetGraphic
-        {
-            get => m_TargetGraphic;
-            set => m_TargetGraphic = value;
-        }
-
         // A control made in Unity's editor gets the Graphic on its own object as target, and a
         // button comes with an Image there; the stand-in does the same on first use.
         public Image image

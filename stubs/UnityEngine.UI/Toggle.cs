@@ -114,23 +114,9 @@ namespace UnityEngine.UI
                     t.isOn = false;
         }
 
-        public bool AnyTogglesOn()
-        {
-            return ActiveToggles().Any();
-        }
-
         public IEnumerable<Toggle> ActiveToggles()
         {
             return Toggle.Members(this).Where(t => t.isOn);
-        }
-
-        public void SetAllTogglesOff()
-        {
-            bool old = m_AllowSwitchOff;
-            m_AllowSwitchOff = true;
-            foreach (var t in Toggle.Members(this))
-                t.isOn = false;
-            m_AllowSwitchOff = old;
         }
     }
 }

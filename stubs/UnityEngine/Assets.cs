@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine's asset and media types (not Unity's code): Sprite, Texture, Texture2D,
-// AudioClip, AudioSource (no sound), Animator (records what it is told), Camera. Nothing is drawn or played.
+// AudioSource (no sound), Animator (records what it is told), Camera. Nothing is drawn or played.
 using System;
 using System.Collections.Generic;
 
@@ -21,8 +21,6 @@ namespace UnityEngine
             this.height = height;
         }
 
-        public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
-
         // Keeps the bytes; reads the size of a PNG (the only format whose header is read).
         public bool LoadImage(byte[] bytes)
         {
@@ -30,12 +28,7 @@ namespace UnityEngine
             if (Sprite.PngSize(bytes, out int w, out int h)) { width = w; height = h; }
             return bytes != null && bytes.Length > 0;
         }
-
-        public void Apply() { }
-        public byte[] EncodeToPNG() => data ?? Array.Empty<byte>();
     }
-
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 
     public sealed class Sprite : Object
     {
@@ -72,23 +65,11 @@ namespace UnityEngine
         }
     }
 
-    public sealed class AudioClip : Object
-    {
-        public float length { get; set; }
-    }
-
     public sealed class AudioSource : Behaviour
     {
-        public AudioClip clip;
-        public float volume = 1f;
-        public bool mute, loop, playOnAwake = true;
         public bool isPlaying { get; private set; }
 
         public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
-        public void Pause() => isPlaying = false;
-        public void PlayOneShot(AudioClip c) { }
-        public void PlayOneShot(AudioClip c, float volumeScale) { }
     }
 
     // Records parameters and the last state it was told to play; there are no animations to run.
@@ -97,26 +78,17 @@ namespace UnityEngine
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         public readonly List<string> triggers = new List<string>();
         public string lastPlayed;
-        public float speed = 1f;
 
         public void SetBool(string name, bool value) => parameters[name] = value;
         public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && v is bool b && b;
-        public void SetInteger(string name, int value) => parameters[name] = value;
-        public int GetInteger(string name) => parameters.TryGetValue(name, out var v) && v is int i ? i : 0;
-        public void SetFloat(string name, float value) => parameters[name] = value;
-        public float GetFloat(string name) => parameters.TryGetValue(name, out var v) && v is float f ? f : 0f;
         public void SetTrigger(string name) => triggers.Add(name);
-        public void ResetTrigger(string name) => triggers.Remove(name);
         public void Play(string stateName) => lastPlayed = stateName;
-        public void Play(string stateName, int layer) => lastPlayed = stateName;
         public void Play(string stateName, int layer, float normalizedTime) => lastPlayed = stateName;
-        public void Rebind() { }
     }
 
     public sealed class Camera : Behaviour
     {
         public float orthographicSize = 5f;
-        public bool orthographic = true;
 
         static Camera fallback;
 
@@ -142,13 +114,6 @@ namespace UnityEngine
             var c = transform.position;
             return new Vector3(c.x + (p.x - Screen.width / 2f) * UnitsPerPixel,
                 c.y + (p.y - Screen.height / 2f) * UnitsPerPixel, c.z + p.z);
-        }
-
-        public Vector3 WorldToScreenPoint(Vector3 p)
-        {
-            var c = transform.position;
-            return new Vector3((p.x - c.x) / UnitsPerPixel + Screen.width / 2f,
-                (p.y - c.y) / UnitsPerPixel + Screen.height / 2f, p.z - c.z);
         }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Component, Behaviour and MonoBehaviour (not Unity's code): the component side of
-// the object tree, the enabled flag, coroutines, Invoke and print. The messages (Awake, Start, Update...) are
+// the object tree, the enabled flag, coroutines and Invoke. The messages (Awake, Start, Update...) are
 // called by Engine.
 using System;
 using System.Collections;
@@ -25,37 +25,14 @@ namespace UnityEngine
             set { if (gameObjectField != null) gameObjectField.name = value; else base.name = value; }
         }
 
-        public string tag
-        {
-            get => gameObjectField.tag;
-            set => gameObjectField.tag = value;
-        }
-
         public bool CompareTag(string t) => gameObjectField.tag == t;
 
         public T GetComponent<T>() => gameObjectField.GetComponent<T>();
         public Component GetComponent(Type type) => gameObjectField.GetComponent(type);
-        public Component GetComponent(string type) => gameObjectField.GetComponent(type);
-        public bool TryGetComponent<T>(out T component) => gameObjectField.TryGetComponent(out component);
-        public T[] GetComponents<T>() => gameObjectField.GetComponents<T>();
-        public Component[] GetComponents(Type type) => gameObjectField.GetComponents(type);
         public T GetComponentInChildren<T>() => gameObjectField.GetComponentInChildren<T>();
         public T GetComponentInChildren<T>(bool includeInactive) => gameObjectField.GetComponentInChildren<T>(includeInactive);
-        public Component GetComponentInChildren(Type type) => gameObjectField.GetComponentInChildren(type);
-        public Component GetComponentInChildren(Type type, bool includeInactive) =>
-            gameObjectField.GetComponentInChildren(type, includeInactive);
         public T[] GetComponentsInChildren<T>() => gameObjectField.GetComponentsInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive) => gameObjectField.GetComponentsInChildren<T>(includeInactive);
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) =>
-            gameObjectField.GetComponentsInChildren(type, includeInactive);
-        public T GetComponentInParent<T>() => gameObjectField.GetComponentInParent<T>();
-        public Component GetComponentInParent(Type type) => gameObjectField.GetComponentInParent(type);
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) =>
-            gameObjectField.GetComponentsInParent<T>(includeInactive);
-
-        public void SendMessage(string methodName, object value = null) => gameObjectField.SendMessage(methodName, value);
-        public void BroadcastMessage(string methodName, object value = null) =>
-            gameObjectField.BroadcastMessage(methodName, value);
     }
 
     public class Behaviour : Component
@@ -83,10 +60,6 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout { get; set; } = true;
-
-        public static void print(object message) => Debug.Log(message);
-
         // ---- coroutines ----
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -116,22 +89,7 @@ namespace UnityEngine
             if (routine != null && routine.owner == this) routine.Stop();
         }
 
-        public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutines(this, c => c.root == routine);
-
-        public void StopCoroutine(string methodName) => Engine.StopCoroutines(this, c => c.methodName == methodName);
-
-        public void StopAllCoroutines() => Engine.StopCoroutines(this, c => true);
-
         // ---- Invoke ----
         public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time, -1f);
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate) =>
-            Engine.AddInvoke(this, methodName, time, repeatRate);
-
-        public void CancelInvoke() => Engine.CancelInvoke(this, null);
-
-        public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);
-
-        public bool IsInvoking(string methodName) => Engine.IsInvoking(this, methodName);
     }
 }

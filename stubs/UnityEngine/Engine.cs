@@ -295,9 +295,6 @@ namespace UnityEngine
         internal static void CancelInvoke(MonoBehaviour owner, string method) =>
             invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));
 
-        internal static bool IsInvoking(MonoBehaviour owner, string method) =>
-            invokes.Exists(i => i.owner == (object)owner && i.method == method);
-
         // ---- messages ----
         internal static MethodInfo FindMethod(Type type, string name, int paramCount)
         {
@@ -339,13 +336,7 @@ namespace UnityEngine
     public static class Time
     {
         public static float time => Engine.Now;
-        public static float unscaledTime => Engine.Now;
         public static float deltaTime => Engine.deltaTime;
-        public static float unscaledDeltaTime => Engine.deltaTime;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float timeScale { get; set; } = 1f;
-        public static float realtimeSinceStartup => (float)Engine.clock.Elapsed.TotalSeconds;
-        public static int frameCount => (int)Engine.frameCount;
     }
 }
 
@@ -355,33 +346,15 @@ namespace UnityEngine.SceneManagement
     {
         public string name { get; internal set; }
         public int buildIndex { get; internal set; }
-        public bool isLoaded => true;
-        public bool IsValid() => name != null;
-        public GameObject[] GetRootGameObjects() => Engine.RootObjects().FindAll(g => !g.dontDestroyOnLoad).ToArray();
     }
-
-    public enum LoadSceneMode { Single = 0, Additive = 1 }
 
     public static class SceneManager
     {
-        public static int sceneCountInBuildSettings => Engine.SceneNames.Length;
-
         public static Scene GetActiveScene() =>
             new Scene { name = Engine.activeScene, buildIndex = Engine.ActiveSceneIndex };
 
         public static void LoadScene(string sceneName) => Engine.RequestScene(sceneName, null);
 
         public static void LoadScene(int sceneBuildIndex) => Engine.RequestScene(Engine.SceneNames[sceneBuildIndex], null);
-
-        public static void LoadScene(string sceneName, LoadSceneMode mode) => LoadScene(sceneName);
-
-        public static AsyncOperation LoadSceneAsync(string sceneName)
-        {
-            var op = new AsyncOperation();
-            Engine.RequestScene(sceneName, op);
-            return op;
-        }
-
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => LoadSceneAsync(Engine.SceneNames[sceneBuildIndex]);
     }
 }

@@ -22,11 +22,6 @@ namespace UnityEngine
 
         public GameObject(string name) : this(name, true) { }
 
-        public GameObject(string name, params Type[] components) : this(name, true)
-        {
-            foreach (var t in components) AddComponent(t);
-        }
-
         internal GameObject(string name, bool activate)
         {
             this.name = name;
@@ -79,10 +74,6 @@ namespace UnityEngine
             else Engine.Deactivate(this);
         }
 
-        [Obsolete] public bool active { get => activeSelf; set => SetActive(value); }
-
-        public bool CompareTag(string t) => tag == t;
-
         // ---- components ----
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
@@ -113,19 +104,6 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (var c in components)
-                if (!c.destroyed && c.GetType().Name == type) return c;
-            return null;
-        }
-
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
         public T[] GetComponents<T>()
         {
             var list = new List<T>();
@@ -134,20 +112,10 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public Component[] GetComponents(Type type)
-        {
-            var list = new List<Component>();
-            foreach (var c in components)
-                if (!c.destroyed && type.IsInstanceOfType(c)) list.Add(c);
-            return list.ToArray();
-        }
-
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
 
         public T GetComponentInChildren<T>(bool includeInactive) =>
             (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-
-        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
 
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
@@ -172,13 +140,6 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            var list = new List<Component>();
-            CollectInChildren(list, includeInactive);
-            return list.FindAll(type.IsInstanceOfType).ToArray();
-        }
-
         void CollectInChildren<T>(List<T> list, bool includeInactive)
         {
             if (!includeInactive && !ActiveForLookup) return;
@@ -189,55 +150,7 @@ namespace UnityEngine
                     child.gameObject.CollectInChildren(list, includeInactive);
         }
 
-        public T GetComponentInParent<T>() => (T)(object)GetComponentInParent(typeof(T));
-
-        public Component GetComponentInParent(Type type)
-        {
-            for (Transform t = rectTransform; t != null; t = t.parent)
-            {
-                var c = t.gameObject.GetComponent(type);
-                if (c != null) return c;
-            }
-            return null;
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var list = new List<T>();
-            for (Transform t = rectTransform; t != null; t = t.parent)
-                if (includeInactive || t.gameObject.ActiveForLookup)
-                    list.AddRange(t.gameObject.GetComponents<T>());
-            return list.ToArray();
-        }
-
         // ---- finding ----
-        public static GameObject Find(string name)
-        {
-            foreach (var go in Engine.AllObjectsSnapshot())
-            {
-                if (!go.activeInHierarchy) continue;
-                if (name.Contains('/'))
-                {
-                    if (go.transform.parent != null) continue;
-                    var p = name.TrimStart('/');
-                    int i = p.IndexOf('/');
-                    if (go.name != p.Substring(0, i)) continue;
-                    var t = go.transform.Find(p.Substring(i + 1));
-                    if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-                }
-                else if (go.name == name) return go;
-            }
-            return null;
-        }
-
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            foreach (var go in Engine.AllObjectsSnapshot())
-                if (go.activeInHierarchy && go.tag == tag) return go;
-            return null;
-        }
 
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
@@ -246,8 +159,6 @@ namespace UnityEngine
                 if (go.activeInHierarchy && go.tag == tag) list.Add(go);
             return list.ToArray();
         }
-
-        public void SendMessage(string methodName, object value = null) => Engine.SendMessage(this, methodName, value);
 
         public void BroadcastMessage(string methodName, object value = null)
         {

@@ -26,13 +26,6 @@ namespace UnityEngine
             return Read(doc.RootElement, type, null);
         }
 
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            if (string.IsNullOrWhiteSpace(json) || objectToOverwrite == null) return;
-            using var doc = Parse(json);
-            if (doc.RootElement.ValueKind == JsonValueKind.Object) Fill(doc.RootElement, objectToOverwrite);
-        }
-
         static readonly JsonDocumentOptions Options =
             new JsonDocumentOptions { AllowTrailingCommas = true, CommentHandling = JsonCommentHandling.Skip };
 

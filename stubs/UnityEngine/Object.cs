@@ -26,8 +26,6 @@ namespace UnityEngine
             set => objName = value ?? "";
         }
 
-        public HideFlags hideFlags { get; set; }
-
         public override string ToString() => name + " (" + GetType().Name + ")";
 
         public int GetInstanceID() => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
@@ -65,8 +63,6 @@ namespace UnityEngine
 
         public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
 
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => Engine.DestroyNow(obj);
-
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -77,20 +73,6 @@ namespace UnityEngine
                 return;
             }
             go.dontDestroyOnLoad = true;
-        }
-
-        public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-
-        public static Object FindObjectOfType(Type type)
-        {
-            foreach (var go in Engine.AllObjectsSnapshot())
-                if (go.activeInHierarchy)
-                {
-                    if (type.IsInstanceOfType(go)) return go;
-                    var c = go.GetComponent(type);
-                    if (c != null) return c;
-                }
-            return null;
         }
 
         public static T[] FindObjectsOfType<T>() where T : Object
@@ -109,31 +91,13 @@ namespace UnityEngine
         // ---- Instantiate ----
         public static Object Instantiate(Object original) => CloneObject(original, null, false, null, null);
 
-        public static Object Instantiate(Object original, Transform parent) =>
-            CloneObject(original, parent, false, null, null);
-
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) =>
-            CloneObject(original, parent, instantiateInWorldSpace, null, null);
-
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) =>
             CloneObject(original, null, false, position, rotation);
 
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) =>
-            CloneObject(original, parent, false, position, rotation);
-
         public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object =>
-            (T)Instantiate((Object)original, parent);
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object =>
-            (T)Instantiate((Object)original, parent, worldPositionStays);
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
             (T)Instantiate((Object)original, position, rotation);
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent)
-            where T : Object => (T)Instantiate((Object)original, position, rotation, parent);
 
         static Object CloneObject(Object original, Transform parent, bool worldSpace, Vector3? pos, Quaternion? rot)
         {
@@ -269,19 +233,5 @@ namespace UnityEngine
                     if (IsSerializedField(f)) f.SetValue(copy, CloneValue(f.GetValue(v), map, depth + 1));
             return copy;
         }
-    }
-
-    [Flags]
-    public enum HideFlags
-    {
-        None = 0,
-        HideInHierarchy = 1,
-        HideInInspector = 2,
-        DontSaveInEditor = 4,
-        NotEditable = 8,
-        DontSaveInBuild = 16,
-        DontUnloadUnusedAsset = 32,
-        DontSave = 52,
-        HideAndDontSave = 61
     }
 }

@@ -65,32 +65,18 @@ namespace UnityEngine
         }
 
         public static void SetInt(string key, int value) => Set(key, value);
-        public static void SetFloat(string key, float value) => Set(key, value);
         public static void SetString(string key, string value) => Set(key, value ?? "");
 
-        public static int GetInt(string key) => GetInt(key, 0);
         public static int GetInt(string key, int defaultValue) =>
             Values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-
-        public static float GetFloat(string key) => GetFloat(key, 0f);
-        public static float GetFloat(string key, float defaultValue) =>
-            Values.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
 
         public static string GetString(string key) => GetString(key, "");
         public static string GetString(string key, string defaultValue) =>
             Values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
 
-        public static bool HasKey(string key) => Values.ContainsKey(key);
-
         public static void DeleteKey(string key)
         {
             if (Values.Remove(key)) Write();
-        }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            Write();
         }
 
         public static void Save() => Write();
@@ -121,20 +107,5 @@ namespace UnityEngine
             }
             return list.ToArray();
         }
-
-        public static Object[] LoadAll(string path) => LoadAll<Object>(path);
-
-        public static T Load<T>(string path) where T : Object
-        {
-            if (!typeof(T).IsAssignableFrom(typeof(Sprite))) return null;
-            var full = Path.Combine(Root, path);
-            var dir = Path.GetDirectoryName(full);
-            if (dir == null || !Directory.Exists(dir)) return null;
-            foreach (var f in Directory.GetFiles(dir, Path.GetFileName(full) + ".*"))
-                if (!f.EndsWith(".meta", StringComparison.Ordinal)) return (T)(Object)SpriteAt(f);
-            return null;
-        }
-
-        public static Object Load(string path) => Load<Object>(path);
     }
 }

@@ -33,8 +33,6 @@ namespace UnityEngine
             }
         }
 
-        public int childCount => children.Count;
-
         [Obsolete] public int GetChildCount() => children.Count;
 
         public Transform GetChild(int index)
@@ -91,13 +89,6 @@ namespace UnityEngine
             if (this is RectTransform r && src is RectTransform s) r.CopyRectFrom(s);
         }
 
-        public bool IsChildOf(Transform p)
-        {
-            for (var t = this; t != null; t = t.parentField)
-                if (t == p) return true;
-            return false;
-        }
-
         public Transform Find(string path)
         {
             Transform t = this;
@@ -114,10 +105,6 @@ namespace UnityEngine
             return t;
         }
 
-        [Obsolete] public Transform FindChild(string path) => Find(path);
-
-        public int GetSiblingIndex() => parentField != null ? parentField.children.IndexOf(this) : 0;
-
         public void SetSiblingIndex(int index)
         {
             if (parentField == null) return;
@@ -126,25 +113,9 @@ namespace UnityEngine
             list.Insert(Math.Clamp(index, 0, list.Count), this);
         }
 
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
-        public void DetachChildren()
-        {
-            foreach (var c in children.ToArray()) c.SetParent(null, true);
-        }
-
         // ---- local values ----
         public Vector3 localPosition { get => localPos; set => localPos = value; }
-        public Quaternion localRotation { get => localRot; set => localRot = value; }
         public Vector3 localScale { get => localScl; set => localScl = value; }
-
-        public Vector3 localEulerAngles
-        {
-            get => localRot.eulerAngles;
-            set => localRot = Quaternion.Euler(value);
-        }
 
         // ---- world values ----
         public Vector3 position
@@ -175,10 +146,6 @@ namespace UnityEngine
             }
         }
 
-        public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
-        public Vector3 forward => rotation * Vector3.forward;
-
         public Vector3 TransformPoint(Vector3 p)
         {
             var v = localRot * Vector3.Scale(p, localScl) + localPos;
@@ -191,27 +158,7 @@ namespace UnityEngine
             var v = Quaternion.Inverse(localRot) * (p - localPos);
             return new Vector3(Div(v.x, localScl.x), Div(v.y, localScl.y), Div(v.z, localScl.z));
         }
-
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-
-        public void Translate(Vector3 translation) => Translate(translation, Space.Self);
-
-        public void Translate(Vector3 translation, Space relativeTo)
-        {
-            position += relativeTo == Space.World ? translation : TransformDirection(translation);
-        }
-
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
-
-        public void Rotate(Vector3 eulers) => localRot = localRot * Quaternion.Euler(eulers);
-
-        public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
-
-        public void LookAt(Transform target) { }
     }
-
-    public enum Space { World = 0, Self = 1 }
 
     public sealed class RectTransform : Transform
     {
@@ -232,7 +179,6 @@ namespace UnityEngine
         public Vector2 sizeDelta { get => size; set => size = value; }
         public Vector2 anchorMin { get => aMin; set => aMin = value; }
         public Vector2 anchorMax { get => aMax; set => aMax = value; }
-        public Vector2 pivot { get => pivotField; set => pivotField = value; }
 
         // The anchor offset is not modelled: anchoredPosition is the local position's x and y.
         public Vector2 anchoredPosition
@@ -240,14 +186,6 @@ namespace UnityEngine
             get => new Vector2(localPosition.x, localPosition.y);
             set => localPosition = new Vector3(value.x, value.y, localPosition.z);
         }
-
-        public Vector3 anchoredPosition3D
-        {
-            get => localPosition;
-            set => localPosition = value;
-        }
-
-        public Rect rect => new Rect(-size.x * pivotField.x, -size.y * pivotField.y, size.x, size.y);
 
         public Vector2 offsetMin
         {
@@ -270,30 +208,6 @@ namespace UnityEngine
                 anchoredPosition += Vector2.Scale(d, pivotField);
             }
         }
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float s)
-        {
-            if (axis == Axis.Horizontal) size.x = s;
-            else size.y = s;
-        }
-
-        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float s)
-        {
-            if (edge == Edge.Left || edge == Edge.Right) size.x = s;
-            else size.y = s;
-        }
-
-        public void GetWorldCorners(Vector3[] corners)
-        {
-            var r = rect;
-            corners[0] = TransformPoint(new Vector3(r.xMin, r.yMin));
-            corners[1] = TransformPoint(new Vector3(r.xMin, r.yMax));
-            corners[2] = TransformPoint(new Vector3(r.xMax, r.yMax));
-            corners[3] = TransformPoint(new Vector3(r.xMax, r.yMin));
-        }
-
-        public enum Axis { Horizontal = 0, Vertical = 1 }
-        public enum Edge { Left = 0, Right = 1, Top = 2, Bottom = 3 }
     }
 
     public class UnityException : Exception

@@ -14,7 +14,6 @@ namespace UnityEngine
         readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
 
         public void AddField(string fieldName, string value) => fields.Add(new KeyValuePair<string, string>(fieldName, value ?? ""));
-        public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
 
         public Dictionary<string, string> headers =>
             new Dictionary<string, string> { ["Content-Type"] = "application/x-www-form-urlencoded" };
@@ -45,8 +44,6 @@ namespace UnityEngine
         public WWW(string url) : this(url, null, null) { }
 
         public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
-
-        public WWW(string url, byte[] postData) : this(url, postData, null) { }
 
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
@@ -103,11 +100,9 @@ namespace UnityEngine
         }
 
         public bool isDone => task.IsCompleted;
-        public float progress => isDone ? 1f : 0f;
         public string error => isDone ? task.Result.error : null;
         public byte[] bytes => isDone ? task.Result.body : Array.Empty<byte>();
         public string text => isDone ? Encoding.UTF8.GetString(task.Result.body) : "";
-        public Dictionary<string, string> responseHeaders => isDone ? task.Result.headers : new Dictionary<string, string>();
 
         public Texture2D texture
         {
@@ -123,9 +118,6 @@ namespace UnityEngine
         {
             if (isDone) tex.LoadImage(bytes);
         }
-
-        public static string EscapeURL(string s) => Uri.EscapeDataString(s);
-        public static string UnEscapeURL(string s) => Uri.UnescapeDataString(s);
 
         public void Dispose() { }
     }
