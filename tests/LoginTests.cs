@@ -24,7 +24,7 @@ public class LoginTests
     public void StartShowsLoginPanelHotlineAndVersion()
     {
         using var g = new TestGame().Start();
-        var screen = g.WaitFor("Hotline: 1900 6969");
+        var screen = g.WaitFor("Hotline: 1900 0000");
         Assert.Contains("btn_login [button]", screen);
         Assert.Contains("version \"" + Global._G.gameName + "1.0\"", screen);
     }
@@ -41,7 +41,7 @@ public class LoginTests
         try
         {
             g.Click(Popup + "Btn_1");
-            Assert.Contains("btn_login [button]", g.WaitFor("Hotline: 1900 6969"));
+            Assert.Contains("btn_login [button]", g.WaitFor("Hotline: 1900 0000"));
         }
         finally { again.Stop(); }
     }

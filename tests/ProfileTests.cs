@@ -263,7 +263,7 @@ public class ProfileTests
         g.Click("UIHelper/currentCanvas/PopupMessage(Clone)/Btn_1");
         g.Run("toggle " + a + "tabGroup/tabs_1 on");
         var list = Part(g.WaitFor("title \"Sự kiện Tết\""), "contentAnnouce");
-        Assert.Contains("title \"Chào mừng đến King 69\"", list);
+        Assert.Contains("title \"Chào mừng bạn\"", list);
         Player.Wait(0.5f);
         Assert.Contains("OpenURL https://event.example/tet", g.Run("click " + a + "contentAnnouce/cellButton(Clone)/open"));
     }

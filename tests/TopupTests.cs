@@ -73,9 +73,9 @@ public class TopupTests
         g.Click(Topup + "/tabSMS/contentSMS/cellCard(Clone)[1]");
         // MOBI's offers: 10.000 and 20.000, no 50.000.
         Assert.True(Host.Player.WaitFor(() => !g.Show().Contains("NAP50"), 10), g.Show());
-        Assert.Contains("K69 NAP20 100002 >> 8677", g.Show());
+        Assert.Contains("GC NAP20 100002 >> 8677", g.Show());
         var output = g.Run("click " + Topup + "/tabSMS/contentMessage/cellSMS(Clone)[1]");
-        Assert.Contains("OpenURL sms:8677?body=K69 NAP20 100002", output);
+        Assert.Contains("OpenURL sms:8677?body=GC NAP20 100002", output);
     }
 
     [Fact]
