@@ -389,6 +389,8 @@ public class topUser : MonoBehaviour
         {
 
             myPosition.GetComponent<melderia_topuser>().position.sprite = ImageSheet.instance.iconDics["stt_" + data.myPosition.position];
+            myPosition.GetComponent<melderia_topuser>().position.enabled = true;
+            myPosition.GetComponent<melderia_topuser>().tPosition.text = string.Empty;
         }
         else
         {

@@ -166,6 +166,14 @@ public class LobbyTests
 
     static int Count(string text, string part) => (text.Length - text.Replace(part, "").Length) / part.Length;
 
+    // What `show` prints of one object and its children.
+    static string Part(string screen, string name)
+    {
+        var lines = screen.Split('\n');
+        int i = Array.FindIndex(lines, l => l.TrimStart().StartsWith(name)), indent = lines[i].Length - lines[i].TrimStart().Length;
+        return string.Join("\n", lines.Skip(i).TakeWhile((l, k) => k == 0 || l.Length - l.TrimStart().Length > indent));
+    }
+
     static bool Order(string screen, string first, string second) => screen.IndexOf(first) >= 0 && screen.IndexOf(first) < screen.IndexOf(second);
 
     [Fact]
@@ -320,9 +328,26 @@ public class LobbyTests
         Assert.Contains("displayName \"Đại lý Minh\"", screen);
         Assert.Matches("myPosition \\[button\\]\\s+displayName \"Lan Xinh\"\\s+gold \"250.000 Win\"\\s+tPosition \"4\"", screen);
         g.Click("Canvas/contentTitle/title(Clone)[1]");
-        g.WaitFor("Level ");
+        g.WaitFor("nameTxt \"Lan Xinh\"\n      position <stt_3>");
         g.Click("Canvas/contentTitle/title(Clone)[2]");
-        g.Run("wait 2");
+        screen = g.WaitFor("achievement_0 [button] <1_4>");
+        Assert.Contains("Level 3", screen);
+        Assert.Matches("myPosition \\[button\\]\\s+displayName \"Lan Xinh\"(\\s+.*)+\\s+position <stt_2>", screen);
+        g.Click(Parent(PathOf(screen, "<1_4>")) + "/achievement_0");
+        g.WaitFor("Cao thủ số trận thắng\\nCấp độ \"Cao thủ\"");
+        g.Click("Canvas/contentTopUser/cellTopUser(Clone)");
+        Assert.Contains("nameTxt \"Đại lý Minh\"", Part(g.WaitFor("asserts \"50.000.000\""), "popupUserInfo"));
+        g.Click("Canvas/btnBack");
+        g.WaitFor("<icon_lobby_7>");
+    }
+
+    [Fact]
+    public void SettingsFeedbackAndFanpage()
+    {
+        using var g = LogIn();
+        g.Click("Canvas/flash_annouce/ButtonClose");
+        g.Click("Canvas/botGroup/btnSetting");
+        g.Run("wait 0.2");
         Console.WriteLine("SCREEN " + g.Show());
     }
 }

@@ -1,8 +1,9 @@
 // Stand-in for the game's server (stubs/GameServer): the three-card tables, Ba Cay (BACAY), Ba Cay Ga (BACAY_GA)
-// and Lieng (LIENG). A house player ("Nhà cái") sits at a table as soon as someone does and owns it, so one
-// client can play a hand; it leaves with the last player. A hand starts by itself CARD_START_SECONDS after a
-// join or the last hand: each player dealt gets notify 6 TurnData {cards, room}.
-//   - BACAY: the house is the banker. Before a hand, a player sets a stake of 1..10 times the table bet (request
+// and Lieng (LIENG). A house player ("Nhà cái") sits at a table as soon as someone does and owns it (a table
+// made with createTable stays its maker's), so one client can play a hand; it leaves with the last player. A
+// hand starts by itself CARD_START_SECONDS after a join or the last hand: each player dealt gets notify 6
+// TurnData {cards, room}.
+//   - BACAY: the owner is the banker. Before a hand, a player sets a stake of 1..10 times the table bet (request
 //     28 {type 214, bet} → notify 38 {user, bet}); shows the hand with {type 204, cards} (notify 11 {userId,
 //     cards}); the hand ends when every player has shown, or after BACAY_SHOW_SECONDS: each player wins or loses
 //     the stake against the banker.
@@ -53,7 +54,7 @@ public class CardRoom : Room
 
     public override bool IsPlaying(User u) => Started && Hands.ContainsKey(u);
 
-    /// <summary>The house sits down (and takes the table) before the first player does.</summary>
+    /// <summary>The house sits down (and takes the table if nobody owns it) before the first player does.</summary>
     public override int CanJoin(User u)
     {
         bool seated = Players.Contains(House);
@@ -65,7 +66,7 @@ public class CardRoom : Room
             House.Id = 1_000_000_000 + Id;
             Players.Add(House);
         }
-        Owner = House;
+        Owner ??= House;
         return RC.OK;
     }
 
@@ -153,7 +154,7 @@ public class CardRoom : Room
         {
             Dealt.Add(p);
             Hands[p] = deck.Skip(3 * i++).Take(3).ToArray();
-            Stake[p] = IsBaCay ? (p == House ? 0 : BetOf(p)) : Bet;
+            Stake[p] = IsBaCay ? (p == Owner ? 0 : BetOf(p)) : Bet;
         }
         if (!IsBaCay)
         {
@@ -290,7 +291,7 @@ public class CardRoom : Room
         var chip = Dealt.ToDictionary(p => p, p => 0L);
         if (IsBaCay)
         {
-            var banker = Dealt.Contains(House) ? House : Dealt.Contains(Owner) ? Owner : Dealt[0];
+            var banker = Dealt.Contains(Owner) ? Owner : Dealt.Contains(House) ? House : Dealt[0];
             long bankerRank = Rank(Hands[banker]);
             foreach (var p in Dealt.Where(p => p != banker))
             {

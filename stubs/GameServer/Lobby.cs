@@ -269,7 +269,7 @@ public partial class Server
         Handlers[Req.ChangeOwner] = (c, r) =>
         {
             var room = c.User.Room;
-            if (room == null || room.Owner != c.User || !Users.TryGetValue(r.Int("userId"), out var to) || !room.Players.Contains(to) || to == c.User)
+            if (room == null || room.Owner != c.User || room.Players.FirstOrDefault(p => p.Id == r.Int("userId")) is not { } to || to == c.User)
             { Reply(c, Req.ChangeOwner, RC.BAD_REQUEST, null); return; }
             room.Owner = to;
             Reply(c, Req.ChangeOwner, RC.OK, null);
@@ -333,6 +333,6 @@ public partial class Server
             bet = stakes.Where(b => u.Balance(type) >= b * times).DefaultIfEmpty(0).Max();
             if (bet <= 0) { Reply(c, Req.JoinRoom, RC.NOT_ENOUGH_MONEY, null); return; }
         }
-        JoinRoom(c, CreateRoom(l, bet, type, u));
+        JoinRoom(c, CreateRoom(l, bet, type));
     }
 }

@@ -1,10 +1,9 @@
 // Stand-in for the game's server (stubs/GameServer): the three minigames, requested under their MINIGAME_ID
 // (96 tai xiu, 97 lucky spin, 98 mini poker) with the MINIGAME code in "type": 23 subscribe {bet, chipType},
-// 24 (or 6) unsubscribe, 202 play, 221 jackpot history, 222 my history; tai xiu also 214 bet {pot: 1 tài / 2 xỉu,
-// bet} and 219 clear my bets. Replies go back under the same request type (Mini_RootData; tai xiu: TaiXiuData
-// fields too); too little money → rc 24 BadData {type}. Jackpot changes go to the game's subscribers as notify 62
-// {jackpot}; tai xiu rounds go to its subscribers as notify 59 (TaiXiuData, type 2 new round, 1 bets changed,
-// 3 dice thrown, 7 my payback).
+// 24 (or 6) unsubscribe, 202 play, 221 jackpot history, 222 my history (the client sends no tai xiu bets).
+// Replies go back under the same request type (Mini_RootData; tai xiu: TaiXiuData fields too); too little money → rc 24 BadData {type}. Jackpot changes go to the game's subscribers as notify 62
+// {jackpot}; tai xiu rounds go to its subscribers as notify 59 (TaiXiuData, type 2 new round,
+// 3 dice thrown).
 //   Lucky spin: two wheels, the large one (12 faces) pays chips (koin) or, on face 1, the gold jackpot; the small
 //   one (8 faces) pays gold. A spin costs LUCKYSPIN_PRICE (200) in the chip type of the subscription.
 //   Mini poker: five cards from a fresh deck, ranked; pays the subscription's bet times the hand's multiplier, the
@@ -85,7 +84,7 @@ public partial class Server
                     if (game == MiniPoker && bet <= 0) bet = 100;
                     if (game == MiniSpin) bet = (int)Setting("LUCKYSPIN_PRICE", 200);
                     sub = MiniSubs[game][u.Id] = new MiniSub { User = u, Session = u.Session, Bet = bet, ChipType = chipType };
-                    var body = game == MiniTaiXiu ? TaiXiuView(23, u) : new Dictionary<string, object> { ["type"] = 23 };
+                    var body = game == MiniTaiXiu ? TaiXiuView(23) : new Dictionary<string, object> { ["type"] = 23 };
                     body["jackpot"] = (int)MiniJackpot(game, bet);
                     body["gold"] = u.Gold;
                     body["koin"] = u.Koin;
@@ -106,8 +105,6 @@ public partial class Server
                 return;
             case 202 when game == MiniSpin && sub != null: LuckySpin(c, sub); return;
             case 202 when game == MiniPoker && sub != null: PokerDeal(c, sub); return;
-            case 214 when game == MiniTaiXiu: TaiXiuBet(c, r, sub); return;
-            case 219 when game == MiniTaiXiu: TaiXiuClear(c); return;
         }
         MiniError(c, game, RC.BAD_REQUEST, type, sub == null ? "not subscribed" : "not supported");
     }
@@ -251,32 +248,27 @@ public partial class Server
     }
 
     // ---------------------------------------------------------------- tai xiu
-    public class TaiXiuBetRec { public User User; public long Tai, Xiu; public int ChipType; }
-
     public int TxMatch;
     /// <summary>True while bets are taken; then the dice (TxFaces) show until the next round.</summary>
     public bool TxBetting;
     public double TxEnds;
     public int[] TxFaces;
-    public readonly Dictionary<int, TaiXiuBetRec> TxBets = new();
 
-    Dictionary<string, object> TaiXiuView(int type, User u = null)
+    Dictionary<string, object> TaiXiuView(int type)
     {
         var d = new Dictionary<string, object>
         {
             ["type"] = type, ["matchId"] = TxMatch, ["timeCountDown"] = (int)Math.Max(0, Math.Ceiling(TxEnds - Now)),
-            ["totalTai"] = TxBets.Values.Sum(b => b.Tai), ["totalXiu"] = TxBets.Values.Sum(b => b.Xiu),
-            ["countTai"] = TxBets.Values.Count(b => b.Tai > 0), ["countXiu"] = TxBets.Values.Count(b => b.Xiu > 0),
+            ["totalTai"] = 0, ["totalXiu"] = 0, ["countTai"] = 0, ["countXiu"] = 0, // this stand-in takes no tai xiu bets
             ["faces"] = TxFaces ?? new int[0], ["betting"] = TxBetting,
         };
-        if (u != null && TxBets.TryGetValue(u.Id, out var mine)) { d["betTai"] = mine.Tai; d["betXiu"] = mine.Xiu; }
         return d;
     }
 
     void TaiXiuNotify(int type)
     {
         foreach (var s in MiniSubs[MiniTaiXiu].Values.ToList())
-            if (s.User.Session == s.Session) Notify(s.User, 59, TaiXiuView(type, s.User));
+            if (s.User.Session == s.Session) Notify(s.User, 59, TaiXiuView(type));
     }
 
     void TaiXiuStartRound()
@@ -284,7 +276,6 @@ public partial class Server
         TxMatch++;
         TxBetting = true;
         TxFaces = null;
-        TxBets.Clear();
         double secs = Setting("TAIXIU_BET_SECONDS", 50);
         TxEnds = Now + secs;
         TaiXiuNotify(2);
@@ -295,58 +286,9 @@ public partial class Server
     {
         TxBetting = false;
         TxFaces = new[] { Rng.Next(1, 7), Rng.Next(1, 7), Rng.Next(1, 7) };
-        bool tai = TxFaces.Sum() >= 11;
-        double secs = Setting("TAIXIU_RESULT_SECONDS", 15), fee = Setting("TAIXIU_FEE", 0.02);
+        double secs = Setting("TAIXIU_RESULT_SECONDS", 15);
         TxEnds = Now + secs;
         TaiXiuNotify(3);
-        foreach (var b in TxBets.Values)
-        {
-            long stake = b.Tai + b.Xiu, won = tai ? b.Tai : b.Xiu;
-            long pay = won > 0 ? won + (long)Math.Floor(won * (1 - fee)) : 0;
-            if (pay > 0) ChangeBalance(b.User, b.ChipType, pay);
-            var rec = AddRound(MiniTaiXiu, b.User, stake, pay, pay - stake, pay > stake ? 3 : 0);
-            rec.Id = TxMatch;
-            if (b.ChipType == 1) rec.Gold = pay; else rec.Koin = pay;
-            var view = TaiXiuView(7, b.User);
-            view["win"] = pay;
-            view["gold"] = b.User.Gold;
-            view["koin"] = b.User.Koin;
-            Notify(b.User, 59, view);
-        }
         After(secs, TaiXiuStartRound);
-    }
-
-    void TaiXiuBet(Client c, JsonElement r, MiniSub sub)
-    {
-        var u = c.User;
-        int pot = r.Int("pot");
-        long bet = r.Long("bet");
-        int chipType = sub?.ChipType ?? 1;
-        if (!TxBetting || bet <= 0 || (pot != 1 && pot != 2)) { MiniError(c, MiniTaiXiu, RC.BAD_REQUEST, 214, TxBetting ? "bad bet" : "betting is closed"); return; }
-        TxBets.TryGetValue(u.Id, out var mine);
-        if (mine != null && (pot == 1 ? mine.Xiu : mine.Tai) > 0) { MiniError(c, MiniTaiXiu, RC.BAD_REQUEST, 214, "one side only"); return; }
-        if (mine != null && mine.ChipType != chipType) chipType = mine.ChipType;
-        if (u.Balance(chipType) < bet) { MiniError(c, MiniTaiXiu, RC.NOT_ENOUGH, 214, "not enough money"); return; }
-        ChangeBalance(u, chipType, -bet);
-        if (mine == null) TxBets[u.Id] = mine = new TaiXiuBetRec { User = u, ChipType = chipType };
-        if (pot == 1) mine.Tai += bet; else mine.Xiu += bet;
-        var body = TaiXiuView(214, u);
-        body["gold"] = u.Gold;
-        body["koin"] = u.Koin;
-        Reply(c, MiniTaiXiu, RC.OK, body);
-        TaiXiuNotify(1);
-    }
-
-    void TaiXiuClear(Client c)
-    {
-        var u = c.User;
-        if (!TxBetting || !TxBets.TryGetValue(u.Id, out var mine)) { MiniError(c, MiniTaiXiu, RC.BAD_REQUEST, 219, "nothing to clear"); return; }
-        TxBets.Remove(u.Id);
-        ChangeBalance(u, mine.ChipType, mine.Tai + mine.Xiu);
-        var body = TaiXiuView(219, u);
-        body["gold"] = u.Gold;
-        body["koin"] = u.Koin;
-        Reply(c, MiniTaiXiu, RC.OK, body);
-        TaiXiuNotify(1);
     }
 }
