@@ -303,10 +303,17 @@ namespace Host
             With(lg, "createTablePopup", typeof(CreateTableControl));
             With(lg, "btnGiftCode", typeof(Button));
             foreach (var badge in new[] { "achiCount", "dailyCount", "consCount", "messageCount" })
-                Then(lg, badge, go => Kids(go, "count:Text"));
-            // Two state children each (on, off) that settingController flips.
-            Then(lg, "btnSounds", go => Kids(go, "on:Text", "off:Text"));
-            Then(lg, "btnShowMessAgain", go => Kids(go, "on:Text", "off:Text"));
+                Then(lg, badge, go =>
+                {
+                    go.AddComponent<Image>().sprite = BlankSprite("badge");
+                    Kids(go, "count:Text");
+                });
+            // Two state icons each (on, off) that settingController flips.
+            foreach (var setting in new[] { "btnSounds", "btnShowMessAgain" })
+                Then(lg, setting, go =>
+                {
+                    foreach (var state in new[] { "on", "off" }) Child(go, state).AddComponent<Image>().sprite = BlankSprite(state);
+                });
             // Win/chip switches: the second image of each is the dimming mark.
             Then(lg, "btnGoldBet", go => Kids(go, "dim:Image"));
             Then(lg, "btnChipBet", go => Kids(go, "dim:Image"));
@@ -430,9 +437,10 @@ namespace Host
             {
                 // The player types into a field whose text the script reads from its Text.
                 TextMirror.Attach(f.TextSubmit);
-                // Feedback kinds: toggles of the group.
-                Kids(f.ToggleS.gameObject, "kind0:Toggle", "kind1:Toggle", "kind2:Toggle");
+                // Feedback kinds (SubmitFeedback reads four): toggles of the group, the first one on.
+                Kids(f.ToggleS.gameObject, "kind0:Toggle", "kind1:Toggle", "kind2:Toggle", "kind3:Toggle");
                 foreach (var t in f.ToggleS.GetComponentsInChildren<Toggle>(true)) t.group = f.ToggleS;
+                f.ToggleS.GetComponentInChildren<Toggle>(true).isOn = true;
             });
 
             // Messages dialog (the lobby's mailbox).

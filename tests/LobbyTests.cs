@@ -12,19 +12,20 @@ using Xunit;
 [Collection("game")]
 public class LobbyTests
 {
-    const string Lobby = "Canvas/lobbyGroup/lobbyContent/";
-    const string Rooms = "Canvas/roomGroup/roomGroupIn/listRoomGroup/";
+    const string Tabs = "Canvas/roomGroup/roomGroupIn/";
+    const string Rooms = Tabs + "listRoomGroup/";
     const string Create = "Canvas/createTablePopup/";
 
     // Logs in from Main_2 and waits for the lobby list.
     // returning: a phone that has played before (PlayerPrefs timeLogin 2: top-up and cash-out open).
-    static TestGame LogIn(string user = "lan123", string password = "lan123", bool returning = false)
+    static TestGame LogIn(string user = "lan123", string password = "lan123", bool returning = false, Action<GameServer.Server> before = null)
     {
         var dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
         System.IO.Directory.CreateDirectory(dir);
         if (returning) System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "playerprefs.json"), "{\"int\":{\"timeLogin\":2}}");
         var g = new TestGame(null, dir).Start();
         g.WaitFor("Hotline: ");
+        if (before != null) lock (g.Server.Gate) before(g.Server);
         g.Type("Canvas/loginGroup/textLoginUsername", user);
         g.Type("Canvas/loginGroup/textLoginPassword", password);
         g.Click("Canvas/loginGroup/btn_login");
@@ -60,19 +61,24 @@ public class LobbyTests
         return g.WaitFor("gameName \"" + title + "\"");
     }
 
-    // A table of another player (seated server-side) in a lobby.
-    static GameServer.Room Table(TestGame g, int userId, int lobbyId, int bet, int chipType = 1, int max = 4, bool started = false)
+    // A table of other players (seated server-side) in a lobby.
+    static void Table(TestGame g, int lobbyId, int bet, int chipType, int max, bool started, params int[] userIds)
     {
         var s = g.Server;
         lock (s.Gate)
         {
-            var u = s.Users[userId];
-            var r = s.CreateRoom(s.Data.Lobby(lobbyId), bet, chipType, u, max);
-            r.Players.Add(u);
+            var r = s.CreateRoom(s.Data.Lobby(lobbyId), bet, chipType, s.Users[userIds[0]], max);
             r.Started = started;
-            u.Room = r;
-            return r;
+            foreach (var u in userIds.Select(id => s.Users[id])) { r.Players.Add(u); u.Room = r; }
         }
+    }
+
+    // Runs frames until the server's state says so.
+    static void Until(TestGame g, Func<GameServer.Server, bool> done)
+    {
+        for (int i = 0; i < 100; i++, g.Run("wait 0.1"))
+            lock (g.Server.Gate) if (done(g.Server)) return;
+        Assert.Fail("the server never got there");
     }
 
     // Another player on a bare connection: logs in, then sends requests (frames as gaps/A.md section 1).
@@ -108,14 +114,16 @@ public class LobbyTests
     [Fact]
     public void EnterLobbyShowsUserGamesBadgesAndSystemMessages()
     {
-        using var g = LogIn();
+        using var g = LogIn(before: s => s.AddMessage(s.Users[100002], new GameServer.Msg { Title = "Chào", Content = "Chào Lan" }));
         var screen = g.WaitFor("flash_annouce");
         Assert.Contains("displayName \"Lan Xinh\"", screen);
         Assert.Contains("userId \"ID: 100002\"", screen);
         Assert.Contains("gold \"250.000\"", screen);
         Assert.Contains("<icon_lobby_11>", screen);
         Assert.Contains("<icon_lobby_18>", screen);
-        Assert.Matches("achiCount\\s+count \"\\d+\"", screen);
+        Assert.Contains("achiCount <badge>\n        count \"4\"", screen);
+        Assert.Contains("messageCount <badge>", screen);
+        Assert.DoesNotContain("dailyCount", screen);
         Assert.Contains("Chúc bạn chơi game vui vẻ", screen);
         Assert.NotNull(Global._G.consecutive_days_login);
         g.Click("Canvas/flash_annouce/ButtonClose");
@@ -127,20 +135,20 @@ public class LobbyTests
     public void PickLobbyListsTablesTabsAndSorting()
     {
         using var g = LogIn();
-        var four = Table(g, 100003, 11, 500, max: 4);
-        lock (g.Server.Gate) { four.Players.Add(g.Server.Users[100001]); g.Server.Users[100001].Room = four; }
-        Table(g, 100005, 11, 2000, max: 2, started: true);
-        Table(g, 100004, 11, 1000, chipType: 0);
+        Table(g, 11, 500, 1, 4, false, 100003, 100001);
+        Table(g, 11, 2000, 1, 2, true, 100005);
+        Table(g, 11, 1000, 0, 4, false, 100004);
         OpenLobby(g, 11, "BA CÂY");
         var screen = g.WaitFor("txtBet \"500\"");
+        lock (g.Server.Gate) Assert.Equal((1, 11, true), (g.Server.Users[100002].GameId, g.Server.Users[100002].LobbyId, g.Server.Users[100002].Subscribed));
         Assert.Contains("txtBetMin \"20.000\"", screen);
         Assert.Contains("txtStatus \"Đang chơi\"", screen);
         Assert.Contains("txtStatus \"Đang chờ\"", screen);
         Assert.DoesNotContain("txtBet \"1.000\"", screen);
-        g.Click(Rooms.Replace("listRoomGroup/", "") + "btnChipNew");
+        g.Click(Tabs + "btnChipNew");
         screen = g.WaitFor("txtBet \"1.000\"");
         Assert.DoesNotContain("txtBet \"500\"", screen);
-        g.Click(Rooms.Replace("listRoomGroup/", "") + "btnGoldNew");
+        g.Click(Tabs + "btnGoldNew");
         g.WaitFor("txtBet \"500\"");
         g.Click(Rooms + "arrangementValue");
         Assert.True(Order(g.Show(), "txtBet \"2.000\"", "txtBet \"500\""));
@@ -203,7 +211,7 @@ public class LobbyTests
     public void JoinTableFromListAndQuickJoin()
     {
         using var g = LogIn();
-        Table(g, 100003, 11, 1000);
+        Table(g, 11, 1000, 1, 4, false, 100003);
         OpenLobby(g, 11, "BA CÂY");
         g.Click(Parent(PathOf(g.WaitFor("txtBet \"1.000\""), "txtBet \"1.000\"")));
         g.WaitFor("nameTxt \"Hùng Cao Thủ\"");
@@ -219,7 +227,7 @@ public class LobbyTests
     public void TooLittleMoneyToJoinShowsCode15Toast()
     {
         using var g = LogIn();
-        Table(g, 100003, 11, 1000);
+        Table(g, 11, 1000, 1, 4, false, 100003);
         lock (g.Server.Gate) g.Server.Users[100002].Gold = 5000;
         OpenLobby(g, 11, "BA CÂY");
         g.Click(Parent(PathOf(g.WaitFor("txtBet \"1.000\""), "txtBet \"1.000\"")));
@@ -234,15 +242,13 @@ public class LobbyTests
         OpenLobby(g, 11, "BA CÂY");
         g.Click("Canvas/hudGroup/btnBack");
         g.WaitFor("<icon_lobby_7>");
-        g.Run("wait 2.5");
-        lock (g.Server.Gate) Assert.Equal((0, false), (g.Server.Users[100002].LobbyId, g.Server.Users[100002].Subscribed));
+        Until(g, s => s.Users[100002].LobbyId == 0 && !s.Users[100002].Subscribed);
         g.Click("Canvas/hudGroup/btnBack");
         g.WaitFor("Bạn muốn đăng xuất?");
         g.Click("UIHelper/currentCanvas/PopupMessage(Clone)/Btn_2");
         g.WaitFor("btn_login");
         Assert.Equal("Main_2", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-        Thread.Sleep(1000);
-        lock (g.Server.Gate) Assert.False(g.Server.Users[100002].Online);
+        Until(g, s => !s.Users[100002].Online);
     }
 
     [Fact]
@@ -269,8 +275,7 @@ public class LobbyTests
         var row = Parent(PathOf(g.WaitFor("\"Hùng Cao Thủ\""), "\"Hùng Cao Thủ\""));
         g.Click(row);
         g.WaitFor("Mời chơi thành công");
-        Thread.Sleep(500);
-        lock (g.Server.Log) Assert.Contains(g.Server.Log, l => l.StartsWith("user 100002 invited 100003 to room"));
+        Until(g, s => { lock (s.Log) return s.Log.Any(l => l.StartsWith("user 100002 invited 100003 to room")); });
     }
 
     const string Invite = "inviteMessage(Clone)/";
@@ -279,7 +284,7 @@ public class LobbyTests
     static void InviteLan(Bot bot, TestGame g, int bet)
     {
         OpenLobby(g, 11, "BA CÂY");
-        Table(g, 100003, 11, bet);
+        Table(g, 11, bet, 1, 4, false, 100003);
         bot.Send(21, "{\"friendId\":100002}");
     }
 
@@ -313,9 +318,9 @@ public class LobbyTests
         g.Click(Invite + "cancel");
         g.Run("wait 1.5");
         hung.Send(21, "{\"friendId\":100002}");
-        g.Run("wait 2.5");
+        Until(g, s => { lock (s.Log) return s.Log.Count(l => l.StartsWith("user 100003 invited 100002")) == 3; });
+        g.Run("wait 1.5");
         Assert.DoesNotContain("Mời bạn chơi bàn", g.Show());
-        lock (g.Server.Log) Assert.Equal(3, g.Server.Log.Count(l => l.StartsWith("user 100003 invited 100002")));
     }
 
     [Fact]
@@ -345,9 +350,24 @@ public class LobbyTests
     public void SettingsFeedbackAndFanpage()
     {
         using var g = LogIn();
+        g.WaitFor("ButtonClose");
         g.Click("Canvas/flash_annouce/ButtonClose");
         g.Click("Canvas/botGroup/btnSetting");
-        g.Run("wait 0.2");
-        Console.WriteLine("SCREEN " + g.Show());
+        Assert.Contains("btnSounds [button]\n      on <on>\n    btnShowMessAgain [button]\n      on <on>", g.Show());
+        g.Click("Canvas/settingGroup/btnSounds");
+        g.Click("Canvas/settingGroup/btnShowMessAgain");
+        Assert.Contains("btnSounds [button]\n      off <off>\n    btnShowMessAgain [button]\n      off <off>", g.Show());
+        var prefs = System.IO.File.ReadAllText(System.IO.Path.Combine(g.DataDir, "playerprefs.json"));
+        Assert.Matches("\"sound\": 0", prefs);
+        Assert.Matches("\"display\": 0", prefs);
+        g.Click("Canvas/settingGroup/btnFeedBack");
+        g.Type("Canvas/popup_feedback/TextSubmit", "Game hay");
+        g.Click("Canvas/popup_feedback/ButtonSubmit");
+        g.WaitFor("Vui lòng mô tả chi tiết hơn thông tin");
+        g.Type("Canvas/popup_feedback/TextSubmit", "Bàn Ba Cây hay bị chậm khi chia bài");
+        g.Click("Canvas/popup_feedback/ButtonSubmit");
+        g.WaitFor("Gửi phản hồi thành công!");
+        lock (g.Server.Gate) Assert.Contains(g.Server.Feedbacks, f => f.userId == 100002 && f.content == "Bàn Ba Cây hay bị chậm khi chia bài");
+        Assert.Contains("OpenURL https://www.facebook.com/ExampleFanpage", g.Run("click Canvas/settingGroup/btnFanpage"));
     }
 }

@@ -305,4 +305,68 @@ public class ProfileTests
         g.WaitFor("Tiêu đề và nội dung không được trống");
         Assert.Empty(U(g, Hung).Messages);
     }
+
+    // The cell of the achievements or quests tab that shows the text (its button's path).
+    static string Cell(string screen, string tab, string text)
+    {
+        var lines = screen.Split('\n');
+        int i = Array.FindIndex(lines, l => l.Contains("content \"" + text + "\""));
+        while (i > 0 && !lines[i].TrimStart().StartsWith("cellAchieve")) i--;
+        return "UIHelper/currentCanvas/popupUserPrefab(Clone)/" + tab + "/" + lines[i].Trim() + "/button";
+    }
+
+    // My info popup offers the achievements and quests tabs only at a table (there no "ĐI ĐẾN": it needs the lobby,
+    // where the tabs are hidden): my avatar at the Xoc Dia table, claim one of each.
+    [Fact]
+    public void AchievementsAndQuestsClaimFromMyInfoAtATable()
+    {
+        using var g = new TestGame(new() { ["CASINO_BET_SECONDS"] = "60" });
+        lock (g.Server.Gate) for (int i = 0; i < 3; i++) g.Server.RecordGame(U(g, Lan), 19, -1);
+        g.Start();
+        Enter(g, "lan123", "lan123");
+        var line = g.Show().Split('\n').First(l => l.Contains("<icon_lobby_19>"));
+        g.Click("Canvas/lobbyGroup/lobbyContent/" + line.Trim().Split(" [button]")[0]);
+        g.WaitFor("txtAllBet");
+        g.Click("Canvas/currentUser");
+        var p = "UIHelper/currentCanvas/popupUserPrefab(Clone)/";
+        g.WaitFor("tabs_3");
+        g.Run("toggle " + p + "tabGroup/tabs_2 on");
+        var screen = g.WaitFor("Thắng 10 ván bất kỳ");
+        Assert.DoesNotContain("ĐI ĐẾN", screen);
+        g.Click(Cell(screen, "tabAchievement/contentAchi", "Thắng 10 ván bất kỳ"));
+        g.WaitFor("Nhận thưởng thành công. Phần thưởng là 1.000 Win");
+        g.Run("toggle " + p + "tabGroup/tabs_3 on");
+        g.Click(Cell(g.WaitFor("Chơi 3 ván bất kỳ trong ngày"), "tabQuest/contentQuest", "Chơi 3 ván bất kỳ trong ngày"));
+        g.WaitFor("Nhận thưởng thành công. Phần thưởng là 1.000 Chip");
+        var u = U(g, Lan);
+        lock (g.Server.Gate) Assert.Equal((251000L, 1502500L), (u.Gold, u.Koin));
+        // My info again: the gold credited.
+        g.Click(p + "btnClose");
+        g.Click("Canvas/currentUser");
+        g.WaitFor("asserts \"251.000\"");
+    }
+
+    // The maker of a table owns it (the house only sits in) and hands it over from the other seat's info.
+    [Fact]
+    public void TableOwnerChangesOwnerFromASeatsInfo()
+    {
+        using var g = LogIn();
+        var line = g.Show().Split('\n').First(l => l.Contains("<icon_lobby_11>"));
+        g.Click("Canvas/lobbyGroup/lobbyContent/" + line.Trim().Split(" [button]")[0]);
+        g.WaitFor("gameName \"BA CÂY\"");
+        g.Click("Canvas/roomGroup/roomGroupIn/listRoomGroup/createTable");
+        g.WaitFor("createListValueTable");
+        g.Run("wait 0.2");
+        g.Click("Canvas/createTablePopup/btnChooseValue");
+        g.Click("Canvas/createTablePopup/valueGroup/goldList/parrentGoldGroup/cellTable(Clone)[4]");
+        g.Click("Canvas/createTablePopup/createListValueTable");
+        Assert.Contains("ownerImg <owner>", Part(g.WaitFor("nameTxt \"Nhà cái\""), "currentUser"));
+        g.Click("Canvas/gamers_0/playerUI");
+        g.WaitFor("btnChangeOwner");
+        g.Click("UIHelper/currentCanvas/popupUserPrefab(Clone)/popupUserinfo/btnChangeOwner");
+        g.WaitFor("Chuyển chủ phòng thành công");
+        Assert.True(Player.WaitFor(() => Part(g.Show(), "gamers_0").Contains("ownerImg <owner>"), 10), g.Show());
+        Assert.DoesNotContain("ownerImg", Part(g.Show(), "currentUser"));
+        lock (g.Server.Gate) Assert.Equal("Nhà cái", U(g, Lan).Room.Owner.DisplayName);
+    }
 }
