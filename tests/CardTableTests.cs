@@ -16,12 +16,8 @@ public class CardTableTests
     static TestGame Sit(int lobbyId, params (string, string)[] settings)
     {
         var g = new TestGame(settings.ToDictionary(s => s.Item1, s => s.Item2)).Start();
-        g.WaitFor("Hotline: ");
-        g.Type("Canvas/loginGroup/textLoginUsername", "lan123");
-        g.Type("Canvas/loginGroup/textLoginPassword", "lan123");
-        g.Click("Canvas/loginGroup/btn_login");
-        var line = g.WaitFor("<icon_lobby_" + lobbyId + ">").Split('\n').First(l => l.Contains("<icon_lobby_" + lobbyId + ">"));
-        g.Click("Canvas/lobbyGroup/lobbyContent/" + line.Trim().Split(" [button]")[0]);
+        g.LogIn();
+        g.OpenLobbyCell(lobbyId);
         g.WaitFor("quickPlay [button]");
         g.Click("Canvas/roomGroup/roomGroupIn/listRoomGroup/quickPlay");
         g.WaitFor("nameTxt \"Nhà cái\"");
@@ -45,8 +41,6 @@ public class CardTableTests
     static string Text(string block, string name) => Regex.Match(block, name + " \"([^\"]*)\"").Groups[1].Value;
 
     static long Money(string s) => long.Parse(s.Replace(".", "").Replace("+", ""));
-
-    static User U(TestGame g) { lock (g.Server.Gate) return g.Server.Users[Lan]; }
 
     [Fact]
     public void EnteringABaCayTableShowsTheSeatsAndTheRoomBet()
@@ -112,7 +106,7 @@ public class CardTableTests
         Assert.Equal(-chip, Money(Text(house, "chipChangeTxt")));
         Assert.Equal(chip > 0 ? "Thắng" : "Thua", Text(me, "statusChangeTxt"));
         Assert.Equal(250000 + chip, Money(Text(me, "moneyTxt")));
-        var u = U(g);
+        var u = g.User(Lan);
         lock (g.Server.Gate)
         {
             Assert.Equal(250000 + chip, u.Gold);
@@ -152,7 +146,7 @@ public class CardTableTests
         Assert.Equal("-10.000", Text(me, "chipChangeTxt"));
         Assert.Equal("Thua", Text(me, "statusChangeTxt"));
         Assert.Equal("+10.000", Text(Seat(g.Show(), "gamers_0"), "chipChangeTxt"));
-        var u = U(g);
+        var u = g.User(Lan);
         lock (g.Server.Gate)
         {
             Assert.Equal(3, u.Stats[LIENG].play);

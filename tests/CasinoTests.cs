@@ -22,15 +22,8 @@ public class CasinoTests
     // Logs in as lan123 and taps the lobby's cell of the game: the client joins the shared table.
     static void Enter(TestGame g, int lobbyId, bool login = true)
     {
-        if (login)
-        {
-            g.WaitFor("Hotline: ");
-            g.Type("Canvas/loginGroup/textLoginUsername", "lan123");
-            g.Type("Canvas/loginGroup/textLoginPassword", "lan123");
-            g.Click("Canvas/loginGroup/btn_login");
-        }
-        var line = g.WaitFor("<icon_lobby_" + lobbyId + ">").Split('\n').First(l => l.Contains("<icon_lobby_" + lobbyId + ">"));
-        g.Click("Canvas/lobbyGroup/lobbyContent/" + line.Trim().Split(" [button]")[0]);
+        if (login) g.LogIn();
+        g.OpenLobbyCell(lobbyId);
         g.WaitFor("txtAllBet");
         g.WaitFor("moneyTxt");
     }

@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Sockets;
-using System.Text;
 using System.Threading;
 using Xunit;
 
@@ -20,15 +19,10 @@ public class LobbyTests
     // returning: a phone that has played before (PlayerPrefs timeLogin 2: top-up and cash-out open).
     static TestGame LogIn(string user = "lan123", string password = "lan123", bool returning = false, Action<GameServer.Server> before = null)
     {
-        var dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
-        System.IO.Directory.CreateDirectory(dir);
-        if (returning) System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "playerprefs.json"), "{\"int\":{\"timeLogin\":2}}");
-        var g = new TestGame(null, dir).Start();
+        var g = new TestGame(null, TestGame.NewDataDir(returning ? "{\"int\":{\"timeLogin\":2}}" : null)).Start();
         g.WaitFor("Hotline: ");
         if (before != null) lock (g.Server.Gate) before(g.Server);
-        g.Type("Canvas/loginGroup/textLoginUsername", user);
-        g.Type("Canvas/loginGroup/textLoginPassword", password);
-        g.Click("Canvas/loginGroup/btn_login");
+        g.LogIn(user, password);
         g.WaitFor("<icon_lobby_7>");
         return g;
     }
@@ -57,7 +51,7 @@ public class LobbyTests
     // Opens a card-game lobby (by its icon) and waits for its table list.
     static string OpenLobby(TestGame g, int lobbyId, string title)
     {
-        g.Click(PathOf(g.Show(), "<icon_lobby_" + lobbyId + ">"));
+        g.OpenLobbyCell(lobbyId);
         return g.WaitFor("gameName \"" + title + "\"");
     }
 
@@ -92,21 +86,13 @@ public class LobbyTests
             tcp.Connect("127.0.0.1", g.Server.TcpPort);
             var stream = tcp.GetStream();
             new Thread(() => { try { var b = new byte[4096]; while (stream.Read(b, 0, b.Length) > 0) { } } catch { } }) { IsBackground = true }.Start();
-            Send(1, "{\"username\":\"" + user + "\",\"password\":\"" + password + "\",\"loginType\":1}");
+            Send(1, TestGame.LoginJson(user, password));
             for (int i = 0; i < 100 && session == 0; i++, Thread.Sleep(50))
                 lock (g.Server.Gate) session = g.Server.Users[id].Online ? g.Server.Users[id].Session.Id : 0;
             Assert.NotEqual(0, session);
         }
 
-        public void Send(int type, string json)
-        {
-            var text = Encoding.UTF8.GetBytes(json);
-            var payload = new byte[] { 0xda, (byte)(text.Length >> 8), (byte)text.Length }.Concat(text).ToArray();
-            var header = new byte[] { 0, (byte)type }.Concat(BitConverter.GetBytes(session).Reverse())
-                .Concat(new byte[] { 0, 0, 0, 0, 0, 3 }).Concat(BitConverter.GetBytes(payload.Length).Reverse());
-            var frame = header.Concat(payload).ToArray();
-            tcp.GetStream().Write(frame, 0, frame.Length);
-        }
+        public void Send(int type, string json) => TestGame.Send(tcp, type, session, json);
 
         public void Dispose() => tcp.Close();
     }
@@ -173,14 +159,6 @@ public class LobbyTests
     }
 
     static int Count(string text, string part) => (text.Length - text.Replace(part, "").Length) / part.Length;
-
-    // What `show` prints of one object and its children.
-    static string Part(string screen, string name)
-    {
-        var lines = screen.Split('\n');
-        int i = Array.FindIndex(lines, l => l.TrimStart().StartsWith(name)), indent = lines[i].Length - lines[i].TrimStart().Length;
-        return string.Join("\n", lines.Skip(i).TakeWhile((l, k) => k == 0 || l.Length - l.TrimStart().Length > indent));
-    }
 
     static bool Order(string screen, string first, string second) => screen.IndexOf(first) >= 0 && screen.IndexOf(first) < screen.IndexOf(second);
 
@@ -269,7 +247,7 @@ public class LobbyTests
         using var g = LogIn();
         using var hung = new Bot(g, 100003, "hung88", "hung88");
         hung.Send(10, "{\"lobbyId\":19}");
-        g.Click(PathOf(g.Show(), "<icon_lobby_19>"));
+        g.OpenLobbyCell(19);
         g.WaitFor("btnInvite");
         g.Click("Canvas/btnInvite");
         var row = Parent(PathOf(g.WaitFor("\"Hùng Cao Thủ\""), "\"Hùng Cao Thủ\""));
@@ -341,7 +319,7 @@ public class LobbyTests
         g.Click(Parent(PathOf(screen, "<1_4>")) + "/achievement_0");
         g.WaitFor("Cao thủ số trận thắng\\nCấp độ \"Cao thủ\"");
         g.Click("Canvas/contentTopUser/cellTopUser(Clone)");
-        Assert.Contains("nameTxt \"Đại lý Minh\"", Part(g.WaitFor("asserts \"50.000.000\""), "popupUserInfo"));
+        Assert.Contains("nameTxt \"Đại lý Minh\"", TestGame.Part(g.WaitFor("asserts \"50.000.000\""), "popupUserInfo"));
         g.Click("Canvas/btnBack");
         g.WaitFor("<icon_lobby_7>");
     }

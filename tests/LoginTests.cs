@@ -12,14 +12,6 @@ public class LoginTests
 {
     const string Popup = "UIHelper/currentCanvas/PopupMessage(Clone)/";
 
-    static void LogIn(TestGame g, string user, string password)
-    {
-        g.WaitFor("Hotline: ");
-        g.Type("Canvas/loginGroup/textLoginUsername", user);
-        g.Type("Canvas/loginGroup/textLoginPassword", password);
-        g.Click("Canvas/loginGroup/btn_login");
-    }
-
     [Fact]
     public void StartShowsLoginPanelHotlineAndVersion()
     {
@@ -103,7 +95,7 @@ public class LoginTests
     public void LogInWithPasswordOpensTheLobby()
     {
         using var g = new TestGame().Start();
-        LogIn(g, "lan123", "lan123");
+        g.LogIn("lan123", "lan123");
         var screen = g.WaitFor("displayName \"Lan Xinh\"");
         Assert.Contains("userId \"ID: 100002\"", screen);
         Assert.Contains("gold \"250.000\"", screen);
@@ -118,7 +110,7 @@ public class LoginTests
         g.Click("Canvas/loginGroup/btn_login");
         g.Run("wait 1");
         Assert.Equal("Main_2", SceneManager.GetActiveScene().name);
-        LogIn(g, "lan123", "wrong1");
+        g.LogIn("lan123", "wrong1");
         g.WaitFor("Đăng nhập thất bại, kiểm tra lại thông tin và thử lại (1)");
         Assert.Equal("Main_2", SceneManager.GetActiveScene().name);
     }
@@ -127,7 +119,7 @@ public class LoginTests
     public void SavedLoginLogsInOnNextStart()
     {
         using var g = new TestGame().Start();
-        LogIn(g, "hung88", "hung88");
+        g.LogIn("hung88", "hung88");
         g.WaitFor("displayName \"Hùng Cao Thủ\"");
         Player.Quit();
         g.Start();
@@ -201,7 +193,7 @@ public class LoginTests
         try
         {
             using var g = new TestGame().Start();
-            LogIn(g, "lan123", "lan123");
+            g.LogIn("lan123", "lan123");
             g.WaitFor("displayName \"Lan Xinh\"");
             // the client's limits, shortened: one unanswered keep-alive, then two recovery tries
             WarpConfig.pendingKeepAliveIntervalsLimit = 0;

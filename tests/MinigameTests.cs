@@ -4,8 +4,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Sockets;
-using System.Text;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -27,17 +25,14 @@ public class MinigameTests
 
     static void Script(TestGame g, params double[] values)
     {
-        lock (g.Server.Gate) typeof(GameServer.Server).GetField("Rng").SetValue(g.Server, new Draws(values));
+        g.SetServerRandom(new Draws(values));
     }
 
     // Logs lan123 in and opens a minigame from the floating button (0 mini poker, 1 lucky spin, 2 tai xiu).
     static TestGame Open(string game, Dictionary<string, string> settings = null)
     {
         var g = new TestGame(settings).Start();
-        g.WaitFor("Hotline: ");
-        g.Type("Canvas/loginGroup/textLoginUsername", "lan123");
-        g.Type("Canvas/loginGroup/textLoginPassword", "lan123");
-        g.Click("Canvas/loginGroup/btn_login");
+        g.LogIn();
         g.WaitFor("displayName \"Lan Xinh\"");
         g.Run("wait 0.2");
         Minigame.Instance.miniPoker.spinTime = 0.5f; // the inspector's reel time, short for the test
@@ -189,28 +184,15 @@ public class MinigameTests
         // Each spin adds 5 × its price (200) to the lucky spin jackpot.
         using var g = Open("playLuckySpin", new() { ["LUCKYSPIN_JACKPOT_RATE"] = "5", ["LUCKYSPIN_JACKPOT_WEIGHT"] = "0" });
         g.WaitFor("jackpotTxt \"100.000\"");
-        using var tc = new TcpClient("127.0.0.1", g.Server.TcpPort);
-        Send(tc, 1, 0, "{\"username\":\"hung88\",\"password\":\"hung88\",\"loginType\":1}");
-        Assert.True(Player.WaitFor(() => { lock (g.Server.Gate) return g.Server.Users[100003].Online; }, 5));
-        int sid;
-        lock (g.Server.Gate) sid = g.Server.Users[100003].Session.Id;
-        Send(tc, 97, sid, "{\"type\":23,\"bet\":0,\"chipType\":1}");
-        for (int i = 0; i < 3; i++) Send(tc, 97, sid, "{\"type\":202}");
+        using var tc = g.ConnectOtherPlayer(100003, "hung88", "hung88");
+        int sid = g.User(100003).Session.Id;
+        TestGame.Send(tc, 97, sid, "{\"type\":23,\"bet\":0,\"chipType\":1}");
+        for (int i = 0; i < 3; i++) TestGame.Send(tc, 97, sid, "{\"type\":202}");
         var seen = new HashSet<string>();
         var text = SpinPanel.jackpotTxt;
         Assert.True(Player.WaitFor(() => seen.Add(text.text) && seen.Contains("103.000"), 10), string.Join(" ", seen));
         Assert.True(seen.Count > 2, "the counter steps up: " + string.Join(" ", seen));
         lock (g.Server.Gate) Assert.Equal(103000, g.Server.LuckyJackpot);
         Assert.Equal(3, Rounds(g, 97));
-    }
-
-    static void Send(TcpClient tc, int type, int sid, string json)
-    {
-        var body = Encoding.UTF8.GetBytes(json);
-        var payload = new byte[] { 0xd9, (byte)body.Length }.Concat(body).ToArray();
-        var head = new byte[] { 0, (byte)type }.Concat(BitConverter.GetBytes(sid).Reverse())
-            .Concat(new byte[] { 0, 0, 0, 0, 0, 3 }).Concat(BitConverter.GetBytes(payload.Length).Reverse());
-        var frame = head.Concat(payload).ToArray();
-        tc.GetStream().Write(frame, 0, frame.Length);
     }
 }

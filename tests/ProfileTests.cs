@@ -1,10 +1,8 @@
 // Profile and social jobs: my info popup, edit profile, change password, the usercp scene, another player's
 // info, friends, messages and announcements, each driven through the host's scenes and commands.
 using System;
-using System.IO;
 using System.Linq;
 using System.Net.Sockets;
-using System.Text;
 using GameServer;
 using Host;
 using Xunit;
@@ -24,39 +22,18 @@ public class ProfileTests
 
     static void Enter(TestGame g, string user, string pass)
     {
-        g.WaitFor("Hotline: ");
-        g.Type("Canvas/loginGroup/textLoginUsername", user);
-        g.Type("Canvas/loginGroup/textLoginPassword", pass);
-        g.Click("Canvas/loginGroup/btn_login");
+        g.LogIn(user, pass);
         g.WaitFor("userId \"ID: ");
         g.WaitFor("lobbyCell(Clone)");
-    }
-
-    static User U(TestGame g, int id) { lock (g.Server.Gate) return g.Server.Users[id]; }
-
-    // The text of one object (and what is under it) as `show` prints it.
-    static string Part(string screen, string name)
-    {
-        var lines = screen.Split('\n');
-        int i = Array.FindIndex(lines, l => l.TrimStart().StartsWith(name));
-        if (i < 0) return "";
-        int indent = lines[i].Length - lines[i].TrimStart().Length;
-        var sb = new StringBuilder(lines[i]).Append('\n');
-        for (int j = i + 1; j < lines.Length && lines[j].Length - lines[j].TrimStart().Length > indent; j++) sb.Append(lines[j]).Append('\n');
-        return sb.ToString();
     }
 
     // Another player logged in from elsewhere: a bare connection that logs in (request frame, gaps/A.md §1).
     static TcpClient OtherPlayer(TestGame g, string user, string pass)
     {
         var tc = new TcpClient("127.0.0.1", g.Server.TcpPort);
-        var json = Encoding.UTF8.GetBytes("{\"username\":\"" + user + "\",\"password\":\"" + pass + "\",\"loginType\":1}");
-        var payload = new byte[] { 0xd9, (byte)json.Length }.Concat(json).ToArray();
-        var len = BitConverter.GetBytes(payload.Length).Reverse();
-        var frame = new byte[] { 0, 1, 0, 0, 0, 0, 0, 0, 0, 0, 0, 3 }.Concat(len).Concat(payload).ToArray();
-        tc.GetStream().Write(frame, 0, frame.Length);
+        TestGame.Send(tc, 1, 0, TestGame.LoginJson(user, pass));
         tc.GetStream().Read(new byte[9], 0, 9);
-        Assert.True(U(g, Minh).Online);
+        Assert.True(g.User(Minh).Online);
         return tc;
     }
 
@@ -65,11 +42,11 @@ public class ProfileTests
     {
         using var g = LogIn();
         g.Click("Canvas/hudGroup/btnUsercp");
-        var info = Part(g.WaitFor("asserts1 \"1.501.500\""), "popup_info(Clone)");
+        var info = TestGame.Part(g.WaitFor("asserts1 \"1.501.500\""), "popup_info(Clone)");
         Assert.Contains("displayName \"Lan Xinh\"", info);
         Assert.Contains("asserts \"250.000\"", info);
         g.Run("toggle " + Info + "/tabGroup/tabs_1 on");
-        var stats = Part(g.WaitFor("gameName \"Ba Cây\""), "contentStat");
+        var stats = TestGame.Part(g.WaitFor("gameName \"Ba Cây\""), "contentStat");
         Assert.Contains("gameName \"Tiến Lên\"", stats);
         Assert.Contains("winCount \"30\"", stats);
         Assert.Contains("loseCount \"25\"", stats);
@@ -89,8 +66,8 @@ public class ProfileTests
         g.Run("toggle " + Info + "/updateGroup/gender/male on");
         g.Click(Info + "/updateGroup/btnUpdate");
         g.WaitFor("Thay đổi thông tin cá nhân thành công");
-        Assert.Contains("displayName \"Lan Moi\"", Part(g.WaitFor("displayName \"Lan Moi\""), "popupUserinfo"));
-        var u = U(g, Lan);
+        Assert.Contains("displayName \"Lan Moi\"", TestGame.Part(g.WaitFor("displayName \"Lan Moi\""), "popupUserinfo"));
+        var u = g.User(Lan);
         Assert.Equal(("Lan Moi", "123456789", 1), (u.DisplayName, u.Passport, u.Gender));
     }
 
@@ -126,13 +103,13 @@ public class ProfileTests
         var screen = g.WaitFor("gameName \"Ba Cây\"");
         Assert.Contains("userId \"ID:100002\"", screen);
         Assert.Contains("chip \"1.501.500\"", screen);
-        Assert.Contains("avatarImg <f2>", Part(screen, "avaGroup"));
+        Assert.Contains("avatarImg <f2>", TestGame.Part(screen, "avaGroup"));
         g.Click("Canvas/titleAva");
         g.WaitFor("avatar <m4>");
         g.Click("Canvas/tabAva/avaContent/avaCell(Clone)[6]");
-        Assert.True(Player.WaitFor(() => U(g, Lan).Avatar == "m1", 10));
+        Assert.True(Player.WaitFor(() => g.User(Lan).Avatar == "m1", 10));
         g.Click("Canvas/titleInfo");
-        Assert.Contains("avatarImg <m1>", Part(g.WaitFor("avatarImg <m1>"), "avaGroup"));
+        Assert.Contains("avatarImg <m1>", TestGame.Part(g.WaitFor("avatarImg <m1>"), "avaGroup"));
         g.Click("Canvas/btnBack");
         g.WaitFor("btnUsercp");
     }
@@ -147,7 +124,7 @@ public class ProfileTests
         g.WaitFor("btnAddFriend");
         g.Click("Canvas/popupUserInfo/popupUserinfo/btnAddFriend");
         g.WaitFor("Kết bạn thành công");
-        Assert.Contains(Minh, U(g, Lan).Friends);
+        Assert.Contains(Minh, g.User(Lan).Friends);
         // Back to the lobby and to the ranking again: now a friend, the popup offers to delete.
         g.Click("Canvas/btnBack");
         g.WaitFor("lobbyCell(Clone)");
@@ -157,25 +134,25 @@ public class ProfileTests
         g.WaitFor("btnDeleteFriend");
         g.Click("Canvas/popupUserInfo/popupUserinfo/btnDeleteFriend");
         g.WaitFor("Xóa bạn thành công");
-        Assert.DoesNotContain(Minh, U(g, Lan).Friends);
+        Assert.DoesNotContain(Minh, g.User(Lan).Friends);
     }
 
     [Fact]
     public void FriendsListDetailsMessageAndDelete()
     {
         using var g = new TestGame();
-        lock (g.Server.Gate) { U(g, Lan).Friends.Add(Minh); U(g, Minh).Friends.Add(Lan); }
+        lock (g.Server.Gate) { g.User(Lan).Friends.Add(Minh); g.User(Minh).Friends.Add(Lan); }
         using var minh = OtherPlayer(g, "daily_minh", "minh1234");
         g.Start();
         Enter(g, "lan123", "lan123");
         g.Click("Canvas/botGroup/btnFriend");
-        var list = Part(g.WaitFor("friendCell(Clone)[1]"), "scrollViewFriend");
+        var list = TestGame.Part(g.WaitFor("friendCell(Clone)[1]"), "scrollViewFriend");
         // Sorted by name, each with its online mark.
         Assert.Matches("friendCell\\(Clone\\) \\[button\\]\\n *tagOn <online>\\n.*\\n *displayName \"Đại lý Minh\"", list);
         Assert.Matches("tagOff <offline>\\n.*\\n *displayName \"Hùng Cao Thủ\"", list);
         var f = "Canvas/popup_friend(Clone)/";
         g.Click(f + "listFriendGroup/scrollViewFriend/friendCell(Clone)[1]");
-        var details = Part(g.WaitFor("status \"Rời mạng\""), "infoGroup");
+        var details = TestGame.Part(g.WaitFor("status \"Rời mạng\""), "infoGroup");
         Assert.Contains("displayName \"Hùng Cao Thủ\"", details);
         Assert.Contains("assertGold \"1.200.000\"", details);
         g.Click(f + "infoGroup/btnSendMess");
@@ -184,13 +161,13 @@ public class ProfileTests
         g.Type(f + "popupSendMess/content", "Choi khong?");
         g.Click(f + "popupSendMess/btnSend");
         g.WaitFor("Gửi tin nhắn thành công");
-        Assert.Contains(U(g, Hung).Messages, m => m.SenderId == Lan && m.Title == "Hello" && m.Content == "Choi khong?");
+        Assert.Contains(g.User(Hung).Messages, m => m.SenderId == Lan && m.Title == "Hello" && m.Content == "Choi khong?");
         g.Click(f + "infoGroup/btnDeleteFriend");
         g.WaitFor("Xác nhận muốn xóa Hùng Cao Thủ");
         g.Click("UIHelper/currentCanvas/PopupMessage(Clone)/Btn_2");
         g.WaitFor("Đã xóa bạn thành công");
         Assert.True(Player.WaitFor(() => !g.Show().Contains("friendCell(Clone)[1]"), 10));
-        Assert.DoesNotContain(Hung, U(g, Lan).Friends);
+        Assert.DoesNotContain(Hung, g.User(Lan).Friends);
     }
 
     [Fact]
@@ -199,7 +176,7 @@ public class ProfileTests
         using var g = new TestGame();
         lock (g.Server.Gate)
         {
-            var lan = U(g, Lan);
+            var lan = g.User(Lan);
             g.Server.AddMessage(lan, new Msg { Type = Msg.REWARD, Title = "Quà tân thủ", Content = "Chip", Value = 20000 });
             g.Server.AddMessage(lan, new Msg { Type = Msg.REWARD, Title = "Quà sự kiện", Content = "Chip", Value = 5000 });
             g.Server.AddMessage(lan, new Msg { Type = Msg.USER, SenderId = Hung, SenderName = "Hùng Cao Thủ", Title = "Chào", Content = "Làm ván không?" });
@@ -215,11 +192,11 @@ public class ProfileTests
         g.Click(d + "btnReceiveAll");
         g.WaitFor("Nhận toàn bộ phần thưởng thành công.");
         g.WaitFor("koin \"1.526.500\"");
-        Assert.Equal(1526500, U(g, Lan).Koin);
+        Assert.Equal(1526500, g.User(Lan).Koin);
         g.Click("UIHelper/currentCanvas/PopupMessage(Clone)/Btn_1");
         // Read the player's message: its text shows and the badge goes.
         g.Click(d + "content/cellMess(Clone)/readMess");
-        var detail = Part(g.WaitFor("Tiêu đề: Chào"), "detailMessDialog");
+        var detail = TestGame.Part(g.WaitFor("Tiêu đề: Chào"), "detailMessDialog");
         Assert.Contains("Nội dung: Làm ván không?", detail);
         Assert.True(Player.WaitFor(() => Player.Find(badge, false)?.activeInHierarchy != true, 10), "badge drops");
         // Reply to the sender.
@@ -229,7 +206,7 @@ public class ProfileTests
         g.Type(d + "popupSendMess/content", "Ok");
         g.Click(d + "popupSendMess/btnSend");
         g.WaitFor("Gửi tin nhắn thành công");
-        Assert.Contains(U(g, Hung).Messages, m => m.SenderId == Lan && m.Title == "Re: Chào");
+        Assert.Contains(g.User(Hung).Messages, m => m.SenderId == Lan && m.Title == "Re: Chào");
         // Delete one (the message read), then all.
         g.Click(d + "content/cellMess(Clone)/readMess");
         g.WaitFor("Tiêu đề: Chào");
@@ -237,13 +214,13 @@ public class ProfileTests
         g.WaitFor("Bạn có đồng ý xóa tin nhắn");
         g.Click("UIHelper/currentCanvas/PopupMessage(Clone)/Btn_2");
         g.WaitFor("Đã xóa tin nhắn thành công");
-        Assert.Equal(2, U(g, Lan).Messages.Count);
+        Assert.Equal(2, g.User(Lan).Messages.Count);
         Player.Wait(1);
         g.Click(d + "btnDeleteAll");
         g.WaitFor("Bạn có đồng ý xóa tin nhắn");
         g.Click("UIHelper/currentCanvas/PopupMessage(Clone)/Btn_2");
         g.WaitFor("Chưa có tin nhắn nào!");
-        Assert.Empty(U(g, Lan).Messages);
+        Assert.Empty(g.User(Lan).Messages);
     }
 
     [Fact]
@@ -262,7 +239,7 @@ public class ProfileTests
         g.WaitFor("Nhà cái xóc 4 quân vị và mở bát.");
         g.Click("UIHelper/currentCanvas/PopupMessage(Clone)/Btn_1");
         g.Run("toggle " + a + "tabGroup/tabs_1 on");
-        var list = Part(g.WaitFor("title \"Sự kiện Tết\""), "contentAnnouce");
+        var list = TestGame.Part(g.WaitFor("title \"Sự kiện Tết\""), "contentAnnouce");
         Assert.Contains("title \"Chào mừng bạn\"", list);
         Player.Wait(0.5f);
         Assert.Contains("OpenURL https://event.example/tet", g.Run("click " + a + "contentAnnouce/cellButton(Clone)/open"));
@@ -293,7 +270,7 @@ public class ProfileTests
         g.Type(p + "textRePass", "lan999");
         g.Click(p + "btnUpdate");
         g.WaitFor("Mật khẩu cũ không đúng");
-        Assert.Equal("lan123", U(g, Lan).Password);
+        Assert.Equal("lan123", g.User(Lan).Password);
         // A message without a title.
         g.Click(Info + "/btnClose");
         g.Click("Canvas/botGroup/btnFriend");
@@ -303,7 +280,7 @@ public class ProfileTests
         g.Type(f + "popupSendMess/content", "Hi");
         g.Click(f + "popupSendMess/btnSend");
         g.WaitFor("Tiêu đề và nội dung không được trống");
-        Assert.Empty(U(g, Hung).Messages);
+        Assert.Empty(g.User(Hung).Messages);
     }
 
     // The cell of the achievements or quests tab that shows the text (its button's path).
@@ -321,11 +298,10 @@ public class ProfileTests
     public void AchievementsAndQuestsClaimFromMyInfoAtATable()
     {
         using var g = new TestGame(new() { ["CASINO_BET_SECONDS"] = "60" });
-        lock (g.Server.Gate) for (int i = 0; i < 3; i++) g.Server.RecordGame(U(g, Lan), 19, -1);
+        lock (g.Server.Gate) for (int i = 0; i < 3; i++) g.Server.RecordGame(g.User(Lan), 19, -1);
         g.Start();
         Enter(g, "lan123", "lan123");
-        var line = g.Show().Split('\n').First(l => l.Contains("<icon_lobby_19>"));
-        g.Click("Canvas/lobbyGroup/lobbyContent/" + line.Trim().Split(" [button]")[0]);
+        g.OpenLobbyCell(19);
         g.WaitFor("txtAllBet");
         g.Click("Canvas/currentUser");
         var p = "UIHelper/currentCanvas/popupUserPrefab(Clone)/";
@@ -338,7 +314,7 @@ public class ProfileTests
         g.Run("toggle " + p + "tabGroup/tabs_3 on");
         g.Click(Cell(g.WaitFor("Chơi 3 ván bất kỳ trong ngày"), "tabQuest/contentQuest", "Chơi 3 ván bất kỳ trong ngày"));
         g.WaitFor("Nhận thưởng thành công. Phần thưởng là 1.000 Chip");
-        var u = U(g, Lan);
+        var u = g.User(Lan);
         lock (g.Server.Gate) Assert.Equal((251000L, 1502500L), (u.Gold, u.Koin));
         // My info again: the gold credited.
         g.Click(p + "btnClose");
@@ -351,8 +327,7 @@ public class ProfileTests
     public void TableOwnerChangesOwnerFromASeatsInfo()
     {
         using var g = LogIn();
-        var line = g.Show().Split('\n').First(l => l.Contains("<icon_lobby_11>"));
-        g.Click("Canvas/lobbyGroup/lobbyContent/" + line.Trim().Split(" [button]")[0]);
+        g.OpenLobbyCell(11);
         g.WaitFor("gameName \"BA CÂY\"");
         g.Click("Canvas/roomGroup/roomGroupIn/listRoomGroup/createTable");
         g.WaitFor("createListValueTable");
@@ -360,13 +335,13 @@ public class ProfileTests
         g.Click("Canvas/createTablePopup/btnChooseValue");
         g.Click("Canvas/createTablePopup/valueGroup/goldList/parrentGoldGroup/cellTable(Clone)[4]");
         g.Click("Canvas/createTablePopup/createListValueTable");
-        Assert.Contains("ownerImg <owner>", Part(g.WaitFor("nameTxt \"Nhà cái\""), "currentUser"));
+        Assert.Contains("ownerImg <owner>", TestGame.Part(g.WaitFor("nameTxt \"Nhà cái\""), "currentUser"));
         g.Click("Canvas/gamers_0/playerUI");
         g.WaitFor("btnChangeOwner");
         g.Click("UIHelper/currentCanvas/popupUserPrefab(Clone)/popupUserinfo/btnChangeOwner");
         g.WaitFor("Chuyển chủ phòng thành công");
-        Assert.True(Player.WaitFor(() => Part(g.Show(), "gamers_0").Contains("ownerImg <owner>"), 10), g.Show());
-        Assert.DoesNotContain("ownerImg", Part(g.Show(), "currentUser"));
-        lock (g.Server.Gate) Assert.Equal("Nhà cái", U(g, Lan).Room.Owner.DisplayName);
+        Assert.True(Player.WaitFor(() => TestGame.Part(g.Show(), "gamers_0").Contains("ownerImg <owner>"), 10), g.Show());
+        Assert.DoesNotContain("ownerImg", TestGame.Part(g.Show(), "currentUser"));
+        lock (g.Server.Gate) Assert.Equal("Nhà cái", g.User(Lan).Room.Owner.DisplayName);
     }
 }

@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Sockets;
-using System.Text;
 using Host;
 using Xunit;
 
@@ -31,7 +30,7 @@ public class SlotTests
 
     static void Script(TestGame g, params int[][] reels)
     {
-        lock (g.Server.Gate) typeof(GameServer.Server).GetField("Rng").SetValue(g.Server, new Draws(reels));
+        g.SetServerRandom(new Draws(reels));
     }
 
     // Logs in, opens the SLOT lobby and waits for its machines.
@@ -39,13 +38,8 @@ public class SlotTests
     {
         var g = new TestGame(settings).Start();
         TemplateWarpClient._wc.recieveDelay = 0.1f; // the inspector's value (1 s), short for the test
-        g.WaitFor("Hotline: ");
-        g.Type("Canvas/loginGroup/textLoginUsername", "lan123");
-        g.Type("Canvas/loginGroup/textLoginPassword", "lan123");
-        g.Click("Canvas/loginGroup/btn_login");
-        g.WaitFor("<icon_lobby_18>");
-        g.Click(Player.PathOf(Player.Roots().SelectMany(r => r.GetComponentsInChildren<UnityEngine.UI.Image>())
-            .First(i => i.sprite != null && i.sprite.name == "icon_lobby_18").gameObject));
+        g.LogIn();
+        g.OpenLobbyCell(18);
         g.WaitFor("<icon_slot_795>");
         return g;
     }
@@ -146,20 +140,9 @@ public class SlotTests
     // Another player at the same machine: a bare connection that logs in, joins the machine and spins.
     static void OtherSpins(TestGame g, TcpClient tc, int n)
     {
-        int sid;
-        lock (g.Server.Gate) sid = g.Server.Users[100003].Session.Id;
-        Send(tc, 22, sid, "{\"bet\":100,\"type\":1,\"lobbyId\":18}");
-        for (int i = 0; i < n; i++) Send(tc, 28, sid, "{\"type\":202}");
-    }
-
-    static void Send(TcpClient tc, int type, int sid, string json)
-    {
-        var body = Encoding.UTF8.GetBytes(json);
-        var payload = new byte[] { 0xd9, (byte)body.Length }.Concat(body).ToArray();
-        var head = new byte[] { 0, (byte)type }.Concat(BitConverter.GetBytes(sid).Reverse())
-            .Concat(new byte[] { 0, 0, 0, 0, 0, 3 }).Concat(BitConverter.GetBytes(payload.Length).Reverse());
-        var frame = head.Concat(payload).ToArray();
-        tc.GetStream().Write(frame, 0, frame.Length);
+        int sid = g.User(100003).Session.Id;
+        TestGame.Send(tc, 22, sid, "{\"bet\":100,\"type\":1,\"lobbyId\":18}");
+        for (int i = 0; i < n; i++) TestGame.Send(tc, 28, sid, "{\"type\":202}");
     }
 
     [Fact]
@@ -168,9 +151,7 @@ public class SlotTests
         // Each paid spin adds 10 × its bet to the jackpot; no jackpot or free-spin symbol is drawn.
         using var g = InLobby(new Dictionary<string, string>
             { ["SLOT_JACKPOT_RATE"] = "10", ["SLOT_JACKPOT_WEIGHT"] = "0", ["SLOT_SCATTER_WEIGHT"] = "0" });
-        using var tc = new TcpClient("127.0.0.1", g.Server.TcpPort);
-        Send(tc, 1, 0, "{\"username\":\"hung88\",\"password\":\"hung88\",\"loginType\":1}");
-        Assert.True(Player.WaitFor(() => { lock (g.Server.Gate) return g.Server.Users[100003].Online; }, 5));
+        using var tc = g.ConnectOtherPlayer(100003, "hung88", "hung88");
         OtherSpins(g, tc, 1);
         g.WaitFor("funds \"501.000\"");
 

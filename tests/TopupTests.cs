@@ -3,7 +3,6 @@
 // start left (timeLogin 1, saved login) make the second start go straight to the lobby with timeLogin 2.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using GameServer;
 using UnityEngine;
@@ -22,9 +21,7 @@ public class TopupTests
     // The game started a second time with lan123's saved login; `before` changes the server's state first.
     static TestGame Returning(Action<Server> before = null, Dictionary<string, string> settings = null)
     {
-        var dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(dir);
-        File.WriteAllText(Path.Combine(dir, "playerprefs.json"),
+        var dir = TestGame.NewDataDir(
             "{\"int\":{\"timeLogin\":1,\"saveLogin\":1,\"loginType\":1},\"string\":{\"username\":\"lan123\",\"password\":\"lan123\"}}");
         var g = new TestGame(settings, dir);
         if (before != null) lock (g.Server.Gate) before(g.Server);
@@ -32,8 +29,6 @@ public class TopupTests
         g.WaitFor("lobbyCell(Clone)"); // the lobby list comes after the promotion config
         return g;
     }
-
-    static User U(TestGame g, int id) { lock (g.Server.Gate) return g.Server.Users[id]; }
 
     // Taps the answer of the open message popup whose label is `label`.
     static void Answer(TestGame g, string label)
@@ -59,7 +54,7 @@ public class TopupTests
         g.Click(Topup + "/tabCard/btnTopup");
         g.WaitFor("Đang tiến hành giao dịch");
         g.WaitFor("nạp thành công 20.000 Win");
-        Assert.Equal(270000, U(g, 100002).Gold);
+        Assert.Equal(270000, g.User(100002).Gold);
         lock (g.Server.Gate) Assert.Contains("MOBI:20001234567", g.Server.UsedCards);
     }
 
@@ -108,8 +103,8 @@ public class TopupTests
         Answer(g, "Chuyển Win");
         var screen = g.WaitFor("Chuyển Win thành công. Bạn hiện có 230.000 Win");
         Assert.Contains("gold \"230.000\"", screen);
-        Assert.Equal(230000, U(g, 100002).Gold);
-        Assert.Equal(30019600, U(g, 100005).Gold);
+        Assert.Equal(230000, g.User(100002).Gold);
+        Assert.Equal(30019600, g.User(100005).Gold);
     }
 
     [Fact]
@@ -130,8 +125,8 @@ public class TopupTests
         g.Click(Topup + "/tabTransfer/btnTransfer");
         Answer(g, "Chuyển Win");
         g.WaitFor(textContent.TRANSFER_OVER_MAX_VALUE);
-        Assert.Equal(50000, U(g, 100002).Gold);
-        Assert.Equal(30000000, U(g, 100005).Gold);
+        Assert.Equal(50000, g.User(100002).Gold);
+        Assert.Equal(30000000, g.User(100005).Gold);
     }
 
     [Fact]
@@ -152,7 +147,7 @@ public class TopupTests
             g.Click(Topup + "/tabTAP/Buy2000");
             g.Run("wait 1");
             lock (log) Assert.Contains(log, l => l.Contains("OnPurchaseFailed") && l.Contains("PaymentDeclined"));
-            var u = U(g, 100002);
+            var u = g.User(100002);
             Assert.Equal(250000, u.Gold);
             Assert.Equal(1500000 + DailyBonus(g), u.Koin);
         }
@@ -182,7 +177,7 @@ public class TopupTests
         var screen = g.WaitFor("Serial và Mã Thẻ Viettel 10K của bạn là");
         Assert.Matches("Serial: \\d{11}\\\\nCode  : \\d{13}", screen);
         Assert.Contains("currentGold \"238.000\"", screen);
-        var u = U(g, 100002);
+        var u = g.User(100002);
         Assert.Equal(238000, u.Gold);
         CashoutRecord rec;
         lock (g.Server.Gate) rec = Assert.Single(u.Cashouts);
@@ -208,7 +203,7 @@ public class TopupTests
         g.WaitFor("Bạn có chắc muốn đổi Thẻ Viettel 50K với giá 60.000 Win?");
         Answer(g, "Đổi");
         g.WaitFor("Bạn cần có 60.000 Win để đổi thưởng");
-        var u = U(g, 100002);
+        var u = g.User(100002);
         Assert.Equal(20000, u.Gold);
         lock (g.Server.Gate) Assert.Empty(u.Cashouts);
     }
@@ -222,7 +217,7 @@ public class TopupTests
         g.Click(Gift + "/btnSend");
         g.WaitFor("Nhận thưởng thành công 5.000 Win từ Giftcode!");
         g.WaitFor("gold \"255.000\"");
-        var u = U(g, 100002);
+        var u = g.User(100002);
         Assert.Equal(255000, u.Gold);
         lock (g.Server.Gate) Assert.Contains("WIN5000", u.GiftCodes);
     }
@@ -240,7 +235,7 @@ public class TopupTests
         g.Type(Gift + "/giftCode", "NOPE123");
         g.Click(Gift + "/btnSend");
         g.WaitFor("Xin lỗi hệ thống không nhận diện được giftcode");
-        Assert.Equal(250000, U(g, 100002).Gold);
+        Assert.Equal(250000, g.User(100002).Gold);
     }
 
     [Fact]
@@ -249,7 +244,7 @@ public class TopupTests
         // Logged in on one other day of this month before today's start.
         var other = new DateTime(DateTime.Today.Year, DateTime.Today.Month, DateTime.Today.Day == 1 ? 2 : 1);
         using var g = Returning(s => s.Users[100002].LoginDays.Add(other));
-        long koin = U(g, 100002).Koin;
+        long koin = g.User(100002).Koin;
         g.Click("Canvas/botGroup/btnDailyLogin");
         var screen = g.WaitFor("dayLogin \"02\"");
         Assert.Contains("day \"Ngày " + DateTime.DaysInMonth(other.Year, other.Month) + "\"", screen);
@@ -261,7 +256,7 @@ public class TopupTests
         Assert.Contains("userCoin \"" + Ultility.FormatNumber((int)(koin + 2000)) + "\"", screen);
         Assert.DoesNotContain("gold_1_1", screen);
         Assert.Contains("gold_1_2", screen);
-        Assert.Equal(koin + 2000, U(g, 100002).Koin);
+        Assert.Equal(koin + 2000, g.User(100002).Koin);
         lock (g.Server.Gate) Assert.Contains("2", g.Server.Users[100002].ClaimedChests[DateTime.Today.ToString("yyyy-MM")]);
         Assert.Contains("ERROR", g.Run("click " + Daily + "/gold_1_1"));
     }
@@ -281,10 +276,10 @@ public class TopupTests
         var ratios = rows.Select(r => r.progress.Split('/')).Select(p => double.Parse(p[0]) / double.Parse(p[1])).ToList();
         Assert.Equal(ratios.OrderByDescending(x => x), ratios);
         Assert.Equal(4, rows.Count(r => r.button == "NHẬN"));
-        long koin = U(g, 100002).Koin;
+        long koin = g.User(100002).Koin;
         g.Click(Achi + "/tabAchi/contentAchi/cellAchieve(Clone)/button"); // "Chơi 10 ván bất kỳ": 5.000
         g.WaitFor("Nhận thưởng thành công. Phần thưởng là 5.000");
-        Assert.Equal(koin + 5000, U(g, 100002).Koin);
+        Assert.Equal(koin + 5000, g.User(100002).Koin);
         lock (g.Server.Gate) Assert.Contains(1, g.Server.Users[100002].ClaimedAchievements);
         Assert.True(Host.Player.WaitFor(() => Rows(g).Count(r => r.button == "NHẬN") == 3, 10), "the list was not refreshed:\n" + g.Show());
         // "ĐI ĐẾN" on Liêng opens Liêng's lobby (its table list).
@@ -292,7 +287,7 @@ public class TopupTests
         Assert.Equal("ĐI ĐẾN", Rows(g)[lieng].button);
         g.Click(Achi + "/tabAchi/contentAchi/cellAchieve(Clone)[" + lieng + "]/button");
         g.WaitFor("listRoomGroup");
-        Assert.Equal(15, U(g, 100002).LobbyId);
+        Assert.Equal(15, g.User(100002).LobbyId);
         Assert.Equal("LIENG", Global._G.lobbyName);
     }
 
@@ -309,10 +304,7 @@ public class TopupTests
         const string notice = "Vui lòng vào chơi game và quay lại sau để sử dụng chức năng!";
         using (var g = new TestGame().Start())
         {
-            g.WaitFor("Hotline: ");
-            g.Type("Canvas/loginGroup/textLoginUsername", "lan123");
-            g.Type("Canvas/loginGroup/textLoginPassword", "lan123");
-            g.Click("Canvas/loginGroup/btn_login");
+            g.LogIn();
             g.WaitFor("ID: 100002");
             g.Click("Canvas/botGroup/btnCashout");
             var screen = g.WaitFor(notice);
