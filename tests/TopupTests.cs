@@ -50,6 +50,8 @@ public class TopupTests
         g.Click(Topup + "/tabCard/contentCard/cellCard(Clone)[1]");
         g.WaitFor("Thẻ Mobiphone");
         g.Type(Topup + "/tabCard/tfSerial", "20001234567");
+        g.Click(Topup + "/tabCard/btnTopup"); // no pin yet
+        g.WaitFor("Bạn cần nhập mã thẻ và số seri");
         g.Type(Topup + "/tabCard/tfCode", "223456789012");
         g.Click(Topup + "/tabCard/btnTopup");
         g.WaitFor("Đang tiến hành giao dịch");
