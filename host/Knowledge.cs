@@ -50,8 +50,6 @@ namespace Host
                 case "Image": return typeof(Image);
                 case "Button": return typeof(Button);
                 case "Toggle": return typeof(Toggle);
-                case "InputField": return typeof(InputField);
-                case "Slider": return typeof(Slider);
                 default: throw new ArgumentException("unknown UI type " + name);
             }
         }
@@ -102,11 +100,6 @@ namespace Host
         {
             if (pm == null || pm.tabs == null) return;
             for (int i = 0; i < pm.tabs.Length; i++) OnTab(pm.tabs[i], owner, method, i.ToString());
-        }
-
-        public static GameObject Page(GameObject parent, string name)
-        {
-            return Child(parent, name);
         }
 
         // Moves objects under a new parent (keeping their local layout).
@@ -485,7 +478,7 @@ namespace Host
             Then(tp, "cellSMS", go => Kids(go, "amount:Text", "message:Text"));
             After<popup_topup>(p =>
             {
-                var sms = Page(p.gameObject, "tabSMS");
+                var sms = Child(p.gameObject, "tabSMS");
                 Move(sms, p.contentSMS, p.contentMessage);
                 Pages(p.pm, p.tabCard, sms, p.tabAgency, p.tabTransfer, p.tabTAP, p.tabExchange);
                 TabHandlers(p.pm, p, "tabHandle");
@@ -519,11 +512,11 @@ namespace Host
             Size(ui, "popupTab.tabs", 4);
             After<popup_userInfo>(p =>
             {
-                var stats = Page(p.gameObject, "tabStat");
+                var stats = Child(p.gameObject, "tabStat");
                 Move(stats, p.contentStat);
-                var achi = Page(p.gameObject, "tabAchievement");
+                var achi = Child(p.gameObject, "tabAchievement");
                 Move(achi, p.contentAchi);
-                var quest = Page(p.gameObject, "tabQuest");
+                var quest = Child(p.gameObject, "tabQuest");
                 Move(quest, p.contentQuest);
                 Pages(p.popupTab, p.popupUserinfo, stats, achi, quest);
                 TabHandlers(p.popupTab, p, "tabhandle");
@@ -570,13 +563,13 @@ namespace Host
             With(dl, "progressBar", typeof(Image));
             After<popup_dailylogin>(p =>
             {
-                var daily = Page(p.gameObject, "tabDaily");
+                var daily = Child(p.gameObject, "tabDaily");
                 Move(daily, p.contentDaily, p.progressBar, p.dayLogin, p.gold_1_1, p.gold_1_2, p.gold_2_1,
                     p.gold_2_2, p.gold_3_1, p.gold_3_2, p.gold_4_1, p.gold_4_2, p.gold_5_1, p.gold_5_2, p.hint1,
                     p.hint2, p.hint3, p.hint4, p.hint5);
-                var achi = Page(p.gameObject, "tabAchievement");
+                var achi = Child(p.gameObject, "tabAchievement");
                 Move(achi, p.contentAchi);
-                var quest = Page(p.gameObject, "tabQuest");
+                var quest = Child(p.gameObject, "tabQuest");
                 Move(quest, p.contentQuest);
                 Pages(p.pm, daily, achi, quest);
                 TabHandlers(p.pm, p, "tabhandle");

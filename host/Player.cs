@@ -116,11 +116,6 @@ namespace Host
 
         // ---- frames ----
 
-        public static void Frames(int n)
-        {
-            for (int i = 0; i < n; i++) Step();
-        }
-
         // One frame, paced to about 50 a second.
         public static void Step()
         {
@@ -321,12 +316,6 @@ namespace Host
             if (!any) Console.WriteLine("ERROR nothing to click at " + PathOf(go));
         }
 
-        public static void Type(string path, string text)
-        {
-            var go = Find(path);
-            if (go != null) Type(go, text);
-        }
-
         // Focuses the field and puts the text in, as a player who selects the field and types (or pastes)
         // it; onValueChanged fires with the new text.
         public static void Type(GameObject go, string text)
@@ -439,12 +428,6 @@ namespace Host
                 level = ActiveChildren(found);
             }
             return found;
-        }
-
-        public static T Get<T>(string path) where T : Component
-        {
-            var go = Find(path, false);
-            return go == null ? null : go.GetComponent<T>();
         }
 
         public static string PathOf(GameObject go)

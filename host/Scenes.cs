@@ -26,8 +26,6 @@ namespace Host
             { "Game_TLMNDL_V2", () => { } }, // no script of this scene is in src/: it loads empty
         };
 
-        public static IEnumerable<string> Names => builders.Keys;
-
         public static bool Known(string name) => builders.ContainsKey(name);
 
         // Engine.BuildScene: called by LoadScene after the old scene's objects are gone.

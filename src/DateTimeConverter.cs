@@ -6,14 +6,11 @@ using System;
 public static class DateTimeConverter
 {
     /// <summary>
-    /// How long ago a Unix time was (milliseconds, or seconds when the number is too small to be
-    /// milliseconds), e.g. "5 phút trước".
+    /// How long ago a Unix time in milliseconds was, e.g. "5 phút trước".
     /// </summary>
     public static string ToNow(long time)
     {
-        DateTimeOffset then = time > 100000000000L
-            ? DateTimeOffset.FromUnixTimeMilliseconds(time)
-            : DateTimeOffset.FromUnixTimeSeconds(time);
+        DateTimeOffset then = DateTimeOffset.FromUnixTimeMilliseconds(time);
         TimeSpan span = DateTimeOffset.UtcNow - then;
         if (span.TotalSeconds < 60)
         {

@@ -3,13 +3,12 @@
  * Show opens the popup on a tab: it turns that toggle on and the others off, which raises their
  * onValueChanged (the owner's tab handlers listen there), and shows only that tab's page.
  * Tapping a tab does the same through the toggle's own event. SetCellSize shares the tab row's
- * width among the tabs that are visible. Hide plays the hide animation, closes the popup after
- * half a second and raises onHide. SetRoomId puts a slot room's symbols on the pay-table page.
+ * width among the tabs that are visible. Hide plays the hide animation and closes the popup after
+ * half a second. SetRoomId puts a slot room's symbols on the pay-table page.
  */
 using System;
 using DG.Tweening;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 public class PopUpBehaviourScript : MonoBehaviour
@@ -19,10 +18,6 @@ public class PopUpBehaviourScript : MonoBehaviour
     public GridLayoutGroup tabGroup;
     public Button btnClose;
     public Image[] roomImages;
-    public UnityEvent onHide = new UnityEvent();
-
-    public int currentTab;
-    public int roomId;
 
     private Animator popUpAnimator;
     private float tabGroupWidth;
@@ -86,7 +81,6 @@ public class PopUpBehaviourScript : MonoBehaviour
         DOVirtual.DelayedCall(0.5f, () =>
         {
             gameObject.SetActive(false);
-            onHide.Invoke();
         }).SetId(this);
     }
 
@@ -130,7 +124,6 @@ public class PopUpBehaviourScript : MonoBehaviour
 
     public void SetRoomId(int id)
     {
-        roomId = id;
         for (int i = 0; i < roomImages.Length; i++)
         {
             string key = string.Format("slot_{0}_{1}", id, i + 1);
@@ -143,7 +136,6 @@ public class PopUpBehaviourScript : MonoBehaviour
 
     private void ShowContent(int tab)
     {
-        currentTab = tab;
         for (int i = 0; i < contents.Length; i++)
         {
             if (contents[i] != null)

@@ -1,6 +1,6 @@
 /*
  * The TCP socket under WarpChannel. Connect starts an asynchronous connect and returns at once;
- * the frame thread polls it (isConnecting, connectFailed). Receive never blocks: it takes only what
+ * the frame thread polls it (isConnecting). Receive never blocks: it takes only what
  * has arrived. Send writes the whole buffer.
  */
 using System;
@@ -18,11 +18,6 @@ public class WarpSocket
     public bool isConnecting
     {
         get { return !closed && connectTask != null && !connectTask.IsCompleted; }
-    }
-
-    public bool connectFailed
-    {
-        get { return closed || connectTask == null || connectTask.IsFaulted || connectTask.IsCanceled; }
     }
 
     public bool isConnected

@@ -42,11 +42,6 @@ public class ZenLoopingList : MonoBehaviour
 
     public virtual void Start()
     {
-        GridLayoutGroup grid = GetComponent<GridLayoutGroup>();
-        if (grid != null)
-        {
-            cellSize = grid.cellSize;
-        }
     }
 
     public virtual IEnumerator DoSpin(float time, int[] results)

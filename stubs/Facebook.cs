@@ -51,8 +51,6 @@ namespace Facebook.Unity
         public string Error { get; set; }
         public bool Cancelled { get; set; }
         public string RawResult { get; set; }
-        public IDictionary<string, object> ResultDictionary { get; set; }
-        public AccessToken AccessToken { get; set; }
     }
 
     public static class FB
@@ -87,24 +85,17 @@ namespace Facebook.Unity
                 AccessToken.CurrentAccessToken = null;
                 result.Cancelled = true;
                 result.RawResult = "{\"cancelled\":true}";
-                result.ResultDictionary = new Dictionary<string, object> { { "cancelled", true } };
             }
             else
             {
                 List<string> granted = permissions == null ? new List<string>() : new List<string>(permissions);
                 AccessToken token1 = new AccessToken(token, userId, DateTime.UtcNow.AddDays(60), granted);
                 AccessToken.CurrentAccessToken = token1;
-                result.AccessToken = token1;
                 JSONObject raw = new JSONObject(JSONObject.Type.OBJECT);
                 raw.AddField("user_id", userId);
                 raw.AddField("access_token", token);
                 raw.AddField("granted_permissions", string.Join(",", granted));
                 result.RawResult = raw.Print();
-                result.ResultDictionary = new Dictionary<string, object>
-                {
-                    { "user_id", userId },
-                    { "access_token", token },
-                };
             }
             if (callback != null)
             {

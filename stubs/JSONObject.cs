@@ -11,9 +11,7 @@ using System.Text;
 
 public class JSONObject : IEnumerable<JSONObject>
 {
-    public enum Type { NULL, STRING, NUMBER, OBJECT, ARRAY, BOOL, BAKED }
-
-    public delegate void FieldNotFound(string name);
+    public enum Type { NULL, STRING, NUMBER, OBJECT, ARRAY, BOOL }
 
     public Type type = Type.NULL;
     public List<JSONObject> list;
@@ -27,7 +25,6 @@ public class JSONObject : IEnumerable<JSONObject>
     public float n
     {
         get { return useInt ? (float)i : (float)d; }
-        set { CopyFrom(new JSONObject(value)); }
     }
 
     public JSONObject() { }
@@ -77,7 +74,8 @@ public class JSONObject : IEnumerable<JSONObject>
         useInt = true;
     }
 
-    // Parses text. maxDepth, storeExcessLevels and strict are accepted for the callers' sake; depth is not limited.
+    // Parses text. maxDepth, storeExcessLevels and strict are accepted for the callers' sake (who pass
+    // -2, false, false); depth is not limited and broken text gives NULL.
     public JSONObject(string text, int maxDepth = -2, bool storeExcessLevels = false, bool strict = false)
     {
         if (string.IsNullOrWhiteSpace(text))
@@ -87,20 +85,10 @@ public class JSONObject : IEnumerable<JSONObject>
         try
         {
             Parser p = new Parser(text);
-            JSONObject parsed = p.ParseValue();
-            p.SkipSpace();
-            if (p.pos != text.Length && strict)
-            {
-                throw new FormatException("Trailing text at " + p.pos);
-            }
-            CopyFrom(parsed);
+            CopyFrom(p.ParseValue());
         }
         catch (Exception)
         {
-            if (strict)
-            {
-                throw;
-            }
             type = Type.NULL;
             list = null;
             keys = null;
@@ -134,19 +122,11 @@ public class JSONObject : IEnumerable<JSONObject>
             }
             return null;
         }
-        set
-        {
-            if (list != null && index >= 0 && index < list.Count)
-            {
-                list[index] = value;
-            }
-        }
     }
 
     public JSONObject this[string key]
     {
         get { return GetField(key); }
-        set { SetField(key, value); }
     }
 
     // ---- arrays ----
@@ -248,7 +228,7 @@ public class JSONObject : IEnumerable<JSONObject>
         return null;
     }
 
-    public bool GetField(ref int field, string name, FieldNotFound fail = null)
+    public bool GetField(ref int field, string name)
     {
         JSONObject o = GetField(name);
         if (o != null && o.type == Type.NUMBER)
@@ -256,11 +236,10 @@ public class JSONObject : IEnumerable<JSONObject>
             field = o.useInt ? (int)o.i : (int)o.d;
             return true;
         }
-        if (fail != null) fail(name);
         return false;
     }
 
-    public bool GetField(ref long field, string name, FieldNotFound fail = null)
+    public bool GetField(ref long field, string name)
     {
         JSONObject o = GetField(name);
         if (o != null && o.type == Type.NUMBER)
@@ -268,11 +247,10 @@ public class JSONObject : IEnumerable<JSONObject>
             field = o.useInt ? o.i : (long)o.d;
             return true;
         }
-        if (fail != null) fail(name);
         return false;
     }
 
-    public bool GetField(ref bool field, string name, FieldNotFound fail = null)
+    public bool GetField(ref bool field, string name)
     {
         JSONObject o = GetField(name);
         if (o != null && o.type == Type.BOOL)
@@ -280,7 +258,6 @@ public class JSONObject : IEnumerable<JSONObject>
             field = o.b;
             return true;
         }
-        if (fail != null) fail(name);
         return false;
     }
 
@@ -304,10 +281,10 @@ public class JSONObject : IEnumerable<JSONObject>
 
     // ---- printing ----
 
-    public string Print(bool pretty = false)
+    public string Print()
     {
         StringBuilder sb = new StringBuilder();
-        PrintTo(sb, pretty, 0);
+        PrintTo(sb);
         return sb.ToString();
     }
 
@@ -316,15 +293,12 @@ public class JSONObject : IEnumerable<JSONObject>
         return Print();
     }
 
-    void PrintTo(StringBuilder sb, bool pretty, int depth)
+    void PrintTo(StringBuilder sb)
     {
         switch (type)
         {
             case Type.NULL:
                 sb.Append("null");
-                break;
-            case Type.BAKED:
-                sb.Append(str);
                 break;
             case Type.STRING:
                 AppendQuoted(sb, str);
@@ -342,12 +316,10 @@ public class JSONObject : IEnumerable<JSONObject>
                     for (int k = 0; k < list.Count; k++)
                     {
                         if (k > 0) sb.Append(',');
-                        if (pretty) NewLine(sb, depth + 1);
                         AppendQuoted(sb, keys != null && k < keys.Count ? keys[k] : k.ToString(CultureInfo.InvariantCulture));
-                        sb.Append(pretty ? ": " : ":");
-                        (list[k] ?? new JSONObject()).PrintTo(sb, pretty, depth + 1);
+                        sb.Append(':');
+                        (list[k] ?? new JSONObject()).PrintTo(sb);
                     }
-                    if (pretty) NewLine(sb, depth);
                 }
                 sb.Append('}');
                 break;
@@ -358,10 +330,8 @@ public class JSONObject : IEnumerable<JSONObject>
                     for (int k = 0; k < list.Count; k++)
                     {
                         if (k > 0) sb.Append(',');
-                        if (pretty) NewLine(sb, depth + 1);
-                        (list[k] ?? new JSONObject()).PrintTo(sb, pretty, depth + 1);
+                        (list[k] ?? new JSONObject()).PrintTo(sb);
                     }
-                    if (pretty) NewLine(sb, depth);
                 }
                 sb.Append(']');
                 break;
@@ -383,12 +353,6 @@ public class JSONObject : IEnumerable<JSONObject>
             return ((long)d).ToString(CultureInfo.InvariantCulture);
         }
         return d.ToString("R", CultureInfo.InvariantCulture);
-    }
-
-    static void NewLine(StringBuilder sb, int depth)
-    {
-        sb.Append('\n');
-        sb.Append(' ', depth * 2);
     }
 
     static void AppendQuoted(StringBuilder sb, string s)

@@ -103,26 +103,9 @@ namespace UnityEngine.Purchasing
         }
     }
 
-    public class ProductMetadata
-    {
-        public string localizedPriceString { get; private set; }
-        public string localizedTitle { get; private set; }
-        public string localizedDescription { get; private set; }
-        public string isoCurrencyCode { get; private set; }
-
-        public ProductMetadata(string title)
-        {
-            localizedTitle = title;
-            localizedDescription = "";
-            localizedPriceString = "";
-            isoCurrencyCode = "";
-        }
-    }
-
     public class Product
     {
         public ProductDefinition definition { get; private set; }
-        public ProductMetadata metadata { get; private set; }
         public bool availableToPurchase { get; private set; }
         public string receipt { get; private set; }
         public string transactionID { get; private set; }
@@ -130,7 +113,6 @@ namespace UnityEngine.Purchasing
         public Product(ProductDefinition definition)
         {
             this.definition = definition;
-            metadata = new ProductMetadata(definition.id);
             availableToPurchase = true;
         }
     }

@@ -2,7 +2,6 @@
 // info, friends, messages and announcements, each driven through the host's scenes and commands.
 using System;
 using System.Linq;
-using System.Net.Sockets;
 using GameServer;
 using Host;
 using Xunit;
@@ -25,16 +24,6 @@ public class ProfileTests
         g.LogIn(user, pass);
         g.WaitFor("userId \"ID: ");
         g.WaitFor("lobbyCell(Clone)");
-    }
-
-    // Another player logged in from elsewhere: a bare connection that logs in (request frame, gaps/A.md §1).
-    static TcpClient OtherPlayer(TestGame g, string user, string pass)
-    {
-        var tc = new TcpClient("127.0.0.1", g.Server.TcpPort);
-        TestGame.Send(tc, 1, 0, TestGame.LoginJson(user, pass));
-        tc.GetStream().Read(new byte[9], 0, 9);
-        Assert.True(g.User(Minh).Online);
-        return tc;
     }
 
     [Fact]
@@ -142,8 +131,8 @@ public class ProfileTests
     {
         using var g = new TestGame();
         lock (g.Server.Gate) { g.User(Lan).Friends.Add(Minh); g.User(Minh).Friends.Add(Lan); }
-        using var minh = OtherPlayer(g, "daily_minh", "minh1234");
         g.Start();
+        using var minh = g.ConnectOtherPlayer(Minh, "daily_minh", "minh1234");
         Enter(g, "lan123", "lan123");
         g.Click("Canvas/botGroup/btnFriend");
         var list = TestGame.Part(g.WaitFor("friendCell(Clone)[1]"), "scrollViewFriend");

@@ -1,5 +1,6 @@
 // Stand-in for DOTween's DG.Tweening.ShortcutExtensions: the DO* methods the game's scripts call on
-// transforms, and DOKill. Each tween's target is the transform it moves.
+// transforms, and DOKill. Each tween's target is the transform it moves. The scripts never ask for
+// snapping, so the snapping flag is taken and not applied.
 using UnityEngine;
 
 namespace DG.Tweening
@@ -10,7 +11,7 @@ namespace DG.Tweening
         {
             Vector3 from = default;
             return new Tweener(target, duration, () => from = target.position,
-                p => target.position = Snap(Vector3.LerpUnclamped(from, endValue, p), snapping));
+                p => target.position = Vector3.LerpUnclamped(from, endValue, p));
         }
 
         public static Tweener DOMoveY(this Transform target, float endValue, float duration, bool snapping = false)
@@ -19,7 +20,7 @@ namespace DG.Tweening
             return new Tweener(target, duration, () => from = target.position.y, p =>
             {
                 var v = target.position;
-                v.y = Snap(from + (endValue - from) * p, snapping);
+                v.y = from + (endValue - from) * p;
                 target.position = v;
             });
         }
@@ -30,7 +31,7 @@ namespace DG.Tweening
             return new Tweener(target, duration, () => from = target.position.z, p =>
             {
                 var v = target.position;
-                v.z = Snap(from + (endValue - from) * p, snapping);
+                v.z = from + (endValue - from) * p;
                 target.position = v;
             });
         }
@@ -41,7 +42,7 @@ namespace DG.Tweening
             return new Tweener(target, duration, () => from = target.localPosition.y, p =>
             {
                 var v = target.localPosition;
-                v.y = Snap(from + (endValue - from) * p, snapping);
+                v.y = from + (endValue - from) * p;
                 target.localPosition = v;
             });
         }
@@ -53,42 +54,19 @@ namespace DG.Tweening
                 p => target.localScale = Vector3.LerpUnclamped(from, endValue, p));
         }
 
-        // Fast turns each axis the short way (at most 180 degrees); FastBeyond360 turns from the
-        // start angles to the end angles as given, whole turns included.
-        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration,
-            RotateMode mode = RotateMode.Fast)
+        // FastBeyond360 (the one mode the game's scripts use) turns from the start angles to the end
+        // angles as given, whole turns included.
+        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode)
         {
-            Vector3 from = default, to = endValue;
-            return new Tweener(target, duration, () =>
-            {
-                from = target.eulerAngles;
-                if (mode == RotateMode.Fast)
-                    to = new Vector3(from.x + Short(endValue.x - from.x), from.y + Short(endValue.y - from.y),
-                        from.z + Short(endValue.z - from.z));
-            }, p => target.eulerAngles = Vector3.LerpUnclamped(from, to, p));
+            Vector3 from = default;
+            return new Tweener(target, duration, () => from = target.eulerAngles,
+                p => target.eulerAngles = Vector3.LerpUnclamped(from, endValue, p));
         }
 
         // Kills the tweens whose target is this component.
         public static int DOKill(this Component target, bool complete = false)
         {
             return TweenManager.Kill(t => ReferenceEquals(t.target, target), complete);
-        }
-
-        // An angle difference brought within -180..180.
-        private static float Short(float d)
-        {
-            d %= 360f;
-            return d > 180f ? d - 360f : d < -180f ? d + 360f : d;
-        }
-
-        private static float Snap(float v, bool snapping)
-        {
-            return snapping ? Mathf.Round(v) : v;
-        }
-
-        private static Vector3 Snap(Vector3 v, bool snapping)
-        {
-            return snapping ? new Vector3(Mathf.Round(v.x), Mathf.Round(v.y), Mathf.Round(v.z)) : v;
         }
     }
 }

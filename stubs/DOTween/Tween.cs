@@ -20,7 +20,7 @@ namespace DG.Tweening
 
     public enum RotateMode
     {
-        Fast, FastBeyond360
+        FastBeyond360
     }
 
     public abstract class Tween

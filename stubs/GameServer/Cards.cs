@@ -29,7 +29,6 @@ public class CardRoom : Room
 {
     public readonly User House;
     public bool IsBaCay => Lobby.name == "BACAY";
-    public bool IsGa => Lobby.name == "BACAY_GA";
     public bool IsLieng => Lobby.name == "LIENG";
 
     /// <summary>Players dealt into the hand (seat order) and their cards {card 1..13, face 1..4}.</summary>

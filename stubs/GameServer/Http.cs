@@ -69,7 +69,7 @@ public partial class Server
             lock (Gate)
                 body = path switch
                 {
-                    "/geo" or "/api/game/geo" => Geo(address),
+                    "/geo" => Geo(address),
                     "/api/game/initialize" => Initialize(form),
                     "/api/game/auth/register" => Register(form, token),
                     "/api/game/auth/forgot_password" => ForgotPassword(form, token),

@@ -50,7 +50,6 @@ public partial class Server
             var text = Data.Section("sms").GetRawText().Replace("{id}", c.User.Id.ToString());
             Reply(c, Req.SmsConfig, RC.OK, JsonDocument.Parse(text).RootElement.Clone());
         };
-        Handlers[Req.CardProviderConfig] = (c, r) => Reply(c, Req.CardProviderConfig, RC.OK, new { providers = Data.card_providers });
         Handlers[Req.CardTopup] = OnCardTopup;
         Handlers[Req.IapTopup] = (c, r) =>
         {
@@ -142,26 +141,6 @@ public partial class Server
             ChangeBalance(u, 1, gold, 2);
             Trace($"card {provider} {serial} credited {gold} gold to {u.Id}");
         });
-    }
-
-    /// <summary>The SMS gateway's call when a player's top-up SMS arrives (there is no gateway here: tests or an
-    /// operator call it). Credits the gold of the matching SMS offer to the user named in the text (notify 8, SMS).</summary>
-    public bool SmsReceived(string shortCode, string text)
-    {
-        lock (Gate)
-        {
-            foreach (var level in Data.Section("sms").Obj("value").EnumerateArray())
-                foreach (var offer in level.EnumerateArray())
-                {
-                    string pattern = "^" + System.Text.RegularExpressions.Regex.Escape(offer.Str("message") ?? "").Replace("\\{id}", "(\\d+)") + "$";
-                    var m = System.Text.RegularExpressions.Regex.Match((text ?? "").Trim(), pattern, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                    if (offer.Str("shortCode") != shortCode || !m.Success || !Users.TryGetValue(int.Parse(m.Groups[1].Value), out var u)) continue;
-                    ChangeBalance(u, 1, offer.Long("gold"), 1);
-                    Trace($"SMS {shortCode} '{text}': {offer.Long("gold")} gold to {u.Id}");
-                    return true;
-                }
-            return false;
-        }
     }
 
     void OnTransfer(Client c, JsonElement r)

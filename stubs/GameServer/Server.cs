@@ -63,7 +63,7 @@ public static class Req
         DailyMission = 66, ClaimDailyQuest = 67, ClaimAchievement = 68, MessageCount = 69, CurrentDailyLogin = 70,
         PromotionConfig = 71, Feedback = 72, IapTopup = 80, DeleteFriend = 83, TopLevel = 84, ConvertGoldToCoin = 86,
         CashOut = 87, TopLevelByGame = 89, CashoutHistory = 91, ListReward = 92, ListGame = 93, SubGame = 94,
-        UnsubGame = 95, TransferGold = 101, GiftCode = 103, CardProviderConfig = 104,
+        UnsubGame = 95, TransferGold = 101, GiftCode = 103,
         Chat = 20, InviteToPlay = 21;
     // JOIN_ROOM (22) carries three requests: joinRoomRequest {bet, type} (quick join), joinRoomInviteToPlay
     // {roomId} and createTable {bet, type, emptyRoom, maxPlayer}; all are answered as 22.
@@ -590,13 +590,6 @@ public static class J
         if (v.ValueKind == JsonValueKind.Number) return v.GetDouble();
         if (v.ValueKind == JsonValueKind.String && double.TryParse(v.GetString(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var d)) return d;
         return def;
-    }
-
-    public static bool Bool(this JsonElement e, string name, bool def = false)
-    {
-        if (e.ValueKind != JsonValueKind.Object || !e.TryGetProperty(name, out var v)) return def;
-        return v.ValueKind == JsonValueKind.True || (v.ValueKind == JsonValueKind.Number && v.GetDouble() != 0) ||
-               (v.ValueKind == JsonValueKind.String && (v.GetString() == "true" || v.GetString() == "1"));
     }
 
     public static JsonElement Obj(this JsonElement e, string name) =>

@@ -132,12 +132,4 @@ public partial class Server
             foreach (var o in Users.Values.Where(x => x.Online && x.Room == null).ToList())
                 Notify(o, 53, new { user = UserData(u), message = text });
     }
-
-    /// <summary>For tests or admin: a headline pushed to every player (notify 60).</summary>
-    public void PushHeadline(string content)
-    {
-        lock (Gate)
-            foreach (var u in Users.Values.Where(x => x.Online).ToList())
-                Notify(u, 60, new { title = "Tin nhanh", content, contentDisplayType = 0, contentData = "", createdDate = DateTime.Now.ToString("yyyy-MM-dd") });
-    }
 }

@@ -51,8 +51,8 @@ namespace UnityEngine.UI
                 Track();
                 if (InGroup())
                 {
-                    // The last toggle on in a group that does not allow all off stays on.
-                    if (!value && !m_Group.allowSwitchOff && !m_Group.ActiveToggles().Any(t => t != this))
+                    // The last toggle on in a group stays on (no group of the game allows all off).
+                    if (!value && !m_Group.ActiveToggles().Any(t => t != this))
                         return;
                     m_IsOn = value;
                     if (value)
@@ -98,14 +98,6 @@ namespace UnityEngine.UI
 
     public class ToggleGroup : UIBehaviour
     {
-        [SerializeField] private bool m_AllowSwitchOff;
-
-        public bool allowSwitchOff
-        {
-            get => m_AllowSwitchOff;
-            set => m_AllowSwitchOff = value;
-        }
-
         // Turns the group's other toggles off, each raising its onValueChanged.
         public void NotifyToggleOn(Toggle toggle)
         {
