@@ -1,7 +1,8 @@
 /*
  * A popup window with a row of tabs. tabs[i] is the tab toggle and contents[i] the page it shows.
  * Show opens the popup on a tab: it turns that toggle on and the others off, which raises their
- * onValueChanged (the owner's tab handlers listen there), and shows only that tab's page.
+ * onValueChanged (the owner's tab handlers listen there; a tab already on raises it too), and shows
+ * only that tab's page.
  * Tapping a tab does the same through the toggle's own event. SetCellSize shares the tab row's
  * width among the tabs that are visible. Hide plays the hide animation and closes the popup after
  * half a second. SetRoomId puts a slot room's symbols on the pay-table page.
@@ -62,7 +63,13 @@ public class PopUpBehaviourScript : MonoBehaviour
             popUpAnimator.SetTrigger("Show");
         }
 
+        // A tab that is on already raises no onValueChanged; its handler runs on each opening all the same.
+        bool wasOn = tab >= 0 && tab < tabs.Length && tabs[tab].isOn;
         CheckTabsIsOff(tab);
+        if (wasOn)
+        {
+            tabs[tab].onValueChanged.Invoke(true);
+        }
 
         if (onShown != null)
         {

@@ -65,6 +65,7 @@ public class _PopupMessage : MonoBehaviour
             else
                 Btn_1_Content.text = button_1.ToUpper();
             
+            Btn_1.onClick.RemoveAllListeners();
             Btn_1.onClick.AddListener(() => 
             {
                 Hide(action_1, destroy);
@@ -83,6 +84,7 @@ public class _PopupMessage : MonoBehaviour
                 Btn_2_Content.text = button_2.ToUpper();
             }
 
+            Btn_2.onClick.RemoveAllListeners();
             Btn_2.onClick.AddListener(() =>
             {
                 Hide(action_2, destroy);

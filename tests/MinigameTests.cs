@@ -139,6 +139,7 @@ public class MinigameTests
         g.Run("toggle " + Mini + "popup/tabGroup/tabs_1 on");
         screen = g.WaitFor("Label_Id \"" + won.Id + "\"");
         Assert.Contains("Label_Win \"" + LongConverter.ToK(won.Total) + "\"", screen);
+        g.Run("toggle " + Mini + "popup/tabGroup/tabs_0 on"); // the lucky spin's history opens on this tab
         g.Click(Mini + "popup/btnClose");
         g.Click(Poker + "CloseBtn_Click");
         Assert.True(Player.WaitFor(() => !PokerPanel.isShow, 5));

@@ -181,6 +181,15 @@ public class SlotTests
         var mine = g.WaitFor("Label_Des \"Đập hũ\"");
         Assert.Contains("Label_Id \"1\"", mine);
         Assert.Contains("Label_Win \"500.002\"", mine);
+        // Reopened on the jackpot tab after a second jackpot, the list is asked for again.
+        g.Run("toggle Canvas/popup/tabGroup/tabs_1 on");
+        g.Click("Canvas/popup/btnClose");
+        Assert.True(Player.WaitFor(() => !SlotUIController.Instance.slotBehavior.isSpining, 15));
+        Script(g, Enumerable.Range(0, 5).Select(_ => new[] { 7, 7, 7 }).ToArray());
+        g.Click(Spin);
+        WaitSpins(g, 2);
+        g.Click("Canvas/btnHistory");
+        Assert.True(Player.WaitFor(() => g.Show().Split("Label_DisplayName \"Lan Xinh\"").Length == 3, 10), g.Show());
     }
 
     [Fact]

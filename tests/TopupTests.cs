@@ -100,11 +100,16 @@ public class TopupTests
         g.WaitFor("Tên tài khoản: Đại lý Hoa");
         g.Type(Topup + "/tabTransfer/tfValue", "20000");
         g.WaitFor("Nhận 19.600 Win");
+        // Cancelled once, then confirmed: the popup comes back from the pool and runs only the new answer.
+        g.Click(Topup + "/tabTransfer/btnTransfer");
+        Answer(g, "Hủy bỏ");
+        g.Run("wait 1");
         g.Click(Topup + "/tabTransfer/btnTransfer");
         g.WaitFor("Bạn có muốn chuyển 19.600 Win cho tài khoản có ID là 100005");
         Answer(g, "Chuyển Win");
         var screen = g.WaitFor("Chuyển Win thành công. Bạn hiện có 230.000 Win");
         Assert.Contains("gold \"230.000\"", screen);
+        g.Run("wait 1");
         Assert.Equal(230000, g.User(100002).Gold);
         Assert.Equal(30019600, g.User(100005).Gold);
     }

@@ -25,6 +25,11 @@ namespace UnityEngine.Events
             return listeners.ToArray();
         }
 
+        public void RemoveAllListeners()
+        {
+            listeners.Clear();
+        }
+
         public object CloneForInstantiate()
         {
             return Activator.CreateInstance(GetType());
