@@ -29,6 +29,18 @@ namespace Host
             Slot();
         }
 
+        // What the game's Animators hold closed while the object stays active (its coroutines and
+        // FixedUpdate run): the lucky spin and mini poker panels (bool isShow), the floating button's
+        // menu (miniShow / miniHide) and the player info popup until its "Show". `show` and PATH leave it out.
+        public static bool HeldClosed(GameObject go)
+        {
+            var anim = go.GetComponent<Animator>();
+            if (go.GetComponent<LuckySpin>() != null || go.GetComponent<MiniPoker>() != null) return !anim.GetBool("isShow");
+            if (go.GetComponent<popup_userInfo>() != null) return anim.triggers.Count == 0 || anim.triggers[anim.triggers.Count - 1] != "Show";
+            var menu = go.transform.parent == null ? null : go.transform.parent.GetComponent<moveButtonUI>();
+            return menu != null && menu.GetComponent<Animator>().lastPlayed != "miniShow";
+        }
+
         // ---- small helpers for hooks ----
 
         // Children by spec "name:Type" (Text, Image, Button, Toggle, InputField) or "name" (empty object).
@@ -520,6 +532,7 @@ namespace Host
                 Move(quest, p.contentQuest);
                 Pages(p.popupTab, p.popupUserinfo, stats, achi, quest);
                 TabHandlers(p.popupTab, p, "tabhandle");
+                On(p.popupTab.btnClose, p, "OnHide");
             });
 
             Type fr = typeof(popup_friend);
@@ -627,8 +640,8 @@ namespace Host
             With(tu, "cellTopUser", typeof(melderia_topuser));
             With(tu, "title", typeof(melderia_title));
             With(tu, "myPosition", typeof(melderia_topuser));
-            // The player info popup sits in the scene, closed until a row is tapped.
-            Hidden(tu, "popup", "popupUserInfo");
+            // The player info popup sits in the scene (it wakes with it), closed until a row is tapped.
+            Hidden(tu, "popup");
 
             Type uc = typeof(usercp);
             Prefab(uc, "cellStat", "Rect", "avaCell");
@@ -645,8 +658,6 @@ namespace Host
                 // The update and change-password panels are one object each with their popup.
                 ReplaceWithSame(u, "updateGroup", u.updateIns.gameObject);
                 ReplaceWithSame(u, "changepassGroup", u.changepassIns.gameObject);
-                u.updateIns.gameObject.SetActive(false);
-                u.changepassIns.gameObject.SetActive(false);
             });
         }
 
@@ -701,15 +712,6 @@ namespace Host
             Prefab(typeof(HistoryPopup), "itemPrefab");
             After<HistoryPopup>(h => Btn(h.gameObject, "QuitClick", h, "QuitClick"));
             Size(typeof(BaucuaHistoryItem), "images", 3);
-
-            // Invite players to my table.
-            Prefab(typeof(InviteFriend), "cellFriend");
-            After<InviteFriend>(f => Btn(f.gameObject, "onClose", f, "onClose"));
-            After<cellInviteFriend>(c =>
-            {
-                c.gameObject.AddComponent<Button>();
-                PersistentCall.Wire(c.gameObject, c, "inviteFriend");
-            });
         }
 
         // ---- Game_BACAY_V2 ----
@@ -749,6 +751,15 @@ namespace Host
                 }
             });
             Prefab(typeof(BacayUIController), "chipTypePrefab");
+
+            // Invite players to my table.
+            Prefab(typeof(InviteFriend), "cellFriend");
+            After<InviteFriend>(f => Btn(f.gameObject, "onClose", f, "onClose"));
+            After<cellInviteFriend>(c =>
+            {
+                c.gameObject.AddComponent<Button>();
+                PersistentCall.Wire(c.gameObject, c, "inviteFriend");
+            });
         }
 
         // ---- Scene_Slot ----

@@ -284,6 +284,7 @@ namespace Host
         public static void Click(GameObject go)
         {
             bool any = false;
+            Input.mousePosition = Camera.main.WorldToScreenPoint(go.transform.position); // the tap lands on the object
             var data = new PointerEventData(EventSystem.current);
             foreach (var h in go.GetComponents<IPointerDownHandler>())
             {
@@ -383,7 +384,7 @@ namespace Host
         {
             var list = new List<GameObject>();
             foreach (Transform t in go.transform)
-                if (t.gameObject.activeSelf) list.Add(t.gameObject);
+                if (t.gameObject.activeSelf && !Knowledge.HeldClosed(t.gameObject)) list.Add(t.gameObject);
             return list;
         }
 

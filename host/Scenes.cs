@@ -1,7 +1,7 @@
 // The scenes: one builder per scene name the code loads. Each makes the scene's root objects with the
 // game's MonoBehaviours that scene holds; the filler (Filler.cs) and the per-class knowledge (Knowledge.cs)
-// make the rest. Main_2 also brings the objects that live on across scenes (DontDestroyOnLoad):
-// TemplateWarpClient, ImageSheet and UIHelper with its Minigame and prefabs.
+// make the rest. The first scene built also brings the objects that live on across scenes (DontDestroyOnLoad):
+// TemplateWarpClient, ImageSheet and UIHelper with its Minigame and prefabs; they stay until the game quits.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -37,7 +37,7 @@ namespace Host
                 Debug.LogError("Scene '" + name + "' couldn't be loaded: the host has no builder for it");
                 return;
             }
-            if (name == "Main_2" || TemplateWarpClient._wc == null) Persistent();
+            if (TemplateWarpClient._wc == null) Persistent();
             PrefabHolder = Holder("Prefabs", false);
             var camera = new GameObject("Main Camera") { tag = "MainCamera" };
             camera.AddComponent<Camera>();
@@ -133,20 +133,21 @@ namespace Host
             var manager = new GameObject("GameManager");
             if (baucua) Add<BAUCUAGameManager>(manager);
             else Add<XOCDIAGameManager>(manager);
-            var invite = Child(ui.gameObject, "InviteFriend");
-            invite.SetActive(false);
-            Add<InviteFriend>(invite);
-            var open = Child<Button>(ui.gameObject, "btnInvite");
-            PersistentCall.Wire(open.gameObject, invite, "SetActive", "true");
         }
 
         static void CardTable()
         {
             // One scene for Ba Cay, Ba Cay Ga and Lieng; Lieng's turns need its own manager.
-            Canvas<BacayUIController>();
+            var ui = Canvas<BacayUIController>();
             var manager = new GameObject("GameManager");
             if (Global._G.lobbyName == "LIENG") Add<LIENG_GameManager>(manager);
             else Add<CardGameManager>(manager);
+            // Inviting players who wait in the table's lobby.
+            var invite = Child(ui.gameObject, "InviteFriend");
+            invite.SetActive(false);
+            Add<InviteFriend>(invite);
+            var open = Child<Button>(ui.gameObject, "btnInvite");
+            PersistentCall.Wire(open.gameObject, invite, "SetActive", "true");
         }
 
         static void Slot()

@@ -246,8 +246,9 @@ public class LobbyTests
     {
         using var g = LogIn();
         using var hung = new Bot(g, 100003, "hung88", "hung88");
-        hung.Send(10, "{\"lobbyId\":19}");
-        g.OpenLobbyCell(19);
+        hung.Send(10, "{\"lobbyId\":11}"); // Hùng waits in the Ba Cay lobby
+        OpenLobby(g, 11, "BA CÂY");
+        g.Click(Rooms + "quickPlay");
         g.WaitFor("btnInvite");
         g.Click("Canvas/btnInvite");
         var row = Parent(PathOf(g.WaitFor("\"Hùng Cao Thủ\""), "\"Hùng Cao Thủ\""));

@@ -201,6 +201,7 @@ public class LoginTests
             g.Server.Stop();
             g.WaitFor("Mất kết nối tới máy chủ, đang thử lại", 10);
             g.WaitFor("Kết nối internet của bạn gặp sự cố", 15);
+            Assert.Contains("Quá thời gian kết nối, Vui lòng đăng nhập lại", g.Show());
             Assert.Equal("Main_2", SceneManager.GetActiveScene().name);
         }
         finally

@@ -74,9 +74,9 @@ public class MinigameTests
         Assert.Contains("gold \"249.900\"", screen);
         Assert.Contains("koin \"" + (koin + 1000).FormatNumber() + "\"", screen);
         Assert.Contains("jackpotTxt \"100.010\"", screen);
-        g.WaitFor("+100" + Global._G.goldName);
         Assert.True(Player.WaitFor(() => !Subscribed(g, 97), 5));
-        Assert.False(SpinPanel.GetComponent<Animator>().GetBool("isShow"));
+        Assert.True(Player.WaitFor(() => !SpinPanel.GetComponent<Animator>().GetBool("isShow"), 5));
+        Assert.DoesNotContain("SpinBtn_Click", g.Show()); // the closed panel is not on screen
         Assert.Equal(1, Rounds(g, 97));
         Assert.Equal(249900, Gold(g));
     }

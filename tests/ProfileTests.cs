@@ -40,6 +40,10 @@ public class ProfileTests
         Assert.Contains("winCount \"30\"", stats);
         Assert.Contains("loseCount \"25\"", stats);
         Assert.True(stats.IndexOf("Tiến Lên") < stats.IndexOf("Ba Cây"), "sorted by level");
+        // Closed, the popup gives the lobby its listeners back: a game's lobby opens.
+        g.Click(Info + "/btnClose");
+        g.OpenLobbyCell(11);
+        g.WaitFor("gameName \"BA CÂY\"");
     }
 
     [Fact]

@@ -115,5 +115,12 @@ namespace UnityEngine
             return new Vector3(c.x + (p.x - Screen.width / 2f) * UnitsPerPixel,
                 c.y + (p.y - Screen.height / 2f) * UnitsPerPixel, c.z + p.z);
         }
+
+        public Vector3 WorldToScreenPoint(Vector3 p)
+        {
+            var c = transform.position;
+            return new Vector3((p.x - c.x) / UnitsPerPixel + Screen.width / 2f,
+                (p.y - c.y) / UnitsPerPixel + Screen.height / 2f, p.z - c.z);
+        }
     }
 }
