@@ -4,7 +4,8 @@
  * betting turns. AddListener subscribes every handler and RemoveListener, also run on scene
  * change, unsubscribes them. Room snapshots (room info, a player joining) seat the users and
  * refresh the room; leaving, kicks and owner changes update the seats. START_MATCH deals the local
- * hand into cardsOnHand and shows three hidden cards on every other seat; a shown hand
+ * hand into cardsOnHand, shows its points (the cards' sum mod 10, 10/J/Q/K counting 0) in
+ * valueCardTxt and three hidden cards on every other seat; a shown hand
  * (SUBMIT_TURN) is laid open beside its seat; END_MATCH opens every hand and shows each seat's
  * result and money. Bets (BACAY) go on the seats, and the chicken pot (BACAY_GA) into the room.
  * The user-info callback is deferred through a static queue that FixedUpdate drains.
@@ -297,6 +298,7 @@ public class CardGameManager : GameManager
             CardData data = cards[i];
             cardsOnHand[data.card + "_" + data.face] = GameUIController.Instance.CreateCard(data, i);
         }
+        BacayUIController.Instance.valueCardTxt.text = cards.Any() ? (cards.Sum(x => x.card >= 10 ? 0 : x.card) % 10).ToString() : string.Empty;
 
         foreach (var item in GameUIController.Instance.GetPlayersOnBoard())
         {

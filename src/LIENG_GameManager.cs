@@ -37,10 +37,15 @@ public class LIENG_GameManager : CardGameManager
     }
 
     /// <summary>
-    /// The hand is played in turns; the buttons wait for the local player's turn.
+    /// Every seat's stake is the ante (the room bet); the hand is played in turns, so the buttons
+    /// wait for the local player's turn.
     /// </summary>
     protected override void OnDealt()
     {
+        foreach (Gamer_Script gamer in GameUIController.Instance.GetPlayersOnBoard().Values)
+        {
+            gamer.SetBACAYBet(GameUIController.GetRoomData().bet, ChipType());
+        }
         SetActionButtons(false);
     }
 

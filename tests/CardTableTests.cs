@@ -42,6 +42,20 @@ public class CardTableTests
 
     static long Money(string s) => long.Parse(s.Replace(".", "").Replace("+", ""));
 
+    // The server's shuffle puts these cards {card 1..13, face 1..4} first in every hand (the house is dealt the first
+    // three, I the next three); the rest of the deck follows in order.
+    sealed class Deck : System.Random
+    {
+        readonly List<(int, int)> first;
+        int n;
+        public Deck(params (int, int)[] cards) { first = cards.ToList(); }
+        public override int Next()
+        {
+            int i = first.IndexOf((n / 4 % 13 + 1, n % 4 + 1)), k = n++ % 52;
+            return i >= 0 ? i : 52 + k;
+        }
+    }
+
     [Fact]
     public void EnteringABaCayTableShowsTheSeatsAndTheRoomBet()
     {
@@ -90,10 +104,12 @@ public class CardTableTests
     public void ABaCayHandIsDealtShownAndSettled()
     {
         using var g = Sit(BACAY, ("CARD_START_SECONDS", "2"), ("BACAY_SHOW_SECONDS", "30"));
+        g.SetServerRandom(new Deck((1, 1), (2, 1), (3, 1), (6, 1), (6, 2), (7, 1)));
         int played;
         lock (g.Server.Gate) played = g.Server.Users[Lan].Stats[BACAY].play;
         var screen = g.WaitFor("BACAY_submit_btn [button]");
         Assert.Equal(3, Regex.Matches(screen, "    cardPrefab\\(Clone\\)").Count);
+        Assert.Contains("valueCardTxt \"9\"", screen); // 6 + 6 + 7 = 19
         Assert.Contains("remainCardTxt \"3\"", Seat(screen, "gamers_0"));
         g.Click("Canvas/BACAY_submit_btn");
         var me = SeatWaitFor(g, "currentUser", "statusChangeTxt");
@@ -129,13 +145,16 @@ public class CardTableTests
     public void LiengRaiseCallAndFoldReachTheServerAndTheSeats()
     {
         using var g = Sit(LIENG, ("CARD_START_SECONDS", "1.5"), ("CARD_HOUSE_SECONDS", "1.2"), ("LIENG_TURN_SECONDS", "20"));
+        g.SetServerRandom(new Deck((2, 1), (3, 1), (13, 1))); // the house checks first and calls a raise
         // Raise: my stake goes one table bet above the house's.
         g.WaitFor("LIENG_raise_btn [button]");
         g.Click("Canvas/LIENG_raise_btn");
         var me = SeatWaitFor(g, "currentUser", "statusChangeTxt \"Tố\"");
         Assert.Equal(Money(Text(Seat(g.Show(), "gamers_0"), "BACAY_BetTxt")) + 10000, Money(Text(me, "BACAY_BetTxt")));
-        // Call (next hand): my stake matches the house's and the hand is settled.
-        g.WaitFor("LIENG_call_btn [button]");
+        // Call (next hand): every seat's stake is back to the ante; mine matches the house's and the hand is settled.
+        var screen = g.WaitFor("LIENG_call_btn [button]");
+        Assert.Equal("10.000", Text(Seat(screen, "currentUser"), "BACAY_BetTxt"));
+        Assert.Equal("10.000", Text(Seat(screen, "gamers_0"), "BACAY_BetTxt"));
         g.Click("Canvas/LIENG_call_btn");
         me = SeatWaitFor(g, "currentUser", "chipChangeTxt");
         Assert.Equal(Text(Seat(g.Show(), "gamers_0"), "BACAY_BetTxt"), Text(me, "BACAY_BetTxt"));
