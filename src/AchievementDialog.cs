@@ -328,7 +328,7 @@ public class AchievementDialog : MonoBehaviour {
 					Global._G.gameId = Global._G.listLobby.lobbies [i].gameId;
 				}
 			}
-            if (string.IsNullOrEmpty(Global._G.lobbyName))
+            if (!Global._G.listLobby.lobbies.Exists(l => l.id == Global._G.lobbyId))
             {
                 // Ordering by a fresh Guid per lobby shuffles the list, and the first lobby after
                 // the shuffle becomes the target.
@@ -489,7 +489,7 @@ public class AchievementDialog : MonoBehaviour {
                     Global._G.gameId = Global._G.listLobby.lobbies[i].gameId;
                 }
             }
-            if (string.IsNullOrEmpty(Global._G.lobbyName))
+            if (!Global._G.listLobby.lobbies.Exists(l => l.id == Global._G.lobbyId))
             {
                 Lobby lb = Global._G.listLobby.lobbies.OrderBy(x => Guid.NewGuid()).FirstOrDefault();
                 Global._G.lobbyId = lb.id;

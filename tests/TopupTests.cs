@@ -296,6 +296,15 @@ public class TopupTests
         g.WaitFor("listRoomGroup");
         Assert.Equal(15, g.User(100002).LobbyId);
         Assert.Equal("LIENG", Global._G.lobbyName);
+        // "ĐI ĐẾN" on a row for any game (the claimed one) goes to a lobby picked at random.
+        var any = Rows(g).FindIndex(r => r.name == "Chơi 10 ván bất kỳ");
+        Assert.Equal("ĐI ĐẾN", Rows(g)[any].button);
+        lock (Host.Player.Errors) Host.Player.Errors.Clear();
+        g.Click(Achi + "/tabAchi/contentAchi/cellAchieve(Clone)" + (any == 0 ? "" : "[" + any + "]") + "/button");
+        Assert.True(Host.Player.WaitFor(() => list_game.instance.currentLobby?.name == Global._G.lobbyName
+            && g.User(100002).LobbyId == list_game.instance.currentLobby.id, 10), "no lobby opened:\n" + g.Show());
+        g.Run("wait 1");
+        lock (Host.Player.Errors) Assert.Empty(Host.Player.Errors);
     }
 
     static List<(string name, string progress, string button)> Rows(TestGame g)
