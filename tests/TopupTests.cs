@@ -248,14 +248,14 @@ public class TopupTests
     [Fact]
     public void DailyLoginShowsTheMonthAndClaimsAnOpenChestOnce()
     {
-        // Logged in on one other day of this month before today's start.
-        var other = new DateTime(DateTime.Today.Year, DateTime.Today.Month, DateTime.Today.Day == 1 ? 2 : 1);
-        using var g = Returning(s => s.Users[100002].LoginDays.Add(other));
+        // The seed has lan123 logged in on the 1st and 2nd of this month; today's login is this start's.
+        int days = DateTime.Today.Day <= 2 ? 2 : 3;
+        using var g = Returning();
         long koin = g.User(100002).Koin;
         g.Click("Canvas/botGroup/btnDailyLogin");
-        var screen = g.WaitFor("dayLogin \"02\"");
-        Assert.Contains("day \"Ngày " + DateTime.DaysInMonth(other.Year, other.Month) + "\"", screen);
-        Assert.Equal(2, screen.Split('\n').Count(l => l.Contains("mark1 \"✓\"")));
+        var screen = g.WaitFor("dayLogin \"0" + days + "\"");
+        Assert.Contains("day \"Ngày " + DateTime.DaysInMonth(DateTime.Today.Year, DateTime.Today.Month) + "\"", screen);
+        Assert.Equal(days, screen.Split('\n').Count(l => l.Contains("mark1 \"✓\"")));
         Assert.Contains("gold_2_1 [button off]", screen); // 5 days not reached
         g.Click(Daily + "/gold_1_1");
         screen = g.WaitFor("PHẦN THƯỞNG");

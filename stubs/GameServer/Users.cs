@@ -78,6 +78,7 @@ public partial class Server
                 Created = DateTime.Now.AddDays(-100),
             };
             foreach (var f in s.friends) u.Friends.Add(f);
+            foreach (var d in s.loginDays) if (d != DateTime.Today.Day) u.LoginDays.Add(new DateTime(DateTime.Today.Year, DateTime.Today.Month, d));
             foreach (var kv in s.stats)
                 if (int.TryParse(kv.Key, out var zone))
                 {
