@@ -8,8 +8,7 @@
 //   one (8 faces) pays gold. A spin costs LUCKYSPIN_PRICE (200) in the chip type of the subscription.
 //   Mini poker: five cards from a fresh deck, ranked; pays the subscription's bet times the hand's multiplier, the
 //   jackpot of that bet on a royal flush (hand rank >= MINIPOKER_JACKPOT_HAND, 9).
-//   Tai xiu: a round is TAIXIU_BET_SECONDS (50) of betting, then three dice (11+ tài) shown for
-//   TAIXIU_RESULT_SECONDS (15); winners get twice their stake less TAIXIU_FEE (0.02) of the win.
+//   Tai xiu: a round is TAIXIU_BET_SECONDS (50) of betting, then three dice shown for TAIXIU_RESULT_SECONDS (15).
 // Other settings: LUCKYSPIN_JACKPOT (100000, the jackpot it starts from and returns to), LUCKYSPIN_JACKPOT_RATE
 // (0.05 of each price), LUCKYSPIN_JACKPOT_WEIGHT (0.01, wheel weight of the jackpot face, the others add up to
 // 129), MINIPOKER_JACKPOT_TIMES (5000 bets), MINIPOKER_JACKPOT_RATE (0.02).
