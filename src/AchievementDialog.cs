@@ -1,6 +1,6 @@
 /*
  * Shows two server-fed lists, achievements and daily quests, as rows built from one cell prefab
- * inside two scrolling content objects. Awake hooks network callbacks that only enqueue work, and
+ * inside two scrolling content objects. Awake and OnShow hook network callbacks that only enqueue work, and
  * Update drains that queue so every UI change runs on Unity's main thread. OnShow opens the popup
  * and, after a one-second wait, requests whichever list the global achievement flag selects. The
  * reply filters entries to displayable lobbies, sorts them by progress and builds the rows. A
@@ -304,6 +304,7 @@ public class AchievementDialog : MonoBehaviour {
 
 	public void OnShow()
 	{
+		addListener ();
 		pm.Show (0);
 		handleData ();
 	}

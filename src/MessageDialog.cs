@@ -48,6 +48,10 @@ public class MessageDialog : MonoBehaviour {
 		});
 	}
 
+	void OnEnable () {
+		addListener ();
+	}
+
 	void Update () {
 		while (ExecuteOnMainThread.Count > 0)
 		{

@@ -319,6 +319,7 @@ public class popup_cashout : MonoBehaviour {
 	}
 
 	public void OnShow() {
+		addListener();
 		pm.Show(0, delegate {
 			configRequest configRequest = new configRequest();
 			configRequest.type = 1;

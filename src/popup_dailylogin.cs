@@ -580,6 +580,7 @@ public class popup_dailylogin : MonoBehaviour {
 
     public void OnShow()
     {
+        addListener();
         pm.Show(0);
         pm.SetCellSize(3);
     }

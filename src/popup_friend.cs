@@ -187,6 +187,7 @@ public class popup_friend : MonoBehaviour
 
 	public void OnShow ()
 	{
+		this.addListener ();
 		pm.Show (0);
 		pm.SetCellSize (1);
 	}

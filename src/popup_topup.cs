@@ -668,6 +668,7 @@ public class popup_topup : MonoBehaviour {
 	}
 	
 	public void OnShow(){
+		addListener ();
 		if (Global._G.underReview || Global._G.location != "VN") {
 			pm.tabs [0].gameObject.SetActive (false);
 			pm.tabs [1].gameObject.SetActive (false);

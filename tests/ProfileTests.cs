@@ -138,12 +138,19 @@ public class ProfileTests
         g.Start();
         using var minh = g.ConnectOtherPlayer(Minh, "daily_minh", "minh1234");
         Enter(g, "lan123", "lan123");
+        var f = "Canvas/popup_friend(Clone)/";
+        // My info popup, woken after the friends popup, shares its callbacks: reopened, friends takes them back.
+        g.Click("Canvas/botGroup/btnFriend");
+        g.WaitFor("friendCell(Clone)[1]");
+        g.Click(f + "btnClose");
+        g.Click("Canvas/hudGroup/btnUsercp");
+        g.WaitFor("asserts1");
+        g.Click(Info + "/btnClose");
         g.Click("Canvas/botGroup/btnFriend");
         var list = TestGame.Part(g.WaitFor("friendCell(Clone)[1]"), "scrollViewFriend");
         // Sorted by name, each with its online mark.
         Assert.Matches("friendCell\\(Clone\\) \\[button\\]\\n *tagOn <online>\\n.*\\n *displayName \"Đại lý Minh\"", list);
         Assert.Matches("tagOff <offline>\\n.*\\n *displayName \"Hùng Cao Thủ\"", list);
-        var f = "Canvas/popup_friend(Clone)/";
         g.Click(f + "listFriendGroup/scrollViewFriend/friendCell(Clone)[1]");
         var details = TestGame.Part(g.WaitFor("status \"Rời mạng\""), "infoGroup");
         Assert.Contains("displayName \"Hùng Cao Thủ\"", details);

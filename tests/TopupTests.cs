@@ -275,6 +275,11 @@ public class TopupTests
         g.Click("Canvas/botGroup/btnDailyQuest");
         var screen = g.WaitFor("Chơi 3 ván bất kỳ trong ngày");
         Assert.Contains("titleOption \"Nhiệm vụ\"", screen);
+        // The daily-login popup woken in between shares the popup's callbacks: reopened, it takes them back.
+        g.Click(Achi + "/btnClose");
+        g.Click("Canvas/botGroup/btnDailyLogin");
+        g.WaitFor("dayLogin");
+        g.Click("Canvas/popup_dailylogin(Clone)/btnClose");
         g.Click("Canvas/botGroup/btnAchievement");
         g.WaitFor("Thắng 5 ván Liêng");
         Assert.Contains("titleOption \"Thành tựu\"", g.Show());
