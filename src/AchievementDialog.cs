@@ -57,13 +57,13 @@ public class AchievementDialog : MonoBehaviour {
 	/// the main thread. Items enqueued during a drain run in the same frame because the loop
 	/// rechecks Count.
 	/// </summary>
-	public static readonly Queue<System.Action> ExecuteOnMainThread = new Queue<Action>();
+	public static readonly System.Collections.Concurrent.ConcurrentQueue<System.Action> ExecuteOnMainThread = new System.Collections.Concurrent.ConcurrentQueue<Action>();
 
 	void Update()
 	{
-        while (ExecuteOnMainThread.Count > 0)
+        while (ExecuteOnMainThread.TryDequeue(out Action action))
         {
-			ExecuteOnMainThread.Dequeue().Invoke();
+			action.Invoke();
 		}
 	}
 

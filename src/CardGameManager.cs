@@ -19,7 +19,7 @@ using UnityEngine.SceneManagement;
 
 public class CardGameManager : GameManager
 {
-    public static readonly Queue<Action> ExecuteOnMainThread = new Queue<Action>();
+    public static readonly System.Collections.Concurrent.ConcurrentQueue<Action> ExecuteOnMainThread = new System.Collections.Concurrent.ConcurrentQueue<Action>();
 
     /// <summary>
     /// The local hand, keyed "card_face". Cards marked isSelected are the ones GetSubmitCards
@@ -44,9 +44,9 @@ public class CardGameManager : GameManager
 
     private void FixedUpdate()
     {
-        while (ExecuteOnMainThread.Count > 0)
+        while (ExecuteOnMainThread.TryDequeue(out Action action))
         {
-            ExecuteOnMainThread.Dequeue().Invoke();
+            action.Invoke();
         }
     }
 

@@ -22,7 +22,7 @@ public class CasinoGameManager : GameManager
     /// Static, so it is shared by every manager instance and survives scene loads. Only the
     /// user-info callback assigned in AddListener is routed through it.
     /// </summary>
-    public static readonly Queue<Action> ExecuteOnMainThread = new Queue<Action>();
+    public static readonly System.Collections.Concurrent.ConcurrentQueue<Action> ExecuteOnMainThread = new System.Collections.Concurrent.ConcurrentQueue<Action>();
 
     public override void Start()
     {
@@ -33,9 +33,9 @@ public class CasinoGameManager : GameManager
     {
         // Count is checked again after each action, so actions queued while draining also run in
         // the same pass. Draining happens at the fixed time step, not every rendered frame.
-        while (ExecuteOnMainThread.Count > 0)
+        while (ExecuteOnMainThread.TryDequeue(out Action action))
         {
-            ExecuteOnMainThread.Dequeue().Invoke();
+            action.Invoke();
         }
     }
 

@@ -25,7 +25,7 @@ public class MessageDialog : MonoBehaviour {
 	[SerializeField] private Text contentMessage;
 	[SerializeField] private PopupAnimator popupAnimator;
 
-	public static readonly Queue<Action> ExecuteOnMainThread = new Queue<Action>();
+	public static readonly System.Collections.Concurrent.ConcurrentQueue<Action> ExecuteOnMainThread = new System.Collections.Concurrent.ConcurrentQueue<Action>();
 
 	// Use this for initialization
 	void Awake () {
@@ -53,9 +53,9 @@ public class MessageDialog : MonoBehaviour {
 	}
 
 	void Update () {
-		while (ExecuteOnMainThread.Count > 0)
+		while (ExecuteOnMainThread.TryDequeue(out Action action))
 		{
-			ExecuteOnMainThread.Dequeue()();
+			action();
 		}
 	}
 

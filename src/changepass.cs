@@ -17,7 +17,7 @@ public class changepass : MonoBehaviour
 	/// <summary>
 	/// Static, so every instance shares this queue; Update empties it each frame.
 	/// </summary>
-	public static readonly Queue<Action> ExecuteOnMainThread = new Queue<Action>();
+	public static readonly System.Collections.Concurrent.ConcurrentQueue<Action> ExecuteOnMainThread = new System.Collections.Concurrent.ConcurrentQueue<Action>();
 
 	public Button btnClose;
 	public Button btnUpdate;
@@ -50,8 +50,8 @@ public class changepass : MonoBehaviour
 	}
 
 	void Update() {
-		while (ExecuteOnMainThread.Count > 0) {
-			ExecuteOnMainThread.Dequeue().Invoke();
+		while (ExecuteOnMainThread.TryDequeue(out Action action)) {
+			action.Invoke();
 		}
 	}
 

@@ -191,7 +191,7 @@ public class list_game : MonoBehaviour
 	[SerializeField] private Toggle soloToggle;
 	[SerializeField] private Toggle classicToggle;
 	#endregion
-    public static readonly Queue<Action> ExecuteOnMainThread = new Queue<Action>();
+    public static readonly System.Collections.Concurrent.ConcurrentQueue<Action> ExecuteOnMainThread = new System.Collections.Concurrent.ConcurrentQueue<Action>();
 	public static bool blockInviteToPlay;
     [SerializeField] Button btnGoldNew;
     [SerializeField] Button btnChipNew;
@@ -316,9 +316,9 @@ public class list_game : MonoBehaviour
 
 	void Update() {
 		// dispatch stuff on main thread
-        while (ExecuteOnMainThread.Count > 0)
+        while (ExecuteOnMainThread.TryDequeue(out Action action))
         {
-            ExecuteOnMainThread.Dequeue().Invoke();
+            action.Invoke();
         }
 	}
 

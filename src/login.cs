@@ -11,7 +11,7 @@ using System.Text;
 
 public class login : MonoBehaviour
 {
-	public static readonly Queue<Action> ExecuteOnMainThread = new Queue<Action>();
+	public static readonly System.Collections.Concurrent.ConcurrentQueue<Action> ExecuteOnMainThread = new System.Collections.Concurrent.ConcurrentQueue<Action>();
 
     public GameObject Canvas;
 
@@ -348,9 +348,9 @@ public class login : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        while (ExecuteOnMainThread.Count > 0)
+        while (ExecuteOnMainThread.TryDequeue(out Action action))
         {
-            ExecuteOnMainThread.Dequeue().Invoke();
+            action.Invoke();
         }
     }
 

@@ -13,7 +13,7 @@ public class melderia_feedback : MonoBehaviour
 	public ToggleGroup ToggleS;
 	public _PopupMessage PopUp;
 
-	public static readonly Queue<Action> ExecuteOnMainThread = new Queue<Action>();
+	public static readonly System.Collections.Concurrent.ConcurrentQueue<Action> ExecuteOnMainThread = new System.Collections.Concurrent.ConcurrentQueue<Action>();
 
 	void Awake()
 	{
@@ -32,9 +32,9 @@ public class melderia_feedback : MonoBehaviour
 	void Update()
 	{
 
-		while (ExecuteOnMainThread.Count > 0)
+		while (ExecuteOnMainThread.TryDequeue(out Action action))
 		{
-			ExecuteOnMainThread.Dequeue().Invoke();
+			action.Invoke();
 		}
 	}
 

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 
 public class melderia_sendMess : MonoBehaviour {
 
-	public static readonly Queue<Action> ExecuteOnMainThread = new Queue<Action>();
+	public static readonly System.Collections.Concurrent.ConcurrentQueue<Action> ExecuteOnMainThread = new System.Collections.Concurrent.ConcurrentQueue<Action>();
 	public _PopupMessage pm;
 	public GameObject popupSendMess;
 	public InputField title, content;
@@ -33,9 +33,9 @@ public class melderia_sendMess : MonoBehaviour {
 	void Update()
 	{
 
-		while (ExecuteOnMainThread.Count > 0)
+		while (ExecuteOnMainThread.TryDequeue(out Action action))
 		{
-			ExecuteOnMainThread.Dequeue().Invoke();
+			action.Invoke();
 		}
 
 	}

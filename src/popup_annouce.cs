@@ -14,7 +14,7 @@ public class popup_annouce : MonoBehaviour {
 	GameObject[] listAnnouce;
 	int currentType;
 	List<SystemMessage>[] cacheData;
-	public static readonly Queue<Action> ExecuteOnMainThread = new Queue<Action>();
+	public static readonly System.Collections.Concurrent.ConcurrentQueue<Action> ExecuteOnMainThread = new System.Collections.Concurrent.ConcurrentQueue<Action>();
 	private int[] listTypeId;
 	bool isLoadingData = false;
 
@@ -34,9 +34,9 @@ public class popup_annouce : MonoBehaviour {
 	}
 	
 	void Update () {
-		while (ExecuteOnMainThread.Count > 0)
+		while (ExecuteOnMainThread.TryDequeue(out Action action))
 		{
-			ExecuteOnMainThread.Dequeue()();
+			action();
 		}
 	}
 

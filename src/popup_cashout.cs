@@ -49,7 +49,7 @@ public class popup_cashout : MonoBehaviour {
 	private GameObject loadFake;
 	public bool showLoadFake = false;
 
-	public static readonly Queue<Action> ExecuteOnMainThread = new Queue<Action>();
+	public static readonly System.Collections.Concurrent.ConcurrentQueue<Action> ExecuteOnMainThread = new System.Collections.Concurrent.ConcurrentQueue<Action>();
 
 	private void Awake() {
 		addListener();
@@ -59,8 +59,8 @@ public class popup_cashout : MonoBehaviour {
 	}
 
 	private void Update() {
-		while (ExecuteOnMainThread.Count > 0) {
-			ExecuteOnMainThread.Dequeue().Invoke();
+		while (ExecuteOnMainThread.TryDequeue(out Action action)) {
+			action.Invoke();
 		}
 	}
 

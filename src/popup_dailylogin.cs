@@ -28,7 +28,7 @@ public class popup_dailylogin : MonoBehaviour {
     private string[] list_consecutive_1;
 
 
-    public static readonly Queue<Action> ExecuteOnMainThread = new Queue<Action>();
+    public static readonly System.Collections.Concurrent.ConcurrentQueue<Action> ExecuteOnMainThread = new System.Collections.Concurrent.ConcurrentQueue<Action>();
 
 
     private int consecutiveDays;
@@ -70,9 +70,9 @@ public class popup_dailylogin : MonoBehaviour {
     private void Update()
     {
         // dispatch stuff on main thread
-        while (ExecuteOnMainThread.Count > 0)
+        while (ExecuteOnMainThread.TryDequeue(out Action action))
         {
-            ExecuteOnMainThread.Dequeue().Invoke();
+            action.Invoke();
         }
     }
     private void addListener() {

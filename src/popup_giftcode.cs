@@ -29,11 +29,11 @@ public class popup_giftcode : MonoBehaviour
 
     private void Update ()
     {
-        while (ExecuteOnMainThread.Count > 0) {
-            ExecuteOnMainThread.Dequeue().Invoke ();
+        while (ExecuteOnMainThread.TryDequeue(out System.Action action)) {
+            action.Invoke ();
         }
     }
-    public static readonly Queue<System.Action> ExecuteOnMainThread = new Queue<System.Action> ();
+    public static readonly System.Collections.Concurrent.ConcurrentQueue<System.Action> ExecuteOnMainThread = new System.Collections.Concurrent.ConcurrentQueue<System.Action> ();
 
 	public void OnClose ()
 	{

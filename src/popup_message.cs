@@ -46,12 +46,12 @@ public class popup_message : MonoBehaviour
 
     private void Update ()
     {
-        while (ExecuteOnMainThread.Count > 0) {
-            ExecuteOnMainThread.Dequeue ().Invoke ();
+        while (ExecuteOnMainThread.TryDequeue(out Action action)) {
+            action.Invoke ();
         }
     }
 
-    public static readonly Queue<System.Action> ExecuteOnMainThread = new Queue<System.Action> ();
+    public static readonly System.Collections.Concurrent.ConcurrentQueue<System.Action> ExecuteOnMainThread = new System.Collections.Concurrent.ConcurrentQueue<System.Action> ();
     private void addListener ()
     {
         TemplateWarpClient._wc.onGetMessagesDone = (int status, RootMessage data) => {

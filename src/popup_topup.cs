@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 
 public class popup_topup : MonoBehaviour {
 
-	public static readonly Queue<Action> ExecuteOnMainThread = new Queue<Action>();
+	public static readonly System.Collections.Concurrent.ConcurrentQueue<Action> ExecuteOnMainThread = new System.Collections.Concurrent.ConcurrentQueue<Action>();
 	private string[] listCardImage = new string[]{"viettel", "mobi", "vina", "vcoin", "zing", "vcard"};
 	private string[] listCardName = new string[]{"Thẻ Viettel", "Thẻ Mobiphone", "Thẻ Vinaphone", "Thẻ Vcoin", "Thẻ Zing", "Thẻ Vcard"};
 	private string[] listTelco = new string[]{"VT", "MOBI", "VINA", "VTC", "ZING", "VCARD"};
@@ -100,8 +100,8 @@ public class popup_topup : MonoBehaviour {
 	}
 
 	void Update(){
-		while (ExecuteOnMainThread.Count > 0) {
-			ExecuteOnMainThread.Dequeue()();
+		while (ExecuteOnMainThread.TryDequeue(out Action action)) {
+			action();
 		}
 		if (Input.anyKey) {
 			if (tfValueExchange.text.Trim ().Length > 0 && exchangeLoadDone == true) {

@@ -34,7 +34,7 @@ public class popup_userInfo : MonoBehaviour
 	[SerializeField]
 	private Sprite					chip;
 	
-	public static readonly Queue<Action> ExecuteOnMainThread = new Queue<Action>();
+	public static readonly System.Collections.Concurrent.ConcurrentQueue<Action> ExecuteOnMainThread = new System.Collections.Concurrent.ConcurrentQueue<Action>();
 	
 	void Awake()
 	{
@@ -53,8 +53,8 @@ public class popup_userInfo : MonoBehaviour
 
 	void Update()
 	{
-		while (ExecuteOnMainThread.Count > 0) {
-			ExecuteOnMainThread.Dequeue().Invoke();
+		while (ExecuteOnMainThread.TryDequeue(out Action action)) {
+			action.Invoke();
 		}
 	}
 

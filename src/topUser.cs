@@ -28,7 +28,7 @@ public class topUser : MonoBehaviour
     private RootTopUser[] listTopUser;
     private int[] listGameId;
     private string[] listTitle;
-    public static readonly Queue<Action> ExecuteOnMainThread = new Queue<Action>();
+    public static readonly System.Collections.Concurrent.ConcurrentQueue<Action> ExecuteOnMainThread = new System.Collections.Concurrent.ConcurrentQueue<Action>();
 
     private bool[] loadedData;
     private Image[] starCell;
@@ -55,9 +55,9 @@ public class topUser : MonoBehaviour
 
     void Update()
     {
-        while (ExecuteOnMainThread.Count > 0)
+        while (ExecuteOnMainThread.TryDequeue(out Action action))
         {
-            ExecuteOnMainThread.Dequeue().Invoke();
+            action.Invoke();
         }
     }
 

@@ -15,7 +15,7 @@ using DG.Tweening;
 
 public class update : MonoBehaviour
 {
-	public static readonly Queue<Action> ExecuteOnMainThread = new Queue<Action>();
+	public static readonly System.Collections.Concurrent.ConcurrentQueue<Action> ExecuteOnMainThread = new System.Collections.Concurrent.ConcurrentQueue<Action>();
 
 	public Button btnClose;
 	public Button btnUpdate;
@@ -51,8 +51,8 @@ public class update : MonoBehaviour
 	}
 
 	void Update() {
-		while (ExecuteOnMainThread.Count > 0) {
-			ExecuteOnMainThread.Dequeue().Invoke();
+		while (ExecuteOnMainThread.TryDequeue(out Action action)) {
+			action.Invoke();
 		}
 	}
 

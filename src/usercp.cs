@@ -20,7 +20,7 @@ public class usercp : MonoBehaviour
 	/// <summary>
 	/// Static queue that Update drains; the network handlers only add work to it.
 	/// </summary>
-	public static readonly Queue<Action> ExecuteOnMainThread = new Queue<Action>();
+	public static readonly System.Collections.Concurrent.ConcurrentQueue<Action> ExecuteOnMainThread = new System.Collections.Concurrent.ConcurrentQueue<Action>();
 
 	//Display
 	public GameObject Canvas;
@@ -98,8 +98,8 @@ public class usercp : MonoBehaviour
     }
 
 	void Update() {
-		while (ExecuteOnMainThread.Count > 0) {
-			ExecuteOnMainThread.Dequeue().Invoke();
+		while (ExecuteOnMainThread.TryDequeue(out Action action)) {
+			action.Invoke();
 		}
 	}
 
