@@ -187,19 +187,19 @@ public class login : MonoBehaviour
                         textRegMobile.gameObject.SetActive(false);
                     }
 
-                    if (supported_versions && under_review_versions)
+                    if (supported_versions && is_require_upgrade)
                     {
                         Global._G.forceDownload = true;
 
-                        int under_review_versions_length = 0;
-                        while (under_review_versions[under_review_versions_length] != null)
+                        int is_require_upgrade_length = 0;
+                        while (is_require_upgrade[is_require_upgrade_length] != null)
                         {
-                            ++under_review_versions_length;
+                            ++is_require_upgrade_length;
                         }
-                        for(int z = 0; z < under_review_versions_length; z++)
+                        for(int z = 0; z < is_require_upgrade_length; z++)
                         {
-                            int clientVersion = int.Parse(Global._G.clientVersion.Replace(".", ""));
-                            int requireUpdateVersion = int.Parse(is_require_upgrade[z].ToString().Trim(charArray).Replace(".", ""));
+                            Version clientVersion = new Version(Global._G.clientVersion);
+                            Version requireUpdateVersion = new Version(is_require_upgrade[z].ToString().Trim(charArray));
                             if(clientVersion >= requireUpdateVersion)
                             {
                                 Global._G.forceDownload = false;

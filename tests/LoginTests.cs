@@ -1,6 +1,7 @@
 // The login scene (Main_2, login.cs): each job run from the start as a player runs it, against the server
 // stand-in in this process.
 using System;
+using System.IO;
 using System.Linq;
 using Host;
 using UnityEngine;
@@ -48,6 +49,16 @@ public class LoginTests
             g.WaitFor("CẬP NHẬT");
             var opened = g.Run("click " + Popup + "Btn_2") + g.Run("wait 1");
             Assert.Contains("OpenURL https://download.game.example/", opened);
+            // 1.1 is past the required 1.0.8, with a config listing more versions under review than required ones
+            Application.version = "1.1";
+            using var g2 = new TestGame();
+            g2.Server.Stop();
+            var file = Path.Combine(g2.DataDir, "data.json");
+            File.WriteAllText(file, File.ReadAllText(g2.Server.DataFile).Replace("[ \"1.0.9\" ], \"under_review_versions\": [ \"1.0\" ]", "[ \"1.0.9\", \"2.0\" ], \"under_review_versions\": [ \"1.0.8\" ]"));
+            var server = GameServer.Server.Start(g2.Server.TcpPort, g2.Server.HttpPort, file);
+            Player.Quit();
+            try { Assert.DoesNotContain("CẬP NHẬT", g2.Start().WaitFor("version \"" + Global._G.gameName + "1.1\"")); }
+            finally { server.Stop(); }
         }
         finally { Application.version = "1.0"; }
     }
