@@ -137,8 +137,8 @@ public class update : MonoBehaviour
 			_request.name = textAccount.text;
 			_request.email = "player@mail.example";
 			_request.address = "Unknown";
-			_request.mobile = int.Parse(textMobile.text);
-			_request.passport = int.Parse(textPassport.text);
+			_request.mobile = textMobile.text;
+			_request.passport = textPassport.text;
 			Toggle[] toggles = gender.GetComponentsInChildren<Toggle>();
 			// Mirrors displayInfo: the first toggle sends gender 1 and anything else sends 2, so a
 			// stored gender other than 1 comes back as 2.

@@ -55,13 +55,13 @@ public class ProfileTests
         g.Click(Info + "/popupUserinfo/btnUpdate");
         g.WaitFor("textMobile [input \"0912345678\"]");
         g.Type(Info + "/updateGroup/textAccount", "Lan Moi");
-        g.Type(Info + "/updateGroup/textPassport", "123456789");
+        g.Type(Info + "/updateGroup/textPassport", "B1234567");
         g.Run("toggle " + Info + "/updateGroup/gender/male on");
         g.Click(Info + "/updateGroup/btnUpdate");
         g.WaitFor("Thay đổi thông tin cá nhân thành công");
         Assert.Contains("displayName \"Lan Moi\"", TestGame.Part(g.WaitFor("displayName \"Lan Moi\""), "popupUserinfo"));
         var u = g.User(Lan);
-        Assert.Equal(("Lan Moi", "123456789", 1), (u.DisplayName, u.Passport, u.Gender));
+        Assert.Equal(("Lan Moi", "B1234567", 1, "0912345678"), (u.DisplayName, u.Passport, u.Gender, u.Mobile));
     }
 
     [Fact]
