@@ -281,7 +281,7 @@ public class login : MonoBehaviour
 
         Log.Show(PlayerPrefs.GetString("username", ""));
         textLoginUsername.text = PlayerPrefs.GetString("username", textLoginUsername.text);
-        textLoginPassword.text = PlayerPrefs.GetString("password", textLoginPassword.text);
+        textLoginPassword.text = UnprotectPassword(PlayerPrefs.GetString("password", textLoginPassword.text));
 
 
         UIHelper.Init(Canvas);
@@ -326,7 +326,7 @@ public class login : MonoBehaviour
                     loginRequest loginRequest = new loginRequest();
 
                     loginRequest.username = PlayerPrefs.GetString("username");
-                    loginRequest.password = PlayerPrefs.GetString("password");
+                    loginRequest.password = UnprotectPassword(PlayerPrefs.GetString("password"));
 
                     TemplateWarpRequestBuilder.login(loginRequest, 1);
                 }
@@ -445,7 +445,7 @@ public class login : MonoBehaviour
                 if (loginType == 1)
                 {
                     PlayerPrefs.SetString("username", textLoginUsername.text);
-                    PlayerPrefs.SetString("password", textLoginPassword.text);
+                    PlayerPrefs.SetString("password", ProtectPassword(textLoginPassword.text));
                     PlayerPrefs.DeleteKey("userFBId");
                     PlayerPrefs.DeleteKey("fbAccessToken");
                 }
@@ -978,7 +978,7 @@ public class login : MonoBehaviour
 
                     if (lt == 1)
                     {
-                        PlayerPrefs.SetString("password", temp[1]);
+                        PlayerPrefs.SetString("password", ProtectPassword(temp[1]));
                     }
                     else if (lt == 2)
                     {
@@ -992,6 +992,36 @@ public class login : MonoBehaviour
                     LoginFacebook();
                 }
             }
+        }
+    }
+
+    // The saved password is kept AES-encrypted under a key drawn from this device's id, never as plain text.
+    static string ProtectPassword(string password)
+    {
+        using (Aes aes = Aes.Create())
+        {
+            aes.Key = SHA256.Create().ComputeHash(Encoding.UTF8.GetBytes(SystemInfo.deviceUniqueIdentifier));
+            byte[] plain = Encoding.UTF8.GetBytes(password);
+            return Convert.ToBase64String(aes.IV) + Convert.ToBase64String(aes.CreateEncryptor().TransformFinalBlock(plain, 0, plain.Length));
+        }
+    }
+
+    // A password an earlier version saved as plain text does not decrypt and is read as it is.
+    static string UnprotectPassword(string saved)
+    {
+        try
+        {
+            using (Aes aes = Aes.Create())
+            {
+                aes.Key = SHA256.Create().ComputeHash(Encoding.UTF8.GetBytes(SystemInfo.deviceUniqueIdentifier));
+                aes.IV = Convert.FromBase64String(saved.Substring(0, 24));
+                byte[] cipher = Convert.FromBase64String(saved.Substring(24));
+                return Encoding.UTF8.GetString(aes.CreateDecryptor().TransformFinalBlock(cipher, 0, cipher.Length));
+            }
+        }
+        catch (Exception)
+        {
+            return saved;
         }
     }
 }

@@ -132,6 +132,7 @@ public class LoginTests
         using var g = new TestGame().Start();
         g.LogIn("hung88", "hung88");
         g.WaitFor("displayName \"Hùng Cao Thủ\"");
+        Assert.DoesNotContain("hung88", PlayerPrefs.GetString("password")); // not kept as plain text
         Player.Quit();
         g.Start();
         g.WaitFor("Đang tự động đăng nhập");
