@@ -827,6 +827,8 @@ public class login : MonoBehaviour
 
                 
                 TemplateWarpRequestBuilder.login(loginRequest, 2);
+                loginType = 2;
+                return;
             }
         }
         else if (result.Cancelled)
