@@ -187,19 +187,19 @@ public class login : MonoBehaviour
                         textRegMobile.gameObject.SetActive(false);
                     }
 
-                    if (supported_versions && under_review_versions)
+                    if (supported_versions && is_require_upgrade)
                     {
                         Global._G.forceDownload = true;
 
-                        int under_review_versions_length = 0;
-                        while (under_review_versions[under_review_versions_length] != null)
+                        int is_require_upgrade_length = 0;
+                        while (is_require_upgrade[is_require_upgrade_length] != null)
                         {
-                            ++under_review_versions_length;
+                            ++is_require_upgrade_length;
                         }
-                        for(int z = 0; z < under_review_versions_length; z++)
+                        for(int z = 0; z < is_require_upgrade_length; z++)
                         {
-                            int clientVersion = int.Parse(Global._G.clientVersion.Replace(".", ""));
-                            int requireUpdateVersion = int.Parse(is_require_upgrade[z].ToString().Trim(charArray).Replace(".", ""));
+                            Version clientVersion = new Version(Global._G.clientVersion);
+                            Version requireUpdateVersion = new Version(is_require_upgrade[z].ToString().Trim(charArray));
                             if(clientVersion >= requireUpdateVersion)
                             {
                                 Global._G.forceDownload = false;
@@ -281,7 +281,7 @@ public class login : MonoBehaviour
 
         Log.Show(PlayerPrefs.GetString("username", ""));
         textLoginUsername.text = PlayerPrefs.GetString("username", textLoginUsername.text);
-        textLoginPassword.text = PlayerPrefs.GetString("password", textLoginPassword.text);
+        textLoginPassword.text = UnprotectPassword(PlayerPrefs.GetString("password", textLoginPassword.text));
 
 
         UIHelper.Init(Canvas);
@@ -326,7 +326,7 @@ public class login : MonoBehaviour
                     loginRequest loginRequest = new loginRequest();
 
                     loginRequest.username = PlayerPrefs.GetString("username");
-                    loginRequest.password = PlayerPrefs.GetString("password");
+                    loginRequest.password = UnprotectPassword(PlayerPrefs.GetString("password"));
 
                     TemplateWarpRequestBuilder.login(loginRequest, 1);
                 }
@@ -445,7 +445,7 @@ public class login : MonoBehaviour
                 if (loginType == 1)
                 {
                     PlayerPrefs.SetString("username", textLoginUsername.text);
-                    PlayerPrefs.SetString("password", textLoginPassword.text);
+                    PlayerPrefs.SetString("password", ProtectPassword(textLoginPassword.text));
                     PlayerPrefs.DeleteKey("userFBId");
                     PlayerPrefs.DeleteKey("fbAccessToken");
                 }
@@ -827,6 +827,8 @@ public class login : MonoBehaviour
 
                 
                 TemplateWarpRequestBuilder.login(loginRequest, 2);
+                loginType = 2;
+                return;
             }
         }
         else if (result.Cancelled)
@@ -978,7 +980,7 @@ public class login : MonoBehaviour
 
                     if (lt == 1)
                     {
-                        PlayerPrefs.SetString("password", temp[1]);
+                        PlayerPrefs.SetString("password", ProtectPassword(temp[1]));
                     }
                     else if (lt == 2)
                     {
@@ -992,6 +994,36 @@ public class login : MonoBehaviour
                     LoginFacebook();
                 }
             }
+        }
+    }
+
+    // The saved password is kept AES-encrypted under a key drawn from this device's id, never as plain text.
+    static string ProtectPassword(string password)
+    {
+        using (Aes aes = Aes.Create())
+        {
+            aes.Key = SHA256.Create().ComputeHash(Encoding.UTF8.GetBytes(SystemInfo.deviceUniqueIdentifier));
+            byte[] plain = Encoding.UTF8.GetBytes(password);
+            return Convert.ToBase64String(aes.IV) + Convert.ToBase64String(aes.CreateEncryptor().TransformFinalBlock(plain, 0, plain.Length));
+        }
+    }
+
+    // A password an earlier version saved as plain text does not decrypt and is read as it is.
+    static string UnprotectPassword(string saved)
+    {
+        try
+        {
+            using (Aes aes = Aes.Create())
+            {
+                aes.Key = SHA256.Create().ComputeHash(Encoding.UTF8.GetBytes(SystemInfo.deviceUniqueIdentifier));
+                aes.IV = Convert.FromBase64String(saved.Substring(0, 24));
+                byte[] cipher = Convert.FromBase64String(saved.Substring(24));
+                return Encoding.UTF8.GetString(aes.CreateDecryptor().TransformFinalBlock(cipher, 0, cipher.Length));
+            }
+        }
+        catch (Exception)
+        {
+            return saved;
         }
     }
 }
