@@ -254,6 +254,7 @@ public class popup_topup : MonoBehaviour {
 			transferUserId = int.Parse(tfID.text);
 		} else {
 			labelDisplayName.text = "Tài khoản không tồn tại";
+			transferUserId = 0;
 		}
 	}
 

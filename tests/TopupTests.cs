@@ -134,6 +134,12 @@ public class TopupTests
         g.WaitFor(textContent.TRANSFER_OVER_MAX_VALUE);
         Assert.Equal(50000, g.User(100002).Gold);
         Assert.Equal(30000000, g.User(100005).Gold);
+        // A later look-up that fails leaves no receiver: the former one is not offered.
+        g.Type(Topup + "/tabTransfer/tfID", "999999");
+        g.WaitFor("Tài khoản không tồn tại");
+        g.Click(Topup + "/tabTransfer/btnTransfer");
+        g.Run("wait 1");
+        Assert.DoesNotContain("cho tài khoản có ID là 100005", g.Show());
     }
 
     [Fact]
