@@ -40,7 +40,7 @@ public class popup_topup : MonoBehaviour {
 	private InputField currentSelect;
 	private List<InputField> listInput;
 	private int exchangeGold;
-	private int exchangeChip;
+	private long exchangeChip;
 	private int inputGold;
 	private int transferGold;
 
@@ -109,7 +109,7 @@ public class popup_topup : MonoBehaviour {
 					tfValueExchange.text = Global._G.user.gold.ToString();
 				}
 				exchangeGold = int.Parse (tfValueExchange.text);
-				exchangeChip = Convert.ToInt32 (exchangeGold * rateGoldChip);
+				exchangeChip = Convert.ToInt64 (exchangeGold * rateGoldChip);
 				labelChip.text = Ultility.CoinToStringNoMark (exchangeChip);
 			} else {
 				labelChip.text = string.Empty;
