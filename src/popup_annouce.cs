@@ -57,10 +57,10 @@ public class popup_annouce : MonoBehaviour {
 			listAnnouce = null;
 		}
 
+		isLoadingData = false;
 		if(resultCode == ResultCode.Result.Ok){
 			List<SystemMessage> systemMess = _data.messages;
 			cacheData[currentType] = systemMess;
-			isLoadingData = false;
 			if(systemMess.Count >= 1){
 				RectTransform rt = (RectTransform)contentAnnouce.GetComponent(typeof(RectTransform));
 				rt.sizeDelta = new Vector2(rt.sizeDelta.x, rt.sizeDelta.y * systemMess.Count);
@@ -90,24 +90,9 @@ public class popup_annouce : MonoBehaviour {
 
 	public void tabHandle(int index){
 		
-		for(int i = 0; i < 3; i++) {
-			if(i == index) {
-				if (cacheData [index] != null ) {
-					currentType = index;
-					onGetSystemMessageDone (ResultCode.Result.Ok, new RootSystemMessage () {
-						messages = cacheData [index]
-					});
-				} else {
-					configRequest _params = new configRequest ();
-					_params.type = listTypeId[index];
-					TemplateWarpRequestBuilder.getSystemMessage(_params);
-				}
-
-			}
-		}
-
 		if (!isLoadingData) {
 			if (cacheData[index] != null) {
+				currentType = index;
 				onGetSystemMessageDone (ResultCode.Result.Ok, new RootSystemMessage () {
 					messages = cacheData [index]
 				});

@@ -228,16 +228,27 @@ public class ProfileTests
     {
         using var g = new TestGame();
         g.Server.Data.system_messages.Add(new SystemMessageDef { id = 99, type = 1, title = "Sự kiện Tết", content = "", contentDisplayType = 1, contentData = "https://event.example/tet", createdDate = "2024-02-01" });
+        bool failNext = false;
+        var systemMessages = g.Server.Handlers[Req.SystemMessage];
+        g.Server.Handlers[Req.SystemMessage] = (c, r) => { if (failNext) { failNext = false; g.Server.Reply(c, Req.SystemMessage, RC.BAD_REQUEST, null); } else systemMessages(c, r); };
         g.Start();
         Enter(g, "lan123", "lan123");
         g.Click("Canvas/botGroup/btnAnnouce");
         var a = "Canvas/popup_annouce(Clone)/";
         g.WaitFor("title \"Khuyến mãi nạp thẻ\"");
         g.Run("toggle " + a + "tabGroup/tabs_2 on");
+        g.Run("toggle " + a + "tabGroup/tabs_1 on"); // tab 2 still loading: refused
         g.WaitFor("title \"Luật chơi Xóc Đĩa\"");
         g.Click(a + "contentAnnouce/cellButton(Clone)/open");
         g.WaitFor("Nhà cái xóc 4 quân vị và mở bát.");
         g.Click("UIHelper/currentCanvas/PopupMessage(Clone)/Btn_1");
+        // Tab 1 fails once: the tabs still switch, the cached tab 2 comes back as it was.
+        g.Run("toggle " + a + "tabGroup/tabs_2 on");
+        lock (g.Server.Gate) failNext = true;
+        g.Run("toggle " + a + "tabGroup/tabs_1 on");
+        Assert.True(Player.WaitFor(() => !g.Show().Contains("Xóc Đĩa"), 10));
+        g.Run("toggle " + a + "tabGroup/tabs_2 on");
+        g.WaitFor("title \"Luật chơi Xóc Đĩa\"");
         g.Run("toggle " + a + "tabGroup/tabs_1 on");
         var list = TestGame.Part(g.WaitFor("title \"Sự kiện Tết\""), "contentAnnouce");
         Assert.Contains("title \"Chào mừng bạn\"", list);
