@@ -67,7 +67,6 @@ public class popup_friend : MonoBehaviour
 			lstFriend = data.friends;
 		}
 		if (cells != null && cells.Length > 0) {
-			lstFriend = data.friends;
 			RectTransform t = scrollViewFriend.GetComponent (typeof(RectTransform)) as RectTransform;
 			t.sizeDelta = new Vector2 (492, 128);
 			foreach (Transform child in scrollViewFriend.transform) {
@@ -76,6 +75,7 @@ public class popup_friend : MonoBehaviour
 			cells = null;
 		}
 		if (lstFriend == null || lstFriend.Count < 1) {
+			infoGroup.SetActive (false);
 			alert.text = "Chưa có bạn bè";
 		} else {
 			infoGroup.SetActive (true);

@@ -135,6 +135,9 @@ public class ProfileTests
     {
         using var g = new TestGame();
         lock (g.Server.Gate) { g.User(Lan).Friends.Add(Minh); g.User(Minh).Friends.Add(Lan); }
+        bool failNext = false;
+        var friends = g.Server.Handlers[Req.GetFriends];
+        g.Server.Handlers[Req.GetFriends] = (c, r) => { if (failNext) { failNext = false; g.Server.Reply(c, Req.GetFriends, RC.BAD_REQUEST, null); } else friends(c, r); };
         g.Start();
         using var minh = g.ConnectOtherPlayer(Minh, "daily_minh", "minh1234");
         Enter(g, "lan123", "lan123");
@@ -168,6 +171,15 @@ public class ProfileTests
         g.WaitFor("Đã xóa bạn thành công");
         Assert.True(Player.WaitFor(() => !g.Show().Contains("friendCell(Clone)[1]"), 10));
         Assert.DoesNotContain(Hung, g.User(Lan).Friends);
+        // The last friend deleted and the refresh failing: no list, no details or buttons of a former friend.
+        lock (g.Server.Gate) failNext = true;
+        lock (Player.Errors) Player.Errors.Clear();
+        g.Click(f + "infoGroup/btnDeleteFriend");
+        g.WaitFor("Xác nhận muốn xóa Đại lý Minh");
+        g.Click("UIHelper/currentCanvas/PopupMessage(Clone)/Btn_2");
+        g.WaitFor("Chưa có bạn bè");
+        Assert.DoesNotContain("btnDeleteFriend", g.Show());
+        lock (Player.Errors) Assert.Empty(Player.Errors);
     }
 
     [Fact]
