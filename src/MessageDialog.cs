@@ -74,6 +74,7 @@ public class MessageDialog : MonoBehaviour {
 	}
 	
 	void onGetMessagesDone(int resultCode, RootMessage rootMessages){
+		if (resultCode != ResultCode.Result.Ok) return;
 		allMessages = rootMessages.messages;
 		btnDeleteAll.gameObject.SetActive (allMessages.Count < 1 ? false : true);
 		alrert.text = allMessages.Count >= 1 ? string.Empty : "Chưa có tin nhắn nào!";
@@ -95,7 +96,7 @@ public class MessageDialog : MonoBehaviour {
 			}
 			
 			RectTransform rContent = (RectTransform)content.GetComponent(typeof(RectTransform));
-			rContent.sizeDelta = new Vector2(rContent.sizeDelta.x, rContent.sizeDelta.y * allMessages.Count);
+			rContent.sizeDelta = new Vector2(rContent.sizeDelta.x, rContent.sizeDelta.y * Mathf.Max(1, allMessages.Count));
 			listMess = new GameObject[allMessages.Count];
 			for(int i = 0; i < allMessages.Count; i++){
 				if(allMessages[i].type != Message.MessageType.REWARD){
@@ -159,8 +160,8 @@ public class MessageDialog : MonoBehaviour {
 	}
 	
 	void onReadMessageDone(int resultCode, RootMessage rootMessage){
-		Message _messageRead = rootMessage.message;
 		if(resultCode == ResultCode.Result.Ok){
+			Message _messageRead = rootMessage.message;
 			detailMessDialog.SetActive(true);
 			titleMessage.text = "Tiêu đề: " + _messageRead.title;
 			contentMessage.text = "Nội dung: " + _messageRead.content;

@@ -193,6 +193,9 @@ public class ProfileTests
             g.Server.AddMessage(lan, new Msg { Type = Msg.REWARD, Title = "Quà sự kiện", Content = "Chip", Value = 5000 });
             g.Server.AddMessage(lan, new Msg { Type = Msg.USER, SenderId = Hung, SenderName = "Hùng Cao Thủ", Title = "Chào", Content = "Làm ván không?" });
         }
+        bool failNext = false;
+        var messages = g.Server.Handlers[Req.GetMessages];
+        g.Server.Handlers[Req.GetMessages] = (c, r) => { if (failNext) { failNext = false; g.Server.Reply(c, Req.GetMessages, RC.BAD_REQUEST, null); } else messages(c, r); };
         g.Start();
         Enter(g, "lan123", "lan123");
         var badge = "Canvas/botGroup/btnMessage/messageCount";
@@ -233,6 +236,16 @@ public class ProfileTests
         g.Click("UIHelper/currentCanvas/PopupMessage(Clone)/Btn_2");
         g.WaitFor("Chưa có tin nhắn nào!");
         Assert.Empty(g.User(Lan).Messages);
+        // A new message after the empty list shows, a failed fetch in between changing nothing.
+        lock (g.Server.Gate) { g.Server.AddMessage(g.User(Lan), new Msg { Type = Msg.USER, SenderId = Hung, SenderName = "Hùng Cao Thủ", Title = "Lại", Content = "Chơi?" }); failNext = true; }
+        lock (Player.Errors) Player.Errors.Clear();
+        g.Click(d + "btnReceiveAll");
+        g.WaitFor("Nhận thưởng thất bại");
+        g.Click("UIHelper/currentCanvas/PopupMessage(Clone)/Btn_1");
+        g.Click(d + "btnReceiveAll");
+        g.WaitFor("Người gửi : Hùng Cao Thủ - (Lại)");
+        Assert.True(((UnityEngine.RectTransform)Player.Find(d + "content", false).transform).sizeDelta.y > 0, "messages seen");
+        lock (Player.Errors) Assert.Empty(Player.Errors);
     }
 
     [Fact]
