@@ -89,6 +89,7 @@ public class popup_message : MonoBehaviour
 
     private void onGetMessagesDone (int resultCode, RootMessage rootMessages)
     {
+        if (resultCode != 0) return;
         allMessages = rootMessages.messages;
         btnDeleteAll.gameObject.SetActive (allMessages.Count >= 1 ? true : false);
 		alrert.text = allMessages.Count >= 1 ? "" : "Chưa có tin nhắn";
@@ -112,7 +113,7 @@ public class popup_message : MonoBehaviour
                 listMess = null;
             }          
             RectTransform rect = content.GetComponent (typeof(RectTransform)) as RectTransform;
-            rect.sizeDelta = new Vector2 (rect.sizeDelta.x, rect.sizeDelta.y * allMessages.Count);
+            rect.sizeDelta = new Vector2 (rect.sizeDelta.x, rect.sizeDelta.y * Mathf.Max (1, allMessages.Count));
             listMess = new GameObject[allMessages.Count];
             for (int i = 0; i < allMessages.Count; i++) {
                 listMess [i] = Instantiate (cellMess);
@@ -177,8 +178,8 @@ public class popup_message : MonoBehaviour
 
     private void onReadMessageDone (int resultCode, RootMessage rootMessage)
     {
-        Message message = rootMessage.message;
         if (resultCode == 0) {
+            Message message = rootMessage.message;
             string mess = "Tiêu đề: " + message.title + "\n";
             mess += "Nội dung: " + message.content;
             contentReadmess.text = mess;
