@@ -206,6 +206,10 @@ public class popup_cashout : MonoBehaviour {
 			foreach (Transform item in contentCard.transform) {
 				UnityEngine.Object.Destroy(item.gameObject);
 			}
+			if (listCard != null && listCard.Length > 0) {
+				RectTransform rectTransform1 = contentCard.GetComponent(typeof(RectTransform)) as RectTransform;
+				rectTransform1.sizeDelta = new Vector2(rectTransform1.sizeDelta.x / (float)listCard.Length, rectTransform1.sizeDelta.y);
+			}
 			listCard = null;
 			listCard = new Button[lCard.Count];
 
