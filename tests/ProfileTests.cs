@@ -135,6 +135,9 @@ public class ProfileTests
     {
         using var g = new TestGame();
         lock (g.Server.Gate) { g.User(Lan).Friends.Add(Minh); g.User(Minh).Friends.Add(Lan); }
+        bool failNext = false;
+        var friends = g.Server.Handlers[Req.GetFriends];
+        g.Server.Handlers[Req.GetFriends] = (c, r) => { if (failNext) { failNext = false; g.Server.Reply(c, Req.GetFriends, RC.BAD_REQUEST, null); } else friends(c, r); };
         g.Start();
         using var minh = g.ConnectOtherPlayer(Minh, "daily_minh", "minh1234");
         Enter(g, "lan123", "lan123");
@@ -168,6 +171,15 @@ public class ProfileTests
         g.WaitFor("Đã xóa bạn thành công");
         Assert.True(Player.WaitFor(() => !g.Show().Contains("friendCell(Clone)[1]"), 10));
         Assert.DoesNotContain(Hung, g.User(Lan).Friends);
+        // The last friend deleted and the refresh failing: no list, no details or buttons of a former friend.
+        lock (g.Server.Gate) failNext = true;
+        lock (Player.Errors) Player.Errors.Clear();
+        g.Click(f + "infoGroup/btnDeleteFriend");
+        g.WaitFor("Xác nhận muốn xóa Đại lý Minh");
+        g.Click("UIHelper/currentCanvas/PopupMessage(Clone)/Btn_2");
+        g.WaitFor("Chưa có bạn bè");
+        Assert.DoesNotContain("btnDeleteFriend", g.Show());
+        lock (Player.Errors) Assert.Empty(Player.Errors);
     }
 
     [Fact]
@@ -181,6 +193,9 @@ public class ProfileTests
             g.Server.AddMessage(lan, new Msg { Type = Msg.REWARD, Title = "Quà sự kiện", Content = "Chip", Value = 5000 });
             g.Server.AddMessage(lan, new Msg { Type = Msg.USER, SenderId = Hung, SenderName = "Hùng Cao Thủ", Title = "Chào", Content = "Làm ván không?" });
         }
+        bool failNext = false;
+        var messages = g.Server.Handlers[Req.GetMessages];
+        g.Server.Handlers[Req.GetMessages] = (c, r) => { if (failNext) { failNext = false; g.Server.Reply(c, Req.GetMessages, RC.BAD_REQUEST, null); } else messages(c, r); };
         g.Start();
         Enter(g, "lan123", "lan123");
         var badge = "Canvas/botGroup/btnMessage/messageCount";
@@ -221,6 +236,16 @@ public class ProfileTests
         g.Click("UIHelper/currentCanvas/PopupMessage(Clone)/Btn_2");
         g.WaitFor("Chưa có tin nhắn nào!");
         Assert.Empty(g.User(Lan).Messages);
+        // A new message after the empty list shows, a failed fetch in between changing nothing.
+        lock (g.Server.Gate) { g.Server.AddMessage(g.User(Lan), new Msg { Type = Msg.USER, SenderId = Hung, SenderName = "Hùng Cao Thủ", Title = "Lại", Content = "Chơi?" }); failNext = true; }
+        lock (Player.Errors) Player.Errors.Clear();
+        g.Click(d + "btnReceiveAll");
+        g.WaitFor("Nhận thưởng thất bại");
+        g.Click("UIHelper/currentCanvas/PopupMessage(Clone)/Btn_1");
+        g.Click(d + "btnReceiveAll");
+        g.WaitFor("Người gửi : Hùng Cao Thủ - (Lại)");
+        Assert.True(((UnityEngine.RectTransform)Player.Find(d + "content", false).transform).sizeDelta.y > 0, "messages seen");
+        lock (Player.Errors) Assert.Empty(Player.Errors);
     }
 
     [Fact]
@@ -228,16 +253,27 @@ public class ProfileTests
     {
         using var g = new TestGame();
         g.Server.Data.system_messages.Add(new SystemMessageDef { id = 99, type = 1, title = "Sự kiện Tết", content = "", contentDisplayType = 1, contentData = "https://event.example/tet", createdDate = "2024-02-01" });
+        bool failNext = false;
+        var systemMessages = g.Server.Handlers[Req.SystemMessage];
+        g.Server.Handlers[Req.SystemMessage] = (c, r) => { if (failNext) { failNext = false; g.Server.Reply(c, Req.SystemMessage, RC.BAD_REQUEST, null); } else systemMessages(c, r); };
         g.Start();
         Enter(g, "lan123", "lan123");
         g.Click("Canvas/botGroup/btnAnnouce");
         var a = "Canvas/popup_annouce(Clone)/";
         g.WaitFor("title \"Khuyến mãi nạp thẻ\"");
         g.Run("toggle " + a + "tabGroup/tabs_2 on");
+        g.Run("toggle " + a + "tabGroup/tabs_1 on"); // tab 2 still loading: refused
         g.WaitFor("title \"Luật chơi Xóc Đĩa\"");
         g.Click(a + "contentAnnouce/cellButton(Clone)/open");
         g.WaitFor("Nhà cái xóc 4 quân vị và mở bát.");
         g.Click("UIHelper/currentCanvas/PopupMessage(Clone)/Btn_1");
+        // Tab 1 fails once: the tabs still switch, the cached tab 2 comes back as it was.
+        g.Run("toggle " + a + "tabGroup/tabs_2 on");
+        lock (g.Server.Gate) failNext = true;
+        g.Run("toggle " + a + "tabGroup/tabs_1 on");
+        Assert.True(Player.WaitFor(() => !g.Show().Contains("Xóc Đĩa"), 10));
+        g.Run("toggle " + a + "tabGroup/tabs_2 on");
+        g.WaitFor("title \"Luật chơi Xóc Đĩa\"");
         g.Run("toggle " + a + "tabGroup/tabs_1 on");
         var list = TestGame.Part(g.WaitFor("title \"Sự kiện Tết\""), "contentAnnouce");
         Assert.Contains("title \"Chào mừng bạn\"", list);
