@@ -22,6 +22,7 @@ public class CardUINew : MonoBehaviour {
     /// Set from showLoading until hideLoading, so a timer firing after a timely hide does nothing.
     /// </summary>
     private bool check = false;
+    private Coroutine timer;
     // Use this for initialization
     private void Awake()
     {
@@ -31,9 +32,10 @@ public class CardUINew : MonoBehaviour {
     public void showLoading()
     {
         loadingFake.SetActive(true);
-        // Every call starts its own timer; hideLoading does not stop running timers, it only
-        // clears check.
-        StartCoroutine(timeCount());
+        // Each call stops an earlier call's timer and starts its own; hideLoading does not stop
+        // the running timer, it only clears check.
+        if (timer != null) StopCoroutine(timer);
+        timer = StartCoroutine(timeCount());
         check = true;
     }
 
@@ -226,6 +228,11 @@ public class CardUINew : MonoBehaviour {
                 for (int i = 0; i < tableChip.Count; i++)
                 {
                     tableChip[i].gameObject.transform.SetSiblingIndex(i);
+                    if (i % 2 == 1) tableChip[i].setColor(true);
+                    else
+                    {
+                        tableChip[i].setColor(false);
+                    }
                 }
             }
         }

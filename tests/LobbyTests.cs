@@ -150,6 +150,16 @@ public class LobbyTests
         Assert.True(Order(g.Show(), "txtBet \"2.000\"", "txtBet \"500\""));
         var row = Row(g.Show(), "500");
         Assert.Equal((4, 2), (Count(row, "<seat>"), Count(row, "<player>")));
+        // A list asked for 5 s after the last one, its answer slow: the older 15 s timer leaves its loading mark be.
+        g.Click(Tabs + "btnGoldNew");
+        g.Run("wait 5");
+        lock (g.Server.Gate)
+        {
+            g.Click(Tabs + "btnChipNew");
+            g.Run("wait 11");
+            Assert.NotNull(Host.Player.Find(Rooms + "loadingFake", false));
+            Assert.DoesNotContain("Kiểm tra đường truyền mạng", g.Show());
+        }
     }
 
     static string Row(string screen, string bet)
