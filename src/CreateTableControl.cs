@@ -68,8 +68,8 @@ public class CreateTableControl : MonoBehaviour
         numPlayerControl(1);
         instanceCell();
         btnCellTypeRoom(0);
-        // btnCellTypeRoom bumps count, so both counters are zeroed afterward and both dropdowns
-        // start closed.
+        // btnCellTypeRoom bumps countTypeTable, so both counters are zeroed afterward and both
+        // dropdowns start closed.
         count = 0;
         countTypeTable = 0;
     }
@@ -187,8 +187,8 @@ public class CreateTableControl : MonoBehaviour
         // the button label returns to its placeholder.
         bet = 0;
         txtButtonValue.text = "Mệnh giá";
-        count++;
-        valueGroup.SetActive(false);
+        countTypeTable++;
+        typeRoomGroup.SetActive(false);
     }
 
     public void btnCellValue(int value, GameObject btn)
@@ -210,8 +210,8 @@ public class CreateTableControl : MonoBehaviour
         {            
             txtButtonValue.text = Ultility.FormatNumber(bet) + " " + textContent.winName;
         }
-        countTypeTable++;
-        typeRoomGroup.SetActive(false);
+        count++;
+        valueGroup.SetActive(false);
     }
 
     public void createListValueTable()

@@ -185,6 +185,13 @@ public class LobbyTests
         g.Click(Create + "seats2");
         g.Click(Create + "btnChooseValue");
         g.Click(Parent(PathOf(g.Show(), "txt \"1.000 Win\"")));
+        // A stake or a table type picked closes its own list, so the other button opens its list.
+        Assert.Null(Host.Player.Find(Create + "valueGroup", false));
+        g.Click(Create + "btnChooseTypeRoom");
+        g.Click(Create + "typeRoomGroup/btnSelectType_0");
+        Assert.Null(Host.Player.Find(Create + "typeRoomGroup", false));
+        g.Click(Create + "btnChooseValue");
+        g.Click(Parent(PathOf(g.Show(), "txt \"1.000 Win\"")));
         g.Click(Create + "createListValueTable");
         var screen = g.WaitFor("betValueTxt \"1.000\"");
         Assert.Contains("nameTxt \"Lan Xinh\"", screen);
