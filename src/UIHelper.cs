@@ -132,7 +132,11 @@ public class UIHelper : MonoBehaviour
         }
 
         // The login scene resets the minigame; every other scene shows it.
-        if (SceneManager.GetActiveScene().name == Global._G.login)
+        if (instance.minigame == null)
+        {
+            UIHelper.Log("minigame is null");
+        }
+        else if (SceneManager.GetActiveScene().name == Global._G.login)
         {
             instance.minigame.Reset();
         }
@@ -142,7 +146,7 @@ public class UIHelper : MonoBehaviour
         }
         
         // phát triển dựa trên tỷ lệ chiều cao baseHeight pixels = 1 trong khi SlotObject Scale = 1 | trên chiều cao này là fill sprite theo size của popup còn cắt bỏ bên ngoài
-        pixelsPerUnit = instance.currentCanvas.GetComponent<RectTransform>().sizeDelta.y / 2 / Camera.main.orthographicSize;
+        pixelsPerUnit = canvas.GetComponent<RectTransform>().sizeDelta.y / 2 / Camera.main.orthographicSize;
     }
 
     /// <summary>
@@ -162,7 +166,7 @@ public class UIHelper : MonoBehaviour
             return null;
         }
 
-        if (!instance.prefabsDic.ContainsKey("PopupMessage"))
+        if (instance.prefabsDic == null || !instance.prefabsDic.ContainsKey("PopupMessage"))
         {
             return null;
         }
