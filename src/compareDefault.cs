@@ -10,7 +10,7 @@ internal class compareDefault : IComparer<tableCell>
     {
         if (y.numPlayer == 0)
         {
-            return 1;
+            return x.numPlayer == 0 ? 0 : 1;
         }
 
         if (y.numPlayer == 4)
@@ -20,7 +20,7 @@ internal class compareDefault : IComparer<tableCell>
                 return -1;
             }
 
-            return 1;
+            return x.numPlayer == 4 ? 0 : 1;
         }
 
         if (x.numPlayer == 0 || x.numPlayer == 4)
