@@ -71,14 +71,14 @@ public class melderia_headline : MonoBehaviour
 		Vector3 secondPosition = secondHe.gameObject.transform.position;
 
 		if (!lineMove2)
-			firstHeTransform.DOMove(new Vector3(headline.transform.position.x - headlineLength / 2 - fHEWS, previousPosition.y, previousPosition.z), data[0].content.Length / 5).SetEase(Ease.Linear).OnComplete(() =>
+			firstHeTransform.DOMove(new Vector3(headline.transform.position.x - headlineLength / 2 - fHEWS, previousPosition.y, previousPosition.z), firstHe.text.Length / 5f).SetEase(Ease.Linear).OnComplete(() =>
 			{
 				Destroy(firstHe.gameObject);
 				Destroy(secondHe.gameObject);
 				headlineHandle();
 			});
 		else
-			firstHeTransform.DOMove(new Vector3(headline.transform.position.x - (secondPosition.x - previousPosition.x), previousPosition.y, previousPosition.z), data[0].content.Length / 5).SetEase(Ease.Linear).OnComplete(() =>
+			firstHeTransform.DOMove(new Vector3(headline.transform.position.x - (secondPosition.x - previousPosition.x), previousPosition.y, previousPosition.z), firstHe.text.Length / 5f).SetEase(Ease.Linear).OnComplete(() =>
 			{
 				Destroy(firstHe.gameObject);
 				Destroy(secondHe.gameObject);

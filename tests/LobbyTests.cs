@@ -115,6 +115,15 @@ public class LobbyTests
         g.Click("Canvas/flash_annouce/ButtonClose");
         screen = g.WaitFor("text(Clone) \"");
         Assert.Matches("headline\\s+headline\\s+text\\(Clone\\) \"(Chào mừng bạn|Đăng nhập mỗi|Slot đang)", screen);
+        // Signed in again with a newest headline of four letters: each line still scrolls for its own length / 5 s.
+        g.Click("Canvas/hudGroup/btnBack");
+        g.WaitFor("Bạn muốn đăng xuất?");
+        g.Click("UIHelper/currentCanvas/PopupMessage(Clone)/Btn_2");
+        lock (g.Server.Gate) g.Server.Data.system_messages.Add(new GameServer.SystemMessageDef { id = 7, type = 3, title = "Tin nhanh", content = "Vui!", createdDate = "2024-02-01" });
+        g.LogIn();
+        var line = Host.Player.Find(PathOf(g.WaitFor("text(Clone) \""), "text(Clone) \""));
+        g.Run("wait 0.3");
+        Assert.True(line.activeInHierarchy);
     }
 
     [Fact]
