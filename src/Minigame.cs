@@ -74,8 +74,11 @@ public class Minigame : MonoBehaviour
 
     private void OnDisable()
     {
-        TemplateWarpClient._wc.OnMinigameResponse -= _wc_OnMinigameResponse;
-        TemplateWarpClient._wc.OnMiniRoomChanged -= _wc_OnMiniRoomChanged;
+        if (TemplateWarpClient._wc != null)
+        {
+            TemplateWarpClient._wc.OnMinigameResponse -= _wc_OnMinigameResponse;
+            TemplateWarpClient._wc.OnMiniRoomChanged -= _wc_OnMiniRoomChanged;
+        }
     }
 
     private void _wc_OnMiniRoomChanged(Mini_RootData data)

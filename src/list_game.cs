@@ -509,6 +509,7 @@ public class list_game : MonoBehaviour
         TemplateWarpClient._wc.onSubscribeLobbyDone = null;
         TemplateWarpClient._wc.onUnsubscribeLobbyDone = null;
         TemplateWarpClient._wc.onLeaveLobbyDone = null;
+        TemplateWarpClient._wc.onJoinRoomDone = null;
         TemplateWarpClient._wc.onTopUserDone = null;
         TemplateWarpClient._wc.onGetRoomsDone = null;
         TemplateWarpClient._wc.onGetPromotionConfigureDone = null;
@@ -1405,7 +1406,7 @@ public class list_game : MonoBehaviour
 			}
 
 			RectTransform rt = (slotContent.GetComponent (typeof(RectTransform)) as RectTransform);
-			rt.sizeDelta = new Vector2(rt.sizeDelta.x/_data1.Count, rt.sizeDelta.y);
+			rt.sizeDelta = new Vector2(rt.sizeDelta.x/listSlot.Length, rt.sizeDelta.y);
 			listSlot = null;
 			listSlotId = null;
 		}

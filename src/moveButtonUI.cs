@@ -36,9 +36,9 @@ public class moveButtonUI : MonoBehaviour
     public void mouseUp()
     {
         float magnitude = Vector2.Distance(posBefore, posMouse);
-        // Counts as a tap when the pointer ended within 0.2 units of the start on either axis; for
-        // example, 3 units across but 0.1 down still toggles the menu.
-        if (Mathf.Abs(posBefore.x - posMouse.x) < 0.2f || Mathf.Abs(posBefore.y - posMouse.y) < 0.2f)
+        // Counts as a tap when the pointer ended within 0.2 units of the start on both axes; for
+        // example, 3 units across but 0.1 down is a drag and leaves the menu alone.
+        if (Mathf.Abs(posBefore.x - posMouse.x) < 0.2f && Mathf.Abs(posBefore.y - posMouse.y) < 0.2f)
         {
             count++;
             if (count % 2 == 1)
