@@ -115,6 +115,15 @@ public class LobbyTests
         g.Click("Canvas/flash_annouce/ButtonClose");
         screen = g.WaitFor("text(Clone) \"");
         Assert.Matches("headline\\s+headline\\s+text\\(Clone\\) \"(Chào mừng bạn|Đăng nhập mỗi|Slot đang)", screen);
+        // Signed in again with a newest headline of four letters: each line still scrolls for its own length / 5 s.
+        g.Click("Canvas/hudGroup/btnBack");
+        g.WaitFor("Bạn muốn đăng xuất?");
+        g.Click("UIHelper/currentCanvas/PopupMessage(Clone)/Btn_2");
+        lock (g.Server.Gate) g.Server.Data.system_messages.Add(new GameServer.SystemMessageDef { id = 7, type = 3, title = "Tin nhanh", content = "Vui!", createdDate = "2024-02-01" });
+        g.LogIn();
+        var line = Host.Player.Find(PathOf(g.WaitFor("text(Clone) \""), "text(Clone) \""));
+        g.Run("wait 0.3");
+        Assert.True(line.activeInHierarchy);
     }
 
     [Fact]
@@ -150,6 +159,16 @@ public class LobbyTests
         Assert.True(Order(g.Show(), "txtBet \"2.000\"", "txtBet \"500\""));
         var row = Row(g.Show(), "500");
         Assert.Equal((4, 2), (Count(row, "<seat>"), Count(row, "<player>")));
+        // A list asked for 5 s after the last one, its answer slow: the older 15 s timer leaves its loading mark be.
+        g.Click(Tabs + "btnGoldNew");
+        g.Run("wait 5");
+        lock (g.Server.Gate)
+        {
+            g.Click(Tabs + "btnChipNew");
+            g.Run("wait 11");
+            Assert.NotNull(Host.Player.Find(Rooms + "loadingFake", false));
+            Assert.DoesNotContain("Kiểm tra đường truyền mạng", g.Show());
+        }
     }
 
     static string Row(string screen, string bet)
@@ -173,6 +192,13 @@ public class LobbyTests
         g.Click(Create + "createListValueTable");
         g.WaitFor("Vui lòng chọn mệnh giá bàn chơi!");
         g.Click(Create + "seats2");
+        g.Click(Create + "btnChooseValue");
+        g.Click(Parent(PathOf(g.Show(), "txt \"1.000 Win\"")));
+        // A stake or a table type picked closes its own list, so the other button opens its list.
+        Assert.Null(Host.Player.Find(Create + "valueGroup", false));
+        g.Click(Create + "btnChooseTypeRoom");
+        g.Click(Create + "typeRoomGroup/btnSelectType_0");
+        Assert.Null(Host.Player.Find(Create + "typeRoomGroup", false));
         g.Click(Create + "btnChooseValue");
         g.Click(Parent(PathOf(g.Show(), "txt \"1.000 Win\"")));
         g.Click(Create + "createListValueTable");
