@@ -90,9 +90,9 @@ public class topUser : MonoBehaviour
 
     private void onTopUserDone(int resultCode, RootTopUser data)
     {
+        isLoadingData = false;
         if (resultCode == 0)
         {
-            isLoadingData = false;
             listTopUser[currentTab] = data;
             loadedData[currentTab] = true;
             initTopUser(currentTab);
@@ -139,10 +139,11 @@ public class topUser : MonoBehaviour
     private void tabHandle(int index)
     {
         {
-            currentTab = index;
+            if (!isLoadingData)
+                currentTab = index;
             for (int i = 0; i < listTabTitle.Length; i++)
             {
-                if (i == index)
+                if (i == currentTab)
                     listTabTitle[i].GetComponent<melderia_title>().title.gameObject.SetActive(false);
                 else
                     listTabTitle[i].GetComponent<melderia_title>().title.gameObject.SetActive(true);
@@ -335,6 +336,7 @@ public class topUser : MonoBehaviour
             {
                 int index1 = j;
                 Image itemAchievement = myPosition.GetComponent<melderia_topuser>().achievement[j].image;
+                myPosition.GetComponent<melderia_topuser>().achievement[j].onClick.RemoveAllListeners();
                 itemAchievement.sprite = ImageSheet.instance.otherDics[(index1 + 1) + "_1"];
             }
 
@@ -403,6 +405,7 @@ public class topUser : MonoBehaviour
         }
 
         myPosition.gameObject.SetActive(true);
+        myPosition.onClick.RemoveAllListeners();
         myPosition.onClick.AddListener(delegate () {
             GetUserInfo(data.myPosition.id);
         });

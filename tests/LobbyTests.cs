@@ -311,8 +311,16 @@ public class LobbyTests
         var screen = g.WaitFor("position <stt_3>");
         Assert.Contains("displayName \"Đại lý Minh\"", screen);
         Assert.Matches("myPosition \\[button\\]\\s+displayName \"Lan Xinh\"\\s+gold \"250.000 Win\"\\s+tPosition \"4\"", screen);
+        // A list the server refuses frees the tabs; a tab tapped while a list loads is refused, the list shows in its own tab.
+        var handlers = g.Server.Handlers;
+        var topLevel = handlers[GameServer.Req.TopLevel];
+        lock (g.Server.Gate) handlers.Remove(GameServer.Req.TopLevel);
         g.Click("Canvas/contentTitle/title(Clone)[1]");
-        g.WaitFor("nameTxt \"Lan Xinh\"\n      position <stt_3>");
+        g.Run("wait 1");
+        lock (g.Server.Gate) handlers[GameServer.Req.TopLevel] = topLevel;
+        g.Click("Canvas/contentTitle/title(Clone)[1]");
+        g.Click("Canvas/contentTitle/title(Clone)[2]");
+        Assert.DoesNotContain("Level ", g.WaitFor("nameTxt \"Lan Xinh\"\n      position <stt_3>"));
         g.Click("Canvas/contentTitle/title(Clone)[2]");
         screen = g.WaitFor("achievement_0 [button] <1_4>");
         Assert.Contains("Level 3", screen);
