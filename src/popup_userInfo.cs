@@ -192,7 +192,7 @@ public class popup_userInfo : MonoBehaviour
 					List<Arch> tempArr = data[i].archs;
 					int temp = 1;
 					
-					for(int j=0;j<3;j++){
+					for(int j=0;j<3 && j<tempArr.Count;j++){
 						temp = 1;
 						
 						for(int k=0;k<levelArr[j].Length;k++){
@@ -257,7 +257,7 @@ public class popup_userInfo : MonoBehaviour
 
 			isGetUserAchi = true;
 
-			if(listAchieve != null && listAchieve.Length > 0 ){
+			if(contentAchi.transform.Cast<Transform>().Any()){
 				RectTransform rectTransForm = contentAchi.GetComponent(typeof(RectTransform)) as RectTransform;
 				rectTransForm.sizeDelta = new Vector2(1151,126 * 1);
 				
@@ -390,7 +390,7 @@ public class popup_userInfo : MonoBehaviour
 
 		if(resultCode == 0)
 		{
-			if(listAchieve != null && listAchieve.Length > 0 ){
+			if(contentQuest.transform.Cast<Transform>().Any()){
 				RectTransform rectTransForm = contentQuest.GetComponent(typeof(RectTransform)) as RectTransform;
 				rectTransForm.sizeDelta = new Vector2(1151,126 * 1);
 				
@@ -563,7 +563,7 @@ public class popup_userInfo : MonoBehaviour
 	 */
 	public void OnClose()
 	{
-		Destroy(this.popupTab);
+		popupTab.Hide();
 	}
 
 	public void OnHide()
@@ -721,7 +721,7 @@ public class popup_userInfo : MonoBehaviour
                     Global._G.gameId = Global._G.listLobby.lobbies[index].gameId;
                 }
             }
-            if (String.IsNullOrEmpty(Global._G.lobbyName)) {
+            if (!Global._G.listLobby.lobbies.Exists(l => l.id == Global._G.lobbyId)) {
                 Lobby firstRandom = Global._G.listLobby.lobbies.OrderBy(x => Guid.NewGuid()).FirstOrDefault();
                 Global._G.lobbyId = firstRandom.id;
                 Global._G.gameId = firstRandom.gameId;
@@ -751,7 +751,7 @@ public class popup_userInfo : MonoBehaviour
                     Global._G.gameId = Global._G.listLobby.lobbies[index].gameId;
                 }
             }
-            if (String.IsNullOrEmpty(Global._G.lobbyName)) {
+            if (!Global._G.listLobby.lobbies.Exists(l => l.id == Global._G.lobbyId)) {
                 Lobby firstRandom = Global._G.listLobby.lobbies.OrderBy(x => Guid.NewGuid()).FirstOrDefault();
                 Global._G.lobbyId = firstRandom.id;
                 Global._G.gameId = firstRandom.gameId;

@@ -205,7 +205,7 @@ public class usercp : MonoBehaviour
 
 					List<Arch> stat = rules[i].archs;
 					int statArray = 1;
-					for (int j = 0; j < 3; j++) {
+					for (int j = 0; j < 3 && j < stat.Count; j++) {
 						// The tier resets for each slot and starts at 1.
 						statArray = 1;
 						for (int k = 0; k < statArrayDefault[j].Length; k++) {
@@ -262,6 +262,7 @@ public class usercp : MonoBehaviour
     {
         yield return new WaitForSeconds(0.5f);
         SceneManager.LoadScene(Global._G.list_game);
+        removeListener();
     }
 
     private void TabHandle(string _tabname)

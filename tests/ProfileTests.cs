@@ -103,6 +103,10 @@ public class ProfileTests
         Assert.True(Player.WaitFor(() => g.User(Lan).Avatar == "m1", 10));
         g.Click("Canvas/titleInfo");
         Assert.Contains("avatarImg <m1>", TestGame.Part(g.WaitFor("avatarImg <m1>"), "avaGroup"));
+        // Stats with a row of two badges: the row shows with those two.
+        lock (g.Server.Gate) g.Server.Handlers[Req.UserStat] = TwoBadgeStat(g.Server);
+        g.Run("load usercp");
+        Assert.Contains("statIcon2 <2_4>", TestGame.Part(g.WaitFor("gameName \"Liêng\""), "contentStat"));
         g.Click("Canvas/btnBack");
         g.WaitFor("btnUsercp");
     }
@@ -128,7 +132,18 @@ public class ProfileTests
         g.Click("Canvas/popupUserInfo/popupUserinfo/btnDeleteFriend");
         g.WaitFor("Xóa bạn thành công");
         Assert.DoesNotContain(Minh, g.User(Lan).Friends);
+        // The popup closes, and the row opens it again; stats with a row of two badges show that row with those two.
+        Assert.True(Player.WaitFor(() => !g.Show().Contains("popupUserInfo"), 5), "the popup stayed:\n" + g.Show());
+        g.Click("Canvas/contentTopUser/cellTopUser(Clone)");
+        g.WaitFor("btnAddFriend");
+        lock (g.Server.Gate) g.Server.Handlers[Req.UserStat] = TwoBadgeStat(g.Server);
+        g.Run("toggle Canvas/popupUserInfo/tabGroup/tabs_1 on");
+        Assert.Contains("statIcon2 <2_4>", TestGame.Part(g.WaitFor("gameName \"Liêng\""), "contentStat"));
     }
+
+    // The server's stats answer: one row, Liêng, with two badges (60 wins, 300 games).
+    static Action<Client, System.Text.Json.JsonElement> TwoBadgeStat(Server s) => (c, r) => s.Reply(c, Req.UserStat, RC.OK, new { data = new[] { new {
+        zoneId = 15, zoneDesc = "Liêng", level = 2, win = 60, loss = 1, archs = new[] { new { type = 0, actual = 60 }, new { type = 3, actual = 300 } } } } });
 
     [Fact]
     public void FriendsListDetailsMessageAndDelete()
