@@ -24,8 +24,8 @@ public class AchievementDialog : MonoBehaviour {
 	[SerializeField] private GameObject loadingIcon;
     [SerializeField] private Text titleOption;
 	/// <summary>
-	/// Cells built by the latest list reply; both builders check it to decide whether old rows must
-	/// be destroyed before new ones are added.
+	/// Cells built by the latest list reply; each builder checks its own content for old rows to
+	/// destroy before new ones are added.
 	/// </summary>
 	GameObject[] listAchieve;
 
@@ -208,7 +208,7 @@ public class AchievementDialog : MonoBehaviour {
 			isGetUserAchi = true;
 			// Old rows are destroyed and the content reset before rebuilding; Destroy takes effect
 			// at the end of the frame, so the new rows added below briefly coexist with them.
-			if(listAchieve!=null && listAchieve.Length > 0) {
+			if(contentAchi.transform.Cast<Transform>().Any()) {
 				RectTransform init_rectTransform = contentAchi.GetComponent(typeof(RectTransform)) as RectTransform;
 				init_rectTransform.sizeDelta = new Vector2 (1151, 126f);
 				foreach(Transform child in contentAchi.transform) {
@@ -387,7 +387,7 @@ public class AchievementDialog : MonoBehaviour {
         }
         if (resultCode == 0) // SUCCESS
         {
-			if(listAchieve!=null && listAchieve.Length > 0) {
+			if(contentQuest.transform.Cast<Transform>().Any()) {
 				RectTransform init_rectTransform = contentQuest.GetComponent(typeof(RectTransform)) as RectTransform;
 				init_rectTransform.sizeDelta = new Vector2 (1151, 126f);
 				foreach(Transform child in contentQuest.transform) {

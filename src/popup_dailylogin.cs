@@ -334,7 +334,7 @@ public class popup_dailylogin : MonoBehaviour {
         {
             isGetUserAchi = true;
 
-            if (listAchieve != null && listAchieve.Length > 0) {
+            if (contentAchi.transform.Cast<Transform>().Any()) {
                 RectTransform rTransform = contentAchi.GetComponent(typeof(RectTransform)) as RectTransform;
                 rTransform.sizeDelta = new Vector2(1151, 126f);
 
@@ -466,7 +466,7 @@ public class popup_dailylogin : MonoBehaviour {
 
         if (resultCode == (int)WarpResponseResultCode.SUCCESS)
         {
-            if (listAchieve != null && listAchieve.Length > 0)
+            if (contentQuest.transform.Cast<Transform>().Any())
             {
                 RectTransform rTransform = contentQuest.GetComponent(typeof(RectTransform)) as RectTransform;
                 rTransform.sizeDelta = new Vector2(1151, 126f);
@@ -524,8 +524,7 @@ public class popup_dailylogin : MonoBehaviour {
         if (resultCode == (int)WarpResponseResultCode.SUCCESS) {
             int chip = data.koin <= 0 ? rewardChip : data.koin;
             int gold = data.gold <= 0 ? rewardGold : data.gold;
-            Global._G.user.koin += chip;
-            Global._G.user.gold += gold;
+            plusCurrency(gold, chip);
 
             string abbrevChip = Ultility.FormatNumber(chip);
             string abbrevGold = Ultility.FormatNumber(gold);
@@ -620,13 +619,14 @@ public class popup_dailylogin : MonoBehaviour {
                 }
             }
 
-            if (string.IsNullOrEmpty(Global._G.lobbyName))
+            if (!Global._G.listLobby.lobbies.Exists(l => l.id == Global._G.lobbyId))
             {
                 Lobby lobby = Global._G.listLobby.lobbies.OrderBy(x => Guid.NewGuid()).FirstOrDefault<Lobby>();
                 Global._G.lobbyId = lobby.id;
                 Global._G.gameId = lobby.gameId;
                 Global._G.lobbyName = lobby.name;
             }
+            list_game.instance.currentLobby = Global._G.listLobby.lobbies.Find(l => l.id == Global._G.lobbyId);
 
             gameRequest request = new gameRequest();
             request.gameId = Global._G.gameId;
@@ -656,13 +656,14 @@ public class popup_dailylogin : MonoBehaviour {
                 }
             }
 
-            if (string.IsNullOrEmpty(Global._G.lobbyName))
+            if (!Global._G.listLobby.lobbies.Exists(l => l.id == Global._G.lobbyId))
             {
                 Lobby lobby = Global._G.listLobby.lobbies.OrderBy(x => Guid.NewGuid()).FirstOrDefault<Lobby>();
                 Global._G.lobbyId = lobby.id;
                 Global._G.gameId = lobby.gameId;
                 Global._G.lobbyName = lobby.name;
             }
+            list_game.instance.currentLobby = Global._G.listLobby.lobbies.Find(l => l.id == Global._G.lobbyId);
 
             gameRequest request = new gameRequest();
             request.gameId = Global._G.gameId;

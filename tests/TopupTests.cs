@@ -266,6 +266,30 @@ public class TopupTests
         Assert.Equal(koin + 2000, g.User(100002).Koin);
         lock (g.Server.Gate) Assert.Contains("2", g.Server.Users[100002].ClaimedChests[DateTime.Today.ToString("yyyy-MM")]);
         Assert.Contains("ERROR", g.Run("click " + Daily + "/gold_1_1"));
+        // Its achievements, no quests listed in between: a claim refreshes the rows without doubling them.
+        var dl = "Canvas/popup_dailylogin(Clone)/";
+        string Row(string content, string name) { int i = Rows(g, dl + content).FindIndex(r => r.name == name); return dl + content + "/cellAchieve(Clone)" + (i == 0 ? "" : "[" + i + "]") + "/button"; }
+        var missions = g.Server.Handlers[Req.DailyMission];
+        g.Run("toggle " + dl + "tabGroup/tabs_2 on");
+        lock (g.Server.Gate) g.Server.Handlers[Req.DailyMission] = (c, r) => g.Server.Reply(c, Req.DailyMission, RC.OK, new { data = new object[0] });
+        g.Run("toggle " + dl + "tabGroup/tabs_1 on");
+        g.WaitFor("Thắng 5 ván Liêng");
+        g.Run("wait 1");
+        lock (g.Server.Gate) g.Server.Handlers[Req.DailyMission] = missions;
+        g.Click(Row("tabAchievement/contentAchi", "Chơi 10 ván bất kỳ"));
+        g.WaitFor("Nhận thưởng thành công. Phần thưởng là 5.000");
+        g.Run("wait 1");
+        Assert.Equal(8, Rows(g, dl + "tabAchievement/contentAchi").Count);
+        // A row's go-to opens its game's lobby; one for any game (achievement or quest) a lobby picked at random.
+        g.Click(Row("tabAchievement/contentAchi", "Thắng 5 ván Liêng"));
+        g.WaitFor("listRoomGroup");
+        Assert.Equal(15, g.User(100002).LobbyId);
+        g.Click(Row("tabAchievement/contentAchi", "Chơi 10 ván bất kỳ"));
+        Assert.True(Host.Player.WaitFor(() => g.User(100002).LobbyId == Global._G.lobbyId, 10), "no lobby opened:\n" + g.Show());
+        foreach (var tab in new[] { 2, 1, 2 }) g.Run("toggle " + dl + "tabGroup/tabs_" + tab + " on");
+        g.WaitFor("Chơi 3 ván bất kỳ trong ngày");
+        g.Click(Row("tabQuest/contentQuest", "Chơi 3 ván bất kỳ trong ngày"));
+        Assert.True(Host.Player.WaitFor(() => g.User(100002).LobbyId == Global._G.lobbyId, 10), "no lobby opened:\n" + g.Show());
     }
 
     [Fact]
@@ -275,6 +299,18 @@ public class TopupTests
         g.Click("Canvas/botGroup/btnDailyQuest");
         var screen = g.WaitFor("Chơi 3 ván bất kỳ trong ngày");
         Assert.Contains("titleOption \"Nhiệm vụ\"", screen);
+        // No achievements listed in between: the quests shown again are not doubled.
+        int quests = Rows(g, Achi + "/tabTask/contentQuest").Count;
+        var achievements = g.Server.Handlers[Req.UserAchievement];
+        lock (g.Server.Gate) g.Server.Handlers[Req.UserAchievement] = (c, r) => g.Server.Reply(c, Req.UserAchievement, RC.OK, new { data = new object[0] });
+        g.Click(Achi + "/btnClose");
+        g.Click("Canvas/botGroup/btnAchievement");
+        g.Run("wait 2");
+        lock (g.Server.Gate) g.Server.Handlers[Req.UserAchievement] = achievements;
+        g.Click(Achi + "/btnClose");
+        g.Click("Canvas/botGroup/btnDailyQuest");
+        g.Run("wait 2");
+        Assert.Equal(quests, Rows(g, Achi + "/tabTask/contentQuest").Count);
         // The daily-login popup woken in between shares the popup's callbacks: reopened, it takes them back.
         g.Click(Achi + "/btnClose");
         g.Click("Canvas/botGroup/btnDailyLogin");
@@ -312,9 +348,9 @@ public class TopupTests
         lock (Host.Player.Errors) Assert.Empty(Host.Player.Errors);
     }
 
-    static List<(string name, string progress, string button)> Rows(TestGame g)
+    static List<(string name, string progress, string button)> Rows(TestGame g, string path = Achi + "/tabAchi/contentAchi")
     {
-        var content = Host.Player.Find(Achi + "/tabAchi/contentAchi", false);
+        var content = Host.Player.Find(path, false);
         return content == null ? new() : content.GetComponentsInChildren<melderia_achievement>()
             .Select(m => (m.content.text, m.actualText.text, m.btnText.text)).ToList();
     }
