@@ -4,7 +4,7 @@ using UnityEngine;
 public class WarpConfig
 {
     static WarpConfig _warpConfig;
-    static string httpRequestServer = "http://game.example/api/game/";
+    static string httpRequestServer = "https://game.example/api/game/";
     static string prod_server = "game.example";
     static int prod_port = 8888;
 
