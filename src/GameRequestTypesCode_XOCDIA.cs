@@ -10,5 +10,5 @@ public enum GameRequestTypesCode_XOCDIA
     USER_PASS_OWNER = 226,
     OWNER_SELL_POT = 227,
     USER_BUY_POT = 228,
-    OWNER_TAKE_ALL = 228,
+    OWNER_TAKE_ALL = 229,
 }
