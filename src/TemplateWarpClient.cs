@@ -779,14 +779,14 @@ public class TemplateWarpClient : MonoBehaviour
             byte[] intBytes2 = reader.ReadBytes(4).Reverse().ToArray();
             int payLoadLength = BitConverter.ToInt32(intBytes2, 0);
             int length = (int)reader.BaseStream.Length;
-            if (payLoadLength + 9 <= length)
+            if (readedCount + payLoadLength + 9 <= length)
             {
                 byte[] payLoadBytes2 = reader.ReadBytes(payLoadLength);
                 OnResponse(requestType, resultCode, payLoadBytes2);
                 readedCount += payLoadLength + 9;
                 if (length - readedCount > 9)
                 {
-                    ResponseData(reader);
+                    StartCoroutine(ResponseData(reader));
                 }
             }
         }
@@ -798,14 +798,14 @@ public class TemplateWarpClient : MonoBehaviour
             byte[] intBytes = reader.ReadBytes(4).Reverse().ToArray();
             int payLoadLength2 = BitConverter.ToInt32(intBytes, 0);
             int length2 = (int)reader.BaseStream.Length;
-            if (payLoadLength2 + 8 <= length2)
+            if (readedCount + payLoadLength2 + 8 <= length2)
             {
                 byte[] payLoadBytes = reader.ReadBytes(payLoadLength2);
                 OnNotify(notifyType, payLoadBytes);
                 readedCount += payLoadLength2 + 8;
                 if (length2 - readedCount > 8)
                 {
-                    ResponseData(reader);
+                    StartCoroutine(ResponseData(reader));
                 }
             }
         }

@@ -142,7 +142,7 @@ public class WarpChannel
             }
         }
 
-        // Every whole frame goes to ResponseData, which parses exactly one frame per call.
+        // Every whole frame goes to ResponseData, one frame per call.
         byte[] frame;
         while (isConnected && socket == client_socket && (frame = NextFrame()) != null)
         {
