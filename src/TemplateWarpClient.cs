@@ -819,8 +819,8 @@ public class TemplateWarpClient : MonoBehaviour
             if (currentData != null && currentData.Length > 0)
             {
                 currentData = currentData.Skip(readedCount).ToArray();
-                readedCount = 0;
             }
+            readedCount = 0;
         }
         yield return 0;
     }
