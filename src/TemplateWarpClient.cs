@@ -536,6 +536,7 @@ public class TemplateWarpClient : MonoBehaviour
             if (!string.IsNullOrEmpty(www.error))
             {
                 Debug.Log("Error " + www.error);
+                status = 100;
             }
             else
             {

@@ -75,10 +75,22 @@ public class LoginTests
     [Fact]
     public void RegisterRefusesShortNameAndDifferentPasswords()
     {
-        using var g = new TestGame().Start();
-        g.WaitFor("Hotline: ");
-        g.Click("Canvas/loginGroup/btn_register");
-        g.WaitFor("textRegUsername");
+        using var g = new TestGame();
+        // the API token request fails on the network, at start and at the tap: the player is told so
+        HttpURL.API_INITIALIZE = "http://127.0.0.1:1/api/game/initialize";
+        try
+        {
+            g.Start();
+            g.WaitFor("Hotline: ");
+            g.Click("Canvas/loginGroup/btn_register");
+            g.WaitFor("textRegUsername");
+            g.Type("Canvas/registerGroup/textRegUsername", "newbie88");
+            g.Type("Canvas/registerGroup/textRegPassword", "pass77");
+            g.Type("Canvas/registerGroup/textRegRepassword", "pass77");
+            g.Click("Canvas/registerGroup/btn_registerM");
+            g.WaitFor("Kết nối thất bại, vui lòng thử lại");
+        }
+        finally { HttpURL.API_INITIALIZE = g.Settings.HttpUrl + "initialize"; }
         g.Type("Canvas/registerGroup/textRegUsername", "ab");
         g.Type("Canvas/registerGroup/textRegPassword", "pass77");
         g.Type("Canvas/registerGroup/textRegRepassword", "pass77");
