@@ -242,6 +242,11 @@ public class SlotUIController : MonoBehaviour
 
     public static void OnSpinCompleted()
     {
+        if (Instance == null)
+        {
+            UIHelper.Log("OnSpinCompleted: SlotUIController is not exist");
+            return;
+        }
         Instance.slotBehavior.isSpining = false;
         
         if (Instance.isQuit)
@@ -261,6 +266,11 @@ public class SlotUIController : MonoBehaviour
     {
         // tắt tất cả DOTween
         DOTween.Kill(slotMachineDoTweenId);
+        if (Instance == null)
+        {
+            UIHelper.Log("ResetSpin: SlotUIController is not exist");
+            return;
+        }
         Instance.slotMachine.ShowLine(null, 0);
         Instance.winText.text = "0";
     }
