@@ -105,6 +105,14 @@ public class _HuHistory_BehaviourScript : MonoBehaviour
                         bgImage.color = new Color32(0, 0, 0, 0);
                     }
                 }
+                else
+                {
+                    var bgImage = objectRef.GetComponent<Image>();
+                    if (bgImage != null)
+                    {
+                        bgImage.color = detailView.GetComponent<Image>().color;
+                    }
+                }
                 objectList.Add(objectRef);
             }
 

@@ -122,6 +122,14 @@ public class _UserHistory_BehaviourScript : MonoBehaviour
                         bgImage.color = new Color32(0, 0, 0, 0);
                     }
                 }
+                else
+                {
+                    var bgImage = objectRef.GetComponent<Image>();
+                    if (bgImage != null)
+                    {
+                        bgImage.color = detailView.GetComponent<Image>().color;
+                    }
+                }
                 objectList.Add(objectRef);
             }
 
@@ -168,6 +176,14 @@ public class _UserHistory_BehaviourScript : MonoBehaviour
                     if (bgImage != null)
                     {
                         bgImage.color = new Color32(0, 0, 0, 0);
+                    }
+                }
+                else
+                {
+                    var bgImage = objectRef.GetComponent<Image>();
+                    if (bgImage != null)
+                    {
+                        bgImage.color = detailView.GetComponent<Image>().color;
                     }
                 }
                 objectList.Add(objectRef);
@@ -217,6 +233,14 @@ public class _UserHistory_BehaviourScript : MonoBehaviour
                     if (bgImage != null)
                     {
                         bgImage.color = new Color32(0, 0, 0, 0);
+                    }
+                }
+                else
+                {
+                    var bgImage = objectRef.GetComponent<Image>();
+                    if (bgImage != null)
+                    {
+                        bgImage.color = detailView.GetComponent<Image>().color;
                     }
                 }
                 objectList.Add(objectRef);
