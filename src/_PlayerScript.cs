@@ -118,8 +118,9 @@ public class _PlayerScript : MonoBehaviour
             // 0.5 * 0.75 = 0.375, tweened to 0 over 15 seconds.
             float c = (interval < maxInterval ? interval / maxInterval : 1) * 0.75f;
             coolDownImg.fillAmount = c;
-            // SetId(this) lets DOTween.Kill(this) in the else branch stop this tween; a turn with
-            // interval 0 also lands there.
+            // SetId(this) lets DOTween.Kill(this) stop this tween, here before the next turn's tween and
+            // in the else branch; a turn with interval 0 also lands there.
+            DOTween.Kill(this);
             DOVirtual.Float(c, 0, interval, (float amount) =>
             {
                 coolDownImg.fillAmount = amount;
