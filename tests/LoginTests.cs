@@ -70,10 +70,7 @@ public class LoginTests
         g.WaitFor("Hotline: ");
         g.Click("Canvas/loginGroup/btn_register");
         g.WaitFor("textRegUsername");
-        g.Type("Canvas/registerGroup/textRegUsername", "newbie77");
-        g.Type("Canvas/registerGroup/textRegPassword", "pass77");
-        g.Type("Canvas/registerGroup/textRegRepassword", "pass77");
-        g.Click("Canvas/registerGroup/btn_registerM");
+        Register(g, "newbie77", "pass77", "pass77");
         g.WaitFor("Bạn đã đăng ký thành công tài khoản newbie77");
         lock (g.Server.Gate) Assert.NotNull(g.Server.FindUser("newbie77"));
         g.Click(Popup + "Btn_1");
@@ -95,23 +92,24 @@ public class LoginTests
             g.WaitFor("Hotline: ");
             g.Click("Canvas/loginGroup/btn_register");
             g.WaitFor("textRegUsername");
-            g.Type("Canvas/registerGroup/textRegUsername", "newbie88");
-            g.Type("Canvas/registerGroup/textRegPassword", "pass77");
-            g.Type("Canvas/registerGroup/textRegRepassword", "pass77");
-            g.Click("Canvas/registerGroup/btn_registerM");
+            Register(g, "newbie88", "pass77", "pass77");
             g.WaitFor("Kết nối thất bại, vui lòng thử lại");
         }
         finally { HttpURL.API_INITIALIZE = g.Settings.HttpUrl + "initialize"; }
-        g.Type("Canvas/registerGroup/textRegUsername", "ab");
-        g.Type("Canvas/registerGroup/textRegPassword", "pass77");
-        g.Type("Canvas/registerGroup/textRegRepassword", "pass77");
-        g.Click("Canvas/registerGroup/btn_registerM");
+        Register(g, "ab", "pass77", "pass77");
         g.WaitFor("Tên đăng nhập chỉ bao gồm 4 đến 25 kí tự");
-        g.Type("Canvas/registerGroup/textRegUsername", "newbie88");
-        g.Type("Canvas/registerGroup/textRegRepassword", "pass78");
-        g.Click("Canvas/registerGroup/btn_registerM");
+        Register(g, "newbie88", "pass77", "pass78");
         g.WaitFor("Mật khẩu và nhập lại mật khẩu phải giống nhau");
         lock (g.Server.Gate) Assert.Null(g.Server.FindUser("newbie88"));
+    }
+
+    // Fills the register form and taps its button.
+    static void Register(TestGame g, string user, string password, string again)
+    {
+        g.Type("Canvas/registerGroup/textRegUsername", user);
+        g.Type("Canvas/registerGroup/textRegPassword", password);
+        g.Type("Canvas/registerGroup/textRegRepassword", again);
+        g.Click("Canvas/registerGroup/btn_registerM");
     }
 
     [Fact]

@@ -145,14 +145,21 @@ public class ProfileTests
     static Action<Client, System.Text.Json.JsonElement> TwoBadgeStat(Server s) => (c, r) => s.Reply(c, Req.UserStat, RC.OK, new { data = new[] { new {
         zoneId = 15, zoneDesc = "Liêng", level = 2, win = 60, loss = 1, archs = new[] { new { type = 0, actual = 60 }, new { type = 3, actual = 300 } } } } });
 
+    // Wraps the server's handler of a request: once the returned action has run, its next request is refused.
+    static Action FailOnce(TestGame g, int req)
+    {
+        bool failNext = false;
+        var handler = g.Server.Handlers[req];
+        g.Server.Handlers[req] = (c, r) => { if (failNext) { failNext = false; g.Server.Reply(c, req, RC.BAD_REQUEST, null); } else handler(c, r); };
+        return () => failNext = true;
+    }
+
     [Fact]
     public void FriendsListDetailsMessageAndDelete()
     {
         using var g = new TestGame();
         lock (g.Server.Gate) { g.User(Lan).Friends.Add(Minh); g.User(Minh).Friends.Add(Lan); }
-        bool failNext = false;
-        var friends = g.Server.Handlers[Req.GetFriends];
-        g.Server.Handlers[Req.GetFriends] = (c, r) => { if (failNext) { failNext = false; g.Server.Reply(c, Req.GetFriends, RC.BAD_REQUEST, null); } else friends(c, r); };
+        var failNext = FailOnce(g, Req.GetFriends);
         g.Start();
         using var minh = g.ConnectOtherPlayer(Minh, "daily_minh", "minh1234");
         Enter(g, "lan123", "lan123");
@@ -187,7 +194,7 @@ public class ProfileTests
         Assert.True(Player.WaitFor(() => !g.Show().Contains("friendCell(Clone)[1]"), 10));
         Assert.DoesNotContain(Hung, g.User(Lan).Friends);
         // The last friend deleted and the refresh failing: no list, no details or buttons of a former friend.
-        lock (g.Server.Gate) failNext = true;
+        lock (g.Server.Gate) failNext();
         lock (Player.Errors) Player.Errors.Clear();
         g.Click(f + "infoGroup/btnDeleteFriend");
         g.WaitFor("Xác nhận muốn xóa Đại lý Minh");
@@ -208,9 +215,7 @@ public class ProfileTests
             g.Server.AddMessage(lan, new Msg { Type = Msg.REWARD, Title = "Quà sự kiện", Content = "Chip", Value = 5000 });
             g.Server.AddMessage(lan, new Msg { Type = Msg.USER, SenderId = Hung, SenderName = "Hùng Cao Thủ", Title = "Chào", Content = "Làm ván không?" });
         }
-        bool failNext = false;
-        var messages = g.Server.Handlers[Req.GetMessages];
-        g.Server.Handlers[Req.GetMessages] = (c, r) => { if (failNext) { failNext = false; g.Server.Reply(c, Req.GetMessages, RC.BAD_REQUEST, null); } else messages(c, r); };
+        var failNext = FailOnce(g, Req.GetMessages);
         g.Start();
         Enter(g, "lan123", "lan123");
         var badge = "Canvas/botGroup/btnMessage/messageCount";
@@ -252,7 +257,7 @@ public class ProfileTests
         g.WaitFor("Chưa có tin nhắn nào!");
         Assert.Empty(g.User(Lan).Messages);
         // A new message after the empty list shows, a failed fetch in between changing nothing.
-        lock (g.Server.Gate) { g.Server.AddMessage(g.User(Lan), new Msg { Type = Msg.USER, SenderId = Hung, SenderName = "Hùng Cao Thủ", Title = "Lại", Content = "Chơi?" }); failNext = true; }
+        lock (g.Server.Gate) { g.Server.AddMessage(g.User(Lan), new Msg { Type = Msg.USER, SenderId = Hung, SenderName = "Hùng Cao Thủ", Title = "Lại", Content = "Chơi?" }); failNext(); }
         lock (Player.Errors) Player.Errors.Clear();
         g.Click(d + "btnReceiveAll");
         g.WaitFor("Nhận thưởng thất bại");
@@ -268,9 +273,7 @@ public class ProfileTests
     {
         using var g = new TestGame();
         g.Server.Data.system_messages.Add(new SystemMessageDef { id = 99, type = 1, title = "Sự kiện Tết", content = "", contentDisplayType = 1, contentData = "https://event.example/tet", createdDate = "2024-02-01" });
-        bool failNext = false;
-        var systemMessages = g.Server.Handlers[Req.SystemMessage];
-        g.Server.Handlers[Req.SystemMessage] = (c, r) => { if (failNext) { failNext = false; g.Server.Reply(c, Req.SystemMessage, RC.BAD_REQUEST, null); } else systemMessages(c, r); };
+        var failNext = FailOnce(g, Req.SystemMessage);
         g.Start();
         Enter(g, "lan123", "lan123");
         g.Click("Canvas/botGroup/btnAnnouce");
@@ -284,7 +287,7 @@ public class ProfileTests
         g.Click("UIHelper/currentCanvas/PopupMessage(Clone)/Btn_1");
         // Tab 1 fails once: the tabs still switch, the cached tab 2 comes back as it was.
         g.Run("toggle " + a + "tabGroup/tabs_2 on");
-        lock (g.Server.Gate) failNext = true;
+        lock (g.Server.Gate) failNext();
         g.Run("toggle " + a + "tabGroup/tabs_1 on");
         Assert.True(Player.WaitFor(() => !g.Show().Contains("Xóc Đĩa"), 10));
         g.Run("toggle " + a + "tabGroup/tabs_2 on");
