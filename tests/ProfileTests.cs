@@ -31,7 +31,7 @@ public class ProfileTests
     {
         using var g = LogIn();
         g.Click("Canvas/hudGroup/btnUsercp");
-        var info = TestGame.Part(g.WaitFor("asserts1 \"1.501.500\""), "popup_info(Clone)");
+        var info = TestGame.Part(g.WaitFor("asserts1 \"" + (1500000 + g.LoginBonus).FormatNumber() + "\""), "popup_info(Clone)");
         Assert.Contains("displayName \"Lan Xinh\"", info);
         Assert.Contains("asserts \"250.000\"", info);
         g.Run("toggle " + Info + "/tabGroup/tabs_1 on");
@@ -95,7 +95,7 @@ public class ProfileTests
         g.Run("load usercp");
         var screen = g.WaitFor("gameName \"Ba Cây\"");
         Assert.Contains("userId \"ID:100002\"", screen);
-        Assert.Contains("chip \"1.501.500\"", screen);
+        Assert.Contains("chip \"" + (1500000 + g.LoginBonus).FormatNumber() + "\"", screen);
         Assert.Contains("avatarImg <f2>", TestGame.Part(screen, "avaGroup"));
         g.Click("Canvas/titleAva");
         g.WaitFor("avatar <m4>");
@@ -226,8 +226,8 @@ public class ProfileTests
         // Claim all the rewards: a popup, and the balance goes up.
         g.Click(d + "btnReceiveAll");
         g.WaitFor("Nhận toàn bộ phần thưởng thành công.");
-        g.WaitFor("koin \"1.526.500\"");
-        Assert.Equal(1526500, g.User(Lan).Koin);
+        g.WaitFor("koin \"" + (1525000 + g.LoginBonus).FormatNumber() + "\"");
+        Assert.Equal(1525000 + g.LoginBonus, g.User(Lan).Koin);
         g.Click("UIHelper/currentCanvas/PopupMessage(Clone)/Btn_1");
         // Read the player's message: its text shows and the badge goes.
         g.Click(d + "content/cellMess(Clone)/readMess");
@@ -369,7 +369,7 @@ public class ProfileTests
         g.Click(Cell(g.WaitFor("Chơi 3 ván bất kỳ trong ngày"), "tabQuest/contentQuest", "Chơi 3 ván bất kỳ trong ngày"));
         g.WaitFor("Nhận thưởng thành công. Phần thưởng là 1.000 Chip");
         var u = g.User(Lan);
-        lock (g.Server.Gate) Assert.Equal((251000L, 1502500L), (u.Gold, u.Koin));
+        lock (g.Server.Gate) Assert.Equal((251000L, 1501000 + g.LoginBonus), (u.Gold, u.Koin));
         // My info again: the gold credited.
         g.Click(p + "btnClose");
         g.Click("Canvas/currentUser");

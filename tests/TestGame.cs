@@ -96,6 +96,19 @@ public sealed class TestGame : IDisposable
         Click("Canvas/lobbyGroup/lobbyContent/" + line.Trim().Split(" [button]")[0]);
     }
 
+    // Koin the server pays a user for the first login of the day: today's amount in the days_login of the seed it loaded.
+    public long LoginBonus
+    {
+        get
+        {
+            lock (Server.Gate)
+            {
+                var days = Server.Data.promotion.days_login.days;
+                return DateTime.Today.Day <= days.Count ? days[DateTime.Today.Day - 1].amount : 0;
+            }
+        }
+    }
+
     // A user as the server holds it (looked up under its lock).
     public GameServer.User User(int id) { lock (Server.Gate) return Server.Users[id]; }
 

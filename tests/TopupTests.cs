@@ -162,19 +162,9 @@ public class TopupTests
             lock (log) Assert.Contains(log, l => l.Contains("OnPurchaseFailed") && l.Contains("PaymentDeclined"));
             var u = g.User(100002);
             Assert.Equal(250000, u.Gold);
-            Assert.Equal(1500000 + DailyBonus(g), u.Koin);
+            Assert.Equal(1500000 + g.LoginBonus, u.Koin);
         }
         finally { Application.logMessageReceived -= hook; }
-    }
-
-    // Koin the first login of the day paid (days_login of today).
-    static long DailyBonus(TestGame g)
-    {
-        lock (g.Server.Gate)
-        {
-            var days = g.Server.Data.promotion.days_login.days;
-            return DateTime.Today.Day <= days.Count ? days[DateTime.Today.Day - 1].amount : 0;
-        }
     }
 
     [Fact]
