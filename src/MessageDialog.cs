@@ -101,9 +101,9 @@ public class MessageDialog : MonoBehaviour {
 			for(int i = 0; i < allMessages.Count; i++){
 				if(allMessages[i].type != Message.MessageType.REWARD){
 					listMess[i] = Instantiate(cellMess);
-					string urlAnh = "1";
+					string avatar = "1";
 					if(allMessages[i].senderAvatar != null)
-						urlAnh = allMessages[i].senderAvatar;
+						avatar = allMessages[i].senderAvatar;
 					if(allMessages[i].status == Message.MessageStatus.READ) {
 						listMess[i].GetComponent<melderia_message>().SetTag(false);
 					}
@@ -112,25 +112,25 @@ public class MessageDialog : MonoBehaviour {
 					if(allMessages[i].type == Message.MessageType.USER){
 						_text = "Người gửi : ";
 						string _senderName = string.Empty;
-						string _titleMessage = allMessages[i].senderName;
-						if(_titleMessage.Length > 30){
-							_senderName = _titleMessage.Substring(0, 28) + "+";
+						string _fullSenderName = allMessages[i].senderName;
+						if(_fullSenderName.Length > 30){
+							_senderName = _fullSenderName.Substring(0, 28) + "+";
 						}else{
-							_senderName = _titleMessage + " - ";
+							_senderName = _fullSenderName + " - ";
 						}
-						string _name = string.Empty;
+						string _title = string.Empty;
 						if(allMessages[i].title == null){
 							_text += "(Unknown Message)";
 						}else{
 							string _titleContent = allMessages[i].title;
 							if(_titleContent.Length > 19){
-								_name = "(" + _titleContent.Substring(0, 17) + "+)";
+								_title = "(" + _titleContent.Substring(0, 17) + "+)";
 							}else{
-								_name = "(" + _titleContent + ")";
+								_title = "(" + _titleContent + ")";
 							}
 						}
-						_text += _senderName + _name;
-						listMess[i].GetComponent<melderia_message>().SetIcon(urlAnh, ImageSheet.instance.avaDics);
+						_text += _senderName + _title;
+						listMess[i].GetComponent<melderia_message>().SetIcon(avatar, ImageSheet.instance.avaDics);
 						int _index = i;
 						int _id = allMessages[_index].id;
 						int _senderId = allMessages[_index].senderId;
@@ -150,10 +150,9 @@ public class MessageDialog : MonoBehaviour {
 							ClaimMessage(Message.MessageType.REWARD, _id, _value);
 						});
 					}
-					string _dataTime = "Ngày gửi: ";
-					string senddata = allMessages[i].createdDate;
-					_dataTime += senddata;
-					listMess[i].GetComponent<melderia_message>().SetText(_text, _dataTime);
+					string _dateText = "Ngày gửi: ";
+					_dateText += allMessages[i].createdDate;
+					listMess[i].GetComponent<melderia_message>().SetText(_text, _dateText);
 				}
 			}
 		}
@@ -221,10 +220,10 @@ public class MessageDialog : MonoBehaviour {
 
 		UIHelper.ShowPopup("Nhận thưởng", _content, string.Empty, null, string.Empty, null, string.Empty, null);
 
-		getMessageRequest _params1 = new getMessageRequest ();
-		_params1.status = -1;
-		_params1.page = 0;
-		TemplateWarpRequestBuilder.getMessages(_params1);
+		getMessageRequest _getParams = new getMessageRequest ();
+		_getParams.status = -1;
+		_getParams.page = 0;
+		TemplateWarpRequestBuilder.getMessages(_getParams);
 	}
 	
 	private void ReadMessage(int _type, int id, int senderId){
@@ -272,9 +271,8 @@ public class MessageDialog : MonoBehaviour {
 	
 	private void ClaimMessage(int _type, int id, int value){
 		messageClaimValue = value;
-		int _typeClaim = _type;
 		claimRequest _params = new claimRequest ();
-		_params.type = _typeClaim;
+		_params.type = _type;
 		_params.value = id.ToString();
 		TemplateWarpRequestBuilder.claimReward(_params);
 
@@ -282,9 +280,8 @@ public class MessageDialog : MonoBehaviour {
 	
 	private void ClaimAllMessage(){
 		messageClaimValue = 0;
-		int _typeClaim = 1;
 		claimRequest _params = new claimRequest ();
-		_params.type = _typeClaim;
+		_params.type = Message.MessageType.REWARD;
 		_params.value = "all";
 		TemplateWarpRequestBuilder.claimReward(_params);
 	}

@@ -89,21 +89,21 @@ public class popup_message : MonoBehaviour
 
     private void onGetMessagesDone (int resultCode, RootMessage rootMessages)
     {
-        if (resultCode != 0) return;
+        if (resultCode != ResultCode.Result.Ok) return;
         allMessages = rootMessages.messages;
         btnDeleteAll.gameObject.SetActive (allMessages.Count >= 1 ? true : false);
 		alrert.text = allMessages.Count >= 1 ? "" : "Chưa có tin nhắn";
 		int countClaim = 0;
 		if (allMessages.Count >= 1) {
 			for (int i = 0; i < allMessages.Count; i++) {
-				if(allMessages[i].type == 1)
+				if(allMessages[i].type == Message.MessageType.REWARD)
 				    countClaim++;
 			}
 		}
 
 		btnReceiveAll.gameObject.SetActive (countClaim >= 1 ? true : false);
 
-        if (resultCode == 0) {
+        if (resultCode == ResultCode.Result.Ok) {
             if (listMess != null && listMess.Length > 0) {  
                 RectTransform t = content.GetComponent (typeof(RectTransform)) as RectTransform;
                 t.sizeDelta = new Vector2 (t.sizeDelta.x, t.sizeDelta.y / listMess.Length);
@@ -121,30 +121,30 @@ public class popup_message : MonoBehaviour
                 if (allMessages [i].senderAvatar != null) {
                     avatar = allMessages [i].senderAvatar;
                 }
-                if (allMessages [i].status == 1) {
+                if (allMessages [i].status == Message.MessageStatus.READ) {
                     listMess [i].GetComponent<melderia_message>().SetTag (false);
                 }
 
                 listMess [i].transform.SetParent (content.transform, false);
-                string name = "";
+                string text = "";
 				/* message and notificate content condition */
-				if (allMessages [i].type == 0) {
-					name = "Người gửi : ";
-					string senername = "";
+				if (allMessages [i].type == Message.MessageType.USER) {
+					text = "Người gửi : ";
+					string senderName = "";
 					if (allMessages [i].senderName.Length > 30) {
-						senername = allMessages [i].senderName.Substring (0,28) + "+";
+						senderName = allMessages [i].senderName.Substring (0,28) + "+";
 					} else
-						senername = allMessages [i].senderName + " - ";
+						senderName = allMessages [i].senderName + " - ";
 
 					string title = "";
 					if (allMessages [i].title == null) {
-						name += "(Unknown Message)";
+						text += "(Unknown Message)";
 					} else if (allMessages [i].title.Length > 19) {
 						title = "(" + allMessages [i].title.Substring (0, 17) + "+)";
 					} else {
 						title = "(" + allMessages [i].title + ")";
 					}
-					name = name + senername + title;		
+					text = text + senderName + title;		
 
 					listMess [i].GetComponent<melderia_message> ().SetIcon (avatar, ImageSheet.instance.avaDics);
                     int id = allMessages [i].id;
@@ -152,25 +152,24 @@ public class popup_message : MonoBehaviour
                     listMess [i].GetComponent<melderia_message> ().readMess.onClick.AddListener (() => {
                         this.ReadMessage (1, id, senderId);
                     });
-				} else if (allMessages [i].type == 1 && allMessages [i].status == 0) {
+				} else if (allMessages [i].type == Message.MessageType.REWARD && allMessages [i].status == Message.MessageStatus.UNREAD) {
 					listMess [i].GetComponent<melderia_message> ().SetIcon ("icon_claim_message", ImageSheet.instance.iconDics);
-					name = allMessages [i].title + " - ";
-					name = name + allMessages [i].content;
-					if (name.Length > 67) {
-						name = name.Substring (0,63) + "+";
+					text = allMessages [i].title + " - ";
+					text = text + allMessages [i].content;
+					if (text.Length > 67) {
+						text = text.Substring (0,63) + "+";
 					}
 					int id = allMessages [i].id;
 					int value = allMessages [i].value;
 					listMess [i].GetComponent<melderia_message> ().readMess.onClick.AddListener (() => {
-						this.ClaimMessage (1, id, value);
+						this.ClaimMessage (Message.MessageType.REWARD, id, value);
 					});				
 				}
 				
 
 				string createdDate = "Ngày gửi: ";
-				string date = allMessages [i].createdDate;
-				createdDate += date;
-				listMess [i].GetComponent<melderia_message> ().SetText (name, createdDate);
+				createdDate += allMessages [i].createdDate;
+				listMess [i].GetComponent<melderia_message> ().SetText (text, createdDate);
 			}
 		}
     }
@@ -178,7 +177,7 @@ public class popup_message : MonoBehaviour
 
     private void onReadMessageDone (int resultCode, RootMessage rootMessage)
     {
-        if (resultCode == 0) {
+        if (resultCode == ResultCode.Result.Ok) {
             Message message = rootMessage.message;
             string mess = "Tiêu đề: " + message.title + "\n";
             mess += "Nội dung: " + message.content;
@@ -202,7 +201,7 @@ public class popup_message : MonoBehaviour
     {
         TemplateWarpRequestBuilder.getUserMessageCount ();
         string msg;
-        if (resultCode == 0) {
+        if (resultCode == ResultCode.Result.Ok) {
             msg = "Đã xóa tin nhắn thành công";
         } else {
             msg = "Xóa tin nhắn thất bại, vui lòng thử lại";
@@ -217,7 +216,7 @@ public class popup_message : MonoBehaviour
     private void onClaimRewardDone (int resultCode)
     {
         string msg;
-        if (resultCode == 0) {
+        if (resultCode == ResultCode.Result.Ok) {
             TemplateWarpRequestBuilder.getUserMessageCount ();
             if (messageClaimValue == 0) {
                 msg = "Nhận toàn bộ phần thưởng thành công.";
@@ -295,9 +294,8 @@ public class popup_message : MonoBehaviour
     void ClaimMessage (int _type, int id, int value)
     {
         messageClaimValue = value;
-        int type = _type;
         claimRequest claimParams = new claimRequest ();
-        claimParams.type = type;
+        claimParams.type = _type;
         claimParams.value = id.ToString ();
         TemplateWarpRequestBuilder.claimReward (claimParams);
     }
@@ -305,9 +303,8 @@ public class popup_message : MonoBehaviour
     void ClaimAllMessage ()
     {
         messageClaimValue = 0;
-        int type = 1;
         claimRequest claimParams = new claimRequest ();
-        claimParams.type = type;
+        claimParams.type = Message.MessageType.REWARD;
         claimParams.value = "all";
         TemplateWarpRequestBuilder.claimReward (claimParams);
     }
