@@ -23,7 +23,7 @@ public class popup_friend : MonoBehaviour
 	public melderia_sendMess popupSendMess;
 	private int friendSelected;
 	private int currentSelected;
-	private static System.Comparison<UserData> abs = (x, y) => x.displayName.CompareTo (y.displayName);
+	private static System.Comparison<UserData> byDisplayName = (x, y) => x.displayName.CompareTo (y.displayName);
 
 	private void Awake ()
 	{
@@ -82,10 +82,9 @@ public class popup_friend : MonoBehaviour
 			alert.text = "";
 			listFriendGroup.SetActive (true);
 			cells = new Button[lstFriend.Count];
-			var listPlayer = lstFriend;
 			RectTransform t = scrollViewFriend.GetComponent (typeof(RectTransform)) as RectTransform;
 			t.sizeDelta = new Vector2 (492, t.sizeDelta.y * lstFriend.Count);
-			listPlayer.Sort (abs);
+			lstFriend.Sort (byDisplayName);
 			for (int i = 0; i < lstFriend.Count; ++i) {
 				cells [i] = Instantiate (friendCell);
 				cells [i].GetComponent<melderia_friend> ().SetName (lstFriend [i].displayName);
@@ -128,7 +127,7 @@ public class popup_friend : MonoBehaviour
 	private void onDeleteFriendDone (int resultCode)
 	{
 		string msg;
-		if (resultCode == 0) {
+		if (resultCode == ResultCode.Result.Ok) {
 			msg = "Đã xóa bạn thành công";
 			TemplateWarpRequestBuilder.getFriends ();
 		} else {
