@@ -98,10 +98,10 @@ public class popup_cashout : MonoBehaviour {
 		DataConfig data = _data.data;
 		if (!string.IsNullOrEmpty(data.version)) {
 			data.link = data.link.Substring(0, data.link.Length - 4);
-			string text = PlayerPrefs.GetString("rewardVersion");
-			int result = 0;
-			int.TryParse(text, out result);
-			if (result == 0 || (result != 0 && result < int.Parse(data.version))) {
+			string savedVersion = PlayerPrefs.GetString("rewardVersion");
+			int savedVersionNumber = 0;
+			int.TryParse(savedVersion, out savedVersionNumber);
+			if (savedVersionNumber == 0 || (savedVersionNumber != 0 && savedVersionNumber < int.Parse(data.version))) {
 				PlayerPrefs.SetString("rewardVersion", data.version);
 				PlayerPrefs.SetString("rewardLink", data.link);
 				PlayerPrefs.Save();
@@ -116,11 +116,11 @@ public class popup_cashout : MonoBehaviour {
 
 	private void onCashOutDone(int resultCode, CashoutData data) {
 		string text = "Tin nhắn không xác định với mã " + resultCode;
-		if (resultCode == 0) {
+		if (resultCode == ResultCode.Result.Ok) {
 			Global._G.user.gold = data.gold;
 			currentGold.text = Ultility.CoinToStringNoMark(Global._G.user.gold);
 
-			if (data.status == 2) {
+			if (data.status == (int)CastOutStatus.RECEIVE) {
 				text = string.Empty;
 				if (data.card != null && data.card[0] != null) {
 					text = "Serial và Mã " + rewardName + " của bạn là: \n";
@@ -129,7 +129,7 @@ public class popup_cashout : MonoBehaviour {
 					text += "Thẻ của bạn sẽ hết hạn vào ngày  : " + data.card[0].expire;
 					UIHelper.ShowPopup("Đổi thưởng", text, string.Empty, null, string.Empty, null, string.Empty, null);
 				}
-			} else if (data.status == 0) {
+			} else if (data.status == (int)CastOutStatus.NEW) {
 				if (Global._G.user.mobile != null && Global._G.user.mobile.Length >= 9) {
 					text = "Yêu cầu đổi " + rewardName + " của bạn đã được chấp nhận. BQT sẽ liên hệ với bạn theo SDT và CMT/Hộ Chiếu mà bạn cung cấp";
 					UIHelper.ShowPopup("Đổi thưởng", text, string.Empty, null, string.Empty, null, string.Empty, null);
@@ -137,7 +137,7 @@ public class popup_cashout : MonoBehaviour {
 					text = "Cập nhật SDT và số CMT/Hộ Chiếu để BQT liên hệ trao vật phẩm";
 					UIHelper.ShowPopup("Đổi thưởng", text, string.Empty, null, string.Empty, null, string.Empty, null);
 				}
-			} else if (data.status == 3 || data.status == 4) {
+			} else if (data.status == (int)CastOutStatus.REJECT || data.status == (int)CastOutStatus.ERROR) {
 				text = "Yêu cầu đổi " + rewardName + " của bạn đã bị từ chối hoặc xảy ra lỗi. Vui lòng thử lại hoặc gọi hotline để biết thêm chi tiết";
 				UIHelper.ShowPopup("Đổi thưởng", text, string.Empty, null, string.Empty, null, string.Empty, null);
 			}
@@ -148,28 +148,28 @@ public class popup_cashout : MonoBehaviour {
 			return;
 		}
 
-		string text2 = string.Empty;
+		string errorText = string.Empty;
 		if (resultCode == 29) {
-			text2 = "Bạn cần có " + Ultility.CoinToStringNoMark(rewardGold) + " " + Global._G.goldName + " để đổi thưởng";
+			errorText = "Bạn cần có " + Ultility.CoinToStringNoMark(rewardGold) + " " + Global._G.goldName + " để đổi thưởng";
 		} else if (resultCode == 31) {
-			text2 = "Bạn cần có " + Ultility.CoinToStringNoMark(minimumGold) + " " + Global._G.goldName + " để duy trì tài khoản";
+			errorText = "Bạn cần có " + Ultility.CoinToStringNoMark(minimumGold) + " " + Global._G.goldName + " để duy trì tài khoản";
 		} else if (resultCode == 36) {
-			text2 = "Chức năng đổi thưởng đang tạm bảo trì. Vui lòng đổi thưởng sau.";
+			errorText = "Chức năng đổi thưởng đang tạm bảo trì. Vui lòng đổi thưởng sau.";
 		} else if (resultCode == 37) {
-			text2 = "Thẻ cào bạn chọn đã hết. Vui lòng chọn thẻ khác.";
+			errorText = "Thẻ cào bạn chọn đã hết. Vui lòng chọn thẻ khác.";
 		} else if (resultCode == 38) {
-			text2 = "Kho thẻ đã hết. Vui lòng đổi thưởng sau hoặc liên hệ đại lý để giao dịch.";
+			errorText = "Kho thẻ đã hết. Vui lòng đổi thưởng sau hoặc liên hệ đại lý để giao dịch.";
 		} else if (resultCode == 39) {
-			text2 = "Số iCash giao dịch đổi thưởng trong ngày vượt giới hạn.";
+			errorText = "Số iCash giao dịch đổi thưởng trong ngày vượt giới hạn.";
 		} else if (resultCode == 40) {
-			text2 = "Số iCash giao dịch nhỏ hơn quy định.";
+			errorText = "Số iCash giao dịch nhỏ hơn quy định.";
 		} else if (resultCode == 41) {
-			text2 = "Số iCash giao dịch lớn hơn quy định.";
+			errorText = "Số iCash giao dịch lớn hơn quy định.";
 		} else {
-			text2 = "Có lỗi xảy ra vui lòng thử lại.";
+			errorText = "Có lỗi xảy ra vui lòng thử lại.";
 		}
 
-		UIHelper.Toast(text2, 0, null);
+		UIHelper.Toast(errorText, 0, null);
 	}
 
 	private void onRewardListDone(int resultCode, RootCashout _data) {
@@ -182,7 +182,7 @@ public class popup_cashout : MonoBehaviour {
 		var lCard = new List<CashoutProduct>();
 		var lProduct = new List<CashoutProduct>();
 
-		if (resultCode == 0) {
+		if (resultCode == ResultCode.Result.Ok) {
 			configRequest configRequest = new configRequest();
 			configRequest.type = 3;
 			TemplateWarpRequestBuilder.getConfig(configRequest);
@@ -218,21 +218,21 @@ public class popup_cashout : MonoBehaviour {
 			for (int k = 0; k < lCard.Count; k++) {
 				int index = k;
 				listCard[k] = UnityEngine.Object.Instantiate<Button>(cellButton);
-				((Component)listCard[k]).transform.SetParent(contentCard.transform, worldPositionStays: false);
-				((UnityEvent)listCard[k].onClick).AddListener(delegate {
+				listCard[k].transform.SetParent(contentCard.transform, worldPositionStays: false);
+				listCard[k].onClick.AddListener(delegate {
 					cashoutHandle(lCard[index].gold, lCard[index].name, lCard[index].id);
 				});
-				((Component)listCard[k]).GetComponent<melderia_cashout>().gold.text = Ultility.CoinToStringNoMark(lCard[k].gold);
+				listCard[k].GetComponent<melderia_cashout>().gold.text = Ultility.CoinToStringNoMark(lCard[k].gold);
 				string value = lCard[k].name;
-				string[] array = value.Split(' ');
+				string[] words = value.Split(' ');
 				value = string.Empty;
-				for (int l = 0; l < array.Length; l++) {
-					value += ((l != array.Length - 1) ? (" " + array[l]) : ("\n" + array[l]));
+				for (int l = 0; l < words.Length; l++) {
+					value += ((l != words.Length - 1) ? (" " + words[l]) : ("\n" + words[l]));
 				}
 				value = value.Trim();
-				((Component)listCard[k]).GetComponent<melderia_cashout>().displayName.text = value;
+				listCard[k].GetComponent<melderia_cashout>().displayName.text = value;
 				string url = PlayerPrefs.GetString("rewardLink") + "/" + lCard[index].image + ".png";
-				ZenDownloadHelper.GetImageFromUrl(((Component)listCard[index]).GetComponent<melderia_cashout>().reward, url);
+				ZenDownloadHelper.GetImageFromUrl(listCard[index].GetComponent<melderia_cashout>().reward, url);
 			}
 			return;
 		}
@@ -240,7 +240,7 @@ public class popup_cashout : MonoBehaviour {
 
 	private void onCashoutHistoryDone(int resultCode, RootCashoutHistory _data) {
 		var list = _data.data;
-		if (resultCode == 0) {
+		if (resultCode == ResultCode.Result.Ok) {
 			listHistory = new GameObject[list.Count];
 			RectTransform rectTransform = contentHistory.GetComponent(typeof(RectTransform)) as RectTransform;
 			rectTransform.sizeDelta = new Vector2(rectTransform.sizeDelta.x, rectTransform.sizeDelta.y * (float)list.Count);
@@ -248,26 +248,26 @@ public class popup_cashout : MonoBehaviour {
 				int index = i;
 				listHistory[i] = UnityEngine.Object.Instantiate(cellHistory);
 				listHistory[i].transform.SetParent(contentHistory.transform, worldPositionStays: false);
-				Text[] componentsInChildren = listHistory[i].GetComponentsInChildren<Text>(true);
-				componentsInChildren[0].text = (index + 1).ToString();
-				componentsInChildren[1].text = list[index].code;
-				componentsInChildren[2].text = list[index].item;
-				componentsInChildren[3].text = Ultility.CoinToStringNoMark(list[index].gold);
+				Text[] rowTexts = listHistory[i].GetComponentsInChildren<Text>(true);
+				rowTexts[0].text = (index + 1).ToString();
+				rowTexts[1].text = list[index].code;
+				rowTexts[2].text = list[index].item;
+				rowTexts[3].text = Ultility.CoinToStringNoMark(list[index].gold);
 				string text = string.Empty;
-				if (list[index].status == 0) {
+				if (list[index].status == (int)CastOutStatus.NEW) {
 					text = "Chưa xử lý";
-				} else if (list[index].status == 1) {
+				} else if (list[index].status == (int)CastOutStatus.ACCEPT) {
 					text = "Được chấp nhận";
-				} else if (list[index].status == 2) {
+				} else if (list[index].status == (int)CastOutStatus.RECEIVE) {
 					text = "Đã nhận thưởng";
-				} else if (list[index].status == 3) {
+				} else if (list[index].status == (int)CastOutStatus.REJECT) {
 					text = "Bị từ chối";
-				} else if (list[index].status == 4) {
+				} else if (list[index].status == (int)CastOutStatus.ERROR) {
 					text = "Lỗi";
 				}
-				componentsInChildren[4].text = text;
-				componentsInChildren[5].text = list[index].requestDate;
-				componentsInChildren[6].text = list[index].processDate;
+				rowTexts[4].text = text;
+				rowTexts[5].text = list[index].requestDate;
+				rowTexts[6].text = list[index].processDate;
 			}
 		}
 	}
@@ -283,13 +283,13 @@ public class popup_cashout : MonoBehaviour {
 			Sprite nullSp = null;
 			ImageSheet.instance.webSpriteDics.Add(url, nullSp);
 
-			WWW www2 = new WWW(url);
-			yield return www2;
+			WWW www = new WWW(url);
+			yield return www;
 
 			Texture2D texture2D = new Texture2D(1, 1);
-			www2.LoadImageIntoTexture(texture2D);
+			www.LoadImageIntoTexture(texture2D);
 
-			Sprite sprite = Sprite.Create(www2.texture, new Rect(0, 0, www2.texture.width, www2.texture.height), new Vector2(0.5f, 0.5f));
+			Sprite sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f));
 			ImageSheet.instance.webSpriteDics[url] = sprite;
 			img.sprite = sprite;
 		}
