@@ -192,17 +192,17 @@ public class popup_topup : MonoBehaviour {
 	}
 
 	void onGetKoinExchangeDone(int resultCode, RootTopup data){
-		List<ValueTopup> v = data.value;
+		List<ValueTopup> values = data.value;
 
-		if (resultCode == 0){
-			for (int i = 0; i < v.Count; i++){
-				if (v[i].type == "card"){
-					string strMoney = Ultility.CoinToStringNoMark((int)v[i].money)+" VNĐ";
-					string strKoin = Ultility.CoinToStringNoMark(v[i].gold)+" "+Global._G.goldName;
-					Text t1 = Instantiate (cellKoinExchange) as Text;
+		if (resultCode == ResultCode.Result.Ok){
+			for (int i = 0; i < values.Count; i++){
+				if (values[i].type == "card"){
+					string strMoney = Ultility.CoinToStringNoMark((int)values[i].money)+" VNĐ";
+					string strKoin = Ultility.CoinToStringNoMark(values[i].gold)+" "+Global._G.goldName;
+					Text t1 = Instantiate (cellKoinExchange);
 					t1.text = strMoney;
 					t1.transform.SetParent (contentKoin.transform, false);
-					Text t2 = Instantiate (cellKoinExchange) as Text;
+					Text t2 = Instantiate (cellKoinExchange);
 					t2.text = strKoin;
 					t2.transform.SetParent (contentKoin.transform, false);
 				}
@@ -212,7 +212,7 @@ public class popup_topup : MonoBehaviour {
 
 	void onCardTopupDone(int resultCode){
 		string _str = string.Empty;
-		if (resultCode == 0) {
+		if (resultCode == ResultCode.Result.Ok) {
 			_str = "Đang tiến hành giao dịch, vui lòng chờ trong giây lát";
 		} else {
 			_str = "Yêu cầu gửi không thành công, vui lòng thử lại";
@@ -244,7 +244,7 @@ public class popup_topup : MonoBehaviour {
 	}
 
 	void onGetUserInfoDone(int resultCode, RootUserInfo data){
-		if (resultCode == 0) {
+		if (resultCode == ResultCode.Result.Ok) {
 			labelDisplayName.text = "Tên tài khoản: ";
 			if (data.user.displayName.Length > 13) {
 				labelDisplayName.text += data.user.displayName.Substring (0, 11) + "..";
@@ -259,7 +259,7 @@ public class popup_topup : MonoBehaviour {
 	}
 
 	void onTransferGoldDone(int resultCode, UserData data){
-		if (resultCode == 0) {
+		if (resultCode == ResultCode.Result.Ok) {
 			Global._G.user.gold = data.gold;
 			currentGold.text = Ultility.CoinToStringNoMark (Global._G.user.gold);
 			currentGoldExchange.text = Ultility.CoinToStringNoMark (Global._G.user.gold);
@@ -287,7 +287,7 @@ public class popup_topup : MonoBehaviour {
 	}
 
 	void onConvertGoldToCoinDone(int resultCode, UserData data){
-		if (resultCode == 0) {
+		if (resultCode == ResultCode.Result.Ok) {
 			Global._G.user.gold = data.gold;
 			Global._G.user.koin = data.koin;
 			currentGold.text = Ultility.CoinToStringNoMark (Global._G.user.gold);
@@ -319,7 +319,7 @@ public class popup_topup : MonoBehaviour {
 		
 		JSONObject msg = new JSONObject(_data["data"].ToString(), -2, false, false);
 		
-		if (resultCode == 0) {
+		if (resultCode == ResultCode.Result.Ok) {
 			dealerConfigDone = true;
 			JSONObject agent = new JSONObject(msg["agency"].ToString(), -2, false, false);
 			int agentLength = 0;
@@ -348,7 +348,7 @@ public class popup_topup : MonoBehaviour {
 				listDealer = new GameObject[agentLength];
 				for (int i = 0; i < agentLength; i++) {
 					int index = i;
-					listDealer[i] = Instantiate (cellDealer) as GameObject;
+					listDealer[i] = Instantiate (cellDealer);
 					listDealer[i].transform.SetParent (contentDealer.transform, false);
 					Text[] ts = listDealer[i].GetComponentsInChildren<Text>();
 					Button[] bs = listDealer[i].GetComponentsInChildren<Button>();
@@ -372,7 +372,7 @@ public class popup_topup : MonoBehaviour {
 	}
 
 	void onIAPTopupDone(int resultCode){
-		if (resultCode == 0) {
+		if (resultCode == ResultCode.Result.Ok) {
 		} else {
 			UIHelper.Toast("Có lỗi xảy ra trong quá trình nạp "+Global._G.chipName+", vui lòng liên hệ "+Global._G.hotline+" để được hỗ trợ. Chân thành xin lỗi!!!", -130);
 		}
@@ -384,7 +384,7 @@ public class popup_topup : MonoBehaviour {
 	}
 
 	void onGetSMSConfig(int resultCode, JSONObject _data){
-		if (resultCode == 0 ) {
+		if (resultCode == ResultCode.Result.Ok ) {
 			smsLoadDone =true;
 			JSONObject data = new JSONObject(_data["value"].ToString(), -2, false, false);
 
@@ -422,18 +422,18 @@ public class popup_topup : MonoBehaviour {
 				}
 				for (int j = 0; j < numOfProvider; j++) {
 					if (listProvider.Count < 1) {
-						JSONObject lis = new JSONObject (providers [j].ToString(), -2, false, false);
-						listProvider.Add (lis ["provider"].str);
+						JSONObject entry = new JSONObject (providers [j].ToString(), -2, false, false);
+						listProvider.Add (entry ["provider"].str);
 					} else {
-						bool temp = true;
-						JSONObject lis = new JSONObject (providers [j].ToString(), -2, false, false);
+						bool isNew = true;
+						JSONObject entry = new JSONObject (providers [j].ToString(), -2, false, false);
 						foreach (string s in listProvider) {
-							if (s == lis["provider"].str) {
-								temp = false;
+							if (s == entry["provider"].str) {
+								isNew = false;
 							}
 						}
-						if (temp) {
-							listProvider.Add (lis ["provider"].str);
+						if (isNew) {
+							listProvider.Add (entry ["provider"].str);
 						}
 					}
 				}
@@ -441,8 +441,8 @@ public class popup_topup : MonoBehaviour {
 
 			int index = 0;
 			listSMS = new Button[listProvider.Count];
-			RectTransform collectContent1 = (RectTransform)contentSMS.GetComponent (typeof(RectTransform));
-			collectContent1.sizeDelta = new Vector2 (collectContent1.sizeDelta.x, collectContent1.sizeDelta.y * listProvider.Count);
+			RectTransform collectContent = (RectTransform)contentSMS.GetComponent (typeof(RectTransform));
+			collectContent.sizeDelta = new Vector2 (collectContent.sizeDelta.x, collectContent.sizeDelta.y * listProvider.Count);
 			foreach (string s in listProvider) {
 				int cardIndex = -1;
 				for (int i = 0; i < this.listTelco.Length; i++) {
@@ -450,7 +450,7 @@ public class popup_topup : MonoBehaviour {
 						cardIndex = i;
 					}
 				}
-				listSMS[index] = Instantiate (cellCard) as Button;
+				listSMS[index] = Instantiate (cellCard);
 				int handleIndex = index;
 				listSMS[index].onClick.AddListener (() => {
 					smsHandle(data, handleIndex);
@@ -517,7 +517,7 @@ public class popup_topup : MonoBehaviour {
 		collectContent.sizeDelta = new Vector2 (collectContent.sizeDelta.x, collectContent.sizeDelta.y * listCardImage.Length);
 		for (int i = 0; i < listCardImage.Length; i++) {
 			int index = i;
-			listCard[index] = Instantiate (cellCard) as Button;
+			listCard[index] = Instantiate (cellCard);
 			listCard[index].onClick.AddListener (() => {
 				cardHandle(index);
 			});
@@ -592,7 +592,7 @@ public class popup_topup : MonoBehaviour {
 			for (int j = 0; j < numOfMess; j++) {
 				JSONObject message = new JSONObject (messages [j].ToString (), -2, false, false);
 				if (listProvider [index] == message ["provider"].str) {
-					listMessage [i] = Instantiate (cellSMS) as Button;
+					listMessage [i] = Instantiate (cellSMS);
 					listMessage [i].transform.SetParent (contentMessage.transform, false);
 					Text[] ts = listMessage [i].GetComponentsInChildren<Text> ();
 					string smoney = Ultility.CoinToStringNoMark(Convert.ToInt32(message ["money"].str));
