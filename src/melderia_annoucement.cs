@@ -51,7 +51,7 @@ public class melderia_annoucement : MonoBehaviour {
 			listBtn[i].transform.SetParent (TabView.transform, false);
 		}
 
-		if (data.Count >= 1 && data [0].contentDisplayType == 0) {
+		if (data.Count >= 1 && data [0].contentDisplayType == SystemMessage.SystemMessageContentDisplayType.TEXT) {
 			ContentView.text = data [0].content;
 		}
 	}

@@ -58,7 +58,7 @@ public class melderia_feedback : MonoBehaviour
 	public void onFeedbackDone(int resultCode)
 	{
 		string status = string.Empty;
-		if (resultCode == 0)
+		if (resultCode == ResultCode.Result.Ok)
 		{
 			status = "Gửi phản hồi thành công!";
 			TextSubmit.text = string.Empty;
@@ -104,19 +104,19 @@ public class melderia_feedback : MonoBehaviour
 
 			if (toggleList[0].isOn)
 			{
-				request.type = 0;
+				request.type = (int)FeedbackType.USER_INTERFACE;
 			}
 			else if (toggleList[1].isOn)
 			{
-				request.type = 1;
+				request.type = (int)FeedbackType.GAME;
 			}
 			else if (toggleList[2].isOn)
 			{
-				request.type = 2;
+				request.type = (int)FeedbackType.ACCOUNT;
 			}
 			else if (toggleList[3].isOn)
 			{
-				request.type = 3;
+				request.type = (int)FeedbackType.OTHER;
 			}
 
 			TemplateWarpRequestBuilder.feedback(request);

@@ -60,7 +60,7 @@ public class melderia_sendMess : MonoBehaviour {
 
 	void onSentMessageDone(int result){
 		string mess;
-		if(result == 0){
+		if(result == ResultCode.Result.Ok){
 			mess = "Gửi tin nhắn thành công";
 
 		}else{

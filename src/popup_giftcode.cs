@@ -58,7 +58,7 @@ public class popup_giftcode : MonoBehaviour
 
     private void onGiftCodeDone (int resultCode)
     {
-        if (resultCode == 0) {
+        if (resultCode == ResultCode.Result.Ok) {
 
         } else {
             string msg = "";
