@@ -75,7 +75,7 @@ public class LobbyTests
         Assert.Fail("the server never got there");
     }
 
-    // Another player on a bare connection: logs in, then sends requests (frames as gaps/A.md section 1).
+    // Another player on a bare connection: logs in, then sends requests (frames as TemplateWarpClient writes them).
     sealed class Bot : IDisposable
     {
         readonly TcpClient tcp = new TcpClient();

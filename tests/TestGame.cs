@@ -131,7 +131,7 @@ public sealed class TestGame : IDisposable
     public static string LoginJson(string user, string password) =>
         "{\"username\":\"" + user + "\",\"password\":\"" + password + "\",\"loginType\":1}";
 
-    // Writes one request frame (gaps/A.md section 1): the json as a MessagePack string under the request header.
+    // Writes one request frame as TemplateWarpClient does: the json as a MessagePack string under the request header.
     public static void Send(TcpClient tcp, int type, int session, string json)
     {
         var text = Encoding.UTF8.GetBytes(json);

@@ -1,5 +1,5 @@
 // Stand-in for the game's server (stubs/GameServer): a plain stand-in, not the real server. It speaks the
-// client's wire protocol (gaps/A.md section 1) over TCP and answers every request from its own state, seeded
+// client's wire protocol (TemplateWarpClient's frames) over TCP and answers every request from its own state, seeded
 // from data.json; random draws stand where a real server would draw. This file: settings, start/stop, the
 // TCP framing, sessions, the request registry, reply/notify helpers and the tick thread with timers.
 //
@@ -50,7 +50,7 @@ public static class RC
 }
 
 /// <summary>Request types as the client's builder sends them (header byte [1], src/WarpRequestTypeCode.cs); replies
-/// go out under the type TemplateWarpClient routes to the right callback (gaps/A.md section 2).</summary>
+/// go out under the type TemplateWarpClient routes to the right callback.</summary>
 public static class Req
 {
     public const int Login = 1, SignOut = 4, UserInfo = 5, UpdateAvatar = 6, ClaimReward = 7, GetConfig = 8,
