@@ -86,7 +86,7 @@ public class LobbyTests
             tcp.Connect("127.0.0.1", g.Server.TcpPort);
             var stream = tcp.GetStream();
             new Thread(() => { try { var b = new byte[4096]; while (stream.Read(b, 0, b.Length) > 0) { } } catch { } }) { IsBackground = true }.Start();
-            Send(1, TestGame.LoginJson(user, password));
+            Send(GameServer.Req.Login, TestGame.LoginJson(user, password));
             for (int i = 0; i < 100 && session == 0; i++, Thread.Sleep(50))
                 lock (g.Server.Gate) session = g.Server.Users[id].Online ? g.Server.Users[id].Session.Id : 0;
             Assert.NotEqual(0, session);
@@ -272,7 +272,7 @@ public class LobbyTests
     {
         using var g = LogIn();
         using var hung = new Bot(g, 100003, "hung88", "hung88");
-        hung.Send(10, "{\"lobbyId\":11}"); // Hùng waits in the Ba Cay lobby
+        hung.Send(GameServer.Req.JoinLobby, "{\"lobbyId\":11}"); // Hùng waits in the Ba Cay lobby
         OpenLobby(g, 11, "BA CÂY");
         g.Click(Rooms + "quickPlay");
         g.WaitFor("btnInvite");
@@ -290,7 +290,7 @@ public class LobbyTests
     {
         OpenLobby(g, 11, "BA CÂY");
         Table(g, 11, bet, 1, 4, false, 100003);
-        bot.Send(21, "{\"friendId\":100002}");
+        bot.Send(GameServer.Req.InviteToPlay, "{\"friendId\":100002}");
     }
 
     [Fact]
@@ -317,12 +317,12 @@ public class LobbyTests
         g.WaitFor("Bạn không đủ tiền để tham gia bàn chơi này");
         g.Click(PathOf(g.Show(), "btnOKPopupNotMoney"));
         g.WaitFor("popup_topup(Clone)");
-        hung.Send(21, "{\"friendId\":100002}");
+        hung.Send(GameServer.Req.InviteToPlay, "{\"friendId\":100002}");
         g.WaitFor("Mời bạn chơi bàn : 50000 Win");
         g.Click(Invite + "blockInvite");
         g.Click(Invite + "cancel");
         g.Run("wait 1.5");
-        hung.Send(21, "{\"friendId\":100002}");
+        hung.Send(GameServer.Req.InviteToPlay, "{\"friendId\":100002}");
         Until(g, s => { lock (s.Log) return s.Log.Count(l => l.StartsWith("user 100003 invited 100002")) == 3; });
         g.Run("wait 1.5");
         Assert.DoesNotContain("Mời bạn chơi bàn", g.Show());

@@ -66,7 +66,7 @@ public class MinigameTests
         g.WaitFor("Vui lòng chờ...");
         g.Click(Spin + "CloseBtn_Click");
         g.WaitFor("Bạn sẽ rời game sau khi vòng quay kết thúc.");
-        Assert.True(Subscribed(g, 97));
+        Assert.True(Subscribed(g, GameServer.Server.MiniSpin));
 
         var screen = g.WaitFor("+1.000" + Global._G.chipName);
         Assert.Equal(60, SpinPanel.largeCircle.transform.eulerAngles.z, 1);
@@ -74,10 +74,10 @@ public class MinigameTests
         Assert.Contains("gold \"249.900\"", screen);
         Assert.Contains("koin \"" + (koin + 1000).FormatNumber() + "\"", screen);
         Assert.Contains("jackpotTxt \"100.010\"", screen);
-        Assert.True(Player.WaitFor(() => !Subscribed(g, 97), 5));
+        Assert.True(Player.WaitFor(() => !Subscribed(g, GameServer.Server.MiniSpin), 5));
         Assert.True(Player.WaitFor(() => !SpinPanel.GetComponent<Animator>().GetBool("isShow"), 5));
         Assert.DoesNotContain("SpinBtn_Click", g.Show()); // the closed panel is not on screen
-        Assert.Equal(1, Rounds(g, 97));
+        Assert.Equal(1, Rounds(g, GameServer.Server.MiniSpin));
         Assert.Equal(249900, Gold(g));
     }
 
@@ -116,7 +116,7 @@ public class MinigameTests
         g.Click(Poker + "lever");
         g.WaitFor("Không đủ tiền");
         Assert.False(PokerPanel.isSpin);
-        Assert.Equal(0, Rounds(g, 98));
+        Assert.Equal(0, Rounds(g, GameServer.Server.MiniPoker));
         Assert.Equal(50, Gold(g));
     }
 
@@ -127,10 +127,10 @@ public class MinigameTests
         using var g = Open("playMiniPoker", new() { ["LUCKYSPIN_JACKPOT_WEIGHT"] = "1e12", ["MINIPOKER_JACKPOT_HAND"] = "0" });
         g.WaitFor("jackpotTxt \"500.000\"");
         g.Click(Poker + "lever");
-        Assert.True(Player.WaitFor(() => Rounds(g, 98) == 1 && PokerPanel.isSpin, 5));
+        Assert.True(Player.WaitFor(() => Rounds(g, GameServer.Server.MiniPoker) == 1 && PokerPanel.isSpin, 5));
         Assert.True(Player.WaitFor(() => !PokerPanel.isSpin, 5));
         GameServer.MiniRecord won;
-        lock (g.Server.Gate) won = g.Server.MiniJackpotWins[98].Single();
+        lock (g.Server.Gate) won = g.Server.MiniJackpotWins[GameServer.Server.MiniPoker].Single();
         Assert.Equal(500002, won.Win);
         g.Click(Poker + "btnHistory");
         var screen = g.WaitFor("Label_Win \"500.002\"");
@@ -148,8 +148,8 @@ public class MinigameTests
         g.Click(Mini + "moveButtonUI/playLuckySpin");
         g.WaitFor("jackpotTxt \"100.000\"");
         g.Click(Spin + "SpinBtn_Click");
-        Assert.True(Player.WaitFor(() => Rounds(g, 97) == 1 && SpinPanel.isSpin, 5));
-        lock (g.Server.Gate) won = g.Server.MiniJackpotWins[97].Single();
+        Assert.True(Player.WaitFor(() => Rounds(g, GameServer.Server.MiniSpin) == 1 && SpinPanel.isSpin, 5));
+        lock (g.Server.Gate) won = g.Server.MiniJackpotWins[GameServer.Server.MiniSpin].Single();
         g.Click(Spin + "btnHistory");
         screen = g.WaitFor("Label_Win \"" + LongConverter.ToK(won.Win) + "\"");
         Assert.Contains("Label_Bet \"200\"", screen);
@@ -164,7 +164,7 @@ public class MinigameTests
     {
         using var g = Open("playTaiXiu", new() { ["TAIXIU_BET_SECONDS"] = "3", ["TAIXIU_RESULT_SECONDS"] = "2" });
         g.WaitFor("txtMatchId \"#");
-        Assert.True(Subscribed(g, 96));
+        Assert.True(Subscribed(g, GameServer.Server.MiniTaiXiu));
         var screen = g.WaitFor(" = ", 6);
         int[] faces;
         int match;
@@ -187,13 +187,13 @@ public class MinigameTests
         g.WaitFor("jackpotTxt \"100.000\"");
         using var tc = g.ConnectOtherPlayer(100003, "hung88", "hung88");
         int sid = g.User(100003).Session.Id;
-        TestGame.Send(tc, 97, sid, "{\"type\":23,\"bet\":0,\"chipType\":1}");
-        for (int i = 0; i < 3; i++) TestGame.Send(tc, 97, sid, "{\"type\":202}");
+        TestGame.Send(tc, GameServer.Server.MiniSpin, sid, "{\"type\":23,\"bet\":0,\"chipType\":1}");
+        for (int i = 0; i < 3; i++) TestGame.Send(tc, GameServer.Server.MiniSpin, sid, "{\"type\":202}");
         var seen = new HashSet<string>();
         var text = SpinPanel.jackpotTxt;
         Assert.True(Player.WaitFor(() => seen.Add(text.text) && seen.Contains("103.000"), 10), string.Join(" ", seen));
         Assert.True(seen.Count > 2, "the counter steps up: " + string.Join(" ", seen));
         lock (g.Server.Gate) Assert.Equal(103000, g.Server.LuckyJackpot);
-        Assert.Equal(3, Rounds(g, 97));
+        Assert.Equal(3, Rounds(g, GameServer.Server.MiniSpin));
     }
 }

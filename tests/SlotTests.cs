@@ -141,8 +141,8 @@ public class SlotTests
     static void OtherSpins(TestGame g, TcpClient tc, int n)
     {
         int sid = g.User(100003).Session.Id;
-        TestGame.Send(tc, 22, sid, "{\"bet\":100,\"type\":1,\"lobbyId\":18}");
-        for (int i = 0; i < n; i++) TestGame.Send(tc, 28, sid, "{\"type\":202}");
+        TestGame.Send(tc, GameServer.Req.JoinRoom, sid, "{\"bet\":100,\"type\":1,\"lobbyId\":18}");
+        for (int i = 0; i < n; i++) TestGame.Send(tc, GameServer.Req.GameAction, sid, "{\"type\":202}");
     }
 
     [Fact]

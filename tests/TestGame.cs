@@ -122,7 +122,7 @@ public sealed class TestGame : IDisposable
     public TcpClient ConnectOtherPlayer(int userId, string user, string password)
     {
         var tcp = new TcpClient("127.0.0.1", Server.TcpPort);
-        Send(tcp, 1, 0, LoginJson(user, password));
+        Send(tcp, GameServer.Req.Login, 0, LoginJson(user, password));
         Assert.True(Player.WaitFor(() => { lock (Server.Gate) return Server.Users[userId].Online; }, 5));
         return tcp;
     }
