@@ -122,7 +122,7 @@ public sealed class TestGame : IDisposable
     public TcpClient ConnectOtherPlayer(int userId, string user, string password)
     {
         var tcp = new TcpClient("127.0.0.1", Server.TcpPort);
-        Send(tcp, 1, 0, LoginJson(user, password));
+        Send(tcp, GameServer.Req.Login, 0, LoginJson(user, password));
         Assert.True(Player.WaitFor(() => { lock (Server.Gate) return Server.Users[userId].Online; }, 5));
         return tcp;
     }
@@ -131,7 +131,7 @@ public sealed class TestGame : IDisposable
     public static string LoginJson(string user, string password) =>
         "{\"username\":\"" + user + "\",\"password\":\"" + password + "\",\"loginType\":1}";
 
-    // Writes one request frame (gaps/A.md section 1): the json as a MessagePack string under the request header.
+    // Writes one request frame as TemplateWarpClient does: the json as a MessagePack string under the request header.
     public static void Send(TcpClient tcp, int type, int session, string json)
     {
         var text = Encoding.UTF8.GetBytes(json);
