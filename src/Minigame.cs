@@ -114,7 +114,7 @@ public class Minigame : MonoBehaviour
         // Type 23 opens the joined game. The wheel shows the first two popup tabs in a two-cell
         // layout and mini poker the first three in three cells, so popup.tabs needs at least five
         // entries.
-        if (data.type == 23)
+        if (data.type == (int)MINIGAME.SUBSCRIBE_ROOM)
         {
             if (currentMinigame.id == MINIGAME_ID.MINI_SPIN)
             {
@@ -140,7 +140,7 @@ public class Minigame : MonoBehaviour
                 popup.SetCellSize(3);
             }
         }
-        else if (data.type == 24)
+        else if (data.type == (int)MINIGAME.UNSUBSCRIBE_ROOM)
         {
             // Type 24 closes whichever game is joined and clears the id, so HideMenu then drops
             // the fade cover.
@@ -162,7 +162,7 @@ public class Minigame : MonoBehaviour
             currentMinigame.id = MINIGAME_ID.NONE;
             HideMenu();
         }
-        else if (data.type == 202)
+        else if (data.type == (int)MINIGAME.START_MATCH)
         {
             // Type 202 carries a round result and goes only to the joined game's panel, and only
             // when that panel is showing.
@@ -181,12 +181,12 @@ public class Minigame : MonoBehaviour
                 }
             }
         }
-        else if (data.type == 221)
+        else if (data.type == (int)MINIGAME.GET_JACKPOT_HISTORY)
         {
             // Type 221 fills the jackpot list the same way for either game.
             jackpotHistory.FillData(data.history);
         }
-        else if (data.type == 222)
+        else if (data.type == (int)MINIGAME.GET_USER_HISTORY)
         {
             // Type 222 history is filled in the layout of the game currently joined.
             if (currentMinigame.id == MINIGAME_ID.MINI_POKER)
