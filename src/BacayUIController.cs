@@ -131,9 +131,9 @@ public class BacayUIController : GameUIController
 	public void BACAY_slider_value_changed()
 	{
 		// The slider gives a multiplier of the room bet: value 3 with bet 100 shows and sends 300.
-		int num = (int)sliderBet.value;
+		int multiplier = (int)sliderBet.value;
 		int bet = GameUIController.GetRoomData().bet;
-		betValueTxt.text = Ultility.CoinToStringNoMark(num * bet);
+		betValueTxt.text = Ultility.CoinToStringNoMark(multiplier * bet);
 		if (!(gameManager is LIENG_GameManager))
 		{
 			// Killing the pending call by id means only the last slider value held for one second
@@ -141,7 +141,7 @@ public class BacayUIController : GameUIController
 			DOTween.Kill("BacayUIController-setbet");
 			DOVirtual.DelayedCall(1f, delegate
 			{
-				BuildWarpHelper.BACAY_SetBet(num * bet, delegate
+				BuildWarpHelper.BACAY_SetBet(multiplier * bet, delegate
 				{
 					UIHelper.Log("BACAY_SetBet is timeout", true);
 					betValueTxt.text = Ultility.CoinToStringNoMark(currentBet);

@@ -263,8 +263,7 @@ public class CasinoGameManager : GameManager
                 {
                     // Close runs at once, while the board reset waits 2.5 seconds on a DOTween
                     // delayed call.
-                    float time = 2.5f;
-                    DOVirtual.DelayedCall(time, () => XocdiaUIController.Instance.ResetBoard());
+                    DOVirtual.DelayedCall(2.5f, () => XocdiaUIController.Instance.ResetBoard());
                 }
                 XocdiaUIController.Close();
                 break;

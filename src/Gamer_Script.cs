@@ -66,9 +66,9 @@ public class Gamer_Script : MonoBehaviour
 		playerUI.SetData(userData, true);
 	}
 
-	public void SetReady(bool unready)
+	public void SetReady(bool ready)
 	{
-		playerUI.SetReady(unready);
+		playerUI.SetReady(ready);
 	}
 
 	public void SetCoin(long coin)

@@ -135,13 +135,13 @@ public class LuckySpin : MonoBehaviour
         {
             // Random.Range on ints excludes the upper bound, so each circle adds 3 to 7 extra full
             // turns.
-            int randircle1 = UnityEngine.Random.Range(3, 8);
-            int randircle2 = UnityEngine.Random.Range(3, 8);
+            int largeExtraTurns = UnityEngine.Random.Range(3, 8);
+            int smallExtraTurns = UnityEngine.Random.Range(3, 8);
             // The large circle moves 30 degrees per face and the small circle 45 degrees per face
             // in the opposite direction. For largFace 4 with 5 extra turns the target is 90 + 1800
             // = 1890 degrees, which rests at the same 90 degrees the hidden branch sets directly.
-            largeCircle.transform.DORotate(Vector3.forward * ((xVi - 1) * 30 + 360 * randircle1), 3f, RotateMode.FastBeyond360).SetEase(Ease.OutQuart).SetId(Minigame.MinigameTweenId);
-            smallCircle.transform.DORotate(Vector3.back * ((1 - yVi) * 45 + 360 * randircle2), 3f, RotateMode.FastBeyond360).SetEase(Ease.OutQuart).SetId(Minigame.MinigameTweenId);
+            largeCircle.transform.DORotate(Vector3.forward * ((xVi - 1) * 30 + 360 * largeExtraTurns), 3f, RotateMode.FastBeyond360).SetEase(Ease.OutQuart).SetId(Minigame.MinigameTweenId);
+            smallCircle.transform.DORotate(Vector3.back * ((1 - yVi) * 45 + 360 * smallExtraTurns), 3f, RotateMode.FastBeyond360).SetEase(Ease.OutQuart).SetId(Minigame.MinigameTweenId);
             DOVirtual.DelayedCall(2.5f, () =>
             {
                 maskAnim.SetBool("isFade", false);

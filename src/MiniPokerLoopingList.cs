@@ -53,18 +53,18 @@ public class MiniPokerLoopingList : ZenLoopingList
                      .SetEase(Ease.InOutSine)
                      .OnComplete(() =>
                      {
-                         var tmp = new List<GameObject>();
+                         var recycled = new List<GameObject>();
                          // Recycles the first count entries, so the list returns to its earlier
                          // length and the last-added cards remain.
                          for (int i = 0; i < count; i++)
                          {
-                             tmp.Add(allItems[i]);
+                             recycled.Add(allItems[i]);
                          }
 
-                         for (int i = 0; i < tmp.Count; i++)
+                         for (int i = 0; i < recycled.Count; i++)
                          {
-                             allItems.Remove(tmp[i]);
-                             tmp[i].Recycle();
+                             allItems.Remove(recycled[i]);
+                             recycled[i].Recycle();
                          }
                          this.gameObject.SetActive(false);
                          rect.localPosition = origin;

@@ -460,18 +460,18 @@ public class XocdiaUIController : MonoBehaviour
         ownerCoins = new List<GameObject>();
         historyData = new List<CasinoVi>();
 
-        string[] listValBetName1 = { "500", "2K", "10K", "50K" };
-        string[] listValBetName2 = { "5K", "20K", "100K", "500K" };
+        string[] goldChipLabels = { "500", "2K", "10K", "50K" };
+        string[] koinChipLabels = { "5K", "20K", "100K", "500K" };
         
         for (int i = 0; i < chipButtons.Length; i++)
         {
             if (Global._G != null && Global._G.currentRoom != null && Global._G.currentRoom.room != null && Global._G.currentRoom.room.chipType == 1)
             {
-                chipButtons[i].SetText(listValBetName1[i]);
+                chipButtons[i].SetText(goldChipLabels[i]);
             }
             else
             {
-                chipButtons[i].SetText(listValBetName2[i]);
+                chipButtons[i].SetText(koinChipLabels[i]);
             }
         }
 
@@ -793,10 +793,10 @@ public class XocdiaUIController : MonoBehaviour
             chip.isOwner = false;
             int j = Mathf.Clamp(chip.chipIndex, 0, chipPrefabs.Length - 1);
             GameObject obj = chipPrefabs[j].Spawn();
-            ChipSprite chip01 = obj.GetComponent<ChipSprite>();
+            ChipSprite returningChip = obj.GetComponent<ChipSprite>();
             obj.transform.SetParent(chipsPanelTransform, false);
             obj.transform.position = item.transform.position;
-            chip01.SetPosition(chipTypeImg.transform.position, true, 0, true, 0);
+            returningChip.SetPosition(chipTypeImg.transform.position, true, 0, true, 0);
         }
         ownerCoins.Clear();
     }

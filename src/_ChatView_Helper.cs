@@ -139,8 +139,8 @@ public class _ChatView_Helper : MonoBehaviour
             // is destroyed two seconds later, so at most ten rows are tracked.
             if (objectList.Count > 10)
             {
-                var g = objectList.FirstOrDefault();
-                Destroy(g, 2f);
+                var oldest = objectList.FirstOrDefault();
+                Destroy(oldest, 2f);
                 objectList.RemoveAt(0);
             }
 

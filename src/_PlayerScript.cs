@@ -116,12 +116,12 @@ public class _PlayerScript : MonoBehaviour
         {
             // The ring starts at most three quarters full: interval 15 with maxInterval 30 gives
             // 0.5 * 0.75 = 0.375, tweened to 0 over 15 seconds.
-            float c = (interval < maxInterval ? interval / maxInterval : 1) * 0.75f;
-            coolDownImg.fillAmount = c;
+            float startFill = (interval < maxInterval ? interval / maxInterval : 1) * 0.75f;
+            coolDownImg.fillAmount = startFill;
             // SetId(this) lets DOTween.Kill(this) stop this tween, here before the next turn's tween and
             // in the else branch; a turn with interval 0 also lands there.
             DOTween.Kill(this);
-            DOVirtual.Float(c, 0, interval, (float amount) =>
+            DOVirtual.Float(startFill, 0, interval, (float amount) =>
             {
                 coolDownImg.fillAmount = amount;
             }).SetId(this);
@@ -133,12 +133,12 @@ public class _PlayerScript : MonoBehaviour
         }
     }
 
-    public void SetReady(bool unready)
+    public void SetReady(bool ready)
     {
         if (avatarImg != null && isInGame)
         {
             // true gives full opacity, false an alpha of 50 out of 255.
-            if (unready) avatarImg.color = new Color32(255, 255, 255, 255);
+            if (ready) avatarImg.color = new Color32(255, 255, 255, 255);
             else avatarImg.color = new Color32(255, 255, 255, 50);
         }
     }
