@@ -66,30 +66,30 @@ public class BacayUIController : GameUIController
 					return;
 				}
 				{
-					foreach (int item in playersOnBoard.Keys)
+					foreach (int userId in playersOnBoard.Keys)
 					{
 						// Each burst flies to the pot in 0.5 seconds and is destroyed at 0.6, just
 						// after its move ends.
-						GameObject gameObject = ObjectPoolExtensions.Spawn(Instance.coinBusrtEfxPrefab);
-						gameObject.transform.SetParent(Instance.transform, false);
-						if (item == Global._G.user.id)
+						GameObject coinBurst = ObjectPoolExtensions.Spawn(Instance.coinBusrtEfxPrefab);
+						coinBurst.transform.SetParent(Instance.transform, false);
+						if (userId == Global._G.user.id)
 						{
 							if (gameManager.cardsOnHand.Any())
 							{
 								GameUIController.SetButtonActive("BACAY_submit_btn", true);
 							}
-							gameObject.transform.position = chipTypeImg.transform.position;
+							coinBurst.transform.position = chipTypeImg.transform.position;
 						}
 						else
 						{
-							gameObject.transform.position = playersOnBoard[item].chipTypeImage.transform.position;
+							coinBurst.transform.position = playersOnBoard[userId].chipTypeImage.transform.position;
 							// Other players' bursts start at 0.4 scale and grow to full size while
 							// flying.
-							gameObject.transform.localScale = Vector3.one * 0.4f;
-							gameObject.transform.DOScale(Vector3.one, 0.5f);
+							coinBurst.transform.localScale = Vector3.one * 0.4f;
+							coinBurst.transform.DOScale(Vector3.one, 0.5f);
 						}
-						gameObject.transform.DOMove(gaMoneyTxt.gameObject.transform.parent.position, 0.5f);
-						UnityEngine.Object.Destroy(gameObject, 0.6f);
+						coinBurst.transform.DOMove(gaMoneyTxt.gameObject.transform.parent.position, 0.5f);
+						UnityEngine.Object.Destroy(coinBurst, 0.6f);
 					}
 					return;
 				}
@@ -138,7 +138,7 @@ public class BacayUIController : GameUIController
 		{
 			// Killing the pending call by id means only the last slider value held for one second
 			// is sent.
-			DOTween.Kill("BacayUIController-setbet");
+			DOTween.Kill(SetBetTweenId);
 			DOVirtual.DelayedCall(1f, delegate
 			{
 				BuildWarpHelper.BACAY_SetBet(multiplier * bet, delegate
@@ -149,7 +149,7 @@ public class BacayUIController : GameUIController
 					// e.g. 350 / 100 gives 3.
 					sliderBet.value = currentBet / bet;
 				});
-			}).SetId("BacayUIController-setbet");
+			}).SetId(SetBetTweenId);
 		}
 	}
 

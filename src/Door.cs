@@ -72,14 +72,14 @@ public class Door : MonoBehaviour
     {
         // The integer division already floors, so 1234 becomes 2 × 500 = 1000. Any "+" that
         // CoinToString produces is then removed.
-        int convert = Mathf.FloorToInt(bet / 500) * 500;
-        txtAllBet.text = Ultility.CoinToString(convert).Replace("+", string.Empty);
+        int rounded = Mathf.FloorToInt(bet / 500) * 500;
+        txtAllBet.text = Ultility.CoinToString(rounded).Replace("+", string.Empty);
     }
 
     public void SetOwnerBet(int bet)
     {
-        int convert = Mathf.FloorToInt(bet / 500) * 500;
-        txtOwnerBet.text = Ultility.CoinToString(convert).Replace("+", string.Empty);
+        int rounded = Mathf.FloorToInt(bet / 500) * 500;
+        txtOwnerBet.text = Ultility.CoinToString(rounded).Replace("+", string.Empty);
     }
 
     public void Reset()

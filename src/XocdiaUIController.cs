@@ -901,25 +901,25 @@ public class XocdiaUIController : MonoBehaviour
     /// </summary>
     public void Avatar_Click(int index)
     {
-        userRequest result = new userRequest();
-        RootUserInfo temp = new RootUserInfo();
+        userRequest request = new userRequest();
+        RootUserInfo userInfo = new RootUserInfo();
         if ((index == 0))
         {
-            result.userId = Global._G.user.id;
-            temp.user = Global._G.user;
+            request.userId = Global._G.user.id;
+            userInfo.user = Global._G.user;
         }
 
-        if (result.userId > 0)
+        if (request.userId > 0)
         {
-            result.userId = Global._G.user.id;
-            temp.user = Global._G.user;
-            TemplateWarpRequestBuilder.getUserInfo(result);
+            request.userId = Global._G.user.id;
+            userInfo.user = Global._G.user;
+            TemplateWarpRequestBuilder.getUserInfo(request);
             if (popupUserInfo == null)
             {
                 GameObject popupUser = Instantiate(popupUserPrefab);
                 popupUserInfo = popupUser.GetComponent<popup_userInfo>();
             }
-            popupUserInfo.displayInfo(temp);
+            popupUserInfo.displayInfo(userInfo);
             popupUserInfo.displayType(true, false);
             popupUserInfo.OnShow(0);
             popupUserInfo.transform.SetParent(UIHelper.GetCurrentCanvas(), false);

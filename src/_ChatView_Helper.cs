@@ -113,12 +113,12 @@ public class _ChatView_Helper : MonoBehaviour
         {
             // The notice lights up only for messages that arrive while the panel is closed.
             chatNofity.SetActive(!isShow);
-            var playerData = GameObject.Instantiate(chatView);
+            var chatRow = GameObject.Instantiate(chatView);
 
-            var NameTxt = playerData.GetComponent<_ChatInListData>().NameTxt;
-            var ChatTxt = playerData.GetComponent<_ChatInListData>().ChatTxt;
-            var TimeTxt = playerData.GetComponent<_ChatInListData>().TimeTxt;
-            var BackgroundImage = playerData.GetComponent<_ChatInListData>().BackgroundImage;
+            var NameTxt = chatRow.GetComponent<_ChatInListData>().NameTxt;
+            var ChatTxt = chatRow.GetComponent<_ChatInListData>().ChatTxt;
+            var TimeTxt = chatRow.GetComponent<_ChatInListData>().TimeTxt;
+            var BackgroundImage = chatRow.GetComponent<_ChatInListData>().BackgroundImage;
 
             NameTxt.text = chatData.userName;
             ChatTxt.text = chatData.message;
@@ -131,8 +131,8 @@ public class _ChatView_Helper : MonoBehaviour
                 ChatTxt.color = Color.white;
             }
 
-            playerData.transform.SetParent(contentListView.transform, false);
-            objectList.Add(playerData);
+            chatRow.transform.SetParent(contentListView.transform, false);
+            objectList.Add(chatRow);
 
 
             // When the eleventh row arrives, the oldest row leaves the list at once and its object

@@ -86,12 +86,12 @@ public class _HuHistory_BehaviourScript : MonoBehaviour
             foreach (var m in dataList)
             {
                 var objectRef = ObjectPoolExtensions.Spawn(detailView);
-                var playerInListDataRef = objectRef.GetComponent<Control_HuHistory>();
+                var row = objectRef.GetComponent<Control_HuHistory>();
 
-                playerInListDataRef.Label_DisplayName.text = m.displayName;
-                playerInListDataRef.Label_Time.text = DateTimeConverter.ToNow(m.time);
-                playerInListDataRef.Label_Bet.text = LongConverter.ToK(m.bet);
-                playerInListDataRef.Label_Win.text = LongConverter.ToK(m.win);
+                row.Label_DisplayName.text = m.displayName;
+                row.Label_Time.text = DateTimeConverter.ToNow(m.time);
+                row.Label_Bet.text = LongConverter.ToK(m.bet);
+                row.Label_Win.text = LongConverter.ToK(m.win);
 
                 objectRef.transform.SetParent(contentListView.transform, false);
                 objectRef.SetActive(true);

@@ -99,16 +99,16 @@ public class _UserHistory_BehaviourScript : MonoBehaviour
             foreach (var m in dataList)
             {
                 var objectRef = ObjectPoolExtensions.Spawn(detailView);
-                var objref = objectRef.GetComponent<Control_UserHistory>();
+                var row = objectRef.GetComponent<Control_UserHistory>();
 
-                objref.Label_Id.text = m.id + "";
-                objref.Label_Time.text = DateTimeConverter.ToNow(m.time);
-                objref.Label_Bet.text = LongConverter.ToK(m.bet);
-                objref.Label_Total.text = LongConverter.ToK(m.total);
-                objref.Label_Win.text = LongConverter.ToK(m.win);
+                row.Label_Id.text = m.id + "";
+                row.Label_Time.text = DateTimeConverter.ToNow(m.time);
+                row.Label_Bet.text = LongConverter.ToK(m.bet);
+                row.Label_Total.text = LongConverter.ToK(m.total);
+                row.Label_Win.text = LongConverter.ToK(m.win);
                 // Out-of-range codes give an empty label: code 1 shows list_desc[1], while code 7
                 // or -1 shows nothing.
-                objref.Label_Des.text = m.code >= 0 && m.code < list_desc.Length ? list_desc[m.code] : string.Empty;
+                row.Label_Des.text = m.code >= 0 && m.code < list_desc.Length ? list_desc[m.code] : string.Empty;
 
                 objectRef.transform.SetParent(contentListView.transform, false);
                 objectRef.SetActive(true);
@@ -157,16 +157,16 @@ public class _UserHistory_BehaviourScript : MonoBehaviour
             foreach (var m in dataList)
             {
                 var objectRef = ObjectPoolExtensions.Spawn(detailView);
-                var objref = objectRef.GetComponent<Control_UserHistory>();
+                var row = objectRef.GetComponent<Control_UserHistory>();
 
-                objref.Label_Id.text = m.id + "";
-                objref.Label_Time.text = DateTimeConverter.ToNow(m.time);
-                objref.Label_Bet.text = LongConverter.ToK(m.bet);
+                row.Label_Id.text = m.id + "";
+                row.Label_Time.text = DateTimeConverter.ToNow(m.time);
+                row.Label_Bet.text = LongConverter.ToK(m.bet);
                 // Mini poker shows total in the win column.
-                objref.Label_Win.text = LongConverter.ToK(m.total);
+                row.Label_Win.text = LongConverter.ToK(m.total);
                 // A zero or positive total reads as list_desc[3] and a negative one as
                 // list_desc[0]; a total of -500 gives list_desc[0].
-                objref.Label_Des.text = (m.total >= 0) ? list_desc[3] : list_desc[0];
+                row.Label_Des.text = (m.total >= 0) ? list_desc[3] : list_desc[0];
 
                 objectRef.transform.SetParent(contentListView.transform, false);
                 objectRef.SetActive(true);
@@ -215,16 +215,16 @@ public class _UserHistory_BehaviourScript : MonoBehaviour
             foreach (var m in dataList)
             {
                 var objectRef = ObjectPoolExtensions.Spawn(detailView);
-                var objref = objectRef.GetComponent<Control_UserHistory>();
+                var row = objectRef.GetComponent<Control_UserHistory>();
 
-                objref.Label_Id.text = m.id + "";
-                objref.Label_Time.text = DateTimeConverter.ToNow(m.time);
-                objref.Label_Bet.text = LongConverter.ToK(m.bet);
+                row.Label_Id.text = m.id + "";
+                row.Label_Time.text = DateTimeConverter.ToNow(m.time);
+                row.Label_Bet.text = LongConverter.ToK(m.bet);
                 // Lucky spin shows gold in the win column.
-                objref.Label_Win.text = LongConverter.ToK(m.gold);
+                row.Label_Win.text = LongConverter.ToK(m.gold);
                 // Compares bet with gold: bet 100 and gold 50 give list_desc[0], 100 and 100 give
                 // list_desc[4], and 100 and 300 give list_desc[3].
-                objref.Label_Des.text = m.bet > m.gold ? list_desc[0] : (m.bet == m.gold) ? list_desc[4] : list_desc[3];
+                row.Label_Des.text = m.bet > m.gold ? list_desc[0] : (m.bet == m.gold) ? list_desc[4] : list_desc[3];
                 objectRef.transform.SetParent(contentListView.transform, false);
                 objectRef.SetActive(true);
                 if (objectList.Count % 2 == 0)
