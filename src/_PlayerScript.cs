@@ -217,7 +217,7 @@ public class _PlayerScript : MonoBehaviour
     {
         // Levels are capped at 40 before dividing: 7 gives sprite 0, 27 gives 2, and 40 or more
         // gives 4, so rankImgs needs five sprites.
-        var index = (int)Mathf.Min(level, 40) / 10;
+        var index = Mathf.Min(level, 40) / 10;
         rankImg.sprite = rankImgs[index];
     }
 
