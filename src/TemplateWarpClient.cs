@@ -777,13 +777,13 @@ public class TemplateWarpClient : MonoBehaviour
             byte resultCode = reader.ReadByte();
             byte reserved = reader.ReadByte();
             byte payloadType = reader.ReadByte();
-            byte[] intBytes2 = reader.ReadBytes(4).Reverse().ToArray();
-            int payLoadLength = BitConverter.ToInt32(intBytes2, 0);
+            byte[] lengthBytes = reader.ReadBytes(4).Reverse().ToArray();
+            int payLoadLength = BitConverter.ToInt32(lengthBytes, 0);
             int length = (int)reader.BaseStream.Length;
             if (readedCount + payLoadLength + 9 <= length)
             {
-                byte[] payLoadBytes2 = reader.ReadBytes(payLoadLength);
-                OnResponse(requestType, resultCode, payLoadBytes2);
+                byte[] payLoadBytes = reader.ReadBytes(payLoadLength);
+                OnResponse(requestType, resultCode, payLoadBytes);
                 readedCount += payLoadLength + 9;
                 if (length - readedCount > 9)
                 {
@@ -796,15 +796,15 @@ public class TemplateWarpClient : MonoBehaviour
             byte notifyType = reader.ReadByte();
             byte payloadType = reader.ReadByte();
             byte reserved = reader.ReadByte();
-            byte[] intBytes = reader.ReadBytes(4).Reverse().ToArray();
-            int payLoadLength2 = BitConverter.ToInt32(intBytes, 0);
-            int length2 = (int)reader.BaseStream.Length;
-            if (readedCount + payLoadLength2 + 8 <= length2)
+            byte[] lengthBytes = reader.ReadBytes(4).Reverse().ToArray();
+            int payLoadLength = BitConverter.ToInt32(lengthBytes, 0);
+            int length = (int)reader.BaseStream.Length;
+            if (readedCount + payLoadLength + 8 <= length)
             {
-                byte[] payLoadBytes = reader.ReadBytes(payLoadLength2);
+                byte[] payLoadBytes = reader.ReadBytes(payLoadLength);
                 OnNotify(notifyType, payLoadBytes);
-                readedCount += payLoadLength2 + 8;
-                if (length2 - readedCount > 8)
+                readedCount += payLoadLength + 8;
+                if (length - readedCount > 8)
                 {
                     StartCoroutine(ResponseData(reader));
                 }
@@ -838,25 +838,25 @@ public class TemplateWarpClient : MonoBehaviour
             }
             else if (notifyType == 14 && onActionsInLobbyDone != null)
             {
-                SlotJacpot respData2 = ZenMessagePack.DeserializeObject<SlotJacpot>(payLoadBytes, 3);
-                onActionsInLobbyDone(respData2);
+                SlotJacpot respData = ZenMessagePack.DeserializeObject<SlotJacpot>(payLoadBytes, 3);
+                onActionsInLobbyDone(respData);
             }
             if (notifyType == 25)
             {
-                GeneralMessage respData3 = ZenMessagePack.DeserializeObject<GeneralMessage>(payLoadBytes, 3);
-                onGeneralMessageNotificationDone(respData3);
+                GeneralMessage respData = ZenMessagePack.DeserializeObject<GeneralMessage>(payLoadBytes, 3);
+                onGeneralMessageNotificationDone(respData);
             }
             if (notifyType == 59 && onTaiXiuNotifyDone != null)
             {
-                TaiXiuData respData4 = ZenMessagePack.DeserializeObject<TaiXiuData>(payLoadBytes, 3);
-                onTaiXiuNotifyDone(respData4);
+                TaiXiuData respData = ZenMessagePack.DeserializeObject<TaiXiuData>(payLoadBytes, 3);
+                onTaiXiuNotifyDone(respData);
             }
             if (notifyType == 60)
             {
                 if (onNewHeadLine != null)
                 {
-                    SystemMessage respData5 = ZenMessagePack.DeserializeObject<SystemMessage>(payLoadBytes, 3);
-                    onNewHeadLine(respData5);
+                    SystemMessage respData = ZenMessagePack.DeserializeObject<SystemMessage>(payLoadBytes, 3);
+                    onNewHeadLine(respData);
                 }
             }
             else if (notifyType == 1)
@@ -864,8 +864,8 @@ public class TemplateWarpClient : MonoBehaviour
                 UIHelper.Log("------------JOIN_ROOM---------------");
                 if (OnJoinRoom != null)
                 {
-                    Room respData6 = ZenMessagePack.DeserializeObject<Room>(payLoadBytes, 3);
-                    OnJoinRoom(respData6);
+                    Room respData = ZenMessagePack.DeserializeObject<Room>(payLoadBytes, 3);
+                    OnJoinRoom(respData);
                 }
             }
             else if (notifyType == 2)
@@ -873,13 +873,13 @@ public class TemplateWarpClient : MonoBehaviour
                 UIHelper.Log("------------LEAVE_ROOM---------------");
                 if (OnLeaveRoom != null)
                 {
-                    TurnData respData7 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
-                    OnLeaveRoom(respData7.userId, 0);
+                    TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnLeaveRoom(respData.userId, 0);
                 }
             }
             else if (notifyType == 21)
             {
-                TurnData respData8 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
                 inviteMessage.data = ZenMessagePack.DeserializeObject(payLoadBytes);
                 if (list_game.blockInviteToPlay == false && int.Parse(inviteMessage.data["room"]["chipType"].ToString()) == 1)
                 {
@@ -891,8 +891,8 @@ public class TemplateWarpClient : MonoBehaviour
                 UIHelper.Log("------------USER_UNSUBSCRIBE_ROOM---------------");
                 if (OnLeaveRoom != null)
                 {
-                    TurnData respData9 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
-                    OnLeaveRoom(respData9.userId, 0);
+                    TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnLeaveRoom(respData.userId, 0);
                 }
             }
             else if (notifyType == 5)
@@ -900,8 +900,8 @@ public class TemplateWarpClient : MonoBehaviour
                 UIHelper.Log("----------------KICK_USER----------------------");
                 if (OnKickUser != null)
                 {
-                    TurnData respData10 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
-                    OnKickUser(respData10.userId);
+                    TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnKickUser(respData.userId);
                 }
             }
             else if (notifyType == 7)
@@ -910,8 +910,8 @@ public class TemplateWarpClient : MonoBehaviour
                 UIHelper.Log("------------SET_READY---------------");
                 if (OnReady != null)
                 {
-                    TurnData respData11 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
-                    OnReady(respData11);
+                    TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnReady(respData);
                 }
             }
             else if (notifyType == 15)
@@ -920,8 +920,8 @@ public class TemplateWarpClient : MonoBehaviour
                 UIHelper.Log("------------SET_UNREADY---------------");
                 if (OnUnready != null)
                 {
-                    TurnData respData12 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
-                    OnUnready(respData12);
+                    TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnUnready(respData);
                 }
             }
             else if (notifyType == 17)
@@ -929,8 +929,8 @@ public class TemplateWarpClient : MonoBehaviour
                 UIHelper.Log("------------PASS_OWNER---------------");
                 if (OnPassOwner != null)
                 {
-                    TurnData respData13 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
-                    OnPassOwner(respData13);
+                    TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnPassOwner(respData);
                 }
             }
             else if (notifyType == 6)
@@ -947,10 +947,10 @@ public class TemplateWarpClient : MonoBehaviour
                 UIHelper.Log("------------CHIP_CHANGE---------------");
                 if (OnChipChanged != null)
                 {
-                    Room respData14 = ZenMessagePack.DeserializeObject<Room>(payLoadBytes, 3);
-                    if (respData14.users != null && respData14.users.Any())
+                    Room respData = ZenMessagePack.DeserializeObject<Room>(payLoadBytes, 3);
+                    if (respData.users != null && respData.users.Any())
                     {
-                        OnChipChanged(respData14.users);
+                        OnChipChanged(respData.users);
                     }
                     else
                     {
@@ -973,8 +973,8 @@ public class TemplateWarpClient : MonoBehaviour
                 UIHelper.Log("------------SET_TURN---------------");
                 if (OnSetTurn != null)
                 {
-                    TurnData respData15 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
-                    OnSetTurn(respData15);
+                    TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnSetTurn(respData);
                 }
             }
             else if (notifyType == 12)
@@ -983,8 +983,8 @@ public class TemplateWarpClient : MonoBehaviour
                 UIHelper.Log("------------PASS_TURN---------------");
                 if (OnPassTurn != null)
                 {
-                    TurnData respData16 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
-                    OnPassTurn(respData16);
+                    TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnPassTurn(respData);
                 }
             }
             else if (notifyType == 11)
@@ -993,8 +993,8 @@ public class TemplateWarpClient : MonoBehaviour
                 UIHelper.Log("------------SUBMIT_TURN---------------");
                 if (OnSubmitTurn != null)
                 {
-                    TurnData respData17 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
-                    OnSubmitTurn(respData17);
+                    TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnSubmitTurn(respData);
                 }
             }
             else if (notifyType == 22)
@@ -1002,24 +1002,24 @@ public class TemplateWarpClient : MonoBehaviour
                 UIHelper.Log("------------WHITE_WIN---------------");
                 if (OnWhiteWin != null)
                 {
-                    TurnData respData18 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
-                    OnWhiteWin(respData18);
+                    TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnWhiteWin(respData);
                 }
             }
             else if (notifyType == 20)
             {
                 if (OnChat != null)
                 {
-                    RootChatData respData19 = ZenMessagePack.DeserializeObject<RootChatData>(payLoadBytes, 3);
-                    OnChat(respData19);
+                    RootChatData respData = ZenMessagePack.DeserializeObject<RootChatData>(payLoadBytes, 3);
+                    OnChat(respData);
                 }
             }
             else if (notifyType == 53)
             {
                 if (OnWorldChat != null)
                 {
-                    RootWorldChat respData20 = ZenMessagePack.DeserializeObject<RootWorldChat>(payLoadBytes, 3);
-                    OnWorldChat(respData20);
+                    RootWorldChat respData = ZenMessagePack.DeserializeObject<RootWorldChat>(payLoadBytes, 3);
+                    OnWorldChat(respData);
                 }
             }
             else if (notifyType == 55)
@@ -1027,8 +1027,8 @@ public class TemplateWarpClient : MonoBehaviour
                 UIHelper.Log("------------DUT_3_BICH---------------");
                 if (OnDut3Bich != null)
                 {
-                    TurnData respData22 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
-                    OnDut3Bich(respData22.userId);
+                    TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnDut3Bich(respData.userId);
                 }
             }
             else if (notifyType == 56)
@@ -1036,8 +1036,8 @@ public class TemplateWarpClient : MonoBehaviour
                 UIHelper.Log("------------THOI_3_BICH---------------");
                 if (OnThoi3Bich != null)
                 {
-                    TurnData respData23 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
-                    OnThoi3Bich(respData23.loserId, respData23.winnerId);
+                    TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnThoi3Bich(respData.loserId, respData.winnerId);
                 }
             }
             else if (notifyType == 26)
@@ -1046,8 +1046,8 @@ public class TemplateWarpClient : MonoBehaviour
                 UIHelper.Log("------------REQUEST_TURN---------------");
                 if (OnRequestTurn != null)
                 {
-                    TurnData respData24 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
-                    OnRequestTurn(respData24);
+                    TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnRequestTurn(respData);
                 }
             }
             else if (notifyType == 27)
@@ -1056,8 +1056,8 @@ public class TemplateWarpClient : MonoBehaviour
                 UIHelper.Log("------------CANCEL_TURN---------------");
                 if (OnCancelTurn != null)
                 {
-                    TurnData respData25 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
-                    OnCancelTurn(respData25);
+                    TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnCancelTurn(respData);
                 }
             }
             else if (notifyType == 28)
@@ -1065,8 +1065,8 @@ public class TemplateWarpClient : MonoBehaviour
                 UIHelper.Log("------------RED_ALERT---------------");
                 if (OnRedAlert != null)
                 {
-                    TurnData respData26 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
-                    OnRedAlert(respData26);
+                    TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnRedAlert(respData);
                 }
             }
             if (notifyType == 32)
@@ -1075,10 +1075,10 @@ public class TemplateWarpClient : MonoBehaviour
                 {
                     StopTimeOut(GameRequestTypesCode_MAUBINH.SUBMIT_SUITE);
                     UIHelper.Log("----------------USER_SUBMIT_SUITE----------------------");
-                    TurnData respData27 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
                     if (OnUserSubmitSuite != null)
                     {
-                        OnUserSubmitSuite(respData27);
+                        OnUserSubmitSuite(respData);
                     }
                 }
                 else if (Global._G.lobbyName.Contains("PHOM"))
@@ -1120,19 +1120,19 @@ public class TemplateWarpClient : MonoBehaviour
             {
                 StopTimeOut(GameRequestTypesCode_MAUBINH.CANCEL_SUBMIT_SUITE);
                 UIHelper.Log("----------------NOTIFY_CANCEL_SUBMIT_SUITE----------------------");
-                TurnData respData28 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
                 if (OnUserCancelSubmitSuite != null)
                 {
-                    OnUserCancelSubmitSuite(respData28);
+                    OnUserCancelSubmitSuite(respData);
                 }
             }
             else if (notifyType == 45)
             {
                 UIHelper.Log("----------------NOTIFY_COMPARE_CHI----------------------");
-                MAUBINH_Chi respData29 = ZenMessagePack.DeserializeObject<MAUBINH_Chi>(payLoadBytes, 3);
+                MAUBINH_Chi respData = ZenMessagePack.DeserializeObject<MAUBINH_Chi>(payLoadBytes, 3);
                 if (OnCompareChi != null)
                 {
-                    OnCompareChi(respData29);
+                    OnCompareChi(respData);
                 }
             }
             else if (notifyType == 29)
@@ -1141,8 +1141,8 @@ public class TemplateWarpClient : MonoBehaviour
                 StopTimeOut(GameRequestTypesCode_PHOM.GET_CARD);
                 if (OnUserGetCard != null)
                 {
-                    PHOM_TurnData respData30 = ZenMessagePack.DeserializeObject<PHOM_TurnData>(payLoadBytes, 3);
-                    OnUserGetCard(respData30);
+                    PHOM_TurnData respData = ZenMessagePack.DeserializeObject<PHOM_TurnData>(payLoadBytes, 3);
+                    OnUserGetCard(respData);
                 }
             }
             else if (notifyType == 30)
@@ -1151,8 +1151,8 @@ public class TemplateWarpClient : MonoBehaviour
                 StopTimeOut(GameRequestTypesCode_PHOM.TAKE_CARD);
                 if (OnUserTakeCard != null)
                 {
-                    PHOM_TurnData respData31 = ZenMessagePack.DeserializeObject<PHOM_TurnData>(payLoadBytes, 3);
-                    OnUserTakeCard(respData31);
+                    PHOM_TurnData respData = ZenMessagePack.DeserializeObject<PHOM_TurnData>(payLoadBytes, 3);
+                    OnUserTakeCard(respData);
                 }
             }
             else if (notifyType == 31)
@@ -1161,8 +1161,8 @@ public class TemplateWarpClient : MonoBehaviour
                 StopTimeOut(GameRequestTypesCode_PHOM.ATTACH_CARD_TO_SUITE);
                 if (OnAttachCardToSuite != null)
                 {
-                    PHOM_TurnData respData32 = ZenMessagePack.DeserializeObject<PHOM_TurnData>(payLoadBytes, 3);
-                    OnAttachCardToSuite(respData32);
+                    PHOM_TurnData respData = ZenMessagePack.DeserializeObject<PHOM_TurnData>(payLoadBytes, 3);
+                    OnAttachCardToSuite(respData);
                 }
             }
             else if (notifyType == 33)
@@ -1170,8 +1170,8 @@ public class TemplateWarpClient : MonoBehaviour
                 UIHelper.Log("------------CARDS_CHANGE---------------");
                 if (OnCardsChanged != null)
                 {
-                    TurnData respData33 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
-                    OnCardsChanged(respData33);
+                    TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnCardsChanged(respData);
                 }
             }
             else if (notifyType == 36)
@@ -1179,8 +1179,8 @@ public class TemplateWarpClient : MonoBehaviour
                 UIHelper.Log("------------SET_SUBMIT_SUITE---------------");
                 if (OnSetSubmitSuite != null)
                 {
-                    TurnData respData34 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
-                    OnSetSubmitSuite(respData34);
+                    TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnSetSubmitSuite(respData);
                 }
             }
             else if (notifyType == 37)
@@ -1188,8 +1188,8 @@ public class TemplateWarpClient : MonoBehaviour
                 UIHelper.Log("------------SET_KEY_TURN---------------");
                 if (OnSetKeyTurn != null)
                 {
-                    TurnData respData35 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
-                    OnSetKeyTurn(respData35);
+                    TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnSetKeyTurn(respData);
                 }
             }
             else if (notifyType == 34)
@@ -1197,8 +1197,8 @@ public class TemplateWarpClient : MonoBehaviour
                 UIHelper.Log("------------CANCEL_KEY_TURN---------------");
                 if (OnCancelKeyTurn != null)
                 {
-                    TurnData respData36 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
-                    OnCancelKeyTurn(respData36);
+                    TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnCancelKeyTurn(respData);
                 }
             }
             else if (notifyType == 48)
@@ -1206,8 +1206,8 @@ public class TemplateWarpClient : MonoBehaviour
                 UIHelper.Log("------------U_K---------------");
                 if (OnUK != null)
                 {
-                    TurnData respData37 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
-                    OnUK(respData37);
+                    TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnUK(respData);
                 }
             }
             else if (notifyType == 35)
@@ -1215,8 +1215,8 @@ public class TemplateWarpClient : MonoBehaviour
                 UIHelper.Log("------------SHOW_HAND---------------");
                 if (OnShowHand != null)
                 {
-                    TurnData respData38 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
-                    OnShowHand(respData38);
+                    TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnShowHand(respData);
                 }
             }
             else if (notifyType == 38)
@@ -1225,14 +1225,14 @@ public class TemplateWarpClient : MonoBehaviour
                 if (OnSetBet != null)
                 {
                     StopTimeOut(GameNotifyTypesCode_XOCDIA.NOTIFY_USER_SET_BET);
-                    CasinoTurnData respData39 = ZenMessagePack.DeserializeObject<CasinoTurnData>(payLoadBytes, 3);
-                    OnSetBet(respData39);
+                    CasinoTurnData respData = ZenMessagePack.DeserializeObject<CasinoTurnData>(payLoadBytes, 3);
+                    OnSetBet(respData);
                 }
                 else if (OnNotifySetBet != null)
                 {
-                    CasinoTurnData respData40 = ZenMessagePack.DeserializeObject<CasinoTurnData>(payLoadBytes, 3);
+                    CasinoTurnData respData = ZenMessagePack.DeserializeObject<CasinoTurnData>(payLoadBytes, 3);
                     StopTimeOut(GameRequestTypesCode_BACAY.USER_SET_BET);
-                    OnNotifySetBet(respData40);
+                    OnNotifySetBet(respData);
                 }
             }
             else if (notifyType == 58)
@@ -1241,8 +1241,8 @@ public class TemplateWarpClient : MonoBehaviour
                 UIHelper.Log("------------NOTIFY_USER_CLEAR_BET---------------");
                 if (OnClearBet != null)
                 {
-                    CasinoTurnData respData41 = ZenMessagePack.DeserializeObject<CasinoTurnData>(payLoadBytes, 3);
-                    OnClearBet(respData41);
+                    CasinoTurnData respData = ZenMessagePack.DeserializeObject<CasinoTurnData>(payLoadBytes, 3);
+                    OnClearBet(respData);
                 }
             }
             else if (notifyType == 14)
@@ -1258,56 +1258,56 @@ public class TemplateWarpClient : MonoBehaviour
                 UIHelper.Log("------------NOTIFY_MINI_ROOM_CHANGED---------------");
                 if (OnMiniRoomChanged != null)
                 {
-                    Mini_RootData respData43 = ZenMessagePack.DeserializeObject<Mini_RootData>(payLoadBytes, 3);
-                    OnMiniRoomChanged(respData43);
+                    Mini_RootData respData = ZenMessagePack.DeserializeObject<Mini_RootData>(payLoadBytes, 3);
+                    OnMiniRoomChanged(respData);
                 }
             }
             else if (notifyType == 39)
             {
                 UIHelper.Log("----------------NOTIFY_ON_CHICKEN_BET----------------------");
-                CasinoTurnData respData44 = ZenMessagePack.DeserializeObject<CasinoTurnData>(payLoadBytes, 3);
+                CasinoTurnData respData = ZenMessagePack.DeserializeObject<CasinoTurnData>(payLoadBytes, 3);
                 if (OnNotifyChickenBet != null)
                 {
-                    OnNotifyChickenBet(respData44);
+                    OnNotifyChickenBet(respData);
                 }
             }
             else if (notifyType == 40)
             {
                 UIHelper.Log("----------------USER_RAISE----------------------");
                 StopTimeOut(GameRequestTypesCode_LIENG.USER_RAISE);
-                TurnData respData45 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
                 if (OnUserRaise != null)
                 {
-                    OnUserRaise(respData45);
+                    OnUserRaise(respData);
                 }
             }
             else if (notifyType == 41)
             {
                 UIHelper.Log("----------------USER_CALL----------------------");
                 StopTimeOut(GameRequestTypesCode_LIENG.USER_CALL);
-                TurnData respData46 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
                 if (OnUserCall != null)
                 {
-                    OnUserCall(respData46);
+                    OnUserCall(respData);
                 }
             }
             else if (notifyType == 42)
             {
                 UIHelper.Log("----------------USER_FOLD----------------------");
                 StopTimeOut(GameRequestTypesCode_LIENG.USER_FOLD);
-                TurnData respData47 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
                 if (OnUserFold != null)
                 {
-                    OnUserFold(respData47);
+                    OnUserFold(respData);
                 }
             }
             else if (notifyType == 43)
             {
                 UIHelper.Log("----------------CALCULATE_POT----------------------");
-                TurnData respData48 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
                 if (OnCalculatePot != null)
                 {
-                    OnCalculatePot(respData48);
+                    OnCalculatePot(respData);
                 }
             }
         }
@@ -1330,11 +1330,11 @@ public class TemplateWarpClient : MonoBehaviour
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             status = resultCode;
-            RootUserData response2;
+            RootUserData response;
             if (status == 0)
             {
-                response2 = ZenMessagePack.DeserializeObject<RootUserData>(payLoad, 3);
-                WarpConfig.session_id = response2.sessionid;
+                response = ZenMessagePack.DeserializeObject<RootUserData>(payLoad, 3);
+                WarpConfig.session_id = response.sessionid;
                 if (isRecovery)
                 {
                     isRecovery = false;
@@ -1344,11 +1344,11 @@ public class TemplateWarpClient : MonoBehaviour
             {
                 WarpChannel.Channel.isConnected = false;
                 connectionState = (int)2;
-                response2 = null;
+                response = null;
             }
             if (onLoginDone != null)
             {
-                onLoginDone(status, response2);
+                onLoginDone(status, response);
             }
         }
         else if (requestType == 4)
@@ -1370,16 +1370,16 @@ public class TemplateWarpClient : MonoBehaviour
             if (onGetUserInfoDone != null)
             {
                 status = resultCode;
-                RootUserInfo response4;
+                RootUserInfo response;
                 if (status == 0)
                 {
-                    response4 = ZenMessagePack.DeserializeObject<RootUserInfo>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<RootUserInfo>(payLoad, 3);
                 }
                 else
                 {
-                    response4 = null;
+                    response = null;
                 }
-                onGetUserInfoDone(status, response4);
+                onGetUserInfoDone(status, response);
             }
         }
         else if (requestType == 6)
@@ -1406,16 +1406,16 @@ public class TemplateWarpClient : MonoBehaviour
             if (onGetConfigDone != null && resultCode == 0)
             {
                 status = resultCode;
-                RootConfig response7;
+                RootConfig response;
                 if (status == 0)
                 {
-                    response7 = ZenMessagePack.DeserializeObject<RootConfig>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<RootConfig>(payLoad, 3);
                 }
                 else
                 {
-                    response7 = null;
+                    response = null;
                 }
-                onGetConfigDone(status, response7);
+                onGetConfigDone(status, response);
             }
         }
         else if (requestType == 10)
@@ -1433,16 +1433,16 @@ public class TemplateWarpClient : MonoBehaviour
             if (onSubscribeLobbyDone != null)
             {
                 status = resultCode;
-                RootRoom response9;
+                RootRoom response;
                 if (status == 0)
                 {
-                    response9 = ZenMessagePack.DeserializeObject<RootRoom>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<RootRoom>(payLoad, 3);
                 }
                 else
                 {
-                    response9 = null;
+                    response = null;
                 }
-                onSubscribeLobbyDone(status, response9);
+                onSubscribeLobbyDone(status, response);
             }
         }
         else if (requestType == 12)
@@ -1469,29 +1469,29 @@ public class TemplateWarpClient : MonoBehaviour
             if (onListLobbiesDone != null)
             {
                 status = resultCode;
-                RootLobby response12;
+                RootLobby response;
                 if (status == 0)
                 {
-                    response12 = ZenMessagePack.DeserializeObject<RootLobby>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<RootLobby>(payLoad, 3);
                 }
                 else
                 {
-                    response12 = null;
+                    response = null;
                 }
-                onListLobbiesDone(status, response12);
+                onListLobbiesDone(status, response);
             }
         }
         else if (requestType == 17)
         {
-            status = resultCode; listRooms response3;
+            status = resultCode; listRooms response;
             if (status == 0)
             {
-                response3 = ZenMessagePack.DeserializeObject<listRooms>(payLoad, 3);
-                list_game.instance.InitRoomNew(response3);
+                response = ZenMessagePack.DeserializeObject<listRooms>(payLoad, 3);
+                list_game.instance.InitRoomNew(response);
             }
             else
             {
-                response3 = null;
+                response = null;
             }
         }
         else if (requestType == 16)
@@ -1506,16 +1506,16 @@ public class TemplateWarpClient : MonoBehaviour
             if (onJoinRoomDone != null)
             {
                 status = resultCode;
-                Room response14;
+                Room response;
                 if (status == 0)
                 {
-                    response14 = ZenMessagePack.DeserializeObject<Room>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<Room>(payLoad, 3);
                 }
                 else
                 {
-                    response14 = null;
+                    response = null;
                 }
-                onJoinRoomDone(status, response14);
+                onJoinRoomDone(status, response);
             }
         }
         else if (requestType == 27)
@@ -1524,16 +1524,16 @@ public class TemplateWarpClient : MonoBehaviour
             if (onGetRoomsDone != null)
             {
                 status = resultCode;
-                RootRoomSlot response15;
+                RootRoomSlot response;
                 if (status == 0)
                 {
-                    response15 = ZenMessagePack.DeserializeObject<RootRoomSlot>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<RootRoomSlot>(payLoad, 3);
                 }
                 else
                 {
-                    response15 = null;
+                    response = null;
                 }
-                onGetRoomsDone(status, response15);
+                onGetRoomsDone(status, response);
             }
         }
         else if (requestType == 30)
@@ -1561,16 +1561,16 @@ public class TemplateWarpClient : MonoBehaviour
             if (onGetUserAchievementDone != null)
             {
                 status = resultCode;
-                RootAchievement response16;
+                RootAchievement response;
                 if (status == 0)
                 {
-                    response16 = ZenMessagePack.DeserializeObject<RootAchievement>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<RootAchievement>(payLoad, 3);
                 }
                 else
                 {
-                    response16 = null;
+                    response = null;
                 }
-                onGetUserAchievementDone(status, response16);
+                onGetUserAchievementDone(status, response);
             }
         }
         else if (requestType == 41)
@@ -1588,16 +1588,16 @@ public class TemplateWarpClient : MonoBehaviour
             if (onGetFriendsDone != null)
             {
                 status = resultCode;
-                RootFriend response18;
+                RootFriend response;
                 if (status == 0)
                 {
-                    response18 = ZenMessagePack.DeserializeObject<RootFriend>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<RootFriend>(payLoad, 3);
                 }
                 else
                 {
-                    response18 = null;
+                    response = null;
                 }
-                onGetFriendsDone(status, response18);
+                onGetFriendsDone(status, response);
             }
         }
         else if (requestType == 43)
@@ -1615,16 +1615,16 @@ public class TemplateWarpClient : MonoBehaviour
             if (onGetMessagesDone != null)
             {
                 status = resultCode;
-                RootMessage response19;
+                RootMessage response;
                 if (status == 0)
                 {
-                    response19 = ZenMessagePack.DeserializeObject<RootMessage>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<RootMessage>(payLoad, 3);
                 }
                 else
                 {
-                    response19 = null;
+                    response = null;
                 }
-                onGetMessagesDone(status, response19);
+                onGetMessagesDone(status, response);
             }
         }
         else if (requestType == 46)
@@ -1660,16 +1660,16 @@ public class TemplateWarpClient : MonoBehaviour
             if (onReadMessageDone != null)
             {
                 status = resultCode;
-                RootMessage response20;
+                RootMessage response;
                 if (status == 0)
                 {
-                    response20 = ZenMessagePack.DeserializeObject<RootMessage>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<RootMessage>(payLoad, 3);
                 }
                 else
                 {
-                    response20 = null;
+                    response = null;
                 }
-                onReadMessageDone(status, response20);
+                onReadMessageDone(status, response);
             }
         }
         else if (requestType == 50)
@@ -1687,16 +1687,16 @@ public class TemplateWarpClient : MonoBehaviour
             if (onGetSystemMessageDone != null)
             {
                 status = resultCode;
-                RootSystemMessage response21;
+                RootSystemMessage response;
                 if (status == 0)
                 {
-                    response21 = ZenMessagePack.DeserializeObject<RootSystemMessage>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<RootSystemMessage>(payLoad, 3);
                 }
                 else
                 {
-                    response21 = null;
+                    response = null;
                 }
-                onGetSystemMessageDone(status, response21);
+                onGetSystemMessageDone(status, response);
             }
         }
         else if (requestType == 54)
@@ -1705,16 +1705,16 @@ public class TemplateWarpClient : MonoBehaviour
             if (onGetSMSConfig != null)
             {
                 status = resultCode;
-                JSONObject response22;
+                JSONObject response;
                 if (status == 0)
                 {
-                    response22 = ZenMessagePack.DeserializeObject(payLoad);
+                    response = ZenMessagePack.DeserializeObject(payLoad);
                 }
                 else
                 {
-                    response22 = null;
+                    response = null;
                 }
-                onGetSMSConfig(status, response22);
+                onGetSMSConfig(status, response);
             }
         }
         else if (requestType == 55)
@@ -1732,16 +1732,16 @@ public class TemplateWarpClient : MonoBehaviour
             if (onGetKoinExchangeDone != null)
             {
                 status = resultCode;
-                RootTopup response23;
+                RootTopup response;
                 if (status == 0)
                 {
-                    response23 = ZenMessagePack.DeserializeObject<RootTopup>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<RootTopup>(payLoad, 3);
                 }
                 else
                 {
-                    response23 = null;
+                    response = null;
                 }
-                onGetKoinExchangeDone(status, response23);
+                onGetKoinExchangeDone(status, response);
             }
         }
         else if (requestType == 62)
@@ -1750,16 +1750,16 @@ public class TemplateWarpClient : MonoBehaviour
             if (onTopUserDone != null)
             {
                 status = resultCode;
-                RootTopUser response24;
+                RootTopUser response;
                 if (status == 0)
                 {
-                    response24 = ZenMessagePack.DeserializeObject<RootTopUser>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<RootTopUser>(payLoad, 3);
                 }
                 else
                 {
-                    response24 = null;
+                    response = null;
                 }
-                onTopUserDone(status, response24);
+                onTopUserDone(status, response);
             }
         }
         else if (requestType == 91)
@@ -1768,16 +1768,16 @@ public class TemplateWarpClient : MonoBehaviour
             if (onCashoutHistoryDone != null)
             {
                 status = resultCode;
-                RootCashoutHistory response25;
+                RootCashoutHistory response;
                 if (status == 0)
                 {
-                    response25 = ZenMessagePack.DeserializeObject<RootCashoutHistory>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<RootCashoutHistory>(payLoad, 3);
                 }
                 else
                 {
-                    response25 = null;
+                    response = null;
                 }
-                onCashoutHistoryDone(status, response25);
+                onCashoutHistoryDone(status, response);
             }
         }
         else if (requestType == 65)
@@ -1786,16 +1786,16 @@ public class TemplateWarpClient : MonoBehaviour
             if (onGetUserStatDone != null)
             {
                 status = resultCode;
-                RootStat response26;
+                RootStat response;
                 if (status == 0)
                 {
-                    response26 = ZenMessagePack.DeserializeObject<RootStat>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<RootStat>(payLoad, 3);
                 }
                 else
                 {
-                    response26 = new RootStat();
+                    response = new RootStat();
                 }
-                onGetUserStatDone(status, response26);
+                onGetUserStatDone(status, response);
             }
         }
         else if (requestType == 66)
@@ -1804,16 +1804,16 @@ public class TemplateWarpClient : MonoBehaviour
             if (onGetDailyMissionDone != null)
             {
                 status = resultCode;
-                RootAchievement response27;
+                RootAchievement response;
                 if (status == 0)
                 {
-                    response27 = ZenMessagePack.DeserializeObject<RootAchievement>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<RootAchievement>(payLoad, 3);
                 }
                 else
                 {
-                    response27 = null;
+                    response = null;
                 }
-                onGetDailyMissionDone(status, response27);
+                onGetDailyMissionDone(status, response);
             }
         }
         else if (requestType == 67)
@@ -1822,16 +1822,16 @@ public class TemplateWarpClient : MonoBehaviour
             if (onGetDailyBonusDone != null)
             {
                 status = resultCode;
-                Reward response28;
+                Reward response;
                 if (status == 0)
                 {
-                    response28 = ZenMessagePack.DeserializeObject<Reward>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<Reward>(payLoad, 3);
                 }
                 else
                 {
-                    response28 = null;
+                    response = null;
                 }
-                onGetDailyBonusDone(status, response28);
+                onGetDailyBonusDone(status, response);
             }
         }
         else if (requestType == 68)
@@ -1840,16 +1840,16 @@ public class TemplateWarpClient : MonoBehaviour
             if (onGetAchievementBonusDone != null)
             {
                 status = resultCode;
-                Reward response29;
+                Reward response;
                 if (status == 0)
                 {
-                    response29 = ZenMessagePack.DeserializeObject<Reward>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<Reward>(payLoad, 3);
                 }
                 else
                 {
-                    response29 = null;
+                    response = null;
                 }
-                onGetAchievementBonusDone(status, response29);
+                onGetAchievementBonusDone(status, response);
             }
         }
         else if (requestType == 69)
@@ -1858,16 +1858,16 @@ public class TemplateWarpClient : MonoBehaviour
             if (onUserMessageCountDone != null)
             {
                 status = resultCode;
-                UserMessageCount response30;
+                UserMessageCount response;
                 if (status == 0)
                 {
-                    response30 = ZenMessagePack.DeserializeObject<UserMessageCount>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<UserMessageCount>(payLoad, 3);
                 }
                 else
                 {
-                    response30 = null;
+                    response = null;
                 }
-                onUserMessageCountDone(status, response30);
+                onUserMessageCountDone(status, response);
             }
         }
         else if (requestType == 70)
@@ -1876,17 +1876,17 @@ public class TemplateWarpClient : MonoBehaviour
             if (onGetCurrentDailyLoginDone != null)
             {
                 status = resultCode;
-                JSONObject response31;
+                JSONObject response;
                 if (status == 0)
                 {
-                    response31 = ZenMessagePack.DeserializeObject(payLoad);
-                    Debug.Log("DATA: " + response31);
+                    response = ZenMessagePack.DeserializeObject(payLoad);
+                    Debug.Log("DATA: " + response);
                 }
                 else
                 {
-                    response31 = null;
+                    response = null;
                 }
-                onGetCurrentDailyLoginDone(status, response31);
+                onGetCurrentDailyLoginDone(status, response);
             }
         }
         else if (requestType == 71)
@@ -1895,16 +1895,16 @@ public class TemplateWarpClient : MonoBehaviour
             if (onGetPromotionConfigureDone != null)
             {
                 status = resultCode;
-                PromotionConfig response32;
+                PromotionConfig response;
                 if (status == 0)
                 {
-                    response32 = ZenMessagePack.DeserializeObject<PromotionConfig>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<PromotionConfig>(payLoad, 3);
                 }
                 else
                 {
-                    response32 = null;
+                    response = null;
                 }
-                onGetPromotionConfigureDone(status, response32);
+                onGetPromotionConfigureDone(status, response);
             }
         }
         else if (requestType == 72)
@@ -1941,16 +1941,16 @@ public class TemplateWarpClient : MonoBehaviour
             if (onTopUserDone != null)
             {
                 status = resultCode;
-                RootTopUser response33;
+                RootTopUser response;
                 if (status == 0)
                 {
-                    response33 = ZenMessagePack.DeserializeObject<RootTopUser>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<RootTopUser>(payLoad, 3);
                 }
                 else
                 {
-                    response33 = null;
+                    response = null;
                 }
-                onTopUserDone(status, response33);
+                onTopUserDone(status, response);
             }
         }
         else if (requestType == 86)
@@ -1959,16 +1959,16 @@ public class TemplateWarpClient : MonoBehaviour
             if (onConvertGoldToCoinDone != null)
             {
                 status = resultCode;
-                UserData response34;
+                UserData response;
                 if (status == 0)
                 {
-                    response34 = ZenMessagePack.DeserializeObject<UserData>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<UserData>(payLoad, 3);
                 }
                 else
                 {
-                    response34 = null;
+                    response = null;
                 }
-                onConvertGoldToCoinDone(status, response34);
+                onConvertGoldToCoinDone(status, response);
             }
         }
         else if (requestType == 87)
@@ -1977,16 +1977,16 @@ public class TemplateWarpClient : MonoBehaviour
             if (onCashOutDone != null)
             {
                 status = resultCode;
-                CashoutData response35;
+                CashoutData response;
                 if (status == 0)
                 {
-                    response35 = ZenMessagePack.DeserializeObject<CashoutData>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<CashoutData>(payLoad, 3);
                 }
                 else
                 {
-                    response35 = null;
+                    response = null;
                 }
-                onCashOutDone(status, response35);
+                onCashOutDone(status, response);
             }
         }
         else if (requestType == 89)
@@ -1995,16 +1995,16 @@ public class TemplateWarpClient : MonoBehaviour
             if (onTopUserDone != null)
             {
                 status = resultCode;
-                RootTopUser response36;
+                RootTopUser response;
                 if (status == 0)
                 {
-                    response36 = ZenMessagePack.DeserializeObject<RootTopUser>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<RootTopUser>(payLoad, 3);
                 }
                 else
                 {
-                    response36 = null;
+                    response = null;
                 }
-                onTopUserDone(status, response36);
+                onTopUserDone(status, response);
             }
         }
         else if (requestType == 92)
@@ -2013,16 +2013,16 @@ public class TemplateWarpClient : MonoBehaviour
             if (onRewardListDone != null)
             {
                 status = resultCode;
-                RootCashout response37;
+                RootCashout response;
                 if (status == 0)
                 {
-                    response37 = ZenMessagePack.DeserializeObject<RootCashout>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<RootCashout>(payLoad, 3);
                 }
                 else
                 {
-                    response37 = null;
+                    response = null;
                 }
-                onRewardListDone(status, response37);
+                onRewardListDone(status, response);
             }
         }
         else if (requestType == 93)
@@ -2031,16 +2031,16 @@ public class TemplateWarpClient : MonoBehaviour
             if (onListGameDone != null)
             {
                 status = resultCode;
-                RootGame response38;
+                RootGame response;
                 if (status == 0)
                 {
-                    response38 = ZenMessagePack.DeserializeObject<RootGame>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<RootGame>(payLoad, 3);
                 }
                 else
                 {
-                    response38 = null;
+                    response = null;
                 }
-                onListGameDone(status, response38);
+                onListGameDone(status, response);
             }
         }
         else if (requestType == 94)
@@ -2067,8 +2067,8 @@ public class TemplateWarpClient : MonoBehaviour
             if (onTaiXiuRequestDone != null)
             {
                 status = resultCode;
-                TaiXiuData data2 = ZenMessagePack.DeserializeObject<TaiXiuData>(payLoad, 3);
-                onTaiXiuRequestDone(status, data2, payLoad);
+                TaiXiuData taiXiuData = ZenMessagePack.DeserializeObject<TaiXiuData>(payLoad, 3);
+                onTaiXiuRequestDone(status, taiXiuData, payLoad);
             }
         }
         else if (requestType == 101)
@@ -2077,16 +2077,16 @@ public class TemplateWarpClient : MonoBehaviour
             if (onTransferGoldDone != null)
             {
                 status = resultCode;
-                UserData response40;
+                UserData response;
                 if (status == 0)
                 {
-                    response40 = ZenMessagePack.DeserializeObject<UserData>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<UserData>(payLoad, 3);
                 }
                 else
                 {
-                    response40 = null;
+                    response = null;
                 }
-                onTransferGoldDone(status, response40);
+                onTransferGoldDone(status, response);
             }
         }
         else if (requestType == 103)
@@ -2105,16 +2105,16 @@ public class TemplateWarpClient : MonoBehaviour
             if (onCardProviderConfigDone != null)
             {
                 status = resultCode;
-                RootCardProvider response41;
+                RootCardProvider response;
                 if (status == 0)
                 {
-                    response41 = ZenMessagePack.DeserializeObject<RootCardProvider>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<RootCardProvider>(payLoad, 3);
                 }
                 else
                 {
-                    response41 = null;
+                    response = null;
                 }
-                onCardProviderConfigDone(status, response41);
+                onCardProviderConfigDone(status, response);
             }
         }
         else if (requestType == 29)
@@ -2141,51 +2141,51 @@ public class TemplateWarpClient : MonoBehaviour
             {
                 if (Global._G.lobbyName == "SLOT")
                 {
-                    JSONObject data3 = ZenMessagePack.DeserializeObject(payLoad);
-                    if (data3 == null)
+                    JSONObject slotData = ZenMessagePack.DeserializeObject(payLoad);
+                    if (slotData == null)
                     {
                         UIHelper.Log("OnResponse: slot data is null", true);
                     }
-                    else if ((int)data3["type"].n == 202)
+                    else if ((int)slotData["type"].n == 202)
                     {
                         StopTimeOut(GameRequestTypesCode_SLOT.START_MATCH);
                         UIHelper.Log("------------GameRequestTypesCode_SLOT.START_MATCH---------------");
                         if (OnSlotStart != null)
                         {
-                            OnSlotStart(data3);
+                            OnSlotStart(slotData);
                         }
                     }
-                    else if ((int)data3["type"].n == 221)
+                    else if ((int)slotData["type"].n == 221)
                     {
                         StopTimeOut(GameRequestTypesCode_SLOT.GET_JACKPOT_HISTORY);
                         UIHelper.Log("------------GameRequestTypesCode_SLOT.GET_JACKPOT_HISTORY---------------");
-                        SLOT_ResultData respData61 = ZenMessagePack.DeserializeObject<SLOT_ResultData>(payLoad, 3);
+                        SLOT_ResultData respData = ZenMessagePack.DeserializeObject<SLOT_ResultData>(payLoad, 3);
                         if (OnSlotHuHistory != null)
                         {
-                            OnSlotHuHistory(respData61);
+                            OnSlotHuHistory(respData);
                         }
                     }
-                    else if ((int)data3["type"].n == 222)
+                    else if ((int)slotData["type"].n == 222)
                     {
                         StopTimeOut(GameRequestTypesCode_SLOT.GET_USER_HISTORY);
                         UIHelper.Log("------------GameRequestTypesCode_SLOT.GET_USER_HISTORY---------------");
-                        SLOT_ResultData respData62 = ZenMessagePack.DeserializeObject<SLOT_ResultData>(payLoad, 3);
+                        SLOT_ResultData respData = ZenMessagePack.DeserializeObject<SLOT_ResultData>(payLoad, 3);
                         if (OnSlotUserHistory != null)
                         {
-                            OnSlotUserHistory(respData62);
+                            OnSlotUserHistory(respData);
                         }
                     }
                 }
                 else
                 {
-                    UpdatePeerData response42 = ZenMessagePack.DeserializeObject<UpdatePeerData>(payLoad, 3);
-                    if (response42.type == 220)
+                    UpdatePeerData response = ZenMessagePack.DeserializeObject<UpdatePeerData>(payLoad, 3);
+                    if (response.type == 220)
                     {
                         StopTimeOut(WarpRequestTypeCode.GET_PLAYERS_IN_ROOM);
                         UIHelper.Log("------------GET_PLAYERS_IN_ROOM---------------");
                         if (OnGetPlayers != null)
                         {
-                            OnGetPlayers(response42.users);
+                            OnGetPlayers(response.users);
                         }
                     }
                 }
@@ -2193,8 +2193,8 @@ public class TemplateWarpClient : MonoBehaviour
             else if (resultCode == 32)
             {
                 StopTimeOut(GameNotifyTypesCode_XOCDIA.NOTIFY_USER_SET_BET);
-                BadData respData63 = ZenMessagePack.DeserializeObject<BadData>(payLoad, 3);
-                if (respData63.type == 214)
+                BadData respData = ZenMessagePack.DeserializeObject<BadData>(payLoad, 3);
+                if (respData.type == 214)
                 {
                     UIHelper.Toast("Bạn không thể đặt quá 3 cửa", -130);
                 }
@@ -2202,13 +2202,13 @@ public class TemplateWarpClient : MonoBehaviour
             else if (resultCode == 4)
             {
                 UIHelper.Log("------------BAD_REQUEST---------------");
-                BadData respData64 = ZenMessagePack.DeserializeObject<BadData>(payLoad, 3);
-                if (respData64.type == 205)
+                BadData respData = ZenMessagePack.DeserializeObject<BadData>(payLoad, 3);
+                if (respData.type == 205)
                 {
                     StopTimeOut(WarpRequestTypeCode.SET_UNREADY);
                     UIHelper.Toast("Đang trong ván chơi, không thể bỏ sẵn sàng", -130);
                 }
-                else if (respData64.type == 204)
+                else if (respData.type == 204)
                 {
                     StopTimeOut(GameNotifyTypesCode_TLMNDL.SUBMIT_TURN);
                     UIHelper.Toast("Đánh bài không hợp lệ", -130);
@@ -2217,15 +2217,15 @@ public class TemplateWarpClient : MonoBehaviour
                         OnSubmitFailed();
                     }
                 }
-                else if (respData64.type == 203)
+                else if (respData.type == 203)
                 {
                     StopTimeOut(GameNotifyTypesCode_TLMNDL.PASS_TURN);
                     UIHelper.Toast("Không thể bỏ lượt", -130);
                 }
-                else if (respData64.type == 202)
+                else if (respData.type == 202)
                 {
                     StopTimeOut(WarpNotifyTypeCode.START_MATCH);
-                    if (respData64.desc.Contains("enough"))
+                    if (respData.desc.Contains("enough"))
                     {
                         UIHelper.Toast("Chưa đủ người chơi", -130);
                     }
@@ -2234,38 +2234,38 @@ public class TemplateWarpClient : MonoBehaviour
                         UIHelper.Toast("Người chơi chưa sẵn sàng", -130);
                     }
                 }
-                else if (respData64.type == 209 || respData64.type == 20)
+                else if (respData.type == 209 || respData.type == 20)
                 {
                     StopTimeOut(GameRequestTypesCode_PHOM.TAKE_CARD);
                     UIHelper.Toast("Không thể ăn được", -130);
                 }
-                else if (respData64.type == 208)
+                else if (respData.type == 208)
                 {
                     StopTimeOut(GameRequestTypesCode_PHOM.GET_CARD);
                     UIHelper.Toast("Không thể bốc được", -130);
                 }
-                else if (respData64.type == 210)
+                else if (respData.type == 210)
                 {
                     StopTimeOut(GameRequestTypesCode_PHOM.ATTACH_CARD_TO_SUITE);
                     UIHelper.Toast("Không thể gửi được", -130);
                 }
-                else if (respData64.type == 211)
+                else if (respData.type == 211)
                 {
                     StopTimeOut(GameRequestTypesCode_PHOM.SUBMIT_SUITE);
                     UIHelper.Toast("Phỏm ko hợp lệ", -130);
                 }
                 else
                 {
-                    UIHelper.Log("BAD_REQUEST: (" + respData64.type + ")" + respData64.desc, true);
-                    UIHelper.Toast("Có lỗi xảy ra, vui lòng thử lại (" + respData64.type + ")", -130);
+                    UIHelper.Log("BAD_REQUEST: (" + respData.type + ")" + respData.desc, true);
+                    UIHelper.Toast("Có lỗi xảy ra, vui lòng thử lại (" + respData.type + ")", -130);
                 }
             }
             else if (resultCode == 12)
             {
                 StopTimeOut(GameNotifyTypesCode_XOCDIA.NOTIFY_USER_SET_BET);
                 UIHelper.Log("------------ROOM_STARTED---------------");
-                BadData respData65 = ZenMessagePack.DeserializeObject<BadData>(payLoad, 3);
-                if (respData65.type == 214)
+                BadData respData = ZenMessagePack.DeserializeObject<BadData>(payLoad, 3);
+                if (respData.type == 214)
                 {
                     StopTimeOut(GameNotifyTypesCode_XOCDIA.NOTIFY_USER_SET_BET);
                     UIHelper.Toast("Hiện tại chưa thể đặt cửa", -130);
@@ -2275,8 +2275,8 @@ public class TemplateWarpClient : MonoBehaviour
             {
                 StopTimeOut(GameNotifyTypesCode_XOCDIA.NOTIFY_USER_SET_BET);
                 UIHelper.Log("------------INVALID_CHIP_MAX_BET---------------");
-                BadData respData66 = ZenMessagePack.DeserializeObject<BadData>(payLoad, 3);
-                if (respData66.type == 214)
+                BadData respData = ZenMessagePack.DeserializeObject<BadData>(payLoad, 3);
+                if (respData.type == 214)
                 {
                     StopTimeOut(GameNotifyTypesCode_XOCDIA.NOTIFY_USER_SET_BET);
                     UIHelper.Toast("Không đủ tiền", -130);
@@ -2286,13 +2286,13 @@ public class TemplateWarpClient : MonoBehaviour
             {
                 StopTimeOut(GameNotifyTypesCode_XOCDIA.NOTIFY_USER_SET_BET);
                 UIHelper.Log("------------INVALID_CHIP_MIN_BET | INVALID_CHIP---------------");
-                BadData respData67 = ZenMessagePack.DeserializeObject<BadData>(payLoad, 3);
-                if (respData67.type == 214)
+                BadData respData = ZenMessagePack.DeserializeObject<BadData>(payLoad, 3);
+                if (respData.type == 214)
                 {
                     StopTimeOut(GameNotifyTypesCode_XOCDIA.NOTIFY_USER_SET_BET);
                     UIHelper.Toast("Không đủ tiền", -130);
                 }
-                if (respData67.type == 202)
+                if (respData.type == 202)
                 {
                     StopTimeOut(GameRequestTypesCode_SLOT.START_MATCH);
                     UIHelper.Toast("Không đủ tiền", -130);
@@ -2307,26 +2307,26 @@ public class TemplateWarpClient : MonoBehaviour
         {
             if (resultCode == 0)
             {
-                Mini_RootData respData68 = ZenMessagePack.DeserializeObject<Mini_RootData>(payLoad, 3);
-                StopTimeOut((MINIGAME)respData68.type);
+                Mini_RootData respData = ZenMessagePack.DeserializeObject<Mini_RootData>(payLoad, 3);
+                StopTimeOut((MINIGAME)respData.type);
                 if (OnMinigameResponse != null)
                 {
-                    OnMinigameResponse(respData68);
+                    OnMinigameResponse(respData);
                 }
             }
             else if (resultCode == 24)
             {
-                BadData respData69 = ZenMessagePack.DeserializeObject<BadData>(payLoad, 3);
+                BadData respData = ZenMessagePack.DeserializeObject<BadData>(payLoad, 3);
                 UIHelper.Toast("Không đủ tiền", -130).gameObject.transform.SetParent(UIHelper.instance.currentCanvas.transform);
-                StopTimeOut((MINIGAME)respData69.type);
+                StopTimeOut((MINIGAME)respData.type);
             }
             else if (resultCode == 4)
             {
-                Mini_RootData data4 = new Mini_RootData();
-                data4.type = 24;
+                Mini_RootData errorData = new Mini_RootData();
+                errorData.type = 24;
                 if (OnMinigameResponse != null)
                 {
-                    OnMinigameResponse(data4);
+                    OnMinigameResponse(errorData);
                 }
                 UIHelper.Toast("Có lỗi xảy ra. Vui lòng thử lại...", -130).gameObject.transform.SetParent(UIHelper.instance.currentCanvas.transform);
             }
@@ -2436,13 +2436,13 @@ public class TemplateWarpClient : MonoBehaviour
         }
         if (onTimeOutAction != null)
         {
-            object currentObject = requestTypeCode;
-            IEnumerator iEnumerator = CreateTimeOut((timeOutDuration == -1f) ? recieveTimeOut : timeOutDuration, delegate
+            object timeOutKey = requestTypeCode;
+            IEnumerator timeOut = CreateTimeOut((timeOutDuration == -1f) ? recieveTimeOut : timeOutDuration, delegate
             {
-                StopTimeOut(currentObject);
+                StopTimeOut(timeOutKey);
                 onTimeOutAction();
             });
-            timeOutHelper.Start(requestTypeCode.ToString(), StartCoroutine(iEnumerator));
+            timeOutHelper.Start(requestTypeCode.ToString(), StartCoroutine(timeOut));
         }
         SendRequest((int)requestTypeCode, data);
     }
@@ -2466,13 +2466,13 @@ public class TemplateWarpClient : MonoBehaviour
         }
         if (onTimeOutAction != null)
         {
-            object currentObject = notifyTypeCode;
-            IEnumerator iEnumerator = CreateTimeOut((timeOutDuration == -1f) ? recieveTimeOut : timeOutDuration, delegate
+            object timeOutKey = notifyTypeCode;
+            IEnumerator timeOut = CreateTimeOut((timeOutDuration == -1f) ? recieveTimeOut : timeOutDuration, delegate
             {
-                StopTimeOut(currentObject);
+                StopTimeOut(timeOutKey);
                 onTimeOutAction();
             });
-            timeOutHelper.Start(notifyTypeCode.ToString(), StartCoroutine(iEnumerator));
+            timeOutHelper.Start(notifyTypeCode.ToString(), StartCoroutine(timeOut));
         }
         SendRequest((int)requestTypeCode, data);
     }
