@@ -277,7 +277,7 @@ public class TemplateWarpClient : MonoBehaviour
 
     public System.Action<SystemMessage> onNewHeadLine;
 
-    public int connectionState = 2;
+    public int connectionState = (int)WarpConnectionState.DISCONNECTED;
 
     private byte[] currentData;
 
@@ -303,7 +303,7 @@ public class TemplateWarpClient : MonoBehaviour
         }
         UIHelper.Log(status + " Lost Connection", true);
         WarpChannel.Channel.socket_disconnect();
-        connectionState = (int)2;
+        connectionState = (int)WarpConnectionState.DISCONNECTED;
         WarpConfig.session_id = 0;
         Global._G.goChosser = false;
         if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != Global._G.login)
@@ -317,25 +317,25 @@ public class TemplateWarpClient : MonoBehaviour
     {
         if (status)
         {
-            onLostConnection((int)2);
+            onLostConnection(2);
         }
     }
 
     public void onSessionExpired()
     {
-        onLostConnection((int)3);
+        onLostConnection(3);
     }
 
     public void serverCloseSocket()
     {
         Debug.Log(" **************** SERVER CLOSED SOCKET *****************");
-        connectionState = (int)2;
+        connectionState = (int)WarpConnectionState.DISCONNECTED;
         countPendingKeepAlives = 0;
         timeToRecovery = Time.time;
         isRecovery = true;
         WarpChannel.Channel.isConnected = false;
         getKickedOut = true;
-        onLostConnection((int)0);
+        onLostConnection(0);
         WarpChannel.Channel.socket_close();
     }
 
@@ -361,39 +361,39 @@ public class TemplateWarpClient : MonoBehaviour
         }
         if (data.change > 0)
         {
-            if (data.type == (byte)6)
+            if (data.type == (int)UpdateMoneyTypeCode.VIDEO_ADS)
             {
                 messageNoti = "Xem video thành công, nhận thưởng " + moneyValue + " " + chipTypeName;
             }
-            else if (data.type == (byte)7)
+            else if (data.type == (int)UpdateMoneyTypeCode.INVITE_FB)
             {
                 messageNoti = "Mời bạn thành công, nhận thưởng " + moneyValue + chipTypeName;
             }
-            else if (data.type == (byte)1)
+            else if (data.type == (int)UpdateMoneyTypeCode.SMS)
             {
                 messageNoti = "Tài khoản vừa nạp thành công " + moneyValue + " " + chipTypeName + " từ giao dịch tin nhắn SMS.";
             }
-            else if (data.type == (byte)2)
+            else if (data.type == (int)UpdateMoneyTypeCode.CARD)
             {
                 messageNoti = "Tài khoản vừa nạp thành công " + moneyValue + " " + chipTypeName + " từ giao dịch thẻ cào.";
             }
-            else if (data.type == (byte)3)
+            else if (data.type == (int)UpdateMoneyTypeCode.IAP)
             {
                 messageNoti = "Tài khoản vừa nạp thành công " + moneyValue + " " + chipTypeName + " từ giao dịch IAP.";
             }
-            else if (data.type == (byte)4)
+            else if (data.type == (int)UpdateMoneyTypeCode.ADMIN)
             {
                 messageNoti = "Tài khoản vừa nạp thành công " + moneyValue + " " + chipTypeName + " từ hệ thống.";
             }
-            else if (data.type == (byte)8)
+            else if (data.type == (int)UpdateMoneyTypeCode.TRANSFER_GOLD)
             {
                 messageNoti = "Tài khoản vừa được nhận " + moneyValue + " " + chipTypeName + " từ giao dịch chuyển Win.";
             }
-            else if (data.type == (byte)11)
+            else if (data.type == (int)UpdateMoneyTypeCode.NORDETIA_CHARGING)
             {
                 messageNoti = "Tài khoản vừa được nạp thành công " + moneyValue + " " + chipTypeName + " từ cổng thanh toán" + Global._G.gameName + ".";
             }
-            else if (data.type == (byte)12)
+            else if (data.type == (int)UpdateMoneyTypeCode.BY_GIFT_CODE)
             {
                 messageNoti = "Nhận thưởng thành công " + moneyValue + " " + chipTypeName + " từ Giftcode!";
             }
@@ -433,7 +433,7 @@ public class TemplateWarpClient : MonoBehaviour
 
     private void Update()
     {
-        if (!WarpChannel.Channel.isConnected && connectionState == (int)1)
+        if (!WarpChannel.Channel.isConnected && connectionState == (int)WarpConnectionState.CONNECTING)
         {
             timeToConnecting += Time.deltaTime;
             WarpChannel.Channel.socket_connect();
@@ -449,9 +449,9 @@ public class TemplateWarpClient : MonoBehaviour
             recieveLastTime = Time.time;
         }
         float t = Time.time - tcpLastSendTime;
-        if ((connectionState == (int)0 && t > 4f) || (connectionState == (int)4 && t > 2f))
+        if ((connectionState == (int)WarpConnectionState.CONNECTED && t > 4f) || (connectionState == (int)WarpConnectionState.RECOVERING && t > 2f))
         {
-            if (connectionState == (int)4)
+            if (connectionState == (int)WarpConnectionState.RECOVERING)
             {
                 WarpChannel.Channel.socket_recovering(countPendingRecovery % 3 == 1);
                 UIHelper.Toast("Mất kết nối tới máy chủ, đang thử lại ..", -130);
@@ -464,7 +464,7 @@ public class TemplateWarpClient : MonoBehaviour
 
     private void incrementKeepAlives()
     {
-        if (connectionState == (int)4)
+        if (connectionState == (int)WarpConnectionState.RECOVERING)
         {
             UIHelper.Log("recovering++" + countPendingRecovery, true);
             countPendingRecovery++;
@@ -485,7 +485,7 @@ public class TemplateWarpClient : MonoBehaviour
                 UIHelper.Log("set status to RECOVERING", true);
                 WarpChannel.Channel.socket_close();
                 WarpChannel.Channel.isConnected = false;
-                connectionState = (int)4;
+                connectionState = (int)WarpConnectionState.RECOVERING;
             }
         }
     }
@@ -493,7 +493,7 @@ public class TemplateWarpClient : MonoBehaviour
     private void sendTimeOut()
     {
         Debug.Log("**************** SEND TIME OUT, RESET THE GAME ************");
-        connectionState = (int)2;
+        connectionState = (int)WarpConnectionState.DISCONNECTED;
         countPendingKeepAlives = 0;
         countPendingRecovery = 0;
         timeToRecovery = Time.time;
@@ -771,7 +771,7 @@ public class TemplateWarpClient : MonoBehaviour
     private IEnumerator ResponseData(BinaryReader reader)
     {
         byte calltype = reader.ReadByte();
-        if (calltype == (byte)1)
+        if (calltype == (byte)WarpMessageTypeCode.RESPONSE)
         {
             byte requestType = reader.ReadByte();
             byte resultCode = reader.ReadByte();
@@ -791,7 +791,7 @@ public class TemplateWarpClient : MonoBehaviour
                 }
             }
         }
-        else if (calltype == (byte)2)
+        else if (calltype == (byte)WarpMessageTypeCode.UPDATE)
         {
             byte notifyType = reader.ReadByte();
             byte payloadType = reader.ReadByte();
@@ -904,7 +904,7 @@ public class TemplateWarpClient : MonoBehaviour
                     OnKickUser(respData.userId);
                 }
             }
-            else if (notifyType == 7)
+            else if (notifyType == (int)WarpNotifyTypeCode.SET_READY)
             {
                 StopTimeOut(WarpNotifyTypeCode.SET_READY);
                 UIHelper.Log("------------SET_READY---------------");
@@ -914,7 +914,7 @@ public class TemplateWarpClient : MonoBehaviour
                     OnReady(respData);
                 }
             }
-            else if (notifyType == 15)
+            else if (notifyType == (int)WarpNotifyTypeCode.SET_UNREADY)
             {
                 StopTimeOut(WarpNotifyTypeCode.SET_UNREADY);
                 UIHelper.Log("------------SET_UNREADY---------------");
@@ -933,7 +933,7 @@ public class TemplateWarpClient : MonoBehaviour
                     OnPassOwner(respData);
                 }
             }
-            else if (notifyType == 6)
+            else if (notifyType == (int)WarpNotifyTypeCode.START_MATCH)
             {
                 StopTimeOut(WarpNotifyTypeCode.START_MATCH);
                 UIHelper.Log("------------START_MATCH---------------");
@@ -1320,13 +1320,13 @@ public class TemplateWarpClient : MonoBehaviour
     private void OnResponse(int requestType, int resultCode, byte[] payLoad)
     {
         tcpLastSendTime = Time.time;
-        if (resultCode == (int)2)
+        if (resultCode == (int)WarpResponseResultCode.INVALID_SESSION)
         {
             Debug.Log("Session Expired: INVALID_SESSION from sendKeepAlive");
             onSessionExpired();
         }
 
-        if (requestType == 1)
+        if (requestType == (int)WarpRequestTypeCode.LOGIN)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             status = resultCode;
@@ -1343,7 +1343,7 @@ public class TemplateWarpClient : MonoBehaviour
             else
             {
                 WarpChannel.Channel.isConnected = false;
-                connectionState = (int)2;
+                connectionState = (int)WarpConnectionState.DISCONNECTED;
                 response = null;
             }
             if (onLoginDone != null)
@@ -1351,7 +1351,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onLoginDone(status, response);
             }
         }
-        else if (requestType == 4)
+        else if (requestType == (int)WarpRequestTypeCode.SIGN_OUT)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onSignOutDone != null)
@@ -1364,7 +1364,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onSignOutDone(resultCode);
             }
         }
-        else if (requestType == 5)
+        else if (requestType == (int)WarpRequestTypeCode.GET_USER_INFO)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onGetUserInfoDone != null)
@@ -1382,7 +1382,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onGetUserInfoDone(status, response);
             }
         }
-        else if (requestType == 6)
+        else if (requestType == (int)WarpRequestTypeCode.UPDATE_AVATAR)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onUpdateAvatarDone != null)
@@ -1391,7 +1391,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onUpdateAvatarDone(status);
             }
         }
-        else if (requestType == 7)
+        else if (requestType == (int)WarpRequestTypeCode.CLAIM_REWARD)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onClaimRewardDone != null)
@@ -1400,7 +1400,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onClaimRewardDone(status);
             }
         }
-        else if (requestType == 8)
+        else if (requestType == (int)WarpRequestTypeCode.GET_CONFIG)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onGetConfigDone != null && resultCode == 0)
@@ -1418,7 +1418,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onGetConfigDone(status, response);
             }
         }
-        else if (requestType == 10)
+        else if (requestType == (int)WarpRequestTypeCode.JOIN_LOBBY)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onJoinLobbyDone != null)
@@ -1427,7 +1427,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onJoinLobbyDone(status);
             }
         }
-        else if (requestType == 11)
+        else if (requestType == (int)WarpRequestTypeCode.SUBSCRIBE_LOBBY)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onSubscribeLobbyDone != null)
@@ -1445,7 +1445,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onSubscribeLobbyDone(status, response);
             }
         }
-        else if (requestType == 12)
+        else if (requestType == (int)WarpRequestTypeCode.UNSUBSCRIBE_LOBBY)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onUnsubscribeLobbyDone != null)
@@ -1454,7 +1454,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onUnsubscribeLobbyDone(status);
             }
         }
-        else if (requestType == 13)
+        else if (requestType == (int)WarpRequestTypeCode.LEAVE_LOBBY)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onLeaveLobbyDone != null)
@@ -1463,7 +1463,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onLeaveLobbyDone(status);
             }
         }
-        else if (requestType == 14)
+        else if (requestType == (int)WarpRequestTypeCode.LIST_LOBBIES)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onListLobbiesDone != null)
@@ -1481,7 +1481,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onListLobbiesDone(status, response);
             }
         }
-        else if (requestType == 17)
+        else if (requestType == (int)WarpRequestTypeCode.LIST_ROOMS)
         {
             status = resultCode; listRooms response;
             if (status == 0)
@@ -1494,13 +1494,13 @@ public class TemplateWarpClient : MonoBehaviour
                 response = null;
             }
         }
-        else if (requestType == 16)
+        else if (requestType == (int)WarpRequestTypeCode.GET_LOBBY_USERS)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             InviteFriend.data = ZenMessagePack.DeserializeObject(payLoad);
             InviteFriend.ins.show();
         }
-        else if (requestType == 22)
+        else if (requestType == (int)WarpRequestTypeCode.JOIN_ROOM)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onJoinRoomDone != null)
@@ -1518,7 +1518,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onJoinRoomDone(status, response);
             }
         }
-        else if (requestType == 27)
+        else if (requestType == (int)WarpRequestTypeCode.GET_ROOMS)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onGetRoomsDone != null)
@@ -1536,18 +1536,18 @@ public class TemplateWarpClient : MonoBehaviour
                 onGetRoomsDone(status, response);
             }
         }
-        else if (requestType == 30)
+        else if (requestType == (int)WarpRequestTypeCode.KEEP_ALIVE)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             countPendingKeepAlives = 0;
             countPendingRecovery = 0;
-            if (connectionState == (int)4)
+            if (connectionState == (int)WarpConnectionState.RECOVERING)
             {
                 reader.Close();
                 reader = null;
                 currentData = null;
                 UIHelper.Log("RECOVERING: Done!", true);
-                connectionState = (int)0;
+                connectionState = (int)WarpConnectionState.CONNECTED;
                 TemplateWarpRequestBuilder.onLogin(true);
                 if (OnReconnected != null)
                 {
@@ -1555,7 +1555,7 @@ public class TemplateWarpClient : MonoBehaviour
                 }
             }
         }
-        else if (requestType == 40)
+        else if (requestType == (int)WarpRequestTypeCode.GET_USER_ACHIEVEMENT)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onGetUserAchievementDone != null)
@@ -1573,7 +1573,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onGetUserAchievementDone(status, response);
             }
         }
-        else if (requestType == 41)
+        else if (requestType == (int)WarpRequestTypeCode.ADD_FRIEND)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onAddFriendsDone != null)
@@ -1582,7 +1582,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onAddFriendsDone(status);
             }
         }
-        else if (requestType == 42)
+        else if (requestType == (int)WarpRequestTypeCode.GET_FRIENDS)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onGetFriendsDone != null)
@@ -1600,7 +1600,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onGetFriendsDone(status, response);
             }
         }
-        else if (requestType == 43)
+        else if (requestType == (int)WarpRequestTypeCode.SEND_MESSAGE)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onSentMessageDone != null)
@@ -1609,7 +1609,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onSentMessageDone(status);
             }
         }
-        else if (requestType == 44)
+        else if (requestType == (int)WarpRequestTypeCode.GET_MESSAGES)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onGetMessagesDone != null)
@@ -1627,7 +1627,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onGetMessagesDone(status, response);
             }
         }
-        else if (requestType == 46)
+        else if (requestType == (int)WarpRequestTypeCode.CHANGE_PASSWORD)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onChangePasswordDone != null)
@@ -1636,7 +1636,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onChangePasswordDone(status);
             }
         }
-        else if (requestType == 47)
+        else if (requestType == (int)WarpRequestTypeCode.UPDATE_USER_INFO)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onUpdateUserInfoDone != null)
@@ -1645,7 +1645,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onUpdateUserInfoDone(status);
             }
         }
-        else if (requestType == 48)
+        else if (requestType == (int)WarpRequestTypeCode.CHANGE_OWNER)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onChangeOwnerDone != null)
@@ -1654,7 +1654,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onChangeOwnerDone(status);
             }
         }
-        else if (requestType == 49)
+        else if (requestType == (int)WarpRequestTypeCode.READ_MESSAGE)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onReadMessageDone != null)
@@ -1672,7 +1672,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onReadMessageDone(status, response);
             }
         }
-        else if (requestType == 50)
+        else if (requestType == (int)WarpRequestTypeCode.DELETE_MESSAGES)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onDeleteMessagesDone != null)
@@ -1681,7 +1681,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onDeleteMessagesDone(status);
             }
         }
-        else if (requestType == 53)
+        else if (requestType == (int)WarpRequestTypeCode.GET_SYSTEM_MESSAGE)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onGetSystemMessageDone != null)
@@ -1699,7 +1699,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onGetSystemMessageDone(status, response);
             }
         }
-        else if (requestType == 54)
+        else if (requestType == (int)WarpRequestTypeCode.GET_SMS_CONFIG)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onGetSMSConfig != null)
@@ -1717,7 +1717,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onGetSMSConfig(status, response);
             }
         }
-        else if (requestType == 55)
+        else if (requestType == (int)WarpRequestTypeCode.CARD_TOPUP)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onCardTopupDone != null)
@@ -1726,7 +1726,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onCardTopupDone(status);
             }
         }
-        else if (requestType == 56)
+        else if (requestType == (int)WarpRequestTypeCode.GET_KOIN_EXCHANGE)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onGetKoinExchangeDone != null)
@@ -1744,7 +1744,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onGetKoinExchangeDone(status, response);
             }
         }
-        else if (requestType == 62)
+        else if (requestType == (int)WarpRequestTypeCode.GET_TOP_GOLD)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onTopUserDone != null)
@@ -1762,7 +1762,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onTopUserDone(status, response);
             }
         }
-        else if (requestType == 91)
+        else if (requestType == (int)WarpRequestTypeCode.GET_CASHOUT_HISTORY)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onCashoutHistoryDone != null)
@@ -1780,7 +1780,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onCashoutHistoryDone(status, response);
             }
         }
-        else if (requestType == 65)
+        else if (requestType == (int)WarpRequestTypeCode.GET_USER_STAT)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onGetUserStatDone != null)
@@ -1798,7 +1798,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onGetUserStatDone(status, response);
             }
         }
-        else if (requestType == 66)
+        else if (requestType == (int)WarpRequestTypeCode.GET_DAILY_MISSION)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onGetDailyMissionDone != null)
@@ -1816,7 +1816,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onGetDailyMissionDone(status, response);
             }
         }
-        else if (requestType == 67)
+        else if (requestType == (int)WarpRequestTypeCode.CLAIM_DAILY_QUEST_BONUS)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onGetDailyBonusDone != null)
@@ -1834,7 +1834,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onGetDailyBonusDone(status, response);
             }
         }
-        else if (requestType == 68)
+        else if (requestType == (int)WarpRequestTypeCode.CLAIM_ACHIEVEMENT_BONUS)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onGetAchievementBonusDone != null)
@@ -1852,7 +1852,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onGetAchievementBonusDone(status, response);
             }
         }
-        else if (requestType == 69)
+        else if (requestType == (int)WarpRequestTypeCode.GET_USER_MESSAGE_COUNT)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onUserMessageCountDone != null)
@@ -1870,7 +1870,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onUserMessageCountDone(status, response);
             }
         }
-        else if (requestType == 70)
+        else if (requestType == (int)WarpRequestTypeCode.GET_CURRENT_DAILY_LOGIN)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onGetCurrentDailyLoginDone != null)
@@ -1889,7 +1889,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onGetCurrentDailyLoginDone(status, response);
             }
         }
-        else if (requestType == 71)
+        else if (requestType == (int)WarpRequestTypeCode.GET_PROMOTION_CONFIG)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onGetPromotionConfigureDone != null)
@@ -1907,7 +1907,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onGetPromotionConfigureDone(status, response);
             }
         }
-        else if (requestType == 72)
+        else if (requestType == (int)WarpRequestTypeCode.FEEDBACK)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onFeedbackDone != null)
@@ -1917,7 +1917,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onFeedbackDone(status);
             }
         }
-        else if (requestType == 80)
+        else if (requestType == (int)WarpRequestTypeCode.IAP_TOPUP)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onIAPTopupDone != null)
@@ -1926,7 +1926,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onIAPTopupDone(status);
             }
         }
-        else if (requestType == 83)
+        else if (requestType == (int)WarpRequestTypeCode.DELETE_FRIEND)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onDeleteFriendDone != null)
@@ -1935,7 +1935,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onDeleteFriendDone(status);
             }
         }
-        else if (requestType == 84)
+        else if (requestType == (int)WarpRequestTypeCode.GET_TOP_LEVEL)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onTopUserDone != null)
@@ -1953,7 +1953,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onTopUserDone(status, response);
             }
         }
-        else if (requestType == 86)
+        else if (requestType == (int)WarpRequestTypeCode.CONVERT_GOLD_TO_COIN)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onConvertGoldToCoinDone != null)
@@ -1971,7 +1971,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onConvertGoldToCoinDone(status, response);
             }
         }
-        else if (requestType == 87)
+        else if (requestType == (int)WarpRequestTypeCode.CASH_OUT)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onCashOutDone != null)
@@ -1989,7 +1989,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onCashOutDone(status, response);
             }
         }
-        else if (requestType == 89)
+        else if (requestType == (int)WarpRequestTypeCode.GET_TOP_LEVEL_BY_GAME)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onTopUserDone != null)
@@ -2007,7 +2007,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onTopUserDone(status, response);
             }
         }
-        else if (requestType == 92)
+        else if (requestType == (int)WarpRequestTypeCode.GET_LIST_REWARD)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onRewardListDone != null)
@@ -2025,7 +2025,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onRewardListDone(status, response);
             }
         }
-        else if (requestType == 93)
+        else if (requestType == (int)WarpRequestTypeCode.GET_LIST_GAME)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onListGameDone != null)
@@ -2043,7 +2043,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onListGameDone(status, response);
             }
         }
-        else if (requestType == 94)
+        else if (requestType == (int)WarpRequestTypeCode.SUB_GAME)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onSubGameDone != null)
@@ -2052,7 +2052,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onSubGameDone(status);
             }
         }
-        else if (requestType == 95)
+        else if (requestType == (int)WarpRequestTypeCode.UNSUB_GAME)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onUnsubGameDone != null)
@@ -2061,7 +2061,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onUnsubGameDone(status);
             }
         }
-        else if (requestType == 96)
+        else if (requestType == (int)WarpRequestTypeCode.TAIXIU)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onTaiXiuRequestDone != null)
@@ -2071,7 +2071,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onTaiXiuRequestDone(status, taiXiuData, payLoad);
             }
         }
-        else if (requestType == 101)
+        else if (requestType == (int)WarpRequestTypeCode.TRANSFER_GOLD)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onTransferGoldDone != null)
@@ -2089,7 +2089,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onTransferGoldDone(status, response);
             }
         }
-        else if (requestType == 103)
+        else if (requestType == (int)WarpRequestTypeCode.GIFT_CODE)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onGiftCodeDone != null)
@@ -2098,7 +2098,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onGiftCodeDone(status);
             }
         }
-        else if (requestType == 104)
+        else if (requestType == (int)WarpRequestTypeCode.GET_CARD_PROVIDER_CONFIG)
         {
             Debug.Log("GET_CARD_PROVIDER_CONFIG");
             StopTimeOut((WarpRequestTypeCode)requestType);
@@ -2117,7 +2117,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onCardProviderConfigDone(status, response);
             }
         }
-        else if (requestType == 29)
+        else if (requestType == (int)WarpRequestTypeCode.GET_ROOM_INFO)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             UIHelper.Log("------------GET_ROOM_INFO---------------");
@@ -2126,7 +2126,7 @@ public class TemplateWarpClient : MonoBehaviour
                 OnGetRoomInfo(requestType, resultCode, payLoad);
             }
         }
-        else if (requestType == 25)
+        else if (requestType == (int)WarpRequestTypeCode.LEAVE_ROOM)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             UIHelper.Log("------------LEAVE_ROOM_request---------------");
@@ -2135,7 +2135,7 @@ public class TemplateWarpClient : MonoBehaviour
                 OnLeaveRoom(Global._G.user.id, resultCode);
             }
         }
-        if (requestType == 28)
+        if (requestType == (int)WarpRequestTypeCode.GAME_REQUEST)
         {
             if (resultCode == 0)
             {
@@ -2146,7 +2146,7 @@ public class TemplateWarpClient : MonoBehaviour
                     {
                         UIHelper.Log("OnResponse: slot data is null", true);
                     }
-                    else if ((int)slotData["type"].n == 202)
+                    else if ((int)slotData["type"].n == (int)GameRequestTypesCode_SLOT.START_MATCH)
                     {
                         StopTimeOut(GameRequestTypesCode_SLOT.START_MATCH);
                         UIHelper.Log("------------GameRequestTypesCode_SLOT.START_MATCH---------------");
@@ -2155,7 +2155,7 @@ public class TemplateWarpClient : MonoBehaviour
                             OnSlotStart(slotData);
                         }
                     }
-                    else if ((int)slotData["type"].n == 221)
+                    else if ((int)slotData["type"].n == (int)GameRequestTypesCode_SLOT.GET_JACKPOT_HISTORY)
                     {
                         StopTimeOut(GameRequestTypesCode_SLOT.GET_JACKPOT_HISTORY);
                         UIHelper.Log("------------GameRequestTypesCode_SLOT.GET_JACKPOT_HISTORY---------------");
@@ -2165,7 +2165,7 @@ public class TemplateWarpClient : MonoBehaviour
                             OnSlotHuHistory(respData);
                         }
                     }
-                    else if ((int)slotData["type"].n == 222)
+                    else if ((int)slotData["type"].n == (int)GameRequestTypesCode_SLOT.GET_USER_HISTORY)
                     {
                         StopTimeOut(GameRequestTypesCode_SLOT.GET_USER_HISTORY);
                         UIHelper.Log("------------GameRequestTypesCode_SLOT.GET_USER_HISTORY---------------");
@@ -2179,7 +2179,7 @@ public class TemplateWarpClient : MonoBehaviour
                 else
                 {
                     UpdatePeerData response = ZenMessagePack.DeserializeObject<UpdatePeerData>(payLoad, 3);
-                    if (response.type == 220)
+                    if (response.type == (int)WarpRequestTypeCode.GET_PLAYERS_IN_ROOM)
                     {
                         StopTimeOut(WarpRequestTypeCode.GET_PLAYERS_IN_ROOM);
                         UIHelper.Log("------------GET_PLAYERS_IN_ROOM---------------");
@@ -2190,25 +2190,25 @@ public class TemplateWarpClient : MonoBehaviour
                     }
                 }
             }
-            else if (resultCode == 32)
+            else if (resultCode == (int)WarpResponseResultCode.MAX_BET_DOORS)
             {
                 StopTimeOut(GameNotifyTypesCode_XOCDIA.NOTIFY_USER_SET_BET);
                 BadData respData = ZenMessagePack.DeserializeObject<BadData>(payLoad, 3);
-                if (respData.type == 214)
+                if (respData.type == (int)GameRequestTypesCode_XOCDIA.USER_SET_BET)
                 {
                     UIHelper.Toast("Bạn không thể đặt quá 3 cửa", -130);
                 }
             }
-            else if (resultCode == 4)
+            else if (resultCode == (int)WarpResponseResultCode.BAD_REQUEST)
             {
                 UIHelper.Log("------------BAD_REQUEST---------------");
                 BadData respData = ZenMessagePack.DeserializeObject<BadData>(payLoad, 3);
-                if (respData.type == 205)
+                if (respData.type == (int)WarpRequestTypeCode.SET_UNREADY)
                 {
                     StopTimeOut(WarpRequestTypeCode.SET_UNREADY);
                     UIHelper.Toast("Đang trong ván chơi, không thể bỏ sẵn sàng", -130);
                 }
-                else if (respData.type == 204)
+                else if (respData.type == (int)GameRequestTypesCode_TLMN.SUBMIT_TURN)
                 {
                     StopTimeOut(GameNotifyTypesCode_TLMNDL.SUBMIT_TURN);
                     UIHelper.Toast("Đánh bài không hợp lệ", -130);
@@ -2217,7 +2217,7 @@ public class TemplateWarpClient : MonoBehaviour
                         OnSubmitFailed();
                     }
                 }
-                else if (respData.type == 203)
+                else if (respData.type == (int)GameRequestTypesCode_TLMN.PASS_TURN)
                 {
                     StopTimeOut(GameNotifyTypesCode_TLMNDL.PASS_TURN);
                     UIHelper.Toast("Không thể bỏ lượt", -130);
@@ -2234,22 +2234,22 @@ public class TemplateWarpClient : MonoBehaviour
                         UIHelper.Toast("Người chơi chưa sẵn sàng", -130);
                     }
                 }
-                else if (respData.type == 209 || respData.type == 20)
+                else if (respData.type == (int)GameRequestTypesCode_PHOM.TAKE_CARD || respData.type == 20)
                 {
                     StopTimeOut(GameRequestTypesCode_PHOM.TAKE_CARD);
                     UIHelper.Toast("Không thể ăn được", -130);
                 }
-                else if (respData.type == 208)
+                else if (respData.type == (int)GameRequestTypesCode_PHOM.GET_CARD)
                 {
                     StopTimeOut(GameRequestTypesCode_PHOM.GET_CARD);
                     UIHelper.Toast("Không thể bốc được", -130);
                 }
-                else if (respData.type == 210)
+                else if (respData.type == (int)GameRequestTypesCode_PHOM.ATTACH_CARD_TO_SUITE)
                 {
                     StopTimeOut(GameRequestTypesCode_PHOM.ATTACH_CARD_TO_SUITE);
                     UIHelper.Toast("Không thể gửi được", -130);
                 }
-                else if (respData.type == 211)
+                else if (respData.type == (int)GameRequestTypesCode_PHOM.SUBMIT_SUITE)
                 {
                     StopTimeOut(GameRequestTypesCode_PHOM.SUBMIT_SUITE);
                     UIHelper.Toast("Phỏm ko hợp lệ", -130);
@@ -2260,39 +2260,39 @@ public class TemplateWarpClient : MonoBehaviour
                     UIHelper.Toast("Có lỗi xảy ra, vui lòng thử lại (" + respData.type + ")", -130);
                 }
             }
-            else if (resultCode == 12)
+            else if (resultCode == (int)WarpResponseResultCode.ROOM_STARTED)
             {
                 StopTimeOut(GameNotifyTypesCode_XOCDIA.NOTIFY_USER_SET_BET);
                 UIHelper.Log("------------ROOM_STARTED---------------");
                 BadData respData = ZenMessagePack.DeserializeObject<BadData>(payLoad, 3);
-                if (respData.type == 214)
+                if (respData.type == (int)GameRequestTypesCode_XOCDIA.USER_SET_BET)
                 {
                     StopTimeOut(GameNotifyTypesCode_XOCDIA.NOTIFY_USER_SET_BET);
                     UIHelper.Toast("Hiện tại chưa thể đặt cửa", -130);
                 }
             }
-            else if (resultCode == 22)
+            else if (resultCode == (int)WarpResponseResultCode.INVALID_CHIP_MAX_BET)
             {
                 StopTimeOut(GameNotifyTypesCode_XOCDIA.NOTIFY_USER_SET_BET);
                 UIHelper.Log("------------INVALID_CHIP_MAX_BET---------------");
                 BadData respData = ZenMessagePack.DeserializeObject<BadData>(payLoad, 3);
-                if (respData.type == 214)
+                if (respData.type == (int)GameRequestTypesCode_XOCDIA.USER_SET_BET)
                 {
                     StopTimeOut(GameNotifyTypesCode_XOCDIA.NOTIFY_USER_SET_BET);
                     UIHelper.Toast("Không đủ tiền", -130);
                 }
             }
-            else if (resultCode == 24 || resultCode == 15)
+            else if (resultCode == (int)WarpResponseResultCode.INVALID_CHIP_MIN_BET || resultCode == (int)WarpResponseResultCode.INVALID_CHIP)
             {
                 StopTimeOut(GameNotifyTypesCode_XOCDIA.NOTIFY_USER_SET_BET);
                 UIHelper.Log("------------INVALID_CHIP_MIN_BET | INVALID_CHIP---------------");
                 BadData respData = ZenMessagePack.DeserializeObject<BadData>(payLoad, 3);
-                if (respData.type == 214)
+                if (respData.type == (int)GameRequestTypesCode_XOCDIA.USER_SET_BET)
                 {
                     StopTimeOut(GameNotifyTypesCode_XOCDIA.NOTIFY_USER_SET_BET);
                     UIHelper.Toast("Không đủ tiền", -130);
                 }
-                if (respData.type == 202)
+                if (respData.type == (int)GameRequestTypesCode_SLOT.START_MATCH)
                 {
                     StopTimeOut(GameRequestTypesCode_SLOT.START_MATCH);
                     UIHelper.Toast("Không đủ tiền", -130);
@@ -2303,7 +2303,7 @@ public class TemplateWarpClient : MonoBehaviour
                 }
             }
         }
-        else if (requestType == 98 || requestType == 97 || requestType == 96)
+        else if (requestType == (int)MINIGAME_ID.MINI_POKER || requestType == (int)MINIGAME_ID.MINI_SPIN || requestType == (int)MINIGAME_ID.MINI_TAIXIU)
         {
             if (resultCode == 0)
             {
@@ -2314,13 +2314,13 @@ public class TemplateWarpClient : MonoBehaviour
                     OnMinigameResponse(respData);
                 }
             }
-            else if (resultCode == 24)
+            else if (resultCode == (int)WarpResponseResultCode.INVALID_CHIP_MIN_BET)
             {
                 BadData respData = ZenMessagePack.DeserializeObject<BadData>(payLoad, 3);
                 UIHelper.Toast("Không đủ tiền", -130).gameObject.transform.SetParent(UIHelper.instance.currentCanvas.transform);
                 StopTimeOut((MINIGAME)respData.type);
             }
-            else if (resultCode == 4)
+            else if (resultCode == (int)WarpResponseResultCode.BAD_REQUEST)
             {
                 Mini_RootData errorData = new Mini_RootData();
                 errorData.type = 24;
@@ -2379,13 +2379,13 @@ public class TemplateWarpClient : MonoBehaviour
         int reserved = 0;
         if (stream != null)
         {
-            SendRequest(0, requestTypeCode, requestId, WarpConfig.session_id, reserved, 3, stream);
+            SendRequest((int)WarpMessageTypeCode.REQUEST, requestTypeCode, requestId, WarpConfig.session_id, reserved, (int)WarpContentTypeCode.MESSAGE_PACK, stream);
         }
         else
         {
             ZenDictionary extData = new ZenDictionary();
             extData.Add("z", string.Empty);
-            SendRequest(0, requestTypeCode, requestId, WarpConfig.session_id, reserved, 3, extData.ToStream());
+            SendRequest((int)WarpMessageTypeCode.REQUEST, requestTypeCode, requestId, WarpConfig.session_id, reserved, (int)WarpContentTypeCode.MESSAGE_PACK, extData.ToStream());
         }
     }
 
