@@ -44,12 +44,12 @@ public class ZenDictionary : JSONObject
     }
     public void Add(string key, int[] value)
     {
-        var arrCard = new JSONObject(JSONObject.Type.ARRAY);
-        foreach (var c in value)
+        var jsonArray = new JSONObject(JSONObject.Type.ARRAY);
+        foreach (var item in value)
         {
-            arrCard.Add(c);
+            jsonArray.Add(item);
         }
-        AddField(key, arrCard);
+        AddField(key, jsonArray);
     }
 }
 
@@ -60,12 +60,12 @@ public static class ZenMessagePack
 
     public static T DeserializeObject<T>(byte[] payLoadBytes, int payloadType)
     {
-        if (payloadType == 2)
+        if (payloadType == (int)WarpContentTypeCode.JSON)
         {
             string content = System.Text.Encoding.UTF8.GetString(payLoadBytes, 0, payLoadBytes.Length);
             return JsonUtility.FromJson<T>(content);
         }
-        else if (payloadType == 3)
+        else if (payloadType == (int)WarpContentTypeCode.MESSAGE_PACK)
         {
             try
             {
@@ -73,9 +73,8 @@ public static class ZenMessagePack
                 UIHelper.Log("--Payload: " + mp.ToString());
 
 
-                string Token = mp.ToString();
-                T response = JsonUtility.FromJson<T>(Token);
-                return response;
+                string json = mp.ToString();
+                return JsonUtility.FromJson<T>(json);
 
             }
             catch (Exception e)
@@ -94,9 +93,8 @@ public static class ZenMessagePack
             UIHelper.Log("--Payload: " + mp.ToString());
 
 
-            string Token = mp.ToString();
-            JSONObject response = new JSONObject(Token);
-            return response;
+            string json = mp.ToString();
+            return new JSONObject(json);
 
         }
         catch (Exception e)
@@ -108,10 +106,8 @@ public static class ZenMessagePack
 
     public static MemoryStream SerializeObject<T>(T obj)
     {
-        string content = string.Empty;
-        content = UnityEngine.JsonUtility.ToJson(obj);
-        MemoryStream mstream = SerializeObject(content);
-        return mstream;
+        string content = UnityEngine.JsonUtility.ToJson(obj);
+        return SerializeObject(content);
     }
 
     public static MemoryStream SerializeObject(string message)
