@@ -15,7 +15,7 @@ public class login : MonoBehaviour
 
     public GameObject Canvas;
 
-    private int loginType = 1;
+    private int loginType = (int)LoginType.USER_PASS;
 
     // Login UI Variables
     public _PopupMessage loginGroup;
@@ -217,11 +217,11 @@ public class login : MonoBehaviour
                 }
             }
 
-            System.Action<int> cb1 = delegate (int status1)
+            System.Action<int> cb = delegate (int tokenStatus)
             {
 
             };
-            StartCoroutine(TemplateWarpClient._wc.getAPIToken(cb1));
+            StartCoroutine(TemplateWarpClient._wc.getAPIToken(cb));
 
             //Update FORCE
             if (Global._G.forceDownload == true)
@@ -320,7 +320,7 @@ public class login : MonoBehaviour
         {
             if (Global._G.firstLogin == true)
             {
-                if (loginType == 1)
+                if (loginType == (int)LoginType.USER_PASS)
                 {
                     UIHelper.Loading(true);
                     loginRequest loginRequest = new loginRequest();
@@ -328,17 +328,17 @@ public class login : MonoBehaviour
                     loginRequest.username = PlayerPrefs.GetString("username");
                     loginRequest.password = UnprotectPassword(PlayerPrefs.GetString("password"));
 
-                    TemplateWarpRequestBuilder.login(loginRequest, 1);
+                    TemplateWarpRequestBuilder.login(loginRequest, (int)LoginType.USER_PASS);
                 }
-                else if (loginType == 2)
+                else if (loginType == (int)LoginType.FACEBOOK)
                 {
                     LoginFacebook();
                 }
-                else if (loginType == 5)
+                else if (loginType == (int)LoginType.QUICK_LOGIN)
                 {
                     UIHelper.Loading(true);
                     loginRequest loginRequest = new loginRequest();
-                    TemplateWarpRequestBuilder.login(loginRequest, 5);
+                    TemplateWarpRequestBuilder.login(loginRequest, (int)LoginType.QUICK_LOGIN);
                 }
                 UIHelper.Toast("Đang tự động đăng nhập", -130);
             }
@@ -399,19 +399,19 @@ public class login : MonoBehaviour
         {
             Global._G.user = rootUser.desc;            
         }
-        else if (resultCode == 1)
+        else if (resultCode == (int)WarpResponseResultCode.AUTH_FAILED)
         {
             alert = "Đăng nhập thất bại, kiểm tra lại thông tin và thử lại (" + resultCode + ")";
         }
-        else if (resultCode == 100)
+        else if (resultCode == (int)WarpResponseResultCode.NOT_CONNECTED)
         {
             alert = "Kết nối thất bại, Vui lòng thử lại";
         }
-        else if (resultCode == 3)
+        else if (resultCode == (int)WarpResponseResultCode.USER_LOCKED)
         {
             alert = "Tài khoản của bạn đang bị khóa. Vui lòng liên hệ số hotline để biết thêm chi tiết";
         }
-        else if (resultCode == 42)
+        else if (resultCode == (int)WarpResponseResultCode.LOGGED_IN_ELSEWHERE)
         {
             alert = "Tài khoản đang được đăng nhập ở thiết bị khác. Vui lòng liên hệ số hotline để biết thêm chi tiết";
         }
@@ -442,14 +442,14 @@ public class login : MonoBehaviour
 
             if(saveLogin.isOn)
             {
-                if (loginType == 1)
+                if (loginType == (int)LoginType.USER_PASS)
                 {
                     PlayerPrefs.SetString("username", textLoginUsername.text);
                     PlayerPrefs.SetString("password", ProtectPassword(textLoginPassword.text));
                     PlayerPrefs.DeleteKey("userFBId");
                     PlayerPrefs.DeleteKey("fbAccessToken");
                 }
-                else if (loginType == 2)
+                else if (loginType == (int)LoginType.FACEBOOK)
                 {
                     PlayerPrefs.SetString("userFBId", userFBId);
                     PlayerPrefs.SetString("fbAccessToken", fbAccessToken);
@@ -518,8 +518,8 @@ public class login : MonoBehaviour
                 loginRequest.username = textLoginUsername.text = Global._G.user.userName;
                 loginRequest.password = textLoginPassword.text = Global._G.user.password;
 
-                TemplateWarpRequestBuilder.login(loginRequest, 1);
-                loginType = 1;
+                TemplateWarpRequestBuilder.login(loginRequest, (int)LoginType.USER_PASS);
+                loginType = (int)LoginType.USER_PASS;
             }, "", null);
         }
         else
@@ -608,8 +608,8 @@ public class login : MonoBehaviour
             loginRequest.username = textLoginUsername.text;
             loginRequest.password = textLoginPassword.text;
 
-            TemplateWarpRequestBuilder.login(loginRequest, 1);
-            loginType = 1;
+            TemplateWarpRequestBuilder.login(loginRequest, (int)LoginType.USER_PASS);
+            loginType = (int)LoginType.USER_PASS;
 
             UIHelper.Loading(true);
             UIHelper.Toast("Đang đăng nhập", -130);
@@ -714,8 +714,8 @@ public class login : MonoBehaviour
 
         loginRequest loginRequest = new loginRequest();
         
-        TemplateWarpRequestBuilder.login(loginRequest, 5);
-        loginType = 5;
+        TemplateWarpRequestBuilder.login(loginRequest, (int)LoginType.QUICK_LOGIN);
+        loginType = (int)LoginType.QUICK_LOGIN;
 
         UIHelper.Loading(true);
         UIHelper.Toast("Đang đăng nhập", -130);
@@ -787,8 +787,8 @@ public class login : MonoBehaviour
             userFBId = loginRequest.fbId;
             fbAccessToken = loginRequest.fbToken;
 
-            TemplateWarpRequestBuilder.login(loginRequest, 2);
-            loginType = 2;
+            TemplateWarpRequestBuilder.login(loginRequest, (int)LoginType.FACEBOOK);
+            loginType = (int)LoginType.FACEBOOK;
 
             UIHelper.Loading(true);
             UIHelper.Toast("Đang đăng nhập", -130);
@@ -826,8 +826,8 @@ public class login : MonoBehaviour
                 fbAccessToken = loginRequest.fbToken;
 
                 
-                TemplateWarpRequestBuilder.login(loginRequest, 2);
-                loginType = 2;
+                TemplateWarpRequestBuilder.login(loginRequest, (int)LoginType.FACEBOOK);
+                loginType = (int)LoginType.FACEBOOK;
                 return;
             }
         }
@@ -856,9 +856,9 @@ public class login : MonoBehaviour
             userFBId = loginRequest.fbId;
             fbAccessToken = loginRequest.fbToken;
 
-            TemplateWarpRequestBuilder.login(loginRequest, 2);
+            TemplateWarpRequestBuilder.login(loginRequest, (int)LoginType.FACEBOOK);
 
-            loginType = 2;
+            loginType = (int)LoginType.FACEBOOK;
 
             UIHelper.Loading(true);
             UIHelper.Toast("Đang đăng nhập", -130);
@@ -938,58 +938,58 @@ public class login : MonoBehaviour
 
         if (!string.IsNullOrEmpty(queryString))
         {
-            string[] parameter = queryString.Split('&');
+            string[] parameters = queryString.Split('&');
 
-            foreach (string s in parameter)
+            foreach (string s in parameters)
             {
-                string[] temp = s.Split('=');
-                if (temp[0] == "pc")
+                string[] pair = s.Split('=');
+                if (pair[0] == "pc")
                 {
-                    Global._G.providerCode = temp[1];
+                    Global._G.providerCode = pair[1];
                 }
 
-                if (temp[0] == "ch")
+                if (pair[0] == "ch")
                 {
-                    Global._G.refCode = temp[1];
+                    Global._G.refCode = pair[1];
                 }
 
-                if (temp[0] == "lt" && !string.IsNullOrEmpty(temp[1]))
+                if (pair[0] == "lt" && !string.IsNullOrEmpty(pair[1]))
                 {
-                    PlayerPrefs.SetInt("loginType", int.Parse(temp[1]));
+                    PlayerPrefs.SetInt("loginType", int.Parse(pair[1]));
                     PlayerPrefs.Save();
                 }
 
-                if (temp[0] == "un")
+                if (pair[0] == "un")
                 {
-                    int lt = PlayerPrefs.GetInt("loginType", 0);
+                    int savedLoginType = PlayerPrefs.GetInt("loginType", 0);
 
-                    if(lt == 1)
+                    if(savedLoginType == (int)LoginType.USER_PASS)
                     {
-                        PlayerPrefs.SetString("username", temp[1]);
-                    }else if(lt == 2)
+                        PlayerPrefs.SetString("username", pair[1]);
+                    }else if(savedLoginType == (int)LoginType.FACEBOOK)
                     {
-                        PlayerPrefs.SetString("userFBId", temp[1]);
+                        PlayerPrefs.SetString("userFBId", pair[1]);
                     }
                     PlayerPrefs.Save();
                 }
 
-                if (temp[0] == "pw")
+                if (pair[0] == "pw")
                 {
 
-                    int lt = PlayerPrefs.GetInt("loginType", 0);
+                    int savedLoginType = PlayerPrefs.GetInt("loginType", 0);
 
-                    if (lt == 1)
+                    if (savedLoginType == (int)LoginType.USER_PASS)
                     {
-                        PlayerPrefs.SetString("password", ProtectPassword(temp[1]));
+                        PlayerPrefs.SetString("password", ProtectPassword(pair[1]));
                     }
-                    else if (lt == 2)
+                    else if (savedLoginType == (int)LoginType.FACEBOOK)
                     {
-                        PlayerPrefs.SetString("fbAccessToken", temp[1]);
+                        PlayerPrefs.SetString("fbAccessToken", pair[1]);
                     }
                     PlayerPrefs.Save();
                 }
 
-                if(temp[0] == "aufb" && temp[1] == "true")
+                if(pair[0] == "aufb" && pair[1] == "true")
                 {
                     LoginFacebook();
                 }
