@@ -411,8 +411,7 @@ public class TemplateWarpClient : MonoBehaviour
 
     public void onGeneralMessageNotificationDone(GeneralMessage dataObject)
     {
-        string messageNoti = dataObject.message;
-        UIHelper.ShowPopup("Thông báo", messageNoti, string.Empty, null, string.Empty, null, string.Empty, null);
+        UIHelper.ShowPopup("Thông báo", dataObject.message, string.Empty, null, string.Empty, null, string.Empty, null);
     }
 
     private void Awake()
@@ -524,7 +523,7 @@ public class TemplateWarpClient : MonoBehaviour
         secretKey = _secret;
     }
 
-    public IEnumerator getAPIToken(Action<int> _callbackfunction)
+    public IEnumerator getAPIToken(Action<int> callback)
     {
         string url = HttpURL.API_INITIALIZE;
         WWWForm form = new WWWForm();
@@ -542,11 +541,10 @@ public class TemplateWarpClient : MonoBehaviour
             {
                 dataJSON = new JSONObject(www.text);
                 status = 0;
-                string res = dataJSON["data"].ToString();
-                apiToken = res.Trim('\"');
+                apiToken = dataJSON["data"].ToString().Trim('\"');
             }
         }
-        _callbackfunction(status);
+        callback(status);
     }
 
     public IEnumerator forgotPassword(Hashtable _params)
@@ -587,7 +585,7 @@ public class TemplateWarpClient : MonoBehaviour
         string _providerCode = _params["providerCode"].ToString();
         string url = HttpURL.VERSION_CONFIGURE;
         WWWForm form = new WWWForm();
-        form.AddField("os_type", _osType.ToString());
+        form.AddField("os_type", _osType);
         form.AddField("version", _version);
         form.AddField("providerCode", _providerCode);
         using (WWW www = new WWW(url, form))
