@@ -124,10 +124,10 @@ public class changepass : MonoBehaviour
 			UIHelper.Toast("Mật khẩu mới và mật khẩu nhập lại khác nhau, vui lòng nhập lại");
 		}
 		else {
-			changepassRequest _request = new changepassRequest ();
-			_request.oldPassword = textOldPass.text;
-			_request.newPassword = textNewPass.text;
-			TemplateWarpRequestBuilder.changePassword(_request);
+			changepassRequest request = new changepassRequest ();
+			request.oldPassword = textOldPass.text;
+			request.newPassword = textNewPass.text;
+			TemplateWarpRequestBuilder.changePassword(request);
 		}
 	}
 

@@ -83,9 +83,9 @@ public class update : MonoBehaviour
             Global._G.user.passport = textPassport.text;
             Global._G.user.mobile = textMobile.text;
 
-            userRequest _user = new userRequest();
-            _user.userId = Global._G.user.id;
-            TemplateWarpRequestBuilder.getUserInfo(_user);
+            userRequest request = new userRequest();
+            request.userId = Global._G.user.id;
+            TemplateWarpRequestBuilder.getUserInfo(request);
 
         }
 		else
@@ -133,24 +133,24 @@ public class update : MonoBehaviour
 		}
 		else
 		{
-            updateinfoRequest _request = new updateinfoRequest();
-			_request.name = textAccount.text;
-			_request.email = "player@mail.example";
-			_request.address = "Unknown";
-			_request.mobile = textMobile.text;
-			_request.passport = textPassport.text;
+            updateinfoRequest request = new updateinfoRequest();
+			request.name = textAccount.text;
+			request.email = "player@mail.example";
+			request.address = "Unknown";
+			request.mobile = textMobile.text;
+			request.passport = textPassport.text;
 			Toggle[] toggles = gender.GetComponentsInChildren<Toggle>();
 			// Mirrors displayInfo: the first toggle sends gender 1 and anything else sends 2, so a
 			// stored gender other than 1 comes back as 2.
 			if (toggles[0].isOn)
 			{
-				_request.gender = 1;
+				request.gender = 1;
 			}
 			else
 			{
-				_request.gender = 2;
+				request.gender = 2;
 			}
-            TemplateWarpRequestBuilder.updateUserInfo(_request);
+            TemplateWarpRequestBuilder.updateUserInfo(request);
         }
 	}
 
