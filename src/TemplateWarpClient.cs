@@ -277,7 +277,7 @@ public class TemplateWarpClient : MonoBehaviour
 
     public System.Action<SystemMessage> onNewHeadLine;
 
-    public int connectionState = 2;
+    public int connectionState = (int)WarpConnectionState.DISCONNECTED;
 
     private byte[] currentData;
 
@@ -303,7 +303,7 @@ public class TemplateWarpClient : MonoBehaviour
         }
         UIHelper.Log(status + " Lost Connection", true);
         WarpChannel.Channel.socket_disconnect();
-        connectionState = (int)2;
+        connectionState = (int)WarpConnectionState.DISCONNECTED;
         WarpConfig.session_id = 0;
         Global._G.goChosser = false;
         if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != Global._G.login)
@@ -317,25 +317,25 @@ public class TemplateWarpClient : MonoBehaviour
     {
         if (status)
         {
-            onLostConnection((int)2);
+            onLostConnection(2);
         }
     }
 
     public void onSessionExpired()
     {
-        onLostConnection((int)3);
+        onLostConnection(3);
     }
 
     public void serverCloseSocket()
     {
         Debug.Log(" **************** SERVER CLOSED SOCKET *****************");
-        connectionState = (int)2;
+        connectionState = (int)WarpConnectionState.DISCONNECTED;
         countPendingKeepAlives = 0;
         timeToRecovery = Time.time;
         isRecovery = true;
         WarpChannel.Channel.isConnected = false;
         getKickedOut = true;
-        onLostConnection((int)0);
+        onLostConnection(0);
         WarpChannel.Channel.socket_close();
     }
 
@@ -361,39 +361,39 @@ public class TemplateWarpClient : MonoBehaviour
         }
         if (data.change > 0)
         {
-            if (data.type == (byte)6)
+            if (data.type == (int)UpdateMoneyTypeCode.VIDEO_ADS)
             {
                 messageNoti = "Xem video thành công, nhận thưởng " + moneyValue + " " + chipTypeName;
             }
-            else if (data.type == (byte)7)
+            else if (data.type == (int)UpdateMoneyTypeCode.INVITE_FB)
             {
                 messageNoti = "Mời bạn thành công, nhận thưởng " + moneyValue + chipTypeName;
             }
-            else if (data.type == (byte)1)
+            else if (data.type == (int)UpdateMoneyTypeCode.SMS)
             {
                 messageNoti = "Tài khoản vừa nạp thành công " + moneyValue + " " + chipTypeName + " từ giao dịch tin nhắn SMS.";
             }
-            else if (data.type == (byte)2)
+            else if (data.type == (int)UpdateMoneyTypeCode.CARD)
             {
                 messageNoti = "Tài khoản vừa nạp thành công " + moneyValue + " " + chipTypeName + " từ giao dịch thẻ cào.";
             }
-            else if (data.type == (byte)3)
+            else if (data.type == (int)UpdateMoneyTypeCode.IAP)
             {
                 messageNoti = "Tài khoản vừa nạp thành công " + moneyValue + " " + chipTypeName + " từ giao dịch IAP.";
             }
-            else if (data.type == (byte)4)
+            else if (data.type == (int)UpdateMoneyTypeCode.ADMIN)
             {
                 messageNoti = "Tài khoản vừa nạp thành công " + moneyValue + " " + chipTypeName + " từ hệ thống.";
             }
-            else if (data.type == (byte)8)
+            else if (data.type == (int)UpdateMoneyTypeCode.TRANSFER_GOLD)
             {
                 messageNoti = "Tài khoản vừa được nhận " + moneyValue + " " + chipTypeName + " từ giao dịch chuyển Win.";
             }
-            else if (data.type == (byte)11)
+            else if (data.type == (int)UpdateMoneyTypeCode.NORDETIA_CHARGING)
             {
                 messageNoti = "Tài khoản vừa được nạp thành công " + moneyValue + " " + chipTypeName + " từ cổng thanh toán" + Global._G.gameName + ".";
             }
-            else if (data.type == (byte)12)
+            else if (data.type == (int)UpdateMoneyTypeCode.BY_GIFT_CODE)
             {
                 messageNoti = "Nhận thưởng thành công " + moneyValue + " " + chipTypeName + " từ Giftcode!";
             }
@@ -411,8 +411,7 @@ public class TemplateWarpClient : MonoBehaviour
 
     public void onGeneralMessageNotificationDone(GeneralMessage dataObject)
     {
-        string messageNoti = dataObject.message;
-        UIHelper.ShowPopup("Thông báo", messageNoti, string.Empty, null, string.Empty, null, string.Empty, null);
+        UIHelper.ShowPopup("Thông báo", dataObject.message, string.Empty, null, string.Empty, null, string.Empty, null);
     }
 
     private void Awake()
@@ -433,7 +432,7 @@ public class TemplateWarpClient : MonoBehaviour
 
     private void Update()
     {
-        if (!WarpChannel.Channel.isConnected && connectionState == (int)1)
+        if (!WarpChannel.Channel.isConnected && connectionState == (int)WarpConnectionState.CONNECTING)
         {
             timeToConnecting += Time.deltaTime;
             WarpChannel.Channel.socket_connect();
@@ -449,9 +448,9 @@ public class TemplateWarpClient : MonoBehaviour
             recieveLastTime = Time.time;
         }
         float t = Time.time - tcpLastSendTime;
-        if ((connectionState == (int)0 && t > 4f) || (connectionState == (int)4 && t > 2f))
+        if ((connectionState == (int)WarpConnectionState.CONNECTED && t > 4f) || (connectionState == (int)WarpConnectionState.RECOVERING && t > 2f))
         {
-            if (connectionState == (int)4)
+            if (connectionState == (int)WarpConnectionState.RECOVERING)
             {
                 WarpChannel.Channel.socket_recovering(countPendingRecovery % 3 == 1);
                 UIHelper.Toast("Mất kết nối tới máy chủ, đang thử lại ..", -130);
@@ -464,7 +463,7 @@ public class TemplateWarpClient : MonoBehaviour
 
     private void incrementKeepAlives()
     {
-        if (connectionState == (int)4)
+        if (connectionState == (int)WarpConnectionState.RECOVERING)
         {
             UIHelper.Log("recovering++" + countPendingRecovery, true);
             countPendingRecovery++;
@@ -485,7 +484,7 @@ public class TemplateWarpClient : MonoBehaviour
                 UIHelper.Log("set status to RECOVERING", true);
                 WarpChannel.Channel.socket_close();
                 WarpChannel.Channel.isConnected = false;
-                connectionState = (int)4;
+                connectionState = (int)WarpConnectionState.RECOVERING;
             }
         }
     }
@@ -493,7 +492,7 @@ public class TemplateWarpClient : MonoBehaviour
     private void sendTimeOut()
     {
         Debug.Log("**************** SEND TIME OUT, RESET THE GAME ************");
-        connectionState = (int)2;
+        connectionState = (int)WarpConnectionState.DISCONNECTED;
         countPendingKeepAlives = 0;
         countPendingRecovery = 0;
         timeToRecovery = Time.time;
@@ -524,7 +523,7 @@ public class TemplateWarpClient : MonoBehaviour
         secretKey = _secret;
     }
 
-    public IEnumerator getAPIToken(Action<int> _callbackfunction)
+    public IEnumerator getAPIToken(Action<int> callback)
     {
         string url = HttpURL.API_INITIALIZE;
         WWWForm form = new WWWForm();
@@ -542,11 +541,10 @@ public class TemplateWarpClient : MonoBehaviour
             {
                 dataJSON = new JSONObject(www.text);
                 status = 0;
-                string res = dataJSON["data"].ToString();
-                apiToken = res.Trim('\"');
+                apiToken = dataJSON["data"].ToString().Trim('\"');
             }
         }
-        _callbackfunction(status);
+        callback(status);
     }
 
     public IEnumerator forgotPassword(Hashtable _params)
@@ -587,7 +585,7 @@ public class TemplateWarpClient : MonoBehaviour
         string _providerCode = _params["providerCode"].ToString();
         string url = HttpURL.VERSION_CONFIGURE;
         WWWForm form = new WWWForm();
-        form.AddField("os_type", _osType.ToString());
+        form.AddField("os_type", _osType);
         form.AddField("version", _version);
         form.AddField("providerCode", _providerCode);
         using (WWW www = new WWW(url, form))
@@ -771,19 +769,19 @@ public class TemplateWarpClient : MonoBehaviour
     private IEnumerator ResponseData(BinaryReader reader)
     {
         byte calltype = reader.ReadByte();
-        if (calltype == (byte)1)
+        if (calltype == (byte)WarpMessageTypeCode.RESPONSE)
         {
             byte requestType = reader.ReadByte();
             byte resultCode = reader.ReadByte();
             byte reserved = reader.ReadByte();
             byte payloadType = reader.ReadByte();
-            byte[] intBytes2 = reader.ReadBytes(4).Reverse().ToArray();
-            int payLoadLength = BitConverter.ToInt32(intBytes2, 0);
+            byte[] lengthBytes = reader.ReadBytes(4).Reverse().ToArray();
+            int payLoadLength = BitConverter.ToInt32(lengthBytes, 0);
             int length = (int)reader.BaseStream.Length;
             if (readedCount + payLoadLength + 9 <= length)
             {
-                byte[] payLoadBytes2 = reader.ReadBytes(payLoadLength);
-                OnResponse(requestType, resultCode, payLoadBytes2);
+                byte[] payLoadBytes = reader.ReadBytes(payLoadLength);
+                OnResponse(requestType, resultCode, payLoadBytes);
                 readedCount += payLoadLength + 9;
                 if (length - readedCount > 9)
                 {
@@ -791,20 +789,20 @@ public class TemplateWarpClient : MonoBehaviour
                 }
             }
         }
-        else if (calltype == (byte)2)
+        else if (calltype == (byte)WarpMessageTypeCode.UPDATE)
         {
             byte notifyType = reader.ReadByte();
             byte payloadType = reader.ReadByte();
             byte reserved = reader.ReadByte();
-            byte[] intBytes = reader.ReadBytes(4).Reverse().ToArray();
-            int payLoadLength2 = BitConverter.ToInt32(intBytes, 0);
-            int length2 = (int)reader.BaseStream.Length;
-            if (readedCount + payLoadLength2 + 8 <= length2)
+            byte[] lengthBytes = reader.ReadBytes(4).Reverse().ToArray();
+            int payLoadLength = BitConverter.ToInt32(lengthBytes, 0);
+            int length = (int)reader.BaseStream.Length;
+            if (readedCount + payLoadLength + 8 <= length)
             {
-                byte[] payLoadBytes = reader.ReadBytes(payLoadLength2);
+                byte[] payLoadBytes = reader.ReadBytes(payLoadLength);
                 OnNotify(notifyType, payLoadBytes);
-                readedCount += payLoadLength2 + 8;
-                if (length2 - readedCount > 8)
+                readedCount += payLoadLength + 8;
+                if (length - readedCount > 8)
                 {
                     StartCoroutine(ResponseData(reader));
                 }
@@ -838,25 +836,25 @@ public class TemplateWarpClient : MonoBehaviour
             }
             else if (notifyType == 14 && onActionsInLobbyDone != null)
             {
-                SlotJacpot respData2 = ZenMessagePack.DeserializeObject<SlotJacpot>(payLoadBytes, 3);
-                onActionsInLobbyDone(respData2);
+                SlotJacpot respData = ZenMessagePack.DeserializeObject<SlotJacpot>(payLoadBytes, 3);
+                onActionsInLobbyDone(respData);
             }
             if (notifyType == 25)
             {
-                GeneralMessage respData3 = ZenMessagePack.DeserializeObject<GeneralMessage>(payLoadBytes, 3);
-                onGeneralMessageNotificationDone(respData3);
+                GeneralMessage respData = ZenMessagePack.DeserializeObject<GeneralMessage>(payLoadBytes, 3);
+                onGeneralMessageNotificationDone(respData);
             }
             if (notifyType == 59 && onTaiXiuNotifyDone != null)
             {
-                TaiXiuData respData4 = ZenMessagePack.DeserializeObject<TaiXiuData>(payLoadBytes, 3);
-                onTaiXiuNotifyDone(respData4);
+                TaiXiuData respData = ZenMessagePack.DeserializeObject<TaiXiuData>(payLoadBytes, 3);
+                onTaiXiuNotifyDone(respData);
             }
             if (notifyType == 60)
             {
                 if (onNewHeadLine != null)
                 {
-                    SystemMessage respData5 = ZenMessagePack.DeserializeObject<SystemMessage>(payLoadBytes, 3);
-                    onNewHeadLine(respData5);
+                    SystemMessage respData = ZenMessagePack.DeserializeObject<SystemMessage>(payLoadBytes, 3);
+                    onNewHeadLine(respData);
                 }
             }
             else if (notifyType == 1)
@@ -864,8 +862,8 @@ public class TemplateWarpClient : MonoBehaviour
                 UIHelper.Log("------------JOIN_ROOM---------------");
                 if (OnJoinRoom != null)
                 {
-                    Room respData6 = ZenMessagePack.DeserializeObject<Room>(payLoadBytes, 3);
-                    OnJoinRoom(respData6);
+                    Room respData = ZenMessagePack.DeserializeObject<Room>(payLoadBytes, 3);
+                    OnJoinRoom(respData);
                 }
             }
             else if (notifyType == 2)
@@ -873,13 +871,13 @@ public class TemplateWarpClient : MonoBehaviour
                 UIHelper.Log("------------LEAVE_ROOM---------------");
                 if (OnLeaveRoom != null)
                 {
-                    TurnData respData7 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
-                    OnLeaveRoom(respData7.userId, 0);
+                    TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnLeaveRoom(respData.userId, 0);
                 }
             }
             else if (notifyType == 21)
             {
-                TurnData respData8 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
                 inviteMessage.data = ZenMessagePack.DeserializeObject(payLoadBytes);
                 if (list_game.blockInviteToPlay == false && int.Parse(inviteMessage.data["room"]["chipType"].ToString()) == 1)
                 {
@@ -891,8 +889,8 @@ public class TemplateWarpClient : MonoBehaviour
                 UIHelper.Log("------------USER_UNSUBSCRIBE_ROOM---------------");
                 if (OnLeaveRoom != null)
                 {
-                    TurnData respData9 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
-                    OnLeaveRoom(respData9.userId, 0);
+                    TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnLeaveRoom(respData.userId, 0);
                 }
             }
             else if (notifyType == 5)
@@ -900,28 +898,28 @@ public class TemplateWarpClient : MonoBehaviour
                 UIHelper.Log("----------------KICK_USER----------------------");
                 if (OnKickUser != null)
                 {
-                    TurnData respData10 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
-                    OnKickUser(respData10.userId);
+                    TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnKickUser(respData.userId);
                 }
             }
-            else if (notifyType == 7)
+            else if (notifyType == (int)WarpNotifyTypeCode.SET_READY)
             {
                 StopTimeOut(WarpNotifyTypeCode.SET_READY);
                 UIHelper.Log("------------SET_READY---------------");
                 if (OnReady != null)
                 {
-                    TurnData respData11 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
-                    OnReady(respData11);
+                    TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnReady(respData);
                 }
             }
-            else if (notifyType == 15)
+            else if (notifyType == (int)WarpNotifyTypeCode.SET_UNREADY)
             {
                 StopTimeOut(WarpNotifyTypeCode.SET_UNREADY);
                 UIHelper.Log("------------SET_UNREADY---------------");
                 if (OnUnready != null)
                 {
-                    TurnData respData12 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
-                    OnUnready(respData12);
+                    TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnUnready(respData);
                 }
             }
             else if (notifyType == 17)
@@ -929,11 +927,11 @@ public class TemplateWarpClient : MonoBehaviour
                 UIHelper.Log("------------PASS_OWNER---------------");
                 if (OnPassOwner != null)
                 {
-                    TurnData respData13 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
-                    OnPassOwner(respData13);
+                    TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnPassOwner(respData);
                 }
             }
-            else if (notifyType == 6)
+            else if (notifyType == (int)WarpNotifyTypeCode.START_MATCH)
             {
                 StopTimeOut(WarpNotifyTypeCode.START_MATCH);
                 UIHelper.Log("------------START_MATCH---------------");
@@ -947,10 +945,10 @@ public class TemplateWarpClient : MonoBehaviour
                 UIHelper.Log("------------CHIP_CHANGE---------------");
                 if (OnChipChanged != null)
                 {
-                    Room respData14 = ZenMessagePack.DeserializeObject<Room>(payLoadBytes, 3);
-                    if (respData14.users != null && respData14.users.Any())
+                    Room respData = ZenMessagePack.DeserializeObject<Room>(payLoadBytes, 3);
+                    if (respData.users != null && respData.users.Any())
                     {
-                        OnChipChanged(respData14.users);
+                        OnChipChanged(respData.users);
                     }
                     else
                     {
@@ -973,8 +971,8 @@ public class TemplateWarpClient : MonoBehaviour
                 UIHelper.Log("------------SET_TURN---------------");
                 if (OnSetTurn != null)
                 {
-                    TurnData respData15 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
-                    OnSetTurn(respData15);
+                    TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnSetTurn(respData);
                 }
             }
             else if (notifyType == 12)
@@ -983,8 +981,8 @@ public class TemplateWarpClient : MonoBehaviour
                 UIHelper.Log("------------PASS_TURN---------------");
                 if (OnPassTurn != null)
                 {
-                    TurnData respData16 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
-                    OnPassTurn(respData16);
+                    TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnPassTurn(respData);
                 }
             }
             else if (notifyType == 11)
@@ -993,8 +991,8 @@ public class TemplateWarpClient : MonoBehaviour
                 UIHelper.Log("------------SUBMIT_TURN---------------");
                 if (OnSubmitTurn != null)
                 {
-                    TurnData respData17 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
-                    OnSubmitTurn(respData17);
+                    TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnSubmitTurn(respData);
                 }
             }
             else if (notifyType == 22)
@@ -1002,24 +1000,24 @@ public class TemplateWarpClient : MonoBehaviour
                 UIHelper.Log("------------WHITE_WIN---------------");
                 if (OnWhiteWin != null)
                 {
-                    TurnData respData18 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
-                    OnWhiteWin(respData18);
+                    TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnWhiteWin(respData);
                 }
             }
             else if (notifyType == 20)
             {
                 if (OnChat != null)
                 {
-                    RootChatData respData19 = ZenMessagePack.DeserializeObject<RootChatData>(payLoadBytes, 3);
-                    OnChat(respData19);
+                    RootChatData respData = ZenMessagePack.DeserializeObject<RootChatData>(payLoadBytes, 3);
+                    OnChat(respData);
                 }
             }
             else if (notifyType == 53)
             {
                 if (OnWorldChat != null)
                 {
-                    RootWorldChat respData20 = ZenMessagePack.DeserializeObject<RootWorldChat>(payLoadBytes, 3);
-                    OnWorldChat(respData20);
+                    RootWorldChat respData = ZenMessagePack.DeserializeObject<RootWorldChat>(payLoadBytes, 3);
+                    OnWorldChat(respData);
                 }
             }
             else if (notifyType == 55)
@@ -1027,8 +1025,8 @@ public class TemplateWarpClient : MonoBehaviour
                 UIHelper.Log("------------DUT_3_BICH---------------");
                 if (OnDut3Bich != null)
                 {
-                    TurnData respData22 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
-                    OnDut3Bich(respData22.userId);
+                    TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnDut3Bich(respData.userId);
                 }
             }
             else if (notifyType == 56)
@@ -1036,8 +1034,8 @@ public class TemplateWarpClient : MonoBehaviour
                 UIHelper.Log("------------THOI_3_BICH---------------");
                 if (OnThoi3Bich != null)
                 {
-                    TurnData respData23 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
-                    OnThoi3Bich(respData23.loserId, respData23.winnerId);
+                    TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnThoi3Bich(respData.loserId, respData.winnerId);
                 }
             }
             else if (notifyType == 26)
@@ -1046,8 +1044,8 @@ public class TemplateWarpClient : MonoBehaviour
                 UIHelper.Log("------------REQUEST_TURN---------------");
                 if (OnRequestTurn != null)
                 {
-                    TurnData respData24 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
-                    OnRequestTurn(respData24);
+                    TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnRequestTurn(respData);
                 }
             }
             else if (notifyType == 27)
@@ -1056,8 +1054,8 @@ public class TemplateWarpClient : MonoBehaviour
                 UIHelper.Log("------------CANCEL_TURN---------------");
                 if (OnCancelTurn != null)
                 {
-                    TurnData respData25 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
-                    OnCancelTurn(respData25);
+                    TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnCancelTurn(respData);
                 }
             }
             else if (notifyType == 28)
@@ -1065,8 +1063,8 @@ public class TemplateWarpClient : MonoBehaviour
                 UIHelper.Log("------------RED_ALERT---------------");
                 if (OnRedAlert != null)
                 {
-                    TurnData respData26 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
-                    OnRedAlert(respData26);
+                    TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnRedAlert(respData);
                 }
             }
             if (notifyType == 32)
@@ -1075,10 +1073,10 @@ public class TemplateWarpClient : MonoBehaviour
                 {
                     StopTimeOut(GameRequestTypesCode_MAUBINH.SUBMIT_SUITE);
                     UIHelper.Log("----------------USER_SUBMIT_SUITE----------------------");
-                    TurnData respData27 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
                     if (OnUserSubmitSuite != null)
                     {
-                        OnUserSubmitSuite(respData27);
+                        OnUserSubmitSuite(respData);
                     }
                 }
                 else if (Global._G.lobbyName.Contains("PHOM"))
@@ -1120,19 +1118,19 @@ public class TemplateWarpClient : MonoBehaviour
             {
                 StopTimeOut(GameRequestTypesCode_MAUBINH.CANCEL_SUBMIT_SUITE);
                 UIHelper.Log("----------------NOTIFY_CANCEL_SUBMIT_SUITE----------------------");
-                TurnData respData28 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
                 if (OnUserCancelSubmitSuite != null)
                 {
-                    OnUserCancelSubmitSuite(respData28);
+                    OnUserCancelSubmitSuite(respData);
                 }
             }
             else if (notifyType == 45)
             {
                 UIHelper.Log("----------------NOTIFY_COMPARE_CHI----------------------");
-                MAUBINH_Chi respData29 = ZenMessagePack.DeserializeObject<MAUBINH_Chi>(payLoadBytes, 3);
+                MAUBINH_Chi respData = ZenMessagePack.DeserializeObject<MAUBINH_Chi>(payLoadBytes, 3);
                 if (OnCompareChi != null)
                 {
-                    OnCompareChi(respData29);
+                    OnCompareChi(respData);
                 }
             }
             else if (notifyType == 29)
@@ -1141,8 +1139,8 @@ public class TemplateWarpClient : MonoBehaviour
                 StopTimeOut(GameRequestTypesCode_PHOM.GET_CARD);
                 if (OnUserGetCard != null)
                 {
-                    PHOM_TurnData respData30 = ZenMessagePack.DeserializeObject<PHOM_TurnData>(payLoadBytes, 3);
-                    OnUserGetCard(respData30);
+                    PHOM_TurnData respData = ZenMessagePack.DeserializeObject<PHOM_TurnData>(payLoadBytes, 3);
+                    OnUserGetCard(respData);
                 }
             }
             else if (notifyType == 30)
@@ -1151,8 +1149,8 @@ public class TemplateWarpClient : MonoBehaviour
                 StopTimeOut(GameRequestTypesCode_PHOM.TAKE_CARD);
                 if (OnUserTakeCard != null)
                 {
-                    PHOM_TurnData respData31 = ZenMessagePack.DeserializeObject<PHOM_TurnData>(payLoadBytes, 3);
-                    OnUserTakeCard(respData31);
+                    PHOM_TurnData respData = ZenMessagePack.DeserializeObject<PHOM_TurnData>(payLoadBytes, 3);
+                    OnUserTakeCard(respData);
                 }
             }
             else if (notifyType == 31)
@@ -1161,8 +1159,8 @@ public class TemplateWarpClient : MonoBehaviour
                 StopTimeOut(GameRequestTypesCode_PHOM.ATTACH_CARD_TO_SUITE);
                 if (OnAttachCardToSuite != null)
                 {
-                    PHOM_TurnData respData32 = ZenMessagePack.DeserializeObject<PHOM_TurnData>(payLoadBytes, 3);
-                    OnAttachCardToSuite(respData32);
+                    PHOM_TurnData respData = ZenMessagePack.DeserializeObject<PHOM_TurnData>(payLoadBytes, 3);
+                    OnAttachCardToSuite(respData);
                 }
             }
             else if (notifyType == 33)
@@ -1170,8 +1168,8 @@ public class TemplateWarpClient : MonoBehaviour
                 UIHelper.Log("------------CARDS_CHANGE---------------");
                 if (OnCardsChanged != null)
                 {
-                    TurnData respData33 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
-                    OnCardsChanged(respData33);
+                    TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnCardsChanged(respData);
                 }
             }
             else if (notifyType == 36)
@@ -1179,8 +1177,8 @@ public class TemplateWarpClient : MonoBehaviour
                 UIHelper.Log("------------SET_SUBMIT_SUITE---------------");
                 if (OnSetSubmitSuite != null)
                 {
-                    TurnData respData34 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
-                    OnSetSubmitSuite(respData34);
+                    TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnSetSubmitSuite(respData);
                 }
             }
             else if (notifyType == 37)
@@ -1188,8 +1186,8 @@ public class TemplateWarpClient : MonoBehaviour
                 UIHelper.Log("------------SET_KEY_TURN---------------");
                 if (OnSetKeyTurn != null)
                 {
-                    TurnData respData35 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
-                    OnSetKeyTurn(respData35);
+                    TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnSetKeyTurn(respData);
                 }
             }
             else if (notifyType == 34)
@@ -1197,8 +1195,8 @@ public class TemplateWarpClient : MonoBehaviour
                 UIHelper.Log("------------CANCEL_KEY_TURN---------------");
                 if (OnCancelKeyTurn != null)
                 {
-                    TurnData respData36 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
-                    OnCancelKeyTurn(respData36);
+                    TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnCancelKeyTurn(respData);
                 }
             }
             else if (notifyType == 48)
@@ -1206,8 +1204,8 @@ public class TemplateWarpClient : MonoBehaviour
                 UIHelper.Log("------------U_K---------------");
                 if (OnUK != null)
                 {
-                    TurnData respData37 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
-                    OnUK(respData37);
+                    TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnUK(respData);
                 }
             }
             else if (notifyType == 35)
@@ -1215,8 +1213,8 @@ public class TemplateWarpClient : MonoBehaviour
                 UIHelper.Log("------------SHOW_HAND---------------");
                 if (OnShowHand != null)
                 {
-                    TurnData respData38 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
-                    OnShowHand(respData38);
+                    TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                    OnShowHand(respData);
                 }
             }
             else if (notifyType == 38)
@@ -1225,14 +1223,14 @@ public class TemplateWarpClient : MonoBehaviour
                 if (OnSetBet != null)
                 {
                     StopTimeOut(GameNotifyTypesCode_XOCDIA.NOTIFY_USER_SET_BET);
-                    CasinoTurnData respData39 = ZenMessagePack.DeserializeObject<CasinoTurnData>(payLoadBytes, 3);
-                    OnSetBet(respData39);
+                    CasinoTurnData respData = ZenMessagePack.DeserializeObject<CasinoTurnData>(payLoadBytes, 3);
+                    OnSetBet(respData);
                 }
                 else if (OnNotifySetBet != null)
                 {
-                    CasinoTurnData respData40 = ZenMessagePack.DeserializeObject<CasinoTurnData>(payLoadBytes, 3);
+                    CasinoTurnData respData = ZenMessagePack.DeserializeObject<CasinoTurnData>(payLoadBytes, 3);
                     StopTimeOut(GameRequestTypesCode_BACAY.USER_SET_BET);
-                    OnNotifySetBet(respData40);
+                    OnNotifySetBet(respData);
                 }
             }
             else if (notifyType == 58)
@@ -1241,8 +1239,8 @@ public class TemplateWarpClient : MonoBehaviour
                 UIHelper.Log("------------NOTIFY_USER_CLEAR_BET---------------");
                 if (OnClearBet != null)
                 {
-                    CasinoTurnData respData41 = ZenMessagePack.DeserializeObject<CasinoTurnData>(payLoadBytes, 3);
-                    OnClearBet(respData41);
+                    CasinoTurnData respData = ZenMessagePack.DeserializeObject<CasinoTurnData>(payLoadBytes, 3);
+                    OnClearBet(respData);
                 }
             }
             else if (notifyType == 14)
@@ -1258,56 +1256,56 @@ public class TemplateWarpClient : MonoBehaviour
                 UIHelper.Log("------------NOTIFY_MINI_ROOM_CHANGED---------------");
                 if (OnMiniRoomChanged != null)
                 {
-                    Mini_RootData respData43 = ZenMessagePack.DeserializeObject<Mini_RootData>(payLoadBytes, 3);
-                    OnMiniRoomChanged(respData43);
+                    Mini_RootData respData = ZenMessagePack.DeserializeObject<Mini_RootData>(payLoadBytes, 3);
+                    OnMiniRoomChanged(respData);
                 }
             }
             else if (notifyType == 39)
             {
                 UIHelper.Log("----------------NOTIFY_ON_CHICKEN_BET----------------------");
-                CasinoTurnData respData44 = ZenMessagePack.DeserializeObject<CasinoTurnData>(payLoadBytes, 3);
+                CasinoTurnData respData = ZenMessagePack.DeserializeObject<CasinoTurnData>(payLoadBytes, 3);
                 if (OnNotifyChickenBet != null)
                 {
-                    OnNotifyChickenBet(respData44);
+                    OnNotifyChickenBet(respData);
                 }
             }
             else if (notifyType == 40)
             {
                 UIHelper.Log("----------------USER_RAISE----------------------");
                 StopTimeOut(GameRequestTypesCode_LIENG.USER_RAISE);
-                TurnData respData45 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
                 if (OnUserRaise != null)
                 {
-                    OnUserRaise(respData45);
+                    OnUserRaise(respData);
                 }
             }
             else if (notifyType == 41)
             {
                 UIHelper.Log("----------------USER_CALL----------------------");
                 StopTimeOut(GameRequestTypesCode_LIENG.USER_CALL);
-                TurnData respData46 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
                 if (OnUserCall != null)
                 {
-                    OnUserCall(respData46);
+                    OnUserCall(respData);
                 }
             }
             else if (notifyType == 42)
             {
                 UIHelper.Log("----------------USER_FOLD----------------------");
                 StopTimeOut(GameRequestTypesCode_LIENG.USER_FOLD);
-                TurnData respData47 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
                 if (OnUserFold != null)
                 {
-                    OnUserFold(respData47);
+                    OnUserFold(respData);
                 }
             }
             else if (notifyType == 43)
             {
                 UIHelper.Log("----------------CALCULATE_POT----------------------");
-                TurnData respData48 = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
+                TurnData respData = ZenMessagePack.DeserializeObject<TurnData>(payLoadBytes, 3);
                 if (OnCalculatePot != null)
                 {
-                    OnCalculatePot(respData48);
+                    OnCalculatePot(respData);
                 }
             }
         }
@@ -1320,21 +1318,21 @@ public class TemplateWarpClient : MonoBehaviour
     private void OnResponse(int requestType, int resultCode, byte[] payLoad)
     {
         tcpLastSendTime = Time.time;
-        if (resultCode == (int)2)
+        if (resultCode == (int)WarpResponseResultCode.INVALID_SESSION)
         {
             Debug.Log("Session Expired: INVALID_SESSION from sendKeepAlive");
             onSessionExpired();
         }
 
-        if (requestType == 1)
+        if (requestType == (int)WarpRequestTypeCode.LOGIN)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             status = resultCode;
-            RootUserData response2;
+            RootUserData response;
             if (status == 0)
             {
-                response2 = ZenMessagePack.DeserializeObject<RootUserData>(payLoad, 3);
-                WarpConfig.session_id = response2.sessionid;
+                response = ZenMessagePack.DeserializeObject<RootUserData>(payLoad, 3);
+                WarpConfig.session_id = response.sessionid;
                 if (isRecovery)
                 {
                     isRecovery = false;
@@ -1343,15 +1341,15 @@ public class TemplateWarpClient : MonoBehaviour
             else
             {
                 WarpChannel.Channel.isConnected = false;
-                connectionState = (int)2;
-                response2 = null;
+                connectionState = (int)WarpConnectionState.DISCONNECTED;
+                response = null;
             }
             if (onLoginDone != null)
             {
-                onLoginDone(status, response2);
+                onLoginDone(status, response);
             }
         }
-        else if (requestType == 4)
+        else if (requestType == (int)WarpRequestTypeCode.SIGN_OUT)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onSignOutDone != null)
@@ -1364,25 +1362,25 @@ public class TemplateWarpClient : MonoBehaviour
                 onSignOutDone(resultCode);
             }
         }
-        else if (requestType == 5)
+        else if (requestType == (int)WarpRequestTypeCode.GET_USER_INFO)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onGetUserInfoDone != null)
             {
                 status = resultCode;
-                RootUserInfo response4;
+                RootUserInfo response;
                 if (status == 0)
                 {
-                    response4 = ZenMessagePack.DeserializeObject<RootUserInfo>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<RootUserInfo>(payLoad, 3);
                 }
                 else
                 {
-                    response4 = null;
+                    response = null;
                 }
-                onGetUserInfoDone(status, response4);
+                onGetUserInfoDone(status, response);
             }
         }
-        else if (requestType == 6)
+        else if (requestType == (int)WarpRequestTypeCode.UPDATE_AVATAR)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onUpdateAvatarDone != null)
@@ -1391,7 +1389,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onUpdateAvatarDone(status);
             }
         }
-        else if (requestType == 7)
+        else if (requestType == (int)WarpRequestTypeCode.CLAIM_REWARD)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onClaimRewardDone != null)
@@ -1400,25 +1398,25 @@ public class TemplateWarpClient : MonoBehaviour
                 onClaimRewardDone(status);
             }
         }
-        else if (requestType == 8)
+        else if (requestType == (int)WarpRequestTypeCode.GET_CONFIG)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onGetConfigDone != null && resultCode == 0)
             {
                 status = resultCode;
-                RootConfig response7;
+                RootConfig response;
                 if (status == 0)
                 {
-                    response7 = ZenMessagePack.DeserializeObject<RootConfig>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<RootConfig>(payLoad, 3);
                 }
                 else
                 {
-                    response7 = null;
+                    response = null;
                 }
-                onGetConfigDone(status, response7);
+                onGetConfigDone(status, response);
             }
         }
-        else if (requestType == 10)
+        else if (requestType == (int)WarpRequestTypeCode.JOIN_LOBBY)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onJoinLobbyDone != null)
@@ -1427,25 +1425,25 @@ public class TemplateWarpClient : MonoBehaviour
                 onJoinLobbyDone(status);
             }
         }
-        else if (requestType == 11)
+        else if (requestType == (int)WarpRequestTypeCode.SUBSCRIBE_LOBBY)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onSubscribeLobbyDone != null)
             {
                 status = resultCode;
-                RootRoom response9;
+                RootRoom response;
                 if (status == 0)
                 {
-                    response9 = ZenMessagePack.DeserializeObject<RootRoom>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<RootRoom>(payLoad, 3);
                 }
                 else
                 {
-                    response9 = null;
+                    response = null;
                 }
-                onSubscribeLobbyDone(status, response9);
+                onSubscribeLobbyDone(status, response);
             }
         }
-        else if (requestType == 12)
+        else if (requestType == (int)WarpRequestTypeCode.UNSUBSCRIBE_LOBBY)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onUnsubscribeLobbyDone != null)
@@ -1454,7 +1452,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onUnsubscribeLobbyDone(status);
             }
         }
-        else if (requestType == 13)
+        else if (requestType == (int)WarpRequestTypeCode.LEAVE_LOBBY)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onLeaveLobbyDone != null)
@@ -1463,91 +1461,91 @@ public class TemplateWarpClient : MonoBehaviour
                 onLeaveLobbyDone(status);
             }
         }
-        else if (requestType == 14)
+        else if (requestType == (int)WarpRequestTypeCode.LIST_LOBBIES)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onListLobbiesDone != null)
             {
                 status = resultCode;
-                RootLobby response12;
+                RootLobby response;
                 if (status == 0)
                 {
-                    response12 = ZenMessagePack.DeserializeObject<RootLobby>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<RootLobby>(payLoad, 3);
                 }
                 else
                 {
-                    response12 = null;
+                    response = null;
                 }
-                onListLobbiesDone(status, response12);
+                onListLobbiesDone(status, response);
             }
         }
-        else if (requestType == 17)
+        else if (requestType == (int)WarpRequestTypeCode.LIST_ROOMS)
         {
-            status = resultCode; listRooms response3;
+            status = resultCode; listRooms response;
             if (status == 0)
             {
-                response3 = ZenMessagePack.DeserializeObject<listRooms>(payLoad, 3);
-                list_game.instance.InitRoomNew(response3);
+                response = ZenMessagePack.DeserializeObject<listRooms>(payLoad, 3);
+                list_game.instance.InitRoomNew(response);
             }
             else
             {
-                response3 = null;
+                response = null;
             }
         }
-        else if (requestType == 16)
+        else if (requestType == (int)WarpRequestTypeCode.GET_LOBBY_USERS)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             InviteFriend.data = ZenMessagePack.DeserializeObject(payLoad);
             InviteFriend.ins.show();
         }
-        else if (requestType == 22)
+        else if (requestType == (int)WarpRequestTypeCode.JOIN_ROOM)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onJoinRoomDone != null)
             {
                 status = resultCode;
-                Room response14;
+                Room response;
                 if (status == 0)
                 {
-                    response14 = ZenMessagePack.DeserializeObject<Room>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<Room>(payLoad, 3);
                 }
                 else
                 {
-                    response14 = null;
+                    response = null;
                 }
-                onJoinRoomDone(status, response14);
+                onJoinRoomDone(status, response);
             }
         }
-        else if (requestType == 27)
+        else if (requestType == (int)WarpRequestTypeCode.GET_ROOMS)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onGetRoomsDone != null)
             {
                 status = resultCode;
-                RootRoomSlot response15;
+                RootRoomSlot response;
                 if (status == 0)
                 {
-                    response15 = ZenMessagePack.DeserializeObject<RootRoomSlot>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<RootRoomSlot>(payLoad, 3);
                 }
                 else
                 {
-                    response15 = null;
+                    response = null;
                 }
-                onGetRoomsDone(status, response15);
+                onGetRoomsDone(status, response);
             }
         }
-        else if (requestType == 30)
+        else if (requestType == (int)WarpRequestTypeCode.KEEP_ALIVE)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             countPendingKeepAlives = 0;
             countPendingRecovery = 0;
-            if (connectionState == (int)4)
+            if (connectionState == (int)WarpConnectionState.RECOVERING)
             {
                 reader.Close();
                 reader = null;
                 currentData = null;
                 UIHelper.Log("RECOVERING: Done!", true);
-                connectionState = (int)0;
+                connectionState = (int)WarpConnectionState.CONNECTED;
                 TemplateWarpRequestBuilder.onLogin(true);
                 if (OnReconnected != null)
                 {
@@ -1555,25 +1553,25 @@ public class TemplateWarpClient : MonoBehaviour
                 }
             }
         }
-        else if (requestType == 40)
+        else if (requestType == (int)WarpRequestTypeCode.GET_USER_ACHIEVEMENT)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onGetUserAchievementDone != null)
             {
                 status = resultCode;
-                RootAchievement response16;
+                RootAchievement response;
                 if (status == 0)
                 {
-                    response16 = ZenMessagePack.DeserializeObject<RootAchievement>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<RootAchievement>(payLoad, 3);
                 }
                 else
                 {
-                    response16 = null;
+                    response = null;
                 }
-                onGetUserAchievementDone(status, response16);
+                onGetUserAchievementDone(status, response);
             }
         }
-        else if (requestType == 41)
+        else if (requestType == (int)WarpRequestTypeCode.ADD_FRIEND)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onAddFriendsDone != null)
@@ -1582,25 +1580,25 @@ public class TemplateWarpClient : MonoBehaviour
                 onAddFriendsDone(status);
             }
         }
-        else if (requestType == 42)
+        else if (requestType == (int)WarpRequestTypeCode.GET_FRIENDS)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onGetFriendsDone != null)
             {
                 status = resultCode;
-                RootFriend response18;
+                RootFriend response;
                 if (status == 0)
                 {
-                    response18 = ZenMessagePack.DeserializeObject<RootFriend>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<RootFriend>(payLoad, 3);
                 }
                 else
                 {
-                    response18 = null;
+                    response = null;
                 }
-                onGetFriendsDone(status, response18);
+                onGetFriendsDone(status, response);
             }
         }
-        else if (requestType == 43)
+        else if (requestType == (int)WarpRequestTypeCode.SEND_MESSAGE)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onSentMessageDone != null)
@@ -1609,25 +1607,25 @@ public class TemplateWarpClient : MonoBehaviour
                 onSentMessageDone(status);
             }
         }
-        else if (requestType == 44)
+        else if (requestType == (int)WarpRequestTypeCode.GET_MESSAGES)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onGetMessagesDone != null)
             {
                 status = resultCode;
-                RootMessage response19;
+                RootMessage response;
                 if (status == 0)
                 {
-                    response19 = ZenMessagePack.DeserializeObject<RootMessage>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<RootMessage>(payLoad, 3);
                 }
                 else
                 {
-                    response19 = null;
+                    response = null;
                 }
-                onGetMessagesDone(status, response19);
+                onGetMessagesDone(status, response);
             }
         }
-        else if (requestType == 46)
+        else if (requestType == (int)WarpRequestTypeCode.CHANGE_PASSWORD)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onChangePasswordDone != null)
@@ -1636,7 +1634,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onChangePasswordDone(status);
             }
         }
-        else if (requestType == 47)
+        else if (requestType == (int)WarpRequestTypeCode.UPDATE_USER_INFO)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onUpdateUserInfoDone != null)
@@ -1645,7 +1643,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onUpdateUserInfoDone(status);
             }
         }
-        else if (requestType == 48)
+        else if (requestType == (int)WarpRequestTypeCode.CHANGE_OWNER)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onChangeOwnerDone != null)
@@ -1654,25 +1652,25 @@ public class TemplateWarpClient : MonoBehaviour
                 onChangeOwnerDone(status);
             }
         }
-        else if (requestType == 49)
+        else if (requestType == (int)WarpRequestTypeCode.READ_MESSAGE)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onReadMessageDone != null)
             {
                 status = resultCode;
-                RootMessage response20;
+                RootMessage response;
                 if (status == 0)
                 {
-                    response20 = ZenMessagePack.DeserializeObject<RootMessage>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<RootMessage>(payLoad, 3);
                 }
                 else
                 {
-                    response20 = null;
+                    response = null;
                 }
-                onReadMessageDone(status, response20);
+                onReadMessageDone(status, response);
             }
         }
-        else if (requestType == 50)
+        else if (requestType == (int)WarpRequestTypeCode.DELETE_MESSAGES)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onDeleteMessagesDone != null)
@@ -1681,43 +1679,43 @@ public class TemplateWarpClient : MonoBehaviour
                 onDeleteMessagesDone(status);
             }
         }
-        else if (requestType == 53)
+        else if (requestType == (int)WarpRequestTypeCode.GET_SYSTEM_MESSAGE)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onGetSystemMessageDone != null)
             {
                 status = resultCode;
-                RootSystemMessage response21;
+                RootSystemMessage response;
                 if (status == 0)
                 {
-                    response21 = ZenMessagePack.DeserializeObject<RootSystemMessage>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<RootSystemMessage>(payLoad, 3);
                 }
                 else
                 {
-                    response21 = null;
+                    response = null;
                 }
-                onGetSystemMessageDone(status, response21);
+                onGetSystemMessageDone(status, response);
             }
         }
-        else if (requestType == 54)
+        else if (requestType == (int)WarpRequestTypeCode.GET_SMS_CONFIG)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onGetSMSConfig != null)
             {
                 status = resultCode;
-                JSONObject response22;
+                JSONObject response;
                 if (status == 0)
                 {
-                    response22 = ZenMessagePack.DeserializeObject(payLoad);
+                    response = ZenMessagePack.DeserializeObject(payLoad);
                 }
                 else
                 {
-                    response22 = null;
+                    response = null;
                 }
-                onGetSMSConfig(status, response22);
+                onGetSMSConfig(status, response);
             }
         }
-        else if (requestType == 55)
+        else if (requestType == (int)WarpRequestTypeCode.CARD_TOPUP)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onCardTopupDone != null)
@@ -1726,188 +1724,188 @@ public class TemplateWarpClient : MonoBehaviour
                 onCardTopupDone(status);
             }
         }
-        else if (requestType == 56)
+        else if (requestType == (int)WarpRequestTypeCode.GET_KOIN_EXCHANGE)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onGetKoinExchangeDone != null)
             {
                 status = resultCode;
-                RootTopup response23;
+                RootTopup response;
                 if (status == 0)
                 {
-                    response23 = ZenMessagePack.DeserializeObject<RootTopup>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<RootTopup>(payLoad, 3);
                 }
                 else
                 {
-                    response23 = null;
+                    response = null;
                 }
-                onGetKoinExchangeDone(status, response23);
+                onGetKoinExchangeDone(status, response);
             }
         }
-        else if (requestType == 62)
+        else if (requestType == (int)WarpRequestTypeCode.GET_TOP_GOLD)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onTopUserDone != null)
             {
                 status = resultCode;
-                RootTopUser response24;
+                RootTopUser response;
                 if (status == 0)
                 {
-                    response24 = ZenMessagePack.DeserializeObject<RootTopUser>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<RootTopUser>(payLoad, 3);
                 }
                 else
                 {
-                    response24 = null;
+                    response = null;
                 }
-                onTopUserDone(status, response24);
+                onTopUserDone(status, response);
             }
         }
-        else if (requestType == 91)
+        else if (requestType == (int)WarpRequestTypeCode.GET_CASHOUT_HISTORY)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onCashoutHistoryDone != null)
             {
                 status = resultCode;
-                RootCashoutHistory response25;
+                RootCashoutHistory response;
                 if (status == 0)
                 {
-                    response25 = ZenMessagePack.DeserializeObject<RootCashoutHistory>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<RootCashoutHistory>(payLoad, 3);
                 }
                 else
                 {
-                    response25 = null;
+                    response = null;
                 }
-                onCashoutHistoryDone(status, response25);
+                onCashoutHistoryDone(status, response);
             }
         }
-        else if (requestType == 65)
+        else if (requestType == (int)WarpRequestTypeCode.GET_USER_STAT)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onGetUserStatDone != null)
             {
                 status = resultCode;
-                RootStat response26;
+                RootStat response;
                 if (status == 0)
                 {
-                    response26 = ZenMessagePack.DeserializeObject<RootStat>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<RootStat>(payLoad, 3);
                 }
                 else
                 {
-                    response26 = new RootStat();
+                    response = new RootStat();
                 }
-                onGetUserStatDone(status, response26);
+                onGetUserStatDone(status, response);
             }
         }
-        else if (requestType == 66)
+        else if (requestType == (int)WarpRequestTypeCode.GET_DAILY_MISSION)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onGetDailyMissionDone != null)
             {
                 status = resultCode;
-                RootAchievement response27;
+                RootAchievement response;
                 if (status == 0)
                 {
-                    response27 = ZenMessagePack.DeserializeObject<RootAchievement>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<RootAchievement>(payLoad, 3);
                 }
                 else
                 {
-                    response27 = null;
+                    response = null;
                 }
-                onGetDailyMissionDone(status, response27);
+                onGetDailyMissionDone(status, response);
             }
         }
-        else if (requestType == 67)
+        else if (requestType == (int)WarpRequestTypeCode.CLAIM_DAILY_QUEST_BONUS)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onGetDailyBonusDone != null)
             {
                 status = resultCode;
-                Reward response28;
+                Reward response;
                 if (status == 0)
                 {
-                    response28 = ZenMessagePack.DeserializeObject<Reward>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<Reward>(payLoad, 3);
                 }
                 else
                 {
-                    response28 = null;
+                    response = null;
                 }
-                onGetDailyBonusDone(status, response28);
+                onGetDailyBonusDone(status, response);
             }
         }
-        else if (requestType == 68)
+        else if (requestType == (int)WarpRequestTypeCode.CLAIM_ACHIEVEMENT_BONUS)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onGetAchievementBonusDone != null)
             {
                 status = resultCode;
-                Reward response29;
+                Reward response;
                 if (status == 0)
                 {
-                    response29 = ZenMessagePack.DeserializeObject<Reward>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<Reward>(payLoad, 3);
                 }
                 else
                 {
-                    response29 = null;
+                    response = null;
                 }
-                onGetAchievementBonusDone(status, response29);
+                onGetAchievementBonusDone(status, response);
             }
         }
-        else if (requestType == 69)
+        else if (requestType == (int)WarpRequestTypeCode.GET_USER_MESSAGE_COUNT)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onUserMessageCountDone != null)
             {
                 status = resultCode;
-                UserMessageCount response30;
+                UserMessageCount response;
                 if (status == 0)
                 {
-                    response30 = ZenMessagePack.DeserializeObject<UserMessageCount>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<UserMessageCount>(payLoad, 3);
                 }
                 else
                 {
-                    response30 = null;
+                    response = null;
                 }
-                onUserMessageCountDone(status, response30);
+                onUserMessageCountDone(status, response);
             }
         }
-        else if (requestType == 70)
+        else if (requestType == (int)WarpRequestTypeCode.GET_CURRENT_DAILY_LOGIN)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onGetCurrentDailyLoginDone != null)
             {
                 status = resultCode;
-                JSONObject response31;
+                JSONObject response;
                 if (status == 0)
                 {
-                    response31 = ZenMessagePack.DeserializeObject(payLoad);
-                    Debug.Log("DATA: " + response31);
+                    response = ZenMessagePack.DeserializeObject(payLoad);
+                    Debug.Log("DATA: " + response);
                 }
                 else
                 {
-                    response31 = null;
+                    response = null;
                 }
-                onGetCurrentDailyLoginDone(status, response31);
+                onGetCurrentDailyLoginDone(status, response);
             }
         }
-        else if (requestType == 71)
+        else if (requestType == (int)WarpRequestTypeCode.GET_PROMOTION_CONFIG)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onGetPromotionConfigureDone != null)
             {
                 status = resultCode;
-                PromotionConfig response32;
+                PromotionConfig response;
                 if (status == 0)
                 {
-                    response32 = ZenMessagePack.DeserializeObject<PromotionConfig>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<PromotionConfig>(payLoad, 3);
                 }
                 else
                 {
-                    response32 = null;
+                    response = null;
                 }
-                onGetPromotionConfigureDone(status, response32);
+                onGetPromotionConfigureDone(status, response);
             }
         }
-        else if (requestType == 72)
+        else if (requestType == (int)WarpRequestTypeCode.FEEDBACK)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onFeedbackDone != null)
@@ -1917,7 +1915,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onFeedbackDone(status);
             }
         }
-        else if (requestType == 80)
+        else if (requestType == (int)WarpRequestTypeCode.IAP_TOPUP)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onIAPTopupDone != null)
@@ -1926,7 +1924,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onIAPTopupDone(status);
             }
         }
-        else if (requestType == 83)
+        else if (requestType == (int)WarpRequestTypeCode.DELETE_FRIEND)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onDeleteFriendDone != null)
@@ -1935,115 +1933,115 @@ public class TemplateWarpClient : MonoBehaviour
                 onDeleteFriendDone(status);
             }
         }
-        else if (requestType == 84)
+        else if (requestType == (int)WarpRequestTypeCode.GET_TOP_LEVEL)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onTopUserDone != null)
             {
                 status = resultCode;
-                RootTopUser response33;
+                RootTopUser response;
                 if (status == 0)
                 {
-                    response33 = ZenMessagePack.DeserializeObject<RootTopUser>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<RootTopUser>(payLoad, 3);
                 }
                 else
                 {
-                    response33 = null;
+                    response = null;
                 }
-                onTopUserDone(status, response33);
+                onTopUserDone(status, response);
             }
         }
-        else if (requestType == 86)
+        else if (requestType == (int)WarpRequestTypeCode.CONVERT_GOLD_TO_COIN)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onConvertGoldToCoinDone != null)
             {
                 status = resultCode;
-                UserData response34;
+                UserData response;
                 if (status == 0)
                 {
-                    response34 = ZenMessagePack.DeserializeObject<UserData>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<UserData>(payLoad, 3);
                 }
                 else
                 {
-                    response34 = null;
+                    response = null;
                 }
-                onConvertGoldToCoinDone(status, response34);
+                onConvertGoldToCoinDone(status, response);
             }
         }
-        else if (requestType == 87)
+        else if (requestType == (int)WarpRequestTypeCode.CASH_OUT)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onCashOutDone != null)
             {
                 status = resultCode;
-                CashoutData response35;
+                CashoutData response;
                 if (status == 0)
                 {
-                    response35 = ZenMessagePack.DeserializeObject<CashoutData>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<CashoutData>(payLoad, 3);
                 }
                 else
                 {
-                    response35 = null;
+                    response = null;
                 }
-                onCashOutDone(status, response35);
+                onCashOutDone(status, response);
             }
         }
-        else if (requestType == 89)
+        else if (requestType == (int)WarpRequestTypeCode.GET_TOP_LEVEL_BY_GAME)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onTopUserDone != null)
             {
                 status = resultCode;
-                RootTopUser response36;
+                RootTopUser response;
                 if (status == 0)
                 {
-                    response36 = ZenMessagePack.DeserializeObject<RootTopUser>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<RootTopUser>(payLoad, 3);
                 }
                 else
                 {
-                    response36 = null;
+                    response = null;
                 }
-                onTopUserDone(status, response36);
+                onTopUserDone(status, response);
             }
         }
-        else if (requestType == 92)
+        else if (requestType == (int)WarpRequestTypeCode.GET_LIST_REWARD)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onRewardListDone != null)
             {
                 status = resultCode;
-                RootCashout response37;
+                RootCashout response;
                 if (status == 0)
                 {
-                    response37 = ZenMessagePack.DeserializeObject<RootCashout>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<RootCashout>(payLoad, 3);
                 }
                 else
                 {
-                    response37 = null;
+                    response = null;
                 }
-                onRewardListDone(status, response37);
+                onRewardListDone(status, response);
             }
         }
-        else if (requestType == 93)
+        else if (requestType == (int)WarpRequestTypeCode.GET_LIST_GAME)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onListGameDone != null)
             {
                 status = resultCode;
-                RootGame response38;
+                RootGame response;
                 if (status == 0)
                 {
-                    response38 = ZenMessagePack.DeserializeObject<RootGame>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<RootGame>(payLoad, 3);
                 }
                 else
                 {
-                    response38 = null;
+                    response = null;
                 }
-                onListGameDone(status, response38);
+                onListGameDone(status, response);
             }
         }
-        else if (requestType == 94)
+        else if (requestType == (int)WarpRequestTypeCode.SUB_GAME)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onSubGameDone != null)
@@ -2052,7 +2050,7 @@ public class TemplateWarpClient : MonoBehaviour
                 onSubGameDone(status);
             }
         }
-        else if (requestType == 95)
+        else if (requestType == (int)WarpRequestTypeCode.UNSUB_GAME)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onUnsubGameDone != null)
@@ -2061,35 +2059,35 @@ public class TemplateWarpClient : MonoBehaviour
                 onUnsubGameDone(status);
             }
         }
-        else if (requestType == 96)
+        else if (requestType == (int)WarpRequestTypeCode.TAIXIU)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onTaiXiuRequestDone != null)
             {
                 status = resultCode;
-                TaiXiuData data2 = ZenMessagePack.DeserializeObject<TaiXiuData>(payLoad, 3);
-                onTaiXiuRequestDone(status, data2, payLoad);
+                TaiXiuData taiXiuData = ZenMessagePack.DeserializeObject<TaiXiuData>(payLoad, 3);
+                onTaiXiuRequestDone(status, taiXiuData, payLoad);
             }
         }
-        else if (requestType == 101)
+        else if (requestType == (int)WarpRequestTypeCode.TRANSFER_GOLD)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onTransferGoldDone != null)
             {
                 status = resultCode;
-                UserData response40;
+                UserData response;
                 if (status == 0)
                 {
-                    response40 = ZenMessagePack.DeserializeObject<UserData>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<UserData>(payLoad, 3);
                 }
                 else
                 {
-                    response40 = null;
+                    response = null;
                 }
-                onTransferGoldDone(status, response40);
+                onTransferGoldDone(status, response);
             }
         }
-        else if (requestType == 103)
+        else if (requestType == (int)WarpRequestTypeCode.GIFT_CODE)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onGiftCodeDone != null)
@@ -2098,26 +2096,26 @@ public class TemplateWarpClient : MonoBehaviour
                 onGiftCodeDone(status);
             }
         }
-        else if (requestType == 104)
+        else if (requestType == (int)WarpRequestTypeCode.GET_CARD_PROVIDER_CONFIG)
         {
             Debug.Log("GET_CARD_PROVIDER_CONFIG");
             StopTimeOut((WarpRequestTypeCode)requestType);
             if (onCardProviderConfigDone != null)
             {
                 status = resultCode;
-                RootCardProvider response41;
+                RootCardProvider response;
                 if (status == 0)
                 {
-                    response41 = ZenMessagePack.DeserializeObject<RootCardProvider>(payLoad, 3);
+                    response = ZenMessagePack.DeserializeObject<RootCardProvider>(payLoad, 3);
                 }
                 else
                 {
-                    response41 = null;
+                    response = null;
                 }
-                onCardProviderConfigDone(status, response41);
+                onCardProviderConfigDone(status, response);
             }
         }
-        else if (requestType == 29)
+        else if (requestType == (int)WarpRequestTypeCode.GET_ROOM_INFO)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             UIHelper.Log("------------GET_ROOM_INFO---------------");
@@ -2126,7 +2124,7 @@ public class TemplateWarpClient : MonoBehaviour
                 OnGetRoomInfo(requestType, resultCode, payLoad);
             }
         }
-        else if (requestType == 25)
+        else if (requestType == (int)WarpRequestTypeCode.LEAVE_ROOM)
         {
             StopTimeOut((WarpRequestTypeCode)requestType);
             UIHelper.Log("------------LEAVE_ROOM_request---------------");
@@ -2135,80 +2133,80 @@ public class TemplateWarpClient : MonoBehaviour
                 OnLeaveRoom(Global._G.user.id, resultCode);
             }
         }
-        if (requestType == 28)
+        if (requestType == (int)WarpRequestTypeCode.GAME_REQUEST)
         {
             if (resultCode == 0)
             {
                 if (Global._G.lobbyName == "SLOT")
                 {
-                    JSONObject data3 = ZenMessagePack.DeserializeObject(payLoad);
-                    if (data3 == null)
+                    JSONObject slotData = ZenMessagePack.DeserializeObject(payLoad);
+                    if (slotData == null)
                     {
                         UIHelper.Log("OnResponse: slot data is null", true);
                     }
-                    else if ((int)data3["type"].n == 202)
+                    else if ((int)slotData["type"].n == (int)GameRequestTypesCode_SLOT.START_MATCH)
                     {
                         StopTimeOut(GameRequestTypesCode_SLOT.START_MATCH);
                         UIHelper.Log("------------GameRequestTypesCode_SLOT.START_MATCH---------------");
                         if (OnSlotStart != null)
                         {
-                            OnSlotStart(data3);
+                            OnSlotStart(slotData);
                         }
                     }
-                    else if ((int)data3["type"].n == 221)
+                    else if ((int)slotData["type"].n == (int)GameRequestTypesCode_SLOT.GET_JACKPOT_HISTORY)
                     {
                         StopTimeOut(GameRequestTypesCode_SLOT.GET_JACKPOT_HISTORY);
                         UIHelper.Log("------------GameRequestTypesCode_SLOT.GET_JACKPOT_HISTORY---------------");
-                        SLOT_ResultData respData61 = ZenMessagePack.DeserializeObject<SLOT_ResultData>(payLoad, 3);
+                        SLOT_ResultData respData = ZenMessagePack.DeserializeObject<SLOT_ResultData>(payLoad, 3);
                         if (OnSlotHuHistory != null)
                         {
-                            OnSlotHuHistory(respData61);
+                            OnSlotHuHistory(respData);
                         }
                     }
-                    else if ((int)data3["type"].n == 222)
+                    else if ((int)slotData["type"].n == (int)GameRequestTypesCode_SLOT.GET_USER_HISTORY)
                     {
                         StopTimeOut(GameRequestTypesCode_SLOT.GET_USER_HISTORY);
                         UIHelper.Log("------------GameRequestTypesCode_SLOT.GET_USER_HISTORY---------------");
-                        SLOT_ResultData respData62 = ZenMessagePack.DeserializeObject<SLOT_ResultData>(payLoad, 3);
+                        SLOT_ResultData respData = ZenMessagePack.DeserializeObject<SLOT_ResultData>(payLoad, 3);
                         if (OnSlotUserHistory != null)
                         {
-                            OnSlotUserHistory(respData62);
+                            OnSlotUserHistory(respData);
                         }
                     }
                 }
                 else
                 {
-                    UpdatePeerData response42 = ZenMessagePack.DeserializeObject<UpdatePeerData>(payLoad, 3);
-                    if (response42.type == 220)
+                    UpdatePeerData response = ZenMessagePack.DeserializeObject<UpdatePeerData>(payLoad, 3);
+                    if (response.type == (int)WarpRequestTypeCode.GET_PLAYERS_IN_ROOM)
                     {
                         StopTimeOut(WarpRequestTypeCode.GET_PLAYERS_IN_ROOM);
                         UIHelper.Log("------------GET_PLAYERS_IN_ROOM---------------");
                         if (OnGetPlayers != null)
                         {
-                            OnGetPlayers(response42.users);
+                            OnGetPlayers(response.users);
                         }
                     }
                 }
             }
-            else if (resultCode == 32)
+            else if (resultCode == (int)WarpResponseResultCode.MAX_BET_DOORS)
             {
                 StopTimeOut(GameNotifyTypesCode_XOCDIA.NOTIFY_USER_SET_BET);
-                BadData respData63 = ZenMessagePack.DeserializeObject<BadData>(payLoad, 3);
-                if (respData63.type == 214)
+                BadData respData = ZenMessagePack.DeserializeObject<BadData>(payLoad, 3);
+                if (respData.type == (int)GameRequestTypesCode_XOCDIA.USER_SET_BET)
                 {
                     UIHelper.Toast("Bạn không thể đặt quá 3 cửa", -130);
                 }
             }
-            else if (resultCode == 4)
+            else if (resultCode == (int)WarpResponseResultCode.BAD_REQUEST)
             {
                 UIHelper.Log("------------BAD_REQUEST---------------");
-                BadData respData64 = ZenMessagePack.DeserializeObject<BadData>(payLoad, 3);
-                if (respData64.type == 205)
+                BadData respData = ZenMessagePack.DeserializeObject<BadData>(payLoad, 3);
+                if (respData.type == (int)WarpRequestTypeCode.SET_UNREADY)
                 {
                     StopTimeOut(WarpRequestTypeCode.SET_UNREADY);
                     UIHelper.Toast("Đang trong ván chơi, không thể bỏ sẵn sàng", -130);
                 }
-                else if (respData64.type == 204)
+                else if (respData.type == (int)GameRequestTypesCode_TLMN.SUBMIT_TURN)
                 {
                     StopTimeOut(GameNotifyTypesCode_TLMNDL.SUBMIT_TURN);
                     UIHelper.Toast("Đánh bài không hợp lệ", -130);
@@ -2217,15 +2215,15 @@ public class TemplateWarpClient : MonoBehaviour
                         OnSubmitFailed();
                     }
                 }
-                else if (respData64.type == 203)
+                else if (respData.type == (int)GameRequestTypesCode_TLMN.PASS_TURN)
                 {
                     StopTimeOut(GameNotifyTypesCode_TLMNDL.PASS_TURN);
                     UIHelper.Toast("Không thể bỏ lượt", -130);
                 }
-                else if (respData64.type == 202)
+                else if (respData.type == 202)
                 {
                     StopTimeOut(WarpNotifyTypeCode.START_MATCH);
-                    if (respData64.desc.Contains("enough"))
+                    if (respData.desc.Contains("enough"))
                     {
                         UIHelper.Toast("Chưa đủ người chơi", -130);
                     }
@@ -2234,65 +2232,65 @@ public class TemplateWarpClient : MonoBehaviour
                         UIHelper.Toast("Người chơi chưa sẵn sàng", -130);
                     }
                 }
-                else if (respData64.type == 209 || respData64.type == 20)
+                else if (respData.type == (int)GameRequestTypesCode_PHOM.TAKE_CARD || respData.type == 20)
                 {
                     StopTimeOut(GameRequestTypesCode_PHOM.TAKE_CARD);
                     UIHelper.Toast("Không thể ăn được", -130);
                 }
-                else if (respData64.type == 208)
+                else if (respData.type == (int)GameRequestTypesCode_PHOM.GET_CARD)
                 {
                     StopTimeOut(GameRequestTypesCode_PHOM.GET_CARD);
                     UIHelper.Toast("Không thể bốc được", -130);
                 }
-                else if (respData64.type == 210)
+                else if (respData.type == (int)GameRequestTypesCode_PHOM.ATTACH_CARD_TO_SUITE)
                 {
                     StopTimeOut(GameRequestTypesCode_PHOM.ATTACH_CARD_TO_SUITE);
                     UIHelper.Toast("Không thể gửi được", -130);
                 }
-                else if (respData64.type == 211)
+                else if (respData.type == (int)GameRequestTypesCode_PHOM.SUBMIT_SUITE)
                 {
                     StopTimeOut(GameRequestTypesCode_PHOM.SUBMIT_SUITE);
                     UIHelper.Toast("Phỏm ko hợp lệ", -130);
                 }
                 else
                 {
-                    UIHelper.Log("BAD_REQUEST: (" + respData64.type + ")" + respData64.desc, true);
-                    UIHelper.Toast("Có lỗi xảy ra, vui lòng thử lại (" + respData64.type + ")", -130);
+                    UIHelper.Log("BAD_REQUEST: (" + respData.type + ")" + respData.desc, true);
+                    UIHelper.Toast("Có lỗi xảy ra, vui lòng thử lại (" + respData.type + ")", -130);
                 }
             }
-            else if (resultCode == 12)
+            else if (resultCode == (int)WarpResponseResultCode.ROOM_STARTED)
             {
                 StopTimeOut(GameNotifyTypesCode_XOCDIA.NOTIFY_USER_SET_BET);
                 UIHelper.Log("------------ROOM_STARTED---------------");
-                BadData respData65 = ZenMessagePack.DeserializeObject<BadData>(payLoad, 3);
-                if (respData65.type == 214)
+                BadData respData = ZenMessagePack.DeserializeObject<BadData>(payLoad, 3);
+                if (respData.type == (int)GameRequestTypesCode_XOCDIA.USER_SET_BET)
                 {
                     StopTimeOut(GameNotifyTypesCode_XOCDIA.NOTIFY_USER_SET_BET);
                     UIHelper.Toast("Hiện tại chưa thể đặt cửa", -130);
                 }
             }
-            else if (resultCode == 22)
+            else if (resultCode == (int)WarpResponseResultCode.INVALID_CHIP_MAX_BET)
             {
                 StopTimeOut(GameNotifyTypesCode_XOCDIA.NOTIFY_USER_SET_BET);
                 UIHelper.Log("------------INVALID_CHIP_MAX_BET---------------");
-                BadData respData66 = ZenMessagePack.DeserializeObject<BadData>(payLoad, 3);
-                if (respData66.type == 214)
+                BadData respData = ZenMessagePack.DeserializeObject<BadData>(payLoad, 3);
+                if (respData.type == (int)GameRequestTypesCode_XOCDIA.USER_SET_BET)
                 {
                     StopTimeOut(GameNotifyTypesCode_XOCDIA.NOTIFY_USER_SET_BET);
                     UIHelper.Toast("Không đủ tiền", -130);
                 }
             }
-            else if (resultCode == 24 || resultCode == 15)
+            else if (resultCode == (int)WarpResponseResultCode.INVALID_CHIP_MIN_BET || resultCode == (int)WarpResponseResultCode.INVALID_CHIP)
             {
                 StopTimeOut(GameNotifyTypesCode_XOCDIA.NOTIFY_USER_SET_BET);
                 UIHelper.Log("------------INVALID_CHIP_MIN_BET | INVALID_CHIP---------------");
-                BadData respData67 = ZenMessagePack.DeserializeObject<BadData>(payLoad, 3);
-                if (respData67.type == 214)
+                BadData respData = ZenMessagePack.DeserializeObject<BadData>(payLoad, 3);
+                if (respData.type == (int)GameRequestTypesCode_XOCDIA.USER_SET_BET)
                 {
                     StopTimeOut(GameNotifyTypesCode_XOCDIA.NOTIFY_USER_SET_BET);
                     UIHelper.Toast("Không đủ tiền", -130);
                 }
-                if (respData67.type == 202)
+                if (respData.type == (int)GameRequestTypesCode_SLOT.START_MATCH)
                 {
                     StopTimeOut(GameRequestTypesCode_SLOT.START_MATCH);
                     UIHelper.Toast("Không đủ tiền", -130);
@@ -2303,30 +2301,30 @@ public class TemplateWarpClient : MonoBehaviour
                 }
             }
         }
-        else if (requestType == 98 || requestType == 97 || requestType == 96)
+        else if (requestType == (int)MINIGAME_ID.MINI_POKER || requestType == (int)MINIGAME_ID.MINI_SPIN || requestType == (int)MINIGAME_ID.MINI_TAIXIU)
         {
             if (resultCode == 0)
             {
-                Mini_RootData respData68 = ZenMessagePack.DeserializeObject<Mini_RootData>(payLoad, 3);
-                StopTimeOut((MINIGAME)respData68.type);
+                Mini_RootData respData = ZenMessagePack.DeserializeObject<Mini_RootData>(payLoad, 3);
+                StopTimeOut((MINIGAME)respData.type);
                 if (OnMinigameResponse != null)
                 {
-                    OnMinigameResponse(respData68);
+                    OnMinigameResponse(respData);
                 }
             }
-            else if (resultCode == 24)
+            else if (resultCode == (int)WarpResponseResultCode.INVALID_CHIP_MIN_BET)
             {
-                BadData respData69 = ZenMessagePack.DeserializeObject<BadData>(payLoad, 3);
+                BadData respData = ZenMessagePack.DeserializeObject<BadData>(payLoad, 3);
                 UIHelper.Toast("Không đủ tiền", -130).gameObject.transform.SetParent(UIHelper.instance.currentCanvas.transform);
-                StopTimeOut((MINIGAME)respData69.type);
+                StopTimeOut((MINIGAME)respData.type);
             }
-            else if (resultCode == 4)
+            else if (resultCode == (int)WarpResponseResultCode.BAD_REQUEST)
             {
-                Mini_RootData data4 = new Mini_RootData();
-                data4.type = 24;
+                Mini_RootData errorData = new Mini_RootData();
+                errorData.type = 24;
                 if (OnMinigameResponse != null)
                 {
-                    OnMinigameResponse(data4);
+                    OnMinigameResponse(errorData);
                 }
                 UIHelper.Toast("Có lỗi xảy ra. Vui lòng thử lại...", -130).gameObject.transform.SetParent(UIHelper.instance.currentCanvas.transform);
             }
@@ -2379,13 +2377,13 @@ public class TemplateWarpClient : MonoBehaviour
         int reserved = 0;
         if (stream != null)
         {
-            SendRequest(0, requestTypeCode, requestId, WarpConfig.session_id, reserved, 3, stream);
+            SendRequest((int)WarpMessageTypeCode.REQUEST, requestTypeCode, requestId, WarpConfig.session_id, reserved, (int)WarpContentTypeCode.MESSAGE_PACK, stream);
         }
         else
         {
             ZenDictionary extData = new ZenDictionary();
             extData.Add("z", string.Empty);
-            SendRequest(0, requestTypeCode, requestId, WarpConfig.session_id, reserved, 3, extData.ToStream());
+            SendRequest((int)WarpMessageTypeCode.REQUEST, requestTypeCode, requestId, WarpConfig.session_id, reserved, (int)WarpContentTypeCode.MESSAGE_PACK, extData.ToStream());
         }
     }
 
@@ -2436,13 +2434,13 @@ public class TemplateWarpClient : MonoBehaviour
         }
         if (onTimeOutAction != null)
         {
-            object currentObject = requestTypeCode;
-            IEnumerator iEnumerator = CreateTimeOut((timeOutDuration == -1f) ? recieveTimeOut : timeOutDuration, delegate
+            object timeOutKey = requestTypeCode;
+            IEnumerator timeOut = CreateTimeOut((timeOutDuration == -1f) ? recieveTimeOut : timeOutDuration, delegate
             {
-                StopTimeOut(currentObject);
+                StopTimeOut(timeOutKey);
                 onTimeOutAction();
             });
-            timeOutHelper.Start(requestTypeCode.ToString(), StartCoroutine(iEnumerator));
+            timeOutHelper.Start(requestTypeCode.ToString(), StartCoroutine(timeOut));
         }
         SendRequest((int)requestTypeCode, data);
     }
@@ -2466,13 +2464,13 @@ public class TemplateWarpClient : MonoBehaviour
         }
         if (onTimeOutAction != null)
         {
-            object currentObject = notifyTypeCode;
-            IEnumerator iEnumerator = CreateTimeOut((timeOutDuration == -1f) ? recieveTimeOut : timeOutDuration, delegate
+            object timeOutKey = notifyTypeCode;
+            IEnumerator timeOut = CreateTimeOut((timeOutDuration == -1f) ? recieveTimeOut : timeOutDuration, delegate
             {
-                StopTimeOut(currentObject);
+                StopTimeOut(timeOutKey);
                 onTimeOutAction();
             });
-            timeOutHelper.Start(notifyTypeCode.ToString(), StartCoroutine(iEnumerator));
+            timeOutHelper.Start(notifyTypeCode.ToString(), StartCoroutine(timeOut));
         }
         SendRequest((int)requestTypeCode, data);
     }
