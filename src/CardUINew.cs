@@ -21,7 +21,7 @@ public class CardUINew : MonoBehaviour {
     /// <summary>
     /// Set from showLoading until hideLoading, so a timer firing after a timely hide does nothing.
     /// </summary>
-    private bool check = false;
+    private bool isLoading = false;
     private Coroutine timer;
     // Use this for initialization
     private void Awake()
@@ -33,16 +33,16 @@ public class CardUINew : MonoBehaviour {
     {
         loadingFake.SetActive(true);
         // Each call stops an earlier call's timer and starts its own; hideLoading does not stop
-        // the running timer, it only clears check.
+        // the running timer, it only clears isLoading.
         if (timer != null) StopCoroutine(timer);
         timer = StartCoroutine(timeCount());
-        check = true;
+        isLoading = true;
     }
 
     public void hideLoading()
     {
         loadingFake.SetActive(false);
-        check = false;
+        isLoading = false;
     }
 
     IEnumerator timeCount()
@@ -50,7 +50,7 @@ public class CardUINew : MonoBehaviour {
         yield return new WaitForSeconds(15);
         // Still loading after 15 seconds, so a toast is shown and the overlay hidden as if loading
         // had ended.
-        if (check)
+        if (isLoading)
         {
             UIHelper.Toast("Kiểm tra đường truyền mạng !!!", -130);
             hideLoading();

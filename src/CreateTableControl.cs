@@ -31,7 +31,7 @@ public class CreateTableControl : MonoBehaviour
     /// Click counters for the stake and table-type dropdowns; an odd value means that dropdown is
     /// shown.
     /// </summary>
-    int count, countTypeTable;
+    int countValue, countTypeTable;
     public static bool isChipTable;
     [SerializeField]
     GameObject parrentGoldGroup, parrentChipGroup;
@@ -70,7 +70,7 @@ public class CreateTableControl : MonoBehaviour
         btnCellTypeRoom(0);
         // btnCellTypeRoom bumps countTypeTable, so both counters are zeroed afterward and both
         // dropdowns start closed.
-        count = 0;
+        countValue = 0;
         countTypeTable = 0;
     }
 
@@ -123,8 +123,8 @@ public class CreateTableControl : MonoBehaviour
     }
     public void btnChooseValue()
     {
-        count++;
-        if (count % 2 == 1)
+        countValue++;
+        if (countValue % 2 == 1)
         {
             valueAnimator.Play("createTable");
             valueGroup.SetActive(true);
@@ -156,9 +156,9 @@ public class CreateTableControl : MonoBehaviour
         }
         // This mirrors btnChooseValue: an open stake dropdown is closed so the two never show
         // together.
-        if(count % 2 ==1)
+        if(countValue % 2 ==1)
         {
-            count++;
+            countValue++;
             valueGroup.SetActive(false);
         }
     }
@@ -210,7 +210,7 @@ public class CreateTableControl : MonoBehaviour
         {            
             txtButtonValue.text = Ultility.FormatNumber(bet) + " " + textContent.winName;
         }
-        count++;
+        countValue++;
         valueGroup.SetActive(false);
     }
 

@@ -74,39 +74,39 @@ public class ImageSheet : MonoBehaviour
             gameDics.Add(gameElm.name, gameElm);
         }
 
-        foreach (var slotDics in slot)
+        foreach (var slotElm in slot)
         {
-            this.slotDics.Add(slotDics.name, slotDics);
+            slotDics.Add(slotElm.name, slotElm);
         }
 
-        foreach (var otherDics in other)
+        foreach (var otherElm in other)
         {
-            this.otherDics.Add(otherDics.name, otherDics);
+            otherDics.Add(otherElm.name, otherElm);
         }
 
-        foreach (var iconDics in icon)
+        foreach (var iconElm in icon)
         {
-            this.iconDics.Add(iconDics.name, iconDics);
+            iconDics.Add(iconElm.name, iconElm);
         }
 
-        foreach (var slotDics in slotItem)
+        foreach (var slotItemElm in slotItem)
         {
-            this.slotDics.Add(slotDics.name, slotDics);
+            slotDics.Add(slotItemElm.name, slotItemElm);
         }
 
-        foreach (var extraDics in efx)
+        foreach (var efxElm in efx)
         {
-            this.extraDics.Add(extraDics.name, extraDics);
+            extraDics.Add(efxElm.name, efxElm);
         }
 
-        foreach (var extraDics in card)
+        foreach (var cardElm in card)
         {
-            this.cardDics.Add(extraDics.name, extraDics);
+            cardDics.Add(cardElm.name, cardElm);
         }
 
-        foreach (var extraDics in minigame)
+        foreach (var miniElm in minigame)
         {
-            this.miniDics.Add(extraDics.name, extraDics);
+            miniDics.Add(miniElm.name, miniElm);
         }
 
         foreach (var buttonElm in button)

@@ -22,14 +22,14 @@ public class InviteFriend : MonoBehaviour
         ins = this;
     }
 
-    IEnumerator loadCell(int num)
+    IEnumerator loadCell(int index)
     {
         yield return new WaitForSeconds(0f);
-        cellInviteFriend str = Instantiate(cellFriend);
-        str.transform.parent = parrent;
-        str.textChip.text = Ultility.FormatNumber(long.Parse(data["users"][num]["koin"].ToString()));
-        str.textCoin.text = Ultility.FormatNumber(long.Parse(data["users"][num]["gold"].ToString()));
-        str.textName.text = data["users"][num]["displayName"].ToString();
+        cellInviteFriend cell = Instantiate(cellFriend);
+        cell.transform.parent = parrent;
+        cell.textChip.text = Ultility.FormatNumber(long.Parse(data["users"][index]["koin"].ToString()));
+        cell.textCoin.text = Ultility.FormatNumber(long.Parse(data["users"][index]["gold"].ToString()));
+        cell.textName.text = data["users"][index]["displayName"].ToString();
     }
 
     public void show()
@@ -42,20 +42,20 @@ public class InviteFriend : MonoBehaviour
                 notification.text = string.Empty;
                 for (int i = 0; i < data["users"].Count; i++)
                 {
-                    var str = Instantiate(cellFriend);
-                    str.transform.parent = parrent;
-                    str.ID = int.Parse(data["users"][i]["id"].ToString());
+                    var cell = Instantiate(cellFriend);
+                    cell.transform.parent = parrent;
+                    cell.ID = int.Parse(data["users"][i]["id"].ToString());
                     // Parenting through transform.parent keeps the world transform, so scale and
                     // local position are reset to fit the list.
-                    str.gameObject.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
-                    str.gameObject.GetComponent<RectTransform>().localPosition = new Vector3(0, 0, 0);
-                    str.textChip.text = Ultility.FormatNumber(long.Parse(data["users"][i]["koin"].ToString()));
-                    str.textCoin.text = Ultility.FormatNumber(long.Parse(data["users"][i]["gold"].ToString()));
+                    cell.gameObject.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
+                    cell.gameObject.GetComponent<RectTransform>().localPosition = new Vector3(0, 0, 0);
+                    cell.textChip.text = Ultility.FormatNumber(long.Parse(data["users"][i]["koin"].ToString()));
+                    cell.textCoin.text = Ultility.FormatNumber(long.Parse(data["users"][i]["gold"].ToString()));
                     string name = data["users"][i]["displayName"].ToString();
                     // Drops the first and last characters, which are the quotes around the JSON
                     // string's text; for example "Lan" becomes Lan.
                     name = name.Substring(1, name.Length - 2);
-                    str.textName.text = name;
+                    cell.textName.text = name;
                     
                     string url = data["users"][i]["faceBookId"].ToString();
                 }

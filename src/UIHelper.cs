@@ -59,7 +59,7 @@ public class UIHelper : MonoBehaviour
         timeCheckScreenSize = 0;
 
         Application.targetFrameRate = 50;
-        Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
         // đếm số lần vào
         Global._G.timeLogin = PlayerPrefs.GetInt("timeLogin", 0);

@@ -20,7 +20,7 @@ public class inviteMessage : MonoBehaviour {
     public static inviteMessage ins;
     [SerializeField]
     GameObject popup_not_money;
-    GameObject obj;
+    GameObject notMoneyPopup;
     [SerializeField]
     GameObject imgOn, imgOff;
 
@@ -129,8 +129,8 @@ public class inviteMessage : MonoBehaviour {
 
     public void instancePopupNotMoney()
     {
-        obj = Instantiate(popup_not_money);
+        notMoneyPopup = Instantiate(popup_not_money);
         // Parented to this popup's parent, because cancel destroys this popup a second later.
-        obj.transform.SetParent(transform.parent, false);
+        notMoneyPopup.transform.SetParent(transform.parent, false);
     }
 }

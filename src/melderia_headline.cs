@@ -46,7 +46,7 @@ public class melderia_headline : MonoBehaviour
 		Text mainHeadline = headline.GetComponentInChildren<Text>();
 		Text firstHe = Instantiate(mainHeadline);
 		Text secondHe = Instantiate(mainHeadline);
-		int value = 0;
+		int index = 0;
 		if (Global._G.piorityHeadline != null && Global._G.piorityHeadline.Count >= 1)
 		{
 			firstHe.text = Global._G.piorityHeadline[0].content;
@@ -54,8 +54,8 @@ public class melderia_headline : MonoBehaviour
 		}
 		else
 		{
-			value = UnityEngine.Random.Range(0, data.Count);
-			firstHe.text = data[value].content;
+			index = UnityEngine.Random.Range(0, data.Count);
+			firstHe.text = data[index].content;
 		}
 
 		firstHe.gameObject.transform.SetParent(headline.transform, false);
@@ -66,12 +66,12 @@ public class melderia_headline : MonoBehaviour
 		secondHe.gameObject.GetComponent<RectTransform>().localPosition = firstHe.gameObject.GetComponent<RectTransform>().localPosition + new Vector3(firstHe.preferredWidth, 0, 0);
 
 		float headlineLength = 700 * totalScaleX;
-		float fHEWS = firstHe.preferredWidth * totalScaleX;
+		float firstHeWidth = firstHe.preferredWidth * totalScaleX;
 
 		Vector3 secondPosition = secondHe.gameObject.transform.position;
 
 		if (!lineMove2)
-			firstHeTransform.DOMove(new Vector3(headline.transform.position.x - headlineLength / 2 - fHEWS, previousPosition.y, previousPosition.z), firstHe.text.Length / 5f).SetEase(Ease.Linear).OnComplete(() =>
+			firstHeTransform.DOMove(new Vector3(headline.transform.position.x - headlineLength / 2 - firstHeWidth, previousPosition.y, previousPosition.z), firstHe.text.Length / 5f).SetEase(Ease.Linear).OnComplete(() =>
 			{
 				Destroy(firstHe.gameObject);
 				Destroy(secondHe.gameObject);
