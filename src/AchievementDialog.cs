@@ -125,7 +125,7 @@ public class AchievementDialog : MonoBehaviour {
 		// On success the reward button is hidden and its replacement shown, the balance is raised
 		// by currLValue's amounts, and the message count and user info are requested again so the
 		// client reloads them from the server.
-		if (resultCode == 0) // SUCCESS
+		if (resultCode == (int)WarpResponseResultCode.SUCCESS)
 		{
 			msg = string.Empty;
 			currShow.gameObject.SetActive(false);
@@ -143,9 +143,9 @@ public class AchievementDialog : MonoBehaviour {
 			UIHelper.ShowPopup ("Phần thưởng", str, string.Empty, null, string.Empty, null, string.Empty, null);
 
 			TemplateWarpRequestBuilder.getUserMessageCount();
-			userRequest ur = new userRequest();
-			ur.userId = Global._G.user.id;
-			TemplateWarpRequestBuilder.getUserInfo(ur);
+			userRequest request = new userRequest();
+			request.userId = Global._G.user.id;
+			TemplateWarpRequestBuilder.getUserInfo(request);
 		}
 		else if (resultCode == 26) // BAD_PARAM
 			msg = "Nhận thưởng thất bại";
@@ -203,7 +203,7 @@ public class AchievementDialog : MonoBehaviour {
             // current rows stay as they are.
             resultCode = 4;
         }
-        if (resultCode == 0) // SUCCESS
+        if (resultCode == (int)WarpResponseResultCode.SUCCESS)
         {
 			isGetUserAchi = true;
 			// Old rows are destroyed and the content reset before rebuilding; Destroy takes effect
@@ -227,7 +227,7 @@ public class AchievementDialog : MonoBehaviour {
 			// ratios 0.25, 1.0 and 0.5 become 1.0, 0.5, 0.25, putting finished entries first.
 			listDisplay.Sort((y,x)=>(((float)x.actual/(float)x.target).CompareTo((float)y.actual/(float)y.target)));
 			for(int i=0;i<listDisplay.Count;i++){
-				listAchieve[i] = (GameObject)Instantiate (cellAchieve);
+				listAchieve[i] = Instantiate (cellAchieve);
 				string text = listDisplay [i].desc.ToString ();
 				listAchieve [i].GetComponent<melderia_achievement> ().SetText (text);
 				listAchieve [i].GetComponent<melderia_achievement> ().SetMoney (listDisplay [i].gold, listDisplay [i].koin);
@@ -266,7 +266,7 @@ public class AchievementDialog : MonoBehaviour {
 	void onGetAchievementBonusDone(int resultCode,Reward data)
 	{
 		string msg = string.Empty;
-		if (resultCode == 0) // SUCCESS
+		if (resultCode == (int)WarpResponseResultCode.SUCCESS)
 		{
 			// A non-positive amount in the reply falls back to what was remembered at click:
 			// data.koin 0 with rewardChip 500 credits 500 chips, while data.koin 800 credits 800.
@@ -314,9 +314,9 @@ public class AchievementDialog : MonoBehaviour {
 		// The entry's amounts are recorded when the claim is sent so onGetAchievementBonusDone can
 		// credit them if the reply omits them.
 		if (data.status == 1) {
-			idRequest ad = new idRequest();
-			ad.id = data.id;
-			TemplateWarpRequestBuilder.claimAchievementBonus(ad);
+			idRequest request = new idRequest();
+			request.id = data.id;
+			TemplateWarpRequestBuilder.claimAchievementBonus(request);
 			rewardChip = data.koin;
 			rewardGold = data.gold;
 		} else {
@@ -333,15 +333,15 @@ public class AchievementDialog : MonoBehaviour {
             {
                 // Ordering by a fresh Guid per lobby shuffles the list, and the first lobby after
                 // the shuffle becomes the target.
-                Lobby lb = Global._G.listLobby.lobbies.OrderBy(x => Guid.NewGuid()).FirstOrDefault();
-                Global._G.lobbyId = lb.id;
-                Global._G.gameId = lb.gameId;
-                Global._G.lobbyName = lb.name;
+                Lobby lobby = Global._G.listLobby.lobbies.OrderBy(x => Guid.NewGuid()).FirstOrDefault();
+                Global._G.lobbyId = lobby.id;
+                Global._G.gameId = lobby.gameId;
+                Global._G.lobbyName = lobby.name;
             }
             list_game.instance.currentLobby = Global._G.listLobby.lobbies.Find(l => l.id == Global._G.lobbyId);
-            gameRequest gr = new gameRequest();
-            gr.gameId = Global._G.gameId;
-            TemplateWarpRequestBuilder.getSubGame(gr);
+            gameRequest request = new gameRequest();
+            request.gameId = Global._G.gameId;
+            TemplateWarpRequestBuilder.getSubGame(request);
         }
     }
     /// <summary>
@@ -385,7 +385,7 @@ public class AchievementDialog : MonoBehaviour {
         {
             resultCode = 4;
         }
-        if (resultCode == 0) // SUCCESS
+        if (resultCode == (int)WarpResponseResultCode.SUCCESS)
         {
 			if(contentQuest.transform.Cast<Transform>().Any()) {
 				RectTransform init_rectTransform = contentQuest.GetComponent(typeof(RectTransform)) as RectTransform;
@@ -401,7 +401,7 @@ public class AchievementDialog : MonoBehaviour {
 			listAchieve = new GameObject[listDisplay.Count];
 			listDisplay.Sort((y,x)=>(((float)x.actual/(float)x.target).CompareTo((float)y.actual/(float)y.target)));
 			for(int i=0;i<listDisplay.Count;i++){
-				listAchieve[i] = (GameObject)Instantiate (cellAchieve);
+				listAchieve[i] = Instantiate (cellAchieve);
 				string text = listDisplay [i].desc.ToString ();
 				listAchieve [i].GetComponent<melderia_achievement> ().SetText (text);
 				listAchieve [i].GetComponent<melderia_achievement> ().SetMoney (listDisplay [i].gold, listDisplay [i].koin);
@@ -435,7 +435,7 @@ public class AchievementDialog : MonoBehaviour {
 	void onGetDailyBonusDone(int resultCode,Reward data)
 	{
 		string msg = string.Empty;
-		if (resultCode == 0) // SUCCESS
+		if (resultCode == (int)WarpResponseResultCode.SUCCESS)
 		{
 			// Uses the same crediting rule as the achievement bonus reply, then requests the daily
 			// list again so the rows reflect the claim.
@@ -473,9 +473,9 @@ public class AchievementDialog : MonoBehaviour {
         // arrives in onGetDailyBonusDone.
         if (data.status == 1)
         {
-            idRequest ad = new idRequest();
-            ad.id = data.id;
-            TemplateWarpRequestBuilder.claimDailyQuestBonus(ad);
+            idRequest request = new idRequest();
+            request.id = data.id;
+            TemplateWarpRequestBuilder.claimDailyQuestBonus(request);
             rewardChip = data.koin;
             rewardGold = data.gold;
         }
@@ -492,15 +492,15 @@ public class AchievementDialog : MonoBehaviour {
             }
             if (!Global._G.listLobby.lobbies.Exists(l => l.id == Global._G.lobbyId))
             {
-                Lobby lb = Global._G.listLobby.lobbies.OrderBy(x => Guid.NewGuid()).FirstOrDefault();
-                Global._G.lobbyId = lb.id;
-                Global._G.gameId = lb.gameId;
-                Global._G.lobbyName = lb.name;
+                Lobby lobby = Global._G.listLobby.lobbies.OrderBy(x => Guid.NewGuid()).FirstOrDefault();
+                Global._G.lobbyId = lobby.id;
+                Global._G.gameId = lobby.gameId;
+                Global._G.lobbyName = lobby.name;
             }
             list_game.instance.currentLobby = Global._G.listLobby.lobbies.Find(l => l.id == Global._G.lobbyId);
-            gameRequest gr = new gameRequest();
-            gr.gameId = Global._G.gameId;
-            TemplateWarpRequestBuilder.getSubGame(gr);
+            gameRequest request = new gameRequest();
+            request.gameId = Global._G.gameId;
+            TemplateWarpRequestBuilder.getSubGame(request);
         }
     }
     

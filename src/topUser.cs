@@ -334,10 +334,9 @@ public class topUser : MonoBehaviour
             //Achievement
             for (int j = 0; j < 3; j++)
             {
-                int index1 = j;
                 Image itemAchievement = myPosition.GetComponent<melderia_topuser>().achievement[j].image;
                 myPosition.GetComponent<melderia_topuser>().achievement[j].onClick.RemoveAllListeners();
-                itemAchievement.sprite = ImageSheet.instance.otherDics[(index1 + 1) + "_1"];
+                itemAchievement.sprite = ImageSheet.instance.otherDics[(j + 1) + "_1"];
             }
 
             if (data.myPosition.archs != null && data.myPosition.archs.Count > 0)

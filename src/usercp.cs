@@ -88,12 +88,12 @@ public class usercp : MonoBehaviour
 
 		initAvatar();
 
-		userRequest _user = new userRequest();
-		_user.userId = Global._G.user.id;
-        TemplateWarpRequestBuilder.getUserInfo(_user);
+		userRequest request = new userRequest();
+		request.userId = Global._G.user.id;
+        TemplateWarpRequestBuilder.getUserInfo(request);
 
 		// The same request object is used for both the info request and the stats request.
-		TemplateWarpRequestBuilder.getUserStat(_user);
+		TemplateWarpRequestBuilder.getUserStat(request);
 
     }
 
@@ -147,7 +147,7 @@ public class usercp : MonoBehaviour
 
     private void onGetUserStatDone(int resultCode, RootStat _data)
 	{
-		List<Stat> rules = _data.data;
+		List<Stat> stats = _data.data;
 		if (resultCode == 0)
 		{
 			tabInfo.SetActive (true);
@@ -164,22 +164,22 @@ public class usercp : MonoBehaviour
 
 			RectTransform rTransform = (RectTransform)contentStat.GetComponent(typeof(RectTransform));
 			// Each row is 100 units tall, so for example 4 games give a 903 by 400 content area.
-			rTransform.sizeDelta = new Vector2(903f, 100f * rules.Count); 
+			rTransform.sizeDelta = new Vector2(903f, 100f * stats.Count); 
 
-			listStat = new GameObject[rules.Count];
+			listStat = new GameObject[stats.Count];
 			// Badge thresholds, one row for each of the three icon slots. A slot's tier is one
 			// more than the index of the last threshold its value reaches.
-			int[][] statArrayDefault = new int[][] {
+			int[][] tierThresholds = new int[][] {
 				new int[]{0, 5, 50, 500, 5000, 10000},
 				new int[]{0, 5, 25, 250, 2500, 5000},
 				new int[]{0, 1, 5, 10, 100, 500}
 			};
 
 			// Sorts highest level first, and rows are created in this order.
-			rules.Sort ((x, y) => y.level.CompareTo (x.level));
+			stats.Sort ((x, y) => y.level.CompareTo (x.level));
 
-			for (int i = 0; i < rules.Count; i++) {
-				listStat [i] = Instantiate (cellStat) as GameObject;
+			for (int i = 0; i < stats.Count; i++) {
+				listStat [i] = Instantiate (cellStat);
 
 
 				string icon = "TLMNDL";
@@ -187,41 +187,41 @@ public class usercp : MonoBehaviour
 				// to that id as text.
 				for (int j = 0; j < Global._G.listLobby.lobbies.Count; j++)
 				{
-					if (Global._G.listLobby.lobbies[j].id == rules[i].zoneId)
+					if (Global._G.listLobby.lobbies[j].id == stats[i].zoneId)
 					{
                         icon = Global._G.listLobby.lobbies[j].id.ToString();
 					}
 				}
                 listStat[i].GetComponent<melderia_stat>().gameIcon.sprite = ImageSheet.instance.gameDics["icon_lobby_" + icon];
 
-				listStat[i].GetComponent<melderia_stat>().gameName.text = rules[i].zoneDesc;
+				listStat[i].GetComponent<melderia_stat>().gameName.text = stats[i].zoneDesc;
 
-				listStat[i].GetComponent<melderia_stat>().level = rules[i].level;
-				listStat[i].GetComponent<melderia_stat>().levelCount.text = rules[i].level.ToString();
-                listStat[i].GetComponent<melderia_stat>().winCount.text = rules[i].win.ToString();
-                listStat[i].GetComponent<melderia_stat>().loseCount.text = rules[i].loss.ToString();
+				listStat[i].GetComponent<melderia_stat>().level = stats[i].level;
+				listStat[i].GetComponent<melderia_stat>().levelCount.text = stats[i].level.ToString();
+                listStat[i].GetComponent<melderia_stat>().winCount.text = stats[i].win.ToString();
+                listStat[i].GetComponent<melderia_stat>().loseCount.text = stats[i].loss.ToString();
 
-				if (rules[i].archs != null && rules[i].archs.Count > 1) {
+				if (stats[i].archs != null && stats[i].archs.Count > 1) {
 
-					List<Arch> stat = rules[i].archs;
-					int statArray = 1;
-					for (int j = 0; j < 3 && j < stat.Count; j++) {
+					List<Arch> archs = stats[i].archs;
+					int tier = 1;
+					for (int j = 0; j < 3 && j < archs.Count; j++) {
 						// The tier resets for each slot and starts at 1.
-						statArray = 1;
-						for (int k = 0; k < statArrayDefault[j].Length; k++) {
+						tier = 1;
+						for (int k = 0; k < tierThresholds[j].Length; k++) {
 							// Thresholds rise, so the last match wins. For example, actual 60 in
 							// row 0 passes 0, 5 and 50, giving tier 3 and sprite key 1_3.
-							if (stat[j].actual >= statArrayDefault[j][k]){ 
-								statArray = k + 1;
+							if (archs[j].actual >= tierThresholds[j][k]){ 
+								tier = k + 1;
 							}
 						}
 
 						if (j == 0) {
-							listStat[i].GetComponent<melderia_stat>().statIcon1.sprite = ImageSheet.instance.otherDics[(j+1).ToString()+"_"+statArray];
+							listStat[i].GetComponent<melderia_stat>().statIcon1.sprite = ImageSheet.instance.otherDics[(j+1).ToString()+"_"+tier];
 						} else if (j==1) {
-							listStat[i].GetComponent<melderia_stat>().statIcon2.sprite = ImageSheet.instance.otherDics[(j+1).ToString()+"_"+statArray];
+							listStat[i].GetComponent<melderia_stat>().statIcon2.sprite = ImageSheet.instance.otherDics[(j+1).ToString()+"_"+tier];
 						} else if (j==2) {
-							listStat[i].GetComponent<melderia_stat>().statIcon3.sprite = ImageSheet.instance.otherDics[(j+1).ToString()+"_"+statArray];
+							listStat[i].GetComponent<melderia_stat>().statIcon3.sprite = ImageSheet.instance.otherDics[(j+1).ToString()+"_"+tier];
 						}
 					}
 				}
@@ -280,9 +280,9 @@ public class usercp : MonoBehaviour
             AvaPress.sprite = tabOff;
 
             //Load user_info
-            userRequest _user = new userRequest();
-            _user.userId = Global._G.user.id;
-            TemplateWarpRequestBuilder.getUserInfo(_user);
+            userRequest request = new userRequest();
+            request.userId = Global._G.user.id;
+            TemplateWarpRequestBuilder.getUserInfo(request);
 
         }
         else
@@ -298,11 +298,11 @@ public class usercp : MonoBehaviour
     private void initAvatar()
     {
 		avaChose = new Button[avaImage.Length];
-		rectChose = Instantiate(Rect) as GameObject;
+		rectChose = Instantiate(Rect);
 
 		for (int i = 0; i < avaImage.Length; i++)
 		{
-			avaChose[i] = Instantiate(avaCell) as Button;
+			avaChose[i] = Instantiate(avaCell);
 			avaChose[i].GetComponent<melderia_avatar>().ChangeImage(avaImage[i]);
 
 			// Copies of the loop values, so each button's listener keeps its own index and name
@@ -320,9 +320,9 @@ public class usercp : MonoBehaviour
     {
 		this.selectedAva = avaName;
 
-        avaRequest _ava = new avaRequest();
-        _ava.avatar = avaName;
-        TemplateWarpRequestBuilder.updateAvatar(_ava);
+        avaRequest request = new avaRequest();
+        request.avatar = avaName;
+        TemplateWarpRequestBuilder.updateAvatar(request);
     }
 
 	private void selectAva()
