@@ -133,7 +133,7 @@ public class popup_dailylogin : MonoBehaviour {
                     _month = "0" + month;
                 }
                 var key = year + "-" + _month + "-" + day;
-                GameObject dailyCell = (GameObject)Instantiate(cellDaily);
+                GameObject dailyCell = Instantiate(cellDaily);
                 dailyCell.transform.SetParent(contentDaily.transform, false);
                 Text[] textList = dailyCell.GetComponentsInChildren<Text>();
                 Transform[] textCell = dailyCell.GetComponentsInChildren<Transform>();
@@ -155,29 +155,29 @@ public class popup_dailylogin : MonoBehaviour {
             #endregion
 
             #region hop qua
-            float process = 1;
+            float progress = 1;
             if (consecutiveDays > 2)
             {
                 progressBar.SetActive(true);
             
                 if (consecutiveDays > 2 && consecutiveDays < 5)
                 {
-                    process = 0.25f * (consecutiveDays - 2) * (1 / 3f);
+                    progress = 0.25f * (consecutiveDays - 2) * (1 / 3f);
                 }
                 else if (consecutiveDays >= 5 && consecutiveDays < 10)
                 {
-                    process = 0.25f + 0.25f * (consecutiveDays - 5) * (1 / 5f);
+                    progress = 0.25f + 0.25f * (consecutiveDays - 5) * (1 / 5f);
                 }
                 else if (consecutiveDays >= 10 && consecutiveDays < 20)
                 {
-                    process = 0.5f + 0.25f * (consecutiveDays - 10) * (1 / 10f);
+                    progress = 0.5f + 0.25f * (consecutiveDays - 10) * (1 / 10f);
                 }              
                 else if (consecutiveDays >= 20 && consecutiveDays < numberOfDays)
                 {
-                    process = 0.75f + 0.25f * (consecutiveDays - 20) * (1 / (numberOfDays - 20f));
+                    progress = 0.75f + 0.25f * (consecutiveDays - 20) * (1 / (numberOfDays - 20f));
                 }
                 Image img = progressBar.GetComponent<Image>();
-                img.fillAmount = process;
+                img.fillAmount = progress;
             }
             else
             {
@@ -230,9 +230,9 @@ public class popup_dailylogin : MonoBehaviour {
                     if ((list_consecutive[i] != "All" && Convert.ToInt32(list_consecutive[i]) > consecutiveDays)
                        || (list_consecutive[i] == "All" && consecutiveDays < Global._G.days_login.days.Count))
                     {
-                        Color temp = listBtn_consecutive[i][1].image.color;
-                        temp.a = 0.5f;
-                        listBtn_consecutive[i][0].image.color = temp;
+                        Color color = listBtn_consecutive[i][1].image.color;
+                        color.a = 0.5f;
+                        listBtn_consecutive[i][0].image.color = color;
                         listBtn_consecutive[i][0].enabled = false;
                     }
                     else
@@ -299,20 +299,20 @@ public class popup_dailylogin : MonoBehaviour {
         {
             achievements = _data.data;
      
-            List<Lobby> l = new List<Lobby>();
+            List<Lobby> displayLobbies = new List<Lobby>();
             RootLobby rootLobby = Global._G.listLobby;
-            foreach (Lobby temp in rootLobby.lobbies)
+            foreach (Lobby lobby in rootLobby.lobbies)
             {
-                if (Array.IndexOf(list_game.availableDisplayLobby, temp.name) != -1)
+                if (Array.IndexOf(list_game.availableDisplayLobby, lobby.name) != -1)
                 {
-                    l.Add(temp);
+                    displayLobbies.Add(lobby);
                 }
             }
-            List<Lobby> listLobby = l;
+            List<Lobby> listLobby = displayLobbies;
             {
-                Lobby ylobby = new Lobby();
-                ylobby.id = -1;
-                listLobby.Add(ylobby);
+                Lobby showAllLobby = new Lobby();
+                showAllLobby.id = -1;
+                listLobby.Add(showAllLobby);
                 for (int i = 0; i < achievements.Count; i++)
                 {
                     for (int ii = 0; ii < listLobby.Count; ii++)
@@ -350,26 +350,26 @@ public class popup_dailylogin : MonoBehaviour {
             list.Sort((y, x) => (((float)x.actual / x.target).CompareTo((float)y.actual / y.target)));
             for (int i = 0; i < list.Count; i++)
             {
-                listAchieve[i] = (GameObject)Instantiate(cellAchieve);
-                string tempStr8 = (list[i].desc).ToString();
-                listAchieve[i].GetComponent<melderia_achievement>().SetText(tempStr8);
+                listAchieve[i] = Instantiate(cellAchieve);
+                string text = (list[i].desc).ToString();
+                listAchieve[i].GetComponent<melderia_achievement>().SetText(text);
                 listAchieve[i].GetComponent<melderia_achievement>().SetMoney(list[i].gold, list[i].koin);
-                float temp8 = (float)list[i].actual;
-                float temp9 = (float)list[i].target;
-                float temp10 = ((float)list[i].actual) / ((float)list[i].target);
-                listAchieve[i].GetComponent<melderia_achievement>().SetPercent(temp10, temp8, temp9);
+                float actual = (float)list[i].actual;
+                float target = (float)list[i].target;
+                float percent = ((float)list[i].actual) / ((float)list[i].target);
+                listAchieve[i].GetComponent<melderia_achievement>().SetPercent(percent, actual, target);
 
-                string tempLobbyName8 = "yoker";
-                for (int x = 0; x < Global._G.listLobby.lobbies.Count; x++)
+                string icon = "yoker";
+                for (int j = 0; j < Global._G.listLobby.lobbies.Count; j++)
                 {
 
-                    if (Global._G.listLobby.lobbies[x].id == list[i].zoneId)
+                    if (Global._G.listLobby.lobbies[j].id == list[i].zoneId)
                     {
-                        tempLobbyName8 = Global._G.listLobby.lobbies[x].id.ToString();
+                        icon = Global._G.listLobby.lobbies[j].id.ToString();
                        
                     }
                 }
-                    listAchieve[i].GetComponent<melderia_achievement>().SetIcon("icon_lobby_" + tempLobbyName8);
+                    listAchieve[i].GetComponent<melderia_achievement>().SetIcon("icon_lobby_" + icon);
                 if (list[i].status == 1)
                 {
                     listAchieve[i].GetComponent<melderia_achievement>().SetBtnText("NHẬN");
@@ -433,20 +433,20 @@ public class popup_dailylogin : MonoBehaviour {
         {
             achievements = _data.data;
            
-            List<Lobby> l = new List<Lobby>();
+            List<Lobby> displayLobbies = new List<Lobby>();
             RootLobby rootLobby = Global._G.listLobby;
-            foreach (Lobby temp in rootLobby.lobbies)
+            foreach (Lobby lobby in rootLobby.lobbies)
             {
-                if (Array.IndexOf(list_game.availableDisplayLobby, temp.name) != -1)
+                if (Array.IndexOf(list_game.availableDisplayLobby, lobby.name) != -1)
                 {
-                    l.Add(temp);
+                    displayLobbies.Add(lobby);
                 }
             }
-            List<Lobby> listLobby = l;
+            List<Lobby> listLobby = displayLobbies;
             {
-                Lobby ylobby = new Lobby();
-                ylobby.id = -1;
-                listLobby.Add(ylobby);
+                Lobby showAllLobby = new Lobby();
+                showAllLobby.id = -1;
+                listLobby.Add(showAllLobby);
                 for (int i = 0; i < achievements.Count; i++)
                 {
                     for (int ii = 0; ii < listLobby.Count; ii++)
@@ -484,26 +484,26 @@ public class popup_dailylogin : MonoBehaviour {
             list.Sort((y, x) => (((float)x.actual / x.target).CompareTo((float)y.actual / y.target)));
             for (int i = 0; i < list.Count; i++)
             {
-                listAchieve[i] = (GameObject)Instantiate(cellAchieve);
-                string tempStr8 = (list[i].desc).ToString();
-                listAchieve[i].GetComponent<melderia_achievement>().SetText(tempStr8);
+                listAchieve[i] = Instantiate(cellAchieve);
+                string text = (list[i].desc).ToString();
+                listAchieve[i].GetComponent<melderia_achievement>().SetText(text);
                 listAchieve[i].GetComponent<melderia_achievement>().SetMoney(list[i].gold, list[i].koin);
-                float temp8 = (float)list[i].actual;
-                float temp9 = (float)list[i].target;
-                float temp10 = ((float)list[i].actual) / ((float)list[i].target);
-                listAchieve[i].GetComponent<melderia_achievement>().SetPercent(temp10, temp8, temp9);
+                float actual = (float)list[i].actual;
+                float target = (float)list[i].target;
+                float percent = ((float)list[i].actual) / ((float)list[i].target);
+                listAchieve[i].GetComponent<melderia_achievement>().SetPercent(percent, actual, target);
 
-                string tempLobbyName8 = "yoker";
-                for (int x = 0; x < Global._G.listLobby.lobbies.Count; x++)
+                string icon = "yoker";
+                for (int j = 0; j < Global._G.listLobby.lobbies.Count; j++)
                 {
 
-                    if (Global._G.listLobby.lobbies[x].id == list[i].zoneId)
+                    if (Global._G.listLobby.lobbies[j].id == list[i].zoneId)
                     {
-                        tempLobbyName8 = Global._G.listLobby.lobbies[x].id.ToString();
+                        icon = Global._G.listLobby.lobbies[j].id.ToString();
                        
                     }
                 }
-                    listAchieve[i].GetComponent<melderia_achievement>().SetIcon("icon_lobby_" + tempLobbyName8);
+                    listAchieve[i].GetComponent<melderia_achievement>().SetIcon("icon_lobby_" + icon);
                 if (list[i].status == 1)
                 {
                     listAchieve[i].GetComponent<melderia_achievement>().SetBtnText("NHẬN");
@@ -600,19 +600,18 @@ public class popup_dailylogin : MonoBehaviour {
     {
         if (data.status == 1)
         {
-            idRequest x = new idRequest();
-            x.id = data.id;
-            TemplateWarpRequestBuilder.claimAchievementBonus(x);
+            idRequest request = new idRequest();
+            request.id = data.id;
+            TemplateWarpRequestBuilder.claimAchievementBonus(request);
             rewardChip = data.koin;
             rewardGold = data.gold;
         }
         else
         {
             Global._G.lobbyId = data.zoneId;
-            for (int a = 0; a < Global._G.listLobby.lobbies.Count; a++)
+            for (int i = 0; i < Global._G.listLobby.lobbies.Count; i++)
             {
-                int i = a;
-                if (Global._G.listLobby.lobbies[a].id == Global._G.lobbyId)
+                if (Global._G.listLobby.lobbies[i].id == Global._G.lobbyId)
                 {
                     Global._G.lobbyName = Global._G.listLobby.lobbies[i].name;
                     Global._G.gameId = Global._G.listLobby.lobbies[i].gameId;
@@ -637,19 +636,18 @@ public class popup_dailylogin : MonoBehaviour {
     {
         if (data.status == 1)
         {
-            idRequest x = new idRequest();
-            x.id = data.id;
-            TemplateWarpRequestBuilder.claimDailyQuestBonus(x);
+            idRequest request = new idRequest();
+            request.id = data.id;
+            TemplateWarpRequestBuilder.claimDailyQuestBonus(request);
             rewardChip = data.koin;
             rewardGold = data.gold;
         }
         else
         {
             Global._G.lobbyId = data.zoneId;
-            for (int a = 0; a < Global._G.listLobby.lobbies.Count; a++)
+            for (int i = 0; i < Global._G.listLobby.lobbies.Count; i++)
             {
-                int i = a;
-                if (Global._G.listLobby.lobbies[a].id == Global._G.lobbyId)
+                if (Global._G.listLobby.lobbies[i].id == Global._G.lobbyId)
                 {
                     Global._G.lobbyName = Global._G.listLobby.lobbies[i].name;
                     Global._G.gameId = Global._G.listLobby.lobbies[i].gameId;

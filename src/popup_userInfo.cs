@@ -189,25 +189,25 @@ public class popup_userInfo : MonoBehaviour
 				listStat[i].GetComponent<melderia_stat>().loseCount.text = data[i].loss.ToString();
 				if(data[i].archs != null && data[i].archs.Count > 1)
 				{
-					List<Arch> tempArr = data[i].archs;
-					int temp = 1;
+					List<Arch> archs = data[i].archs;
+					int tier = 1;
 					
-					for(int j=0;j<3 && j<tempArr.Count;j++){
-						temp = 1;
+					for(int j=0;j<3 && j<archs.Count;j++){
+						tier = 1;
 						
 						for(int k=0;k<levelArr[j].Length;k++){
-							if(tempArr[j].actual >= levelArr[j][k])
+							if(archs[j].actual >= levelArr[j][k])
 							{
-								temp = k + 1;
+								tier = k + 1;
 							}
 						}
 						
 						if(j == 0){
-							listStat[i].GetComponent<melderia_stat>().statIcon1.sprite = ImageSheet.instance.otherDics[((j+1).ToString() + "_" + temp)];
+							listStat[i].GetComponent<melderia_stat>().statIcon1.sprite = ImageSheet.instance.otherDics[((j+1).ToString() + "_" + tier)];
 						}else if(j == 1){
-							listStat[i].GetComponent<melderia_stat>().statIcon2.sprite = ImageSheet.instance.otherDics[((j+1).ToString() + "_" + temp)];
+							listStat[i].GetComponent<melderia_stat>().statIcon2.sprite = ImageSheet.instance.otherDics[((j+1).ToString() + "_" + tier)];
 						}else if(j == 2){
-							listStat[i].GetComponent<melderia_stat>().statIcon3.sprite = ImageSheet.instance.otherDics[((j+1).ToString() + "_" + temp)];
+							listStat[i].GetComponent<melderia_stat>().statIcon3.sprite = ImageSheet.instance.otherDics[((j+1).ToString() + "_" + tier)];
 						}
 					}
 				}
@@ -221,30 +221,29 @@ public class popup_userInfo : MonoBehaviour
 	{
 
 		List<Achievement> data = new List<Achievement>();
-		List<Achievement> data1 = new List<Achievement>();
+		List<Achievement> listDisplay = new List<Achievement>();
 		if(_data != null)
 		{
 			data = _data.data;
-			List<Lobby> tempLobby = new List<Lobby>();
+			List<Lobby> displayLobbies = new List<Lobby>();
 			RootLobby allLobby = Global._G.listLobby;
 			foreach(Lobby item in allLobby.lobbies)
 			{
 				if(Array.IndexOf(list_game.availableDisplayLobby,item.name) != -1)
 				{
-					tempLobby.Add(item);
+					displayLobbies.Add(item);
 				}
 			}
 			
-			List<Lobby> tempLobby1 = tempLobby;
 			Lobby special = new Lobby();
 			special.id = -1;
-			tempLobby1.Add(special);
+			displayLobbies.Add(special);
 			
 			for(int i=0;i<data.Count;i++)
 			{
-				for(int j=0;j<tempLobby.Count;j++){
-					if(data[i].zoneId == tempLobby[j].id){
-						data1.Add(data[i]);
+				for(int j=0;j<displayLobbies.Count;j++){
+					if(data[i].zoneId == displayLobbies[j].id){
+						listDisplay.Add(data[i]);
 					}
 				}
 			}
@@ -268,43 +267,43 @@ public class popup_userInfo : MonoBehaviour
 			}
 			
 			RectTransform rectTransForm1 = contentAchi.GetComponent(typeof(RectTransform)) as RectTransform;
-			rectTransForm1.sizeDelta = new Vector2(1151,126 * data1.Count);
-			listAchieve = new GameObject[data1.Count];
+			rectTransForm1.sizeDelta = new Vector2(1151,126 * listDisplay.Count);
+			listAchieve = new GameObject[listDisplay.Count];
 			
 
-			data1.Sort((x, y) => -(((float)x.actual/(float)x.target).CompareTo((float)y.actual/(float)y.target)));
+			listDisplay.Sort((x, y) => -(((float)x.actual/(float)x.target).CompareTo((float)y.actual/(float)y.target)));
 			
-			for (int i = 0; i < data1.Count; i++)
+			for (int i = 0; i < listDisplay.Count; i++)
 			{
 				listAchieve[i] = Instantiate(cellAchieve);
-				string temp = data1[i].desc.ToString();
-				listAchieve[i].GetComponent<melderia_achievement>().SetText(temp);
-				listAchieve[i].GetComponent<melderia_achievement>().SetMoney(data1[i].gold,data1[i].koin);
+				string text = listDisplay[i].desc.ToString();
+				listAchieve[i].GetComponent<melderia_achievement>().SetText(text);
+				listAchieve[i].GetComponent<melderia_achievement>().SetMoney(listDisplay[i].gold,listDisplay[i].koin);
 				
-				float fActual = data1[i].actual;
-				float fTarget = data1[i].target;
-				float process = fActual/fTarget;
-				listAchieve[i].GetComponent<melderia_achievement>().SetPercent(process, fActual, fTarget);
+				float fActual = listDisplay[i].actual;
+				float fTarget = listDisplay[i].target;
+				float percent = fActual/fTarget;
+				listAchieve[i].GetComponent<melderia_achievement>().SetPercent(percent, fActual, fTarget);
 
 				string lobbyName = "yoker";
 				for(int j=0;j<Global._G.listLobby.lobbies.Count;j++){
-					if(Global._G.listLobby.lobbies[j].id == data1[i].zoneId){
+					if(Global._G.listLobby.lobbies[j].id == listDisplay[i].zoneId){
 						lobbyName = Global._G.listLobby.lobbies[j].id.ToString();
 					}
 				}
 				listAchieve[i].GetComponent<melderia_achievement>().SetIcon("icon_lobby_"+lobbyName);
 				
-				if(data1[i].status == 1){
+				if(listDisplay[i].status == 1){
 					listAchieve[i].GetComponent<melderia_achievement>().SetBtnText("NHẬN");
 				}
 				
-				if(data1[i].status != 1 && !isInGame)
+				if(listDisplay[i].status != 1 && !isInGame)
 				{
 					listAchieve[i].GetComponent<melderia_achievement>().SetBtnText("ĐI ĐẾN");
 				}
 				
 				int index = i;
-				listAchieve[i].GetComponent<melderia_achievement>().button.onClick.AddListener(()=>{OnAchieveClick(data1[index]);});
+				listAchieve[i].GetComponent<melderia_achievement>().button.onClick.AddListener(()=>{OnAchieveClick(listDisplay[index]);});
 				
 				listAchieve[i].transform.SetParent(contentAchi.transform,false);
 			}
@@ -357,30 +356,29 @@ public class popup_userInfo : MonoBehaviour
 
 		
 		List<Achievement> data = new List<Achievement>();
-		List<Achievement> data1 = new List<Achievement>();
+		List<Achievement> listDisplay = new List<Achievement>();
 		if(_data != null)
 		{
 			data = _data.data;
-			List<Lobby> tempLobby = new List<Lobby>();
+			List<Lobby> displayLobbies = new List<Lobby>();
 			RootLobby allLobby = Global._G.listLobby;
 			foreach(Lobby item in allLobby.lobbies)
 			{
 				if(Array.IndexOf(list_game.availableDisplayLobby,item.name) != -1)
 				{
-					tempLobby.Add(item);
+					displayLobbies.Add(item);
 				}
 			}
 			
-			List<Lobby> tempLobby1 = tempLobby;
 			Lobby special = new Lobby();
 			special.id = -1;
-			tempLobby1.Add(special);
+			displayLobbies.Add(special);
 			
 			for(int i=0;i<data.Count;i++)
 			{
-				for(int j=0;j<tempLobby.Count;j++){
-					if(data[i].zoneId == tempLobby[j].id){
-						data1.Add(data[i]);
+				for(int j=0;j<displayLobbies.Count;j++){
+					if(data[i].zoneId == displayLobbies[j].id){
+						listDisplay.Add(data[i]);
 					}
 				}
 			}
@@ -401,48 +399,48 @@ public class popup_userInfo : MonoBehaviour
 			}
 			
 			RectTransform rectTransForm1 = contentQuest.GetComponent(typeof(RectTransform)) as RectTransform;
-			rectTransForm1.sizeDelta = new Vector2(1151,126 * data1.Count);
-			listAchieve = new GameObject[data1.Count];
+			rectTransForm1.sizeDelta = new Vector2(1151,126 * listDisplay.Count);
+			listAchieve = new GameObject[listDisplay.Count];
 			
 			//Sort
-			data1.Sort((x, y) => -(((float)x.actual/(float)x.target).CompareTo((float)y.actual/(float)y.target)));
+			listDisplay.Sort((x, y) => -(((float)x.actual/(float)x.target).CompareTo((float)y.actual/(float)y.target)));
 			
-			for (int i = 0; i < data1.Count; i++)
+			for (int i = 0; i < listDisplay.Count; i++)
 			{
 				listAchieve[i] = Instantiate(cellAchieve);
-				string temp = data1[i].desc.ToString();
-				listAchieve[i].GetComponent<melderia_achievement>().SetText(temp);
-				listAchieve[i].GetComponent<melderia_achievement>().SetMoney(data1[i].gold,data1[i].koin);
+				string text = listDisplay[i].desc.ToString();
+				listAchieve[i].GetComponent<melderia_achievement>().SetText(text);
+				listAchieve[i].GetComponent<melderia_achievement>().SetMoney(listDisplay[i].gold,listDisplay[i].koin);
 				
-				float fActual = data1[i].actual;
-				float fTarget = data1[i].target;
-				float process = fActual/fTarget;
-				listAchieve[i].GetComponent<melderia_achievement>().SetPercent(process, fActual, fTarget);
+				float fActual = listDisplay[i].actual;
+				float fTarget = listDisplay[i].target;
+				float percent = fActual/fTarget;
+				listAchieve[i].GetComponent<melderia_achievement>().SetPercent(percent, fActual, fTarget);
 
 				string lobbyName = "yoker";
 				for(int j=0;j<Global._G.listLobby.lobbies.Count;j++){
-					if(Global._G.listLobby.lobbies[j].id == data1[i].zoneId){
+					if(Global._G.listLobby.lobbies[j].id == listDisplay[i].zoneId){
 						lobbyName = Global._G.listLobby.lobbies[j].id.ToString();
 					}
 				}
 				listAchieve[i].GetComponent<melderia_achievement>().SetIcon("icon_lobby_"+lobbyName);
 				
-				if(data1[i].status == 1){
+				if(listDisplay[i].status == 1){
 					listAchieve[i].GetComponent<melderia_achievement>().SetBtnText("NHẬN");
 				}
 				
-				if(data1[i].status != 1 && !isInGame)
+				if(listDisplay[i].status != 1 && !isInGame)
 				{
 					listAchieve[i].GetComponent<melderia_achievement>().SetBtnText("ĐI ĐẾN");
 				}
 				
-				if(data1[i].status == 2){
+				if(listDisplay[i].status == 2){
 					listAchieve[i].GetComponent<melderia_achievement>().button.gameObject.SetActive(false);
 					listAchieve[i].GetComponent<melderia_achievement>().done.gameObject.SetActive(true);
 				}
 				
 				int index = i;
-				listAchieve[i].GetComponent<melderia_achievement>().button.onClick.AddListener(()=>{OnQuestClick(data1[index]);});
+				listAchieve[i].GetComponent<melderia_achievement>().button.onClick.AddListener(()=>{OnQuestClick(listDisplay[index]);});
 				
 				listAchieve[i].transform.SetParent(contentQuest.transform,false);
 			}
@@ -715,10 +713,9 @@ public class popup_userInfo : MonoBehaviour
             Global._G.lobbyId = data.zoneId;
             int j;
             for (j = 0; j < Global._G.listLobby.lobbies.Count; j++) {
-                int index = j;
                 if (Global._G.listLobby.lobbies[j].id == Global._G.lobbyId) {
-                    Global._G.lobbyName = Global._G.listLobby.lobbies[index].name;
-                    Global._G.gameId = Global._G.listLobby.lobbies[index].gameId;
+                    Global._G.lobbyName = Global._G.listLobby.lobbies[j].name;
+                    Global._G.gameId = Global._G.listLobby.lobbies[j].gameId;
                 }
             }
             if (!Global._G.listLobby.lobbies.Exists(l => l.id == Global._G.lobbyId)) {
@@ -745,10 +742,9 @@ public class popup_userInfo : MonoBehaviour
             Global._G.lobbyId = data.zoneId;
             int j;
             for (j = 0; j < Global._G.listLobby.lobbies.Count; j++) {
-                int index = j;
                 if (Global._G.listLobby.lobbies[j].id == Global._G.lobbyId) {
-                    Global._G.lobbyName = Global._G.listLobby.lobbies[index].name;
-                    Global._G.gameId = Global._G.listLobby.lobbies[index].gameId;
+                    Global._G.lobbyName = Global._G.listLobby.lobbies[j].name;
+                    Global._G.gameId = Global._G.listLobby.lobbies[j].gameId;
                 }
             }
             if (!Global._G.listLobby.lobbies.Exists(l => l.id == Global._G.lobbyId)) {
