@@ -286,14 +286,14 @@ public class list_game : MonoBehaviour
 		}
 		if (!Global._G.isDisplayOnce) {
 			if (PlayerPrefs.GetInt ("display", 1) == 1) {
-				configRequest _request1 = new configRequest ();
-				_request1.type = 1;
-				TemplateWarpRequestBuilder.getSystemMessage (_request1);
+				configRequest messageRequest = new configRequest ();
+				messageRequest.type = 1;
+				TemplateWarpRequestBuilder.getSystemMessage (messageRequest);
 				Global._G.currentSystemMessage = 1;
 			} else {
-				configRequest _request2 = new configRequest ();
-				_request2.type = 3;
-				TemplateWarpRequestBuilder.getSystemMessage (_request2);
+				configRequest messageRequest = new configRequest ();
+				messageRequest.type = 3;
+				TemplateWarpRequestBuilder.getSystemMessage (messageRequest);
 				Global._G.currentSystemMessage = 3;
 			}
 		}
@@ -590,13 +590,13 @@ public class list_game : MonoBehaviour
 
     #region JoinLobby API Functions
     void onJoinLobbyDone(int resultCode) {
-		if (resultCode == 0) {
+		if (resultCode == (int)WarpResponseResultCode.SUCCESS) {
 			lobbyRequest _request;
 			_request = new lobbyRequest ();
 			_request.lobbyId = Global._G.lobbyId;
 			TemplateWarpRequestBuilder.subscribeLobby (_request);
 
-		} else if (resultCode == 4) {
+		} else if (resultCode == (int)WarpResponseResultCode.BAD_REQUEST) {
 			UIHelper.Toast("Có lỗi xảy ra! Vui lòng thử lại!", -130);
 			lobbyGroup.SetActive (false);
 			roomGroup.SetActive (false);
@@ -665,7 +665,7 @@ public class list_game : MonoBehaviour
     #region JoinRoom API Functions
     void onJoinRoomDone(int resultCode, Room _room)
     {
-		if (resultCode == 0) {
+		if (resultCode == (int)WarpResponseResultCode.SUCCESS) {
 			{
 				if (Global._G.timeLogin <= 1) {
 					Global._G.timeLogin++;
@@ -696,7 +696,7 @@ public class list_game : MonoBehaviour
 				Global._G.goChosser = true;
 			}
 
-		} else if (resultCode == 15) {
+		} else if (resultCode == (int)WarpResponseResultCode.INVALID_CHIP) {
 			UIHelper.Toast("Tiền của bạn không đủ để tham gia bàn chơi này !!!", -130);
         } else {
             UIHelper.Toast("Có lỗi xảy ra vui lòng quay trở về màn hình chính !!!", -130);
@@ -1269,7 +1269,7 @@ public class list_game : MonoBehaviour
                 Destroy(parrentChipSave);
                 CardUINew.ins.tableChip.Clear();
             }
-            parrentChipSave = Instantiate(parrentIns) as GameObject;
+            parrentChipSave = Instantiate(parrentIns);
             parrentChipSave.transform.SetParent(parrentGroupChip.transform, false);
             parrentChipSave.GetComponent<RectTransform>().localPosition = Vector3.zero;
             parrentGroupChip.GetComponent<ScrollRect>().content = parrentChipSave.gameObject.GetComponent<RectTransform>();
@@ -1284,7 +1284,7 @@ public class list_game : MonoBehaviour
                 Destroy(parrentGoldSave);
                 CardUINew.ins.tableGold.Clear();
             }
-            parrentGoldSave = Instantiate(parrentIns) as GameObject;
+            parrentGoldSave = Instantiate(parrentIns);
             parrentGoldSave.transform.SetParent(parrentGroupGold.transform, false);
             parrentGoldSave.GetComponent<RectTransform>().localPosition = Vector3.zero;
             parrentGroupGold.GetComponent<ScrollRect>().content = parrentGoldSave.gameObject.GetComponent<RectTransform>();
@@ -1294,25 +1294,25 @@ public class list_game : MonoBehaviour
             btnChipNew.image.sprite = imgDisable;
         }
 
-        foreach(var x in data.rooms)
+        foreach(var room in data.rooms)
         {
-            tableCell temp = Instantiate(tableCell) as tableCell;
+            tableCell cell = Instantiate(tableCell);
             if(typeRoom == 0)
             {
-                temp.gameObject.transform.SetParent(parrentChipSave.transform, false);
-                CardUINew.ins.tableChip.Add(temp);
+                cell.gameObject.transform.SetParent(parrentChipSave.transform, false);
+                CardUINew.ins.tableChip.Add(cell);
             } else
             {
-                temp.gameObject.transform.SetParent(parrentGoldSave.transform, false);
-                CardUINew.ins.tableGold.Add(temp);
+                cell.gameObject.transform.SetParent(parrentGoldSave.transform, false);
+                CardUINew.ins.tableGold.Add(cell);
             }
                 
-            temp.roomId = x.id;
-            temp.bet = x.bet;
-            temp.maxPlayer = x.max_player;
-            temp.numPlayer = x.curr_num_of_player;
-            temp.isLocked = x.locked;
-            temp.started = x.started;
+            cell.roomId = room.id;
+            cell.bet = room.bet;
+            cell.maxPlayer = room.max_player;
+            cell.numPlayer = room.curr_num_of_player;
+            cell.isLocked = room.locked;
+            cell.started = room.started;
         }
 		CardUINew.ins.hideLoading ();
 		CardUINew.ins.arrangementDefault();
@@ -1347,19 +1347,19 @@ public class list_game : MonoBehaviour
             listBetGold[j] = Instantiate(betCell);
             if (data.listBetAvailable.gold.Contains(_bet))
             {
-                Color _white = ((listBetGold[j].GetComponent<Image>() as Image).color);
+                Color _white = listBetGold[j].GetComponent<Image>().color;
                 _white.g = 193f;
                 _white.b = 193f;
-                (listBetGold[j].GetComponent<Image>() as Image).color = _white;
+                listBetGold[j].GetComponent<Image>().color = _white;
                 listBetGold[j].onClick.AddListener(delegate { OnRoomTouch(_tempValue, 1); });
             }
-            string tempTitle = string.Empty;
+            string betText = string.Empty;
             if (_bet < 10000) {
-                tempTitle = _bet.ToString();
+                betText = _bet.ToString();
             } else {
-                tempTitle = Ultility.FormatNumber(_bet);
+                betText = Ultility.FormatNumber(_bet);
             }
-            listBetGold[j].GetComponentInChildren<Text>().text = tempTitle;
+            listBetGold[j].GetComponentInChildren<Text>().text = betText;
             listBetGold[j].transform.SetParent(goldBetGroup.transform, false);
             j++;
         }
@@ -1378,19 +1378,19 @@ public class list_game : MonoBehaviour
             listBetChip[j] = Instantiate(betCell);
             if (data.listBetAvailable.koin.Contains(_bet))
             {
-                Color _white = ((listBetChip[j].GetComponent<Image>() as Image).color);
+                Color _white = listBetChip[j].GetComponent<Image>().color;
                 _white.g = 193f;
                 _white.b = 193f;
-                (listBetChip[j].GetComponent<Image>() as Image).color = _white;
+                listBetChip[j].GetComponent<Image>().color = _white;
                 listBetChip[j].onClick.AddListener(delegate { OnRoomTouch(_tempValue,0); });
             }
-            string tempTitle = string.Empty;
+            string betText = string.Empty;
             if (_bet < 10000) {
-                tempTitle = _bet.ToString();
+                betText = _bet.ToString();
             } else {
-                tempTitle = Ultility.FormatNumber(_bet);
+                betText = Ultility.FormatNumber(_bet);
             }
-            listBetChip[j].GetComponentInChildren<Text>().text = tempTitle;
+            listBetChip[j].GetComponentInChildren<Text>().text = betText;
             listBetChip[j].transform.SetParent(chipBetGroup.transform, false);
             j++;
         }
@@ -1398,7 +1398,7 @@ public class list_game : MonoBehaviour
 
     void InitRoomsSlot(RootRoomSlot _data)
     {
-        List<RoomSlot> _data1 = _data.rooms;
+        List<RoomSlot> rooms = _data.rooms;
 
 		if (listSlot != null && listSlot.Length > 0) {
 			foreach(Transform child in slotContent.transform){
@@ -1410,23 +1410,23 @@ public class list_game : MonoBehaviour
 			listSlot = null;
 			listSlotId = null;
 		}
-		int length = _data1.Count;
+		int length = rooms.Count;
 		int j = 0;
 		listSlot = new Button[length];
 		listSlotId = new int[length];
 
         RectTransform rt1 = (slotContent.GetComponent(typeof(RectTransform)) as RectTransform);
-		rt1.sizeDelta = new Vector2(rt1.sizeDelta.x * _data1.Count, rt1.sizeDelta.y);
+		rt1.sizeDelta = new Vector2(rt1.sizeDelta.x * rooms.Count, rt1.sizeDelta.y);
 
-        foreach (RoomSlot _bet in _data1)
+        foreach (RoomSlot room in rooms)
         {
 			listSlot[j] = Instantiate(slotCell);
-			listSlotId[j] = _bet.id;
+			listSlotId[j] = room.id;
 			Text gold = listSlot[j].GetComponentInChildren<Text>();
-			int roomValue = _bet.bet;
-			gold.text = Ultility.CoinToStringNoMark (_bet.funds);
+			int roomValue = room.bet;
+			gold.text = Ultility.CoinToStringNoMark (room.funds);
 			listSlot[j].transform.SetParent(slotContent.transform, false);
-			listSlot [j].image.sprite = ImageSheet.instance.slotDics ["icon_slot_" + _bet.id];
+			listSlot [j].image.sprite = ImageSheet.instance.slotDics ["icon_slot_" + room.id];
 			listSlot[j].onClick.AddListener(() =>
             {
                 OnRoomTouch(roomValue,1);
@@ -1470,10 +1470,10 @@ public class list_game : MonoBehaviour
             _request.lobbyId = Global._G.lobbyId;
             TemplateWarpRequestBuilder.getRooms(_request);
 
-            lobbyRequest _request1;
-            _request1 = new lobbyRequest();
-            _request1.lobbyId = Global._G.lobbyId;
-            TemplateWarpRequestBuilder.subscribeLobby(_request1);
+            lobbyRequest subscribeRequest;
+            subscribeRequest = new lobbyRequest();
+            subscribeRequest.lobbyId = Global._G.lobbyId;
+            TemplateWarpRequestBuilder.subscribeLobby(subscribeRequest);
         }
         else {
             roomGroupIn.SetActive(true);
@@ -1560,24 +1560,24 @@ public class list_game : MonoBehaviour
         }
     }
 
-    void initializeZone(Lobby tempLobby, List<Lobby> filterData)
+    void initializeZone(Lobby lobby, List<Lobby> filterData)
     {
 
         Global._G.GAME_MODE = 0;
         if (Global.DEVELOPMENT_MODE)
         {
-            if (tempLobby.name == ("TLMNDL"))
+            if (lobby.name == ("TLMNDL"))
             {
                 initZoneForGame2Mode("TLMNDL", lobbyContent);
                 gameModeHandler(true);
 
             }
-            else if (tempLobby.name == "SAM")
+            else if (lobby.name == "SAM")
             {
                 initZoneForGame2Mode("SAM", lobbyContent);
                 gameModeHandler(true);
             }
-            else if (tempLobby.name == "PHOM")
+            else if (lobby.name == "PHOM")
             {
                 initZoneForGame2Mode("PHOM", lobbyContent);
                 gameModeHandler(true);
@@ -1585,36 +1585,36 @@ public class list_game : MonoBehaviour
             else
             {
                 gameName.text = "SLOT";
-                OnLobbyTouch(tempLobby);
+                OnLobbyTouch(lobby);
                 gameModeHandler(false);
             }
         }
         else
         {
             Global._G.GAME_MODE = 0;
-            if (tempLobby.name == ("TLMNDL"))
+            if (lobby.name == ("TLMNDL"))
             {
                 InitSubZone(filterData, "TLMNDL");
 
             }
-            else if (tempLobby.name == "SAM")
+            else if (lobby.name == "SAM")
             {
                 InitSubZone(filterData, "SAM");
             }
-            else if (tempLobby.name == "PHOM")
+            else if (lobby.name == "PHOM")
             {
                 InitSubZone(filterData, "PHOM");
             }
             else
             {
-                OnLobbyTouch(tempLobby);
+                OnLobbyTouch(lobby);
             }
         }
     }
     #endregion
 
     public void instanceMessage(){
-        GameObject _mess = Instantiate(inviteMessage) as GameObject;
+        GameObject _mess = Instantiate(inviteMessage);
         _mess.transform.parent = this.transform.parent;
         _mess.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
         _mess.GetComponent<RectTransform>().localPosition = Vector3.zero;
