@@ -53,9 +53,9 @@ public class moveButtonUI : MonoBehaviour
         posBefore = posMouse;
     }
 
-    public void playGame(int num)
+    public void playGame(int gameType)
     {
-        Minigame.Instance.ShowGame(num);
+        Minigame.Instance.ShowGame(gameType);
         _ani.Play("miniHide");
         // Bumping the counter keeps its parity in step with the menu that was just hidden.
         count++;

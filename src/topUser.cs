@@ -235,30 +235,30 @@ public class topUser : MonoBehaviour
                 if (data.topUsers[i].archs != null && data.topUsers[i].archs.Count > 0)
                 {
                     List<Arch> achievementList = data.topUsers[i].archs;
-                    int[][] listData = new int[3][];
+                    int[][] tierThresholds = new int[3][];
                     int typeAchievement = 1;
                     for (int k = 0; k < 3; k++)
                     {
                         if (k == 0)
                         {
-                            listData[k] = new int[] { 0, 5, 50, 500, 5000, 10000 };
+                            tierThresholds[k] = new int[] { 0, 5, 50, 500, 5000, 10000 };
                         }
                         else if (k == 1)//boss
                         {
-                            listData[k] = new int[] { 0, 5, 25, 250, 2500, 5000 };
+                            tierThresholds[k] = new int[] { 0, 5, 25, 250, 2500, 5000 };
                         }
                         else if (k == 2)//dealer
                         {
-                            listData[k] = new int[] { 0, 1, 5, 10, 100, 500 };
+                            tierThresholds[k] = new int[] { 0, 1, 5, 10, 100, 500 };
                         }
                     }
 
                     for (int j = 0; j < 3; j++)
                     {
                         typeAchievement = 1;
-                        for (int k = 1; k < listData[j].Length; k++)
+                        for (int k = 1; k < tierThresholds[j].Length; k++)
                         {
-                            if (achievementList.Count >= j + 1 && achievementList[j] != null && achievementList[j].actual >= listData[j][k])
+                            if (achievementList.Count >= j + 1 && achievementList[j] != null && achievementList[j].actual >= tierThresholds[j][k])
                             {
                                 typeAchievement = k + 1;
                             }
@@ -342,30 +342,30 @@ public class topUser : MonoBehaviour
             if (data.myPosition.archs != null && data.myPosition.archs.Count > 0)
             {
                 List<Arch> achievementList = data.myPosition.archs;
-                int[][] listData = new int[3][];
+                int[][] tierThresholds = new int[3][];
                 int typeAchievement = 1;
                 for (int k = 0; k < 3; k++)
                 {
                     if (k == 0)
                     {
-                        listData[k] = new int[] { 0, 5, 50, 500, 5000, 10000 };
+                        tierThresholds[k] = new int[] { 0, 5, 50, 500, 5000, 10000 };
                     }
                     else if (k == 1)//boss
                     {
-                        listData[k] = new int[] { 0, 5, 25, 250, 2500, 5000 };
+                        tierThresholds[k] = new int[] { 0, 5, 25, 250, 2500, 5000 };
                     }
                     else if (k == 2)//dealer
                     {
-                        listData[k] = new int[] { 0, 1, 5, 10, 100, 500 };
+                        tierThresholds[k] = new int[] { 0, 1, 5, 10, 100, 500 };
                     }
                 }
 
                 for (int j = 0; j < 3; j++)
                 {
                     typeAchievement = 1;
-                    for (int k = 1; k < listData[j].Length; k++)
+                    for (int k = 1; k < tierThresholds[j].Length; k++)
                     {
-                        if (achievementList.Count >= j + 1 && achievementList[j] != null && achievementList[j].actual >= listData[j][k])
+                        if (achievementList.Count >= j + 1 && achievementList[j] != null && achievementList[j].actual >= tierThresholds[j][k])
                         {
                             typeAchievement = k + 1;
                         }
